@@ -1,0 +1,4 @@
+namespace Valdaza.Kernel.Tags.LayoutV2.Helpers {
+	public class ValdazaRegionstring {
+	}
+}
