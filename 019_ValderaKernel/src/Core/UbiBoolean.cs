@@ -1,0 +1,37 @@
+using System;
+using System.Globalization;
+
+namespace Valdera.Kernel.Core
+{
+    /// <summary>
+    /// Boolean values: shared boxes, so that boxed booleans can be compared by reference.
+    /// </summary>
+    public static class UbiBoolean
+    {
+        public static readonly object True = true;
+        public static readonly object False = false;
+
+        public static bool IsTypeBoolean(Type type)
+        {
+            return type == typeof(bool) || type == typeof(bool?);
+        }
+
+        public static bool IsBoxed(object value)
+        {
+            return value is bool;
+        }
+
+        public static object Box(bool value)
+        {
+            return value ? True : False;
+        }
+
+        /// <summary>
+        /// The boolean held by a boxed boolean or its text ("true"/"false"); false for null.
+        /// </summary>
+        public static bool Unbox(object value)
+        {
+            return value != null && Convert.ToBoolean(value, CultureInfo.InvariantCulture);
+        }
+    }
+}
