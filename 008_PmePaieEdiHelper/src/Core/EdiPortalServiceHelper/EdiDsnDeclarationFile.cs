@@ -43,10 +43,10 @@ namespace PmePaieEdiHelper.Core.EdiPortalServiceHelper
                             //supprime <? xml version ="1.0">
                             var xmlCommentVersionIndex = System.Globalization.CultureInfo.CurrentCulture.CompareInfo.IndexOf(b.InnerText, "?>");
                             // Drops everything up to and including the XML declaration's "?>", so
-                            // 2 is added to skip those two characters.
+                            // 2 is added to skip those two characters, and parses the rest as markup.
                             if (xmlCommentVersionIndex >= 0)
                             {
-                                b.InnerText = b.InnerText.Substring(xmlCommentVersionIndex + 2);
+                                b.InnerXml = b.InnerText.Substring(xmlCommentVersionIndex + 2);
                             }
                             else
                             {

@@ -23,8 +23,8 @@ namespace PmePaieEdiHelper.Core.EdiPortalServiceHelper
         {
             try
             {
-                // Asks the portal for the statuses in XML format.
-                var ApiRes = this._ediPortalService.GetDeclarationStatuses(idDeclaration, DocumentFormatEnum.Xml);
+                // Asks the portal for the statuses as zipped XML, which DeclarationBilan unzips.
+                var ApiRes = this._ediPortalService.GetDeclarationStatuses(idDeclaration, DocumentFormatEnum.ZipXml);
                 var declarationBilan = new DeclarationBilan();
                 foreach (var StatusDetails in ApiRes)
                 {

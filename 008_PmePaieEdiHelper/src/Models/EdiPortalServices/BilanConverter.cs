@@ -32,8 +32,9 @@ namespace PmePaieEdiHelper.Models.EdiPortalServices
 
             // Converted XML gives an object when an element occurs once and an array when it
             // repeats. Wrapping these paths makes them arrays in every case, e.g. a single
-            // declaration_anomalie becomes [ {...} ].
-            string pathToArray = "Bilans[*].StatusDetails.StatusDetail[*].AssesmentDocument.BilanBrut";
+            // declaration_anomalie becomes [ {...} ]. StatusDetail itself is one object or an array,
+            // so the report is looked for at any depth below StatusDetails.
+            string pathToArray = "Bilans[*].StatusDetails..AssesmentDocument.BilanBrut";
 
             List<string> listElementRoot = new List<string>();
             listElementRoot.Add("gipmds:rapport");

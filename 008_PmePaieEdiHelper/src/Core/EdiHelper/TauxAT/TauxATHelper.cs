@@ -25,13 +25,13 @@ namespace PmePaieEdiHelper.Core.EdiHelper.TauxAT
 
         public ITauxAtResultResponse GetCrm(string CrmId)
         {
-            // CrmId is the ticket returned by RequestCrm.
-            return Get<TauxAtResultResponse>("/" + CrmId);
+            // CrmId is the ticket returned by RequestCrm. The API root already ends with a slash.
+            return Get<TauxAtResultResponse>(CrmId);
         }
         
         public ITauxAtRequestResponse RequestCrm(string Siret)
         {
-            return Get<TauxAtRequestResponse>("/crm/" + Siret);
+            return Get<TauxAtRequestResponse>("crm/" + Siret);
         }
 
         /// <summary>
