@@ -1,5 +1,6 @@
 using Sage.EdiPostFront.ComModels;
 using System;
+using System.Configuration;
 using Sage.EdiPostFront.OAuthProviders.Contracts;
 
 namespace Sage.EdiPostFront
@@ -40,7 +41,7 @@ namespace Sage.EdiPostFront
                 switch (_environment)
                 {
                     case enEnvironement.Localhost:
-                        return "http://localhost:51203/";
+                        return Localhost("http://localhost:51203/");
                     case enEnvironement.Dev:
                         return "https://edi-dev.vendor.example/";
                     case enEnvironement.Prod:
@@ -58,7 +59,7 @@ namespace Sage.EdiPostFront
                 switch (_environment)
                 {
                     case enEnvironement.Localhost:
-                        return "http://localhost:64540/";
+                        return Localhost("http://localhost:64540/");
                     case enEnvironement.Dev:
                         return "https://edisuivi-dev.vendor.example/";
                     case enEnvironement.Prod:
@@ -81,7 +82,7 @@ namespace Sage.EdiPostFront
                 switch (_environment)
                 {
                     case enEnvironement.Localhost:
-                        return "http://localhost:7071/api/pas/v1";
+                        return Localhost("http://localhost:7071/api/pas/v1");
                     case enEnvironement.PreProd:
                         return "https://pas.staging.edi.vendor.example/api/pas/v1";
                     case enEnvironement.Dev:
@@ -107,7 +108,7 @@ namespace Sage.EdiPostFront
                 switch (_environment)
                 {
                     case enEnvironement.Localhost:
-                        return "https://localhost:44341/api/fpocs";
+                        return Localhost("https://localhost:44341/api/fpocs");
                     case enEnvironement.PreProd:
                         return "https://edifpocfront-staging-api.vendor.example/api/fpocs";
                     case enEnvironement.Dev:
@@ -126,7 +127,7 @@ namespace Sage.EdiPostFront
                 switch (_environment)
                 {
                     case enEnvironement.Localhost:
-                        return "http://localhost:58443/";
+                        return Localhost("http://localhost:58443/");
                     case enEnvironement.Prod:
                         return "https://depot-edi.vendor.example/";
                     case enEnvironement.Dev:
@@ -145,7 +146,7 @@ namespace Sage.EdiPostFront
                 switch (_environment)
                 {
                     case enEnvironement.Localhost:
-                        return "https://localhost:44376/api";
+                        return Localhost("https://localhost:44376/api");
                     case enEnvironement.PreProd:
                         return "https://ediauthenticationfront-staging-api.vendor.example/api";
                     case enEnvironement.Dev:
@@ -164,7 +165,7 @@ namespace Sage.EdiPostFront
                 switch (_environment)
                 {
                     case enEnvironement.Localhost:
-                        return "https://localhost:43099";
+                        return Localhost("https://localhost:43099");
                     case enEnvironement.PreProd:
                         return "https://dataservices-staging.vendor.example";
                     case enEnvironement.Dev:
@@ -219,6 +220,19 @@ namespace Sage.EdiPostFront
                         throw new NotImplementedException();
                 }
             }
+        }
+
+        /// <summary>
+        /// Localhost only: the "EdiPostFront.LocalhostUrl" setting (scheme://host:port), when set,
+        /// replaces the scheme, host and port of each address and keeps its path, so one local
+        /// server answers for every service over http.
+        /// </summary>
+        private static string Localhost(string url)
+        {
+            var root = ConfigurationManager.AppSettings["EdiPostFront.LocalhostUrl"];
+            if (string.IsNullOrEmpty(root))
+                return url;
+            return root.TrimEnd('/') + new Uri(url).PathAndQuery;
         }
 
         /// <summary>

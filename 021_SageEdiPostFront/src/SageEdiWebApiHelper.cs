@@ -321,8 +321,8 @@ namespace Sage.EdiPostFront
                     }
 
                     webClient.Headers.Add(HttpRequestHeader.Accept, "application/json");
-                    // ApiKey may be null here if the caller never set it.
-                    webClient.Headers.Add("X-API-Key", ApiKey);
+                    // Without a key set by the caller, the environment's key is sent.
+                    webClient.Headers.Add("X-API-Key", ApiKey ?? _oAuthHelper.Manager.Environement.GetEdiAuthenticationApiKey());
 
                     string result = webClient.DownloadString(AuthApiUrl + urlPath);
                     return WebServiceHelper.ConvertWebServiceResult<T>(result);
@@ -370,7 +370,7 @@ namespace Sage.EdiPostFront
         private int _connectCompleted;
         private int _disconnectCompleted;
 
-        private readonly EdiPortalWebBrowser _ediWebBrowser;
+        private EdiPortalWebBrowser _ediWebBrowser;
         private bool GetUserInfoFailed;
 
         public OAuthApiHelper ApiCall => _apiCall;
@@ -421,8 +421,12 @@ namespace Sage.EdiPostFront
             // The ?? covers only a missing setting; an empty value is kept as it is.
             ConnectTemplateName = ConfigurationManager.AppSettings["EdiPostFront.ConnectTemplateName"] ?? DefaultTemplateName;
 
-            _ediWebBrowser = new EdiPortalWebBrowser { UrlEdiOnlinePortal = _environnementConfigs.UrlEdiOnlinePortal };
         }
+
+        /// <summary>
+        /// Created on first use: its WPF window must stay off every path that opens no window.
+        /// </summary>
+        private EdiPortalWebBrowser EdiWebBrowser => _ediWebBrowser ?? (_ediWebBrowser = new EdiPortalWebBrowser { UrlEdiOnlinePortal = _environnementConfigs.UrlEdiOnlinePortal });
 
 
         private IIdentityServiceProxy CreateIdentityServiceProxy(bool userInteract = false)
@@ -727,7 +731,7 @@ namespace Sage.EdiPostFront
         {
             // The browser gets the current token with every opening, so a reconnect takes effect
             // in the next portal window.
-            _ediWebBrowser.SetAccessToken(AccessToken)
+            EdiWebBrowser.SetAccessToken(AccessToken)
                 .OpenEdiOnline(url);
         }
 

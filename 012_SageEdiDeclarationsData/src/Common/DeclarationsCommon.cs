@@ -225,6 +225,10 @@ namespace Sage.Edi.Declarations.Data.Common
         
         EdiIR = 21,
 
+        EdiAuth_RD = 22,
+
+        Fpoc = 23,
+
         Bancaire = 255
     }
 

@@ -34,11 +34,17 @@ namespace Sage.EdiPostFront.ComModels
             // missing, fi is null and this throws.
             AppDomain domain = Thread.GetDomain();
             Evidence evidence = domain.Evidence;
-            if (evidence.GetHostEvidence<Url>() == null)
+            // Host evidence is read and added through the forms every runtime has (Mono lacks the
+            // generic GetHostEvidence<T> and AddHostEvidence<T>).
+            bool hasUrl = false;
+            var hosts = evidence.GetHostEnumerator();
+            while (hosts.MoveNext())
+                hasUrl |= hosts.Current is Url;
+            if (!hasUrl)
             {
                 string fileName = Process.GetCurrentProcess().MainModule.FileName;
                 Evidence ev = new Evidence();
-                ev.AddHostEvidence(new Url(fileName));
+                ev.AddHost(new Url(fileName));
                 FieldInfo fi = domain.GetType().GetField("_SecurityIdentity", BindingFlags.Instance | BindingFlags.NonPublic);
                 fi.SetValue(domain, ev);
             }

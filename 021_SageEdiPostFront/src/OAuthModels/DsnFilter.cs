@@ -1,3 +1,4 @@
+using Sage.EdiPostFront.Core;
 using System.Runtime.InteropServices;
 
 namespace Sage.EdiPostFront.OAuthModels
