@@ -50,6 +50,7 @@ namespace EdiPortalServer
         private readonly ConcurrentDictionary<string, Tuple<Account, string, string>> _refreshTokens = new ConcurrentDictionary<string, Tuple<Account, string, string>>();
         private readonly ConcurrentDictionary<string, string> _crms = new ConcurrentDictionary<string, string>();
         private readonly ConcurrentDictionary<string, string> _tickets = new ConcurrentDictionary<string, string>();
+        private readonly ConcurrentDictionary<string, Tuple<Account, System.Collections.Specialized.NameValueCollection>> _codes = new ConcurrentDictionary<string, Tuple<Account, System.Collections.Specialized.NameValueCollection>>();
 
         public string Root { get; }
         public List<Account> Accounts { get; } = new List<Account>();
@@ -128,7 +129,7 @@ namespace EdiPortalServer
             catch (Exception ex) { status = 500; result = new { Message = ex.Message }; }
             var bytes = result == null ? new byte[0] : Encoding.UTF8.GetBytes(result as string ?? JsonConvert.SerializeObject(result));
             ctx.Response.StatusCode = status;
-            ctx.Response.ContentType = "application/json; charset=utf-8";
+            ctx.Response.ContentType = (result as string)?.StartsWith("<html") == true ? "text/html; charset=utf-8" : "application/json; charset=utf-8";
             ctx.Response.ContentLength64 = bytes.Length;
             ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
             ctx.Response.Close();
@@ -139,7 +140,9 @@ namespace EdiPortalServer
             var p = path.ToLowerInvariant();
             // Sign-in provider (authority = Edi Online root)
             if (p == "/.well-known/openid-configuration")
-                return new { issuer = Root, authorization_endpoint = Root + "connect/authorize", token_endpoint = Root + "connect/token", userinfo_endpoint = Root + "connect/userinfo", jwks_uri = Root + "connect/jwks", grant_types_supported = new[] { "password", "refresh_token" } };
+                return new { issuer = Root, authorization_endpoint = Root + "connect/authorize", token_endpoint = Root + "connect/token", userinfo_endpoint = Root + "connect/userinfo", jwks_uri = Root + "connect/jwks", grant_types_supported = new[] { "authorization_code", "password", "refresh_token" } };
+            if (p == "/connect/authorize")
+                return SignInPage(req, query, body, response, ref status);
             if (p == "/connect/jwks")
                 return new { keys = new object[0] };
             if (p == "/connect/token")
@@ -255,6 +258,20 @@ namespace EdiPortalServer
                     account = Accounts.FirstOrDefault(a => a.Login == form["username"] && a.Password == form["password"]);
                     scope = form["scope"];
                     break;
+                case "authorization_code":
+                    // The code is used once, by the client and redirect it was given to, with the
+                    // PKCE verifier matching the challenge of the sign-in request.
+                    if (form["code"] == null || !_codes.TryRemove(form["code"], out var signIn) || signIn.Item2["client_id"] != clientId || signIn.Item2["redirect_uri"] != form["redirect_uri"]
+                        || (signIn.Item2["code_challenge"] != null && B64(SHA256.Create().ComputeHash(Encoding.ASCII.GetBytes(form["code_verifier"] ?? string.Empty))) != signIn.Item2["code_challenge"]))
+                        throw new Reply(400, new { error = "invalid_grant" });
+                    account = signIn.Item1;
+                    scope = signIn.Item2["scope"];
+                    var issued = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+                    var idHeader = B64(Encoding.UTF8.GetBytes("{\"alg\":\"HS256\",\"typ\":\"JWT\"}"));
+                    var idPayload = B64(Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(new { iss = Root, sub = account.Login, aud = clientId, nonce = signIn.Item2["nonce"], email = account.Email, name = account.DisplayName, iat = issued, exp = issued + 300 })));
+                    var codeRefresh = Guid.NewGuid().ToString("N");
+                    _refreshTokens[codeRefresh] = Tuple.Create(account, clientId, scope);
+                    return new { id_token = idHeader + "." + idPayload + "." + B64(Hmac(idHeader + "." + idPayload)), access_token = Jwt(account, clientId, scope), token_type = "Bearer", expires_in = 3600, refresh_token = codeRefresh, scope };
                 case "refresh_token":
                     // Each refresh token is used once: a new one is given with each answer.
                     if (form["refresh_token"] == null || !_refreshTokens.TryRemove(form["refresh_token"], out var held) || held.Item2 != clientId)
@@ -269,6 +286,32 @@ namespace EdiPortalServer
             var refresh = Guid.NewGuid().ToString("N");
             _refreshTokens[refresh] = Tuple.Create(account, clientId, scope);
             return new { access_token = Jwt(account, clientId, scope), token_type = "Bearer", expires_in = 3600, refresh_token = refresh, scope };
+        }
+
+        /// <summary>
+        /// The sign-in page: GET shows the form for the authorization request; POST checks the
+        /// login and password and sends the browser back to redirect_uri with a one-time code.
+        /// </summary>
+        private object SignInPage(HttpListenerRequest req, System.Collections.Specialized.NameValueCollection query, string body, HttpListenerResponse response, ref int status)
+        {
+            if (req.HttpMethod == "GET")
+            {
+                if (query["response_type"] != "code" || string.IsNullOrEmpty(query["client_id"]) || string.IsNullOrEmpty(query["redirect_uri"]))
+                    throw new Reply(400, new { error = "invalid_request" });
+                var request = req.RawUrl.Substring(req.RawUrl.IndexOf('?') + 1);
+                return "<html><body><form method=\"post\"><input type=\"hidden\" name=\"request\" value=\"" + WebUtility.HtmlEncode(request) + "\"/>"
+                    + "<input name=\"login\"/><input name=\"password\" type=\"password\"/><button>Connexion</button></form></body></html>";
+            }
+            var form = Parse(body);
+            var authorize = Parse(form["request"] ?? string.Empty);
+            var account = Accounts.FirstOrDefault(a => a.Login == form["login"] && a.Password == form["password"]);
+            if (account == null)
+                return "<html><body>Identifiant ou mot de passe incorrect.</body></html>";
+            var code = Guid.NewGuid().ToString("N");
+            _codes[code] = Tuple.Create(account, authorize);
+            response.AddHeader("Location", authorize["redirect_uri"] + "?code=" + code + "&state=" + Uri.EscapeDataString(authorize["state"] ?? string.Empty) + "&scope=" + Uri.EscapeDataString(authorize["scope"] ?? string.Empty));
+            status = 302;
+            return null;
         }
 
         private string Jwt(Account account, string clientId, string scope)

@@ -74,8 +74,9 @@ namespace Sage.EdiPostFront.ComModels
             {
                 return foundAssembly;
             }
-            // Returning null for resources lets the runtime fall back to the neutral culture.
-            if (args.Name.StartsWith("SageEdiPostFront.resources"))
+            // Returning null for this assembly's resources, whatever name it is built under, lets the
+            // runtime fall back to the neutral culture.
+            if (args.Name.StartsWith(typeof(EdiPostFront).Assembly.GetName().Name + ".resources"))
             {
                 return null;
             }

@@ -109,7 +109,10 @@ namespace Sage.EdiPostFront.OAuthProviders
                 Scope = _scope,
                 RedirectUri = browser.RedirectUri,
                 Browser = browser,
-                BackchannelHandler = handler
+                BackchannelHandler = handler,
+                // The identity token comes straight from the token endpoint (back channel), so its
+                // issuer is the one the client called.
+                Policy = new Policy { RequireIdentityTokenSignature = false }
             });
         }
 
