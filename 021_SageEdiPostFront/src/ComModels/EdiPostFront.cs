@@ -34,11 +34,17 @@ namespace Sage.EdiPostFront.ComModels
             // missing, fi is null and this throws.
             AppDomain domain = Thread.GetDomain();
             Evidence evidence = domain.Evidence;
-            if (evidence.GetHostEvidence<Url>() == null)
+            // Host evidence is read and added through the forms every runtime has (Mono lacks the
+            // generic GetHostEvidence<T> and AddHostEvidence<T>).
+            bool hasUrl = false;
+            var hosts = evidence.GetHostEnumerator();
+            while (hosts.MoveNext())
+                hasUrl |= hosts.Current is Url;
+            if (!hasUrl)
             {
                 string fileName = Process.GetCurrentProcess().MainModule.FileName;
                 Evidence ev = new Evidence();
-                ev.AddHostEvidence(new Url(fileName));
+                ev.AddHost(new Url(fileName));
                 FieldInfo fi = domain.GetType().GetField("_SecurityIdentity", BindingFlags.Instance | BindingFlags.NonPublic);
                 fi.SetValue(domain, ev);
             }
@@ -68,8 +74,9 @@ namespace Sage.EdiPostFront.ComModels
             {
                 return foundAssembly;
             }
-            // Returning null for resources lets the runtime fall back to the neutral culture.
-            if (args.Name.StartsWith("SageEdiPostFront.resources"))
+            // Returning null for this assembly's resources, whatever name it is built under, lets the
+            // runtime fall back to the neutral culture.
+            if (args.Name.StartsWith(typeof(EdiPostFront).Assembly.GetName().Name + ".resources"))
             {
                 return null;
             }
