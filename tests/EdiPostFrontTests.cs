@@ -14,7 +14,7 @@ using Xunit;
 
 namespace Backend.Tests
 {
-    /// <summary>The EDI stand-in server on the port the Localhost setting (App.config) names.</summary>
+    /// <summary>The EDI stand-in server, which the Localhost environment is pointed at.</summary>
     public sealed class EdiStandIn : IDisposable
     {
         public const string Scope = "openid edi";
@@ -24,6 +24,7 @@ namespace Backend.Tests
         {
             Server = new EdiServer(58443);
             Server.Start();
+            Environment.SetEnvironmentVariable("EDIPOSTFRONT_LOCALHOST_URL", "http://127.0.0.1:58443");
         }
 
         /// <summary>

@@ -1,6 +1,5 @@
 using Sage.EdiPostFront.ComModels;
 using System;
-using System.Configuration;
 using Sage.EdiPostFront.OAuthProviders.Contracts;
 
 namespace Sage.EdiPostFront
@@ -223,13 +222,13 @@ namespace Sage.EdiPostFront
         }
 
         /// <summary>
-        /// Localhost only: the "EdiPostFront.LocalhostUrl" setting (scheme://host:port), when set,
+        /// Localhost only: the EDIPOSTFRONT_LOCALHOST_URL environment variable (scheme://host:port), when set,
         /// replaces the scheme, host and port of each address and keeps its path, so one local
         /// server answers for every service over http.
         /// </summary>
         private static string Localhost(string url)
         {
-            var root = ConfigurationManager.AppSettings["EdiPostFront.LocalhostUrl"];
+            var root = Environment.GetEnvironmentVariable("EDIPOSTFRONT_LOCALHOST_URL");
             if (string.IsNullOrEmpty(root))
                 return url;
             return root.TrimEnd('/') + new Uri(url).PathAndQuery;
