@@ -244,7 +244,7 @@ namespace Valdera.Kernel.Core
         private readonly UbiLock _localSyncObject;
         private ISbfAppFabricLockable _distributedSyncObject;
         private bool _localLockAcquired;
-        private DateTime? _localCriticalSectionStart;
+        private System.DateTime? _localCriticalSectionStart;
         private static SbfLockerMonitorService _monitorService;
         private static bool _monitorServiceInitialized;
         private DistributedLocker _distributedLocker;
@@ -259,7 +259,7 @@ namespace Valdera.Kernel.Core
             // set.
             if (GetMonitorService() != null || SbfCoreConfigContainer.LogLocks || !string.IsNullOrEmpty(UserLockId))
             {
-                _localCriticalSectionStart = DateTime.UtcNow;
+                _localCriticalSectionStart = System.DateTime.UtcNow;
             }
 
             // Mode : user locker
@@ -325,7 +325,7 @@ namespace Valdera.Kernel.Core
                 {
                     // The monitor being non-null on line 220 guarantees that the start time was
                     // set.
-                    double tempsSurVerou = (DateTime.UtcNow - _localCriticalSectionStart.Value).TotalMilliseconds;
+                    double tempsSurVerou = (System.DateTime.UtcNow - _localCriticalSectionStart.Value).TotalMilliseconds;
                     GetMonitorService().LocalLock.AddStep(tempsSurVerou);
                     if (_localLockAcquired)
                     {
@@ -352,10 +352,10 @@ namespace Valdera.Kernel.Core
                 return;
             }
 
-            DateTime? endLockCriticalSectionBefore = null;
+            System.DateTime? endLockCriticalSectionBefore = null;
             if (GetMonitorService() != null)
             {
-                endLockCriticalSectionBefore = DateTime.UtcNow;
+                endLockCriticalSectionBefore = System.DateTime.UtcNow;
             }
             Exception exception = null;
             try
@@ -410,7 +410,7 @@ namespace Valdera.Kernel.Core
             {
                 if (_localCriticalSectionStart.HasValue)
                 {
-                    DateTime now = DateTime.UtcNow;
+                    System.DateTime now = System.DateTime.UtcNow;
                     // This spans from the start of the acquire, including the wait, to now. For
                     // example, a start at 10:00:00.000 and a release at 10:00:00.250 gives 250 ms.
                     double lockContentionDuration = (now - _localCriticalSectionStart.Value).TotalMilliseconds;
@@ -509,7 +509,7 @@ namespace Valdera.Kernel.Core
 
             private object _distributedLockHandle;
             private readonly ISbfAppFabricLockable _distributedSyncObject;
-            private DateTime? _distributedCriticalSectionStart;
+            private System.DateTime? _distributedCriticalSectionStart;
             private readonly SbfLocker _locker;
             private readonly UbiLock _localSyncObject;
 
@@ -546,7 +546,7 @@ namespace Valdera.Kernel.Core
                 UserAppFabricLockable distributedSyncObjectForUserLocker = _distributedSyncObject as UserAppFabricLockable;
                 if (GetMonitorService() != null || SbfCoreConfigContainer.LogLocks || distributedSyncObjectForUserLocker != null)
                 {
-                    _distributedCriticalSectionStart = DateTime.UtcNow;
+                    _distributedCriticalSectionStart = System.DateTime.UtcNow;
                 }
 
                 Exception exception = null;
@@ -600,7 +600,7 @@ namespace Valdera.Kernel.Core
                     // Monitor le lock
                     if (GetMonitorService() != null)
                     {
-                        DateTime now = DateTime.UtcNow;
+                        System.DateTime now = System.DateTime.UtcNow;
                         double lockContentionDuration = (now - _distributedCriticalSectionStart.Value).TotalMilliseconds;
                         GetMonitorService().DistributedLock.AddStep(lockContentionDuration);
                         if (exception == null)
@@ -642,10 +642,10 @@ namespace Valdera.Kernel.Core
                     return;
                 }
 
-                DateTime? beforeReleaseDistributedLock = null;
+                System.DateTime? beforeReleaseDistributedLock = null;
                 if (GetMonitorService() != null)
                 {
-                    beforeReleaseDistributedLock = DateTime.UtcNow;
+                    beforeReleaseDistributedLock = System.DateTime.UtcNow;
                 }
 
                 bool distributedSyncObjectisUser = (_distributedSyncObject is UserAppFabricLockable);
@@ -667,7 +667,7 @@ namespace Valdera.Kernel.Core
                     // Durations are reported only if the acquire recorded a start time.
                     if (_distributedCriticalSectionStart.HasValue)
                     {
-                        DateTime now = DateTime.UtcNow;
+                        System.DateTime now = System.DateTime.UtcNow;
                         double lockContentionDuration = (now - _distributedCriticalSectionStart.Value).TotalMilliseconds;
                         if (GetMonitorService() != null)
                         {

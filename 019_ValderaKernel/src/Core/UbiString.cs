@@ -1,5 +1,7 @@
+using System;
 using System.Text;
 using Valdera.Kernel.Collections;
+using Valdera.Kernel.Meta;
 
 namespace Valdera.Kernel.Core
 {
@@ -8,6 +10,11 @@ namespace Valdera.Kernel.Core
     /// </summary>
     public static class UbiString
     {
+        [Serializable]
+        public class Domain : UbiDomain
+        {
+        }
+
         /// <summary>
         /// The characters from begin to the end of the string.
         /// </summary>

@@ -5,7 +5,6 @@ using Valdera.Kernel.Collections;
 using Valdera.Kernel.Core;
 using Valdera.Kernel.Expressions;
 using Valdera.Kernel.Sql;
-using Valdera.Kernel.Meta.MonitorService;
 
 namespace Valdera.Kernel.Meta
 {

@@ -2,12 +2,9 @@ using System;
 using System.Collections.Generic;
 using Valdera.Kernel.Collections;
 using Valdera.Kernel.Core;
-using Valdera.Kernel.Core.Security;
 using Valdera.Kernel.Expressions;
-using Valdera.Kernel.Annotations;
 using Valdera.Kernel.Meta.Information;
 using Valdera.Kernel.Sql;
-using Valdera.Kernel.Sql.SQLServerEditionOverride;
 
 namespace Valdera.Kernel.Meta
 {

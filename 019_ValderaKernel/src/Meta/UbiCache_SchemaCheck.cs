@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using Valdera.Kernel.Collections;
 using Valdera.Kernel.Core;
-using Valdera.Kernel.Core.Security;
 using Valdera.Kernel.Expressions;
-using Valdera.Kernel.Annotations;
 using Valdera.Kernel.Sql;
 using Valdera.Kernel.Diagnostics;
 using Valdera.Kernel.Diagnostics.MonitorService;

@@ -1,0 +1,6 @@
+namespace Valdera.Kernel.Collections
+{
+    public class UbiCollection
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Valdera.Kernel.Collections
+{
+    public abstract class UbiIterator
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Valdera.Kernel.Core.MonitorService
+{
+    public sealed class SbfLockerMonitorService
+    {
+    }
+}

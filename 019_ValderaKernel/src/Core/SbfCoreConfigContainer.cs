@@ -1,0 +1,6 @@
+namespace Valdera.Kernel.Core
+{
+    public static class SbfCoreConfigContainer
+    {
+    }
+}

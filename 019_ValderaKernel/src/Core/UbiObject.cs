@@ -1,0 +1,6 @@
+namespace Valdera.Kernel.Core
+{
+    public abstract class UbiObject
+    {
+    }
+}

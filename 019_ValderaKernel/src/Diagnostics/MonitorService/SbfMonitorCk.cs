@@ -1,0 +1,6 @@
+namespace Valdera.Kernel.Diagnostics.MonitorService
+{
+    public sealed class SbfMonitorCk
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using Valdera.Kernel.Meta;
+
+namespace Valdera.Kernel.Diagnostics
+{
+    public abstract class SbfDiagnosticsManager : UbiManagerObject
+    {
+    }
+}

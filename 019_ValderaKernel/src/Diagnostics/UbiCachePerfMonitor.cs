@@ -1,0 +1,6 @@
+namespace Valdera.Kernel.Diagnostics
+{
+    public static class UbiCachePerfMonitor
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Valdera.Kernel.Expressions
+{
+    public abstract class UbiExpression
+    {
+    }
+}

@@ -1,0 +1,16 @@
+namespace Valdera.Kernel.Meta.AppFabric
+{
+    /// <summary>
+    /// An object that can be locked across servers through the distributed cache.
+    /// </summary>
+    public interface ISbfAppFabricLockable : ISbfAppFabricDistributable
+    {
+        string LockCacheName { get; }
+
+        string LockDistributedKey { get; }
+
+        bool ShouldSetDistributedLock { get; }
+
+        void OnDistributedLockAcquired();
+    }
+}

@@ -1,0 +1,6 @@
+namespace Valdera.Kernel.Meta.AppFabric
+{
+    public interface ISbfAppFabricUserLockable : ISbfAppFabricLockable
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Valdera.Kernel.Meta.AppFabric
+{
+    public static class SbfAppFabricHelper
+    {
+    }
+}

@@ -1,0 +1,8 @@
+namespace Valdera.Kernel.Meta.AppFabric
+{
+    public enum SbfAppFabricObjectTypeEnum
+    {
+        Cache,
+        UserLocks
+    }
+}

@@ -1,0 +1,6 @@
+namespace Valdera.Kernel.Meta.Marker
+{
+    public class SbfMarkerBuilder
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace Valdera.Kernel.Meta
+{
+    public class SbfContext : IDisposable
+    {
+        public void Dispose()
+        {
+        }
+    }
+}

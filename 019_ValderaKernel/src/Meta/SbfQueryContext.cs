@@ -1,0 +1,18 @@
+namespace Valdera.Kernel.Meta
+{
+    public class SbfQueryContext
+    {
+        public enum QueryTargetEnum
+        {
+            Auto,
+            Cache,
+            Database
+        }
+
+        public enum QueryModeEnum
+        {
+            Query,
+            Delete
+        }
+    }
+}

@@ -1,0 +1,8 @@
+namespace Valdera.Kernel.Meta
+{
+    public enum UbiDomainKind
+    {
+        TIME,
+        DURATION
+    }
+}

@@ -1,0 +1,6 @@
+namespace Valdera.Kernel.Meta
+{
+    public abstract class UbiExportManagerObject : UbiManagerObject
+    {
+    }
+}

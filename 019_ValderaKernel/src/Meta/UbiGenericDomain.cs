@@ -1,0 +1,9 @@
+using System;
+
+namespace Valdera.Kernel.Meta
+{
+    [Serializable]
+    public abstract class UbiGenericDomain<T> : UbiDomain
+    {
+    }
+}

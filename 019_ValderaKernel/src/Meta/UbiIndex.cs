@@ -1,0 +1,6 @@
+namespace Valdera.Kernel.Meta
+{
+    public class UbiIndex
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Valdera.Kernel.Meta
+{
+    public abstract class UbiSequenceObject : UbiBaseObject
+    {
+        public class SequenceContext
+        {
+        }
+    }
+}

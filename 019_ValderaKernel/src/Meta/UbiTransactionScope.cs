@@ -1,0 +1,11 @@
+using System;
+
+namespace Valdera.Kernel.Meta
+{
+    public class UbiTransactionScope : IDisposable
+    {
+        public void Dispose()
+        {
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace Valdera.Kernel.Remoting
+{
+    [Serializable]
+    public class UbiRemoteKey
+    {
+    }
+}

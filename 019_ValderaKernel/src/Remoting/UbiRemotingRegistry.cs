@@ -1,0 +1,6 @@
+namespace Valdera.Kernel.Remoting
+{
+    public static class UbiRemotingRegistry
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Valdera.Kernel.Sql.Drivers.Interface
+{
+    public interface ISbfDriverForSqlServerCE
+    {
+    }
+}

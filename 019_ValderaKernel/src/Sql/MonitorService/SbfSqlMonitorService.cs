@@ -1,0 +1,6 @@
+namespace Valdera.Kernel.Sql.MonitorService
+{
+    public sealed class SbfSqlMonitorService
+    {
+    }
+}

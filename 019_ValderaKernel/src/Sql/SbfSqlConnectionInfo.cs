@@ -1,0 +1,9 @@
+using System;
+
+namespace Valdera.Kernel.Sql
+{
+    [Serializable]
+    public class SbfSqlConnectionInfo
+    {
+    }
+}

@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace Valdera.Kernel.Sql
+{
+    public static class SbfSqlSchemaUpgrader
+    {
+        public delegate void CommandsLauncherDelegate(IEnumerable<string> commands);
+    }
+}

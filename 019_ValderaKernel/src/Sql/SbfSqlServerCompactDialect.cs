@@ -1,0 +1,6 @@
+namespace Valdera.Kernel.Sql
+{
+    public class SbfSqlServerCompactDialect : SbfMicrosoftSqlDialect
+    {
+    }
+}

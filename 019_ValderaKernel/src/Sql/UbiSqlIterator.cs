@@ -1,0 +1,8 @@
+using Valdera.Kernel.Collections;
+
+namespace Valdera.Kernel.Sql
+{
+    public class UbiSqlIterator : UbiIterator
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace Valdera.Kernel.Sql
+{
+    public sealed class UbiSqlResultSet : IDisposable
+    {
+        public void Dispose()
+        {
+        }
+    }
+}

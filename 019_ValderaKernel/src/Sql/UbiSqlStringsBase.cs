@@ -1,0 +1,6 @@
+namespace Valdera.Kernel.Sql
+{
+    public class UbiSqlStringsBase
+    {
+    }
+}
