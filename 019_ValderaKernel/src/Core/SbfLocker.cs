@@ -210,7 +210,7 @@ namespace Valdera.Kernel.Core
             }
             catch (Exception ex)
             {
-                UbiLog.Error(UbiLog.LogDomains.Locks, "Dispose", "Could not release distributed lock '" + ToString() + "', reason = " + ex);
+                UbiLog.Error(UbiLog.LogDomains.Locks, "Dispose", "Could not release local lock '" + ToString() + "', reason = " + ex);
                 UbiLog.Exception(UbiLog.LogDomains.Locks, ex);
             }
         }

@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using Valdera.Kernel.Meta;
 
 namespace Valdera.Kernel.Core
 {
@@ -10,6 +11,11 @@ namespace Valdera.Kernel.Core
     {
         public static readonly object True = true;
         public static readonly object False = false;
+
+        /// <summary>
+        /// The domain of booleans, not nullable.
+        /// </summary>
+        public static readonly UbiDomain DefaultDomain = UbiDomain.Boolean;
 
         public static bool IsTypeBoolean(Type type)
         {

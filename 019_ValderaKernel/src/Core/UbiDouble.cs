@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using Valdera.Kernel.Meta;
 
 namespace Valdera.Kernel.Core
 {
@@ -8,6 +9,11 @@ namespace Valdera.Kernel.Core
     /// </summary>
     public static class UbiDouble
     {
+        /// <summary>
+        /// The domain of doubles, not nullable.
+        /// </summary>
+        public static readonly UbiDomain DefaultDomain = UbiDomain.Double;
+
         /// <summary>
         /// Parses a number written with invariant digits, or gives defaultValue for a null, blank
         /// or invalid text.

@@ -1,14 +1,61 @@
 using System;
+using System.Globalization;
+using System.Reflection;
 using Valdera.Kernel.Meta;
 
 namespace Valdera.Kernel.Core
 {
+    /// <summary>
+    /// Base of the kernel's enumerations: each member is a static readonly instance of the
+    /// subclass, with its own number I.
+    /// </summary>
     [Serializable]
     public class UbiEnum : UbiValue
     {
-        [Serializable]
-        public class Domain : UbiDomain
+        protected UbiEnum(int i)
         {
+            I = i;
+        }
+
+        public int I { get; }
+
+        /// <summary>
+        /// The members of an enumeration type, stored as their numbers.
+        /// </summary>
+        [Serializable]
+        public class Domain : UbiGenericDomain<UbiEnum>
+        {
+            public Domain(Type enumType, bool nullable)
+                : base(UbiDomainKind.ENUM, enumType, enumType.FullName, nullable)
+            {
+            }
+
+            protected override Type StorageType
+            {
+                get { return typeof(int); }
+            }
+
+            protected override object ToStorage(object val)
+            {
+                return ((UbiEnum)val).I;
+            }
+
+            /// <summary>
+            /// The member of the enumeration with the stored number.
+            /// </summary>
+            protected override object FromStorage(object stored)
+            {
+                int i = Convert.ToInt32(stored, CultureInfo.InvariantCulture);
+                foreach (FieldInfo field in Type.GetFields(BindingFlags.Public | BindingFlags.Static))
+                {
+                    UbiEnum member = field.GetValue(null) as UbiEnum;
+                    if (member != null && member.I == i)
+                    {
+                        return member;
+                    }
+                }
+                throw UbiCore.InternalError("No member " + i + " in " + Type);
+            }
         }
     }
 }

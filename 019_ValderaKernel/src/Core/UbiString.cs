@@ -1,7 +1,9 @@
 using System;
+using System.Data;
 using System.Text;
 using Valdera.Kernel.Collections;
 using Valdera.Kernel.Meta;
+using Valdera.Kernel.Sql;
 
 namespace Valdera.Kernel.Core
 {
@@ -10,9 +12,95 @@ namespace Valdera.Kernel.Core
     /// </summary>
     public static class UbiString
     {
+        /// <summary>
+        /// The domain of strings of any length.
+        /// </summary>
+        public static readonly Domain DefaultDomain = (Domain)UbiDomain.String;
+
+        /// <summary>
+        /// Strings of a maximum length, with their comparison and allowed characters.
+        /// </summary>
         [Serializable]
-        public class Domain : UbiDomain
+        public class Domain : UbiGenericDomain<string>
         {
+            /// <summary>
+            /// How values compare in memory: Ci ignores case, the others compare characters.
+            /// </summary>
+            public enum CmpEnum
+            {
+                eq,
+                CS,
+                Ci,
+                TerminalSensitive
+            }
+
+            public enum CharConstraintEnum
+            {
+                None,
+                Basic
+            }
+
+            private readonly int _maxLength;
+
+            internal Domain(UbiDomainKind kind, int maxLength, CmpEnum cmp, CharConstraintEnum charConstraint, bool unicode, bool nullable)
+                : base(kind, typeof(string), "string(" + maxLength + ")", nullable)
+            {
+                _maxLength = maxLength;
+                Cmp = cmp;
+                CharConstraint = charConstraint;
+                IsUnicode = unicode;
+            }
+
+            /// <summary>
+            /// Not nullable, non-unicode strings of maxLength characters, compared as written.
+            /// </summary>
+            public static Domain Make(int maxLength)
+            {
+                return Make(maxLength, CmpEnum.eq, CharConstraintEnum.None);
+            }
+
+            public static Domain Make(int maxLength, CmpEnum cmp, CharConstraintEnum charConstraint)
+            {
+                return Make(maxLength, cmp, charConstraint, false, false);
+            }
+
+            public static Domain Make(int maxLength, CmpEnum cmp, CharConstraintEnum charConstraint, bool unicode, bool nullable)
+            {
+                return new Domain(UbiDomainKind.STRING, maxLength, cmp, charConstraint, unicode, nullable);
+            }
+
+            public CmpEnum Cmp { get; }
+
+            public CharConstraintEnum CharConstraint { get; }
+
+            /// <summary>
+            /// True when the column holds unicode characters (NVARCHAR).
+            /// </summary>
+            public bool IsUnicode { get; }
+
+            public override int StorageSize
+            {
+                get { return _maxLength; }
+            }
+
+            public override int CompareValues(object val1, object val2)
+            {
+                if (val1 == null || val2 == null)
+                    return base.CompareValues(val1, val2);
+                return string.Compare((string)val1, (string)val2, Cmp == CmpEnum.Ci ? StringComparison.OrdinalIgnoreCase : StringComparison.Ordinal);
+            }
+
+            public override string GetSqlTypeString(SbfSqlDialect dialect)
+            {
+                if (_maxLength < 0)
+                    return dialect.TextTypeString;
+                return IsUnicode ? dialect.GetUnicodeStringTypeString(_maxLength) : dialect.GetStringTypeString(_maxLength);
+            }
+
+            public override void FillDbParameter(SbfSqlDialect dialect, IDbDataParameter parameter)
+            {
+                dialect.FillStringParameter(parameter, this);
+            }
         }
 
         /// <summary>

@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
 using Valdera.Kernel.Core;
+using Valdera.Kernel.Meta;
 
 namespace Valdera.Kernel.DateTime
 {
@@ -10,6 +11,32 @@ namespace Valdera.Kernel.DateTime
     [Serializable]
     public sealed class UbiDate : UbiValue, IComparable
     {
+        /// <summary>
+        /// Dates, stored as date and time at midnight.
+        /// </summary>
+        [Serializable]
+        public sealed class Domain : UbiGenericDomain<UbiDate>
+        {
+            internal Domain(bool nullable) : base(UbiDomainKind.DATE, typeof(UbiDate), typeof(UbiDate).FullName, nullable) { }
+
+            protected override Type StorageType
+            {
+                get { return typeof(System.DateTime); }
+            }
+
+            protected override object ToStorage(object val)
+            {
+                return ((UbiDate)val)._value;
+            }
+
+            protected override object FromStorage(object stored)
+            {
+                return new UbiDate(Convert.ToDateTime(stored, CultureInfo.InvariantCulture));
+            }
+        }
+
+        public static readonly Domain DefaultDomain = new Domain(true);
+
         private readonly System.DateTime _value;
 
         public UbiDate(System.DateTime value)

@@ -15,7 +15,7 @@ namespace Valdera.Kernel.DateTime
         public static string Days => "days";
         public static string UnitHour => "hours";
         public static string UnitMinute => "minutes";
-        public static string UnitSecond => "seconds";
+        public static string UnitSecond => "second";
         public static string UnitMillisecond => "milliseconds";
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
 using Valdera.Kernel.Core;
+using Valdera.Kernel.Meta;
 
 namespace Valdera.Kernel.DateTime
 {
@@ -10,6 +11,33 @@ namespace Valdera.Kernel.DateTime
     [Serializable]
     public sealed class UbiTimestamp : UbiValue, IComparable
     {
+        /// <summary>
+        /// Timestamps, stored as date and time.
+        /// </summary>
+        [Serializable]
+        public sealed class Domain : UbiGenericDomain<UbiTimestamp>
+        {
+            internal Domain(bool nullable) : base(UbiDomainKind.TIMESTAMP, typeof(UbiTimestamp), typeof(UbiTimestamp).FullName, nullable) { }
+
+            protected override Type StorageType
+            {
+                get { return typeof(System.DateTime); }
+            }
+
+            protected override object ToStorage(object val)
+            {
+                return ((UbiTimestamp)val)._value;
+            }
+
+            protected override object FromStorage(object stored)
+            {
+                return new UbiTimestamp(Convert.ToDateTime(stored, CultureInfo.InvariantCulture));
+            }
+        }
+
+        public static readonly Domain DefaultDomain = (Domain)UbiDomain.Timestamp;
+        public static readonly Domain NotNullableDomain = new Domain(false);
+
         private readonly System.DateTime _value;
 
         /// <summary>
@@ -34,6 +62,14 @@ namespace Valdera.Kernel.DateTime
         public long Millis
         {
             get { return _value.Ticks / TimeSpan.TicksPerMillisecond; }
+        }
+
+        /// <summary>
+        /// The time from the second stamp to the first, in milliseconds.
+        /// </summary>
+        public static UbiDuration operator -(UbiTimestamp t1, UbiTimestamp t2)
+        {
+            return new UbiDuration(t1.Millis - t2.Millis, UbiDuration.UnitEnum.Millisecond);
         }
 
         public UbiTimestamp MinusMillis(int millis)

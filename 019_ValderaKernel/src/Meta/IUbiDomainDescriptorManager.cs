@@ -1,5 +1,8 @@
 namespace Valdera.Kernel.Meta
 {
+    /// <summary>
+    /// Manager of the descriptors of polymorphic domains (UbiCache.EnablePolymorphicDomainsSupport).
+    /// </summary>
     public interface IUbiDomainDescriptorManager
     {
     }

@@ -157,17 +157,16 @@ namespace Valdera.Kernel.Meta
 			_sequenceManager = (UbiSequenceManagerObject)_world.SequenceManagerFactory.NewInstance(MainManager);
 			if (cnx == null)
 			{
-				using (cnx = this.AllocDbConnection())
+				using (UbiSqlConnection ownCnx = this.AllocDbConnection())
 				{
-					SbfSqlSchemaUpgrader.ConfigureTable(cnx, this, _world.SequenceManagerFactory.SequenceFactory, false, null, offLineCommandsLauncher, onLineCommandsLauncher);
+					SbfSqlSchemaUpgrader.ConfigureTable(ownCnx, this, _world.SequenceManagerFactory.SequenceFactory, false, null, offLineCommandsLauncher, onLineCommandsLauncher);
 				}
 			}
 			else
 			{
 				SbfSqlSchemaUpgrader.ConfigureTable(cnx, this, _world.SequenceManagerFactory.SequenceFactory, false, null, offLineCommandsLauncher, onLineCommandsLauncher);
 			}
-			// May receive the connection that the using block above has already disposed, when the
-			// caller passed null.
+			// Receives null when the caller passed null, and then opens its own connection.
 			InitializeSequences(cnx);
 			_world.InitializeSequences(this);
 		}

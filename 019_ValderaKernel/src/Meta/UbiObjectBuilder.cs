@@ -1,6 +1,109 @@
+using System;
+using System.Collections.Generic;
+using Valdera.Kernel.Collections;
+using Valdera.Kernel.Core;
+using Valdera.Kernel.Sql;
+
 namespace Valdera.Kernel.Meta
 {
+    /// <summary>
+    /// Gathers changes to objects of a main manager's cache, then writes them in one database
+    /// transaction (Submit).
+    /// </summary>
     public class UbiObjectBuilder
     {
+        private readonly UbiMainManager _mainManager;
+        private readonly List<UbiBaseObject> _deletedObjects = new List<UbiBaseObject>();
+
+        public UbiObjectBuilder(UbiMainManager mainManager)
+        {
+            _mainManager = mainManager;
+        }
+
+        /// <summary>
+        /// Marks the object for deletion. With withVitalSubObjects, the objects whose life is tied
+        /// to it (vital relationships) are deleted first, unless the database deletes them itself
+        /// (SQL cascade delete).
+        /// </summary>
+        public void Delete(SbfContext context, UbiBaseObject obj, bool withVitalSubObjects)
+        {
+            if (withVitalSubObjects && !_mainManager.Cache.UsesSqlCascadeDelete)
+            {
+                foreach (UbiProperty property in obj.GetFactory().Properties)
+                {
+                    if (!property.IsVitalRelationship)
+                    {
+                        continue;
+                    }
+                    object value = obj.GetPropertyValue(property);
+                    if (value is UbiBaseObject)
+                    {
+                        Delete(context, (UbiBaseObject)value, true);
+                    }
+                    else if (value is UbiCollection)
+                    {
+                        foreach (UbiBaseObject subObject in (UbiCollection)value)
+                        {
+                            Delete(context, subObject, true);
+                        }
+                    }
+                }
+            }
+            if (!_deletedObjects.Contains(obj))
+            {
+                _deletedObjects.Add(obj);
+            }
+        }
+
+        /// <summary>
+        /// Writes the gathered changes in one transaction, then invalidates the class maps of the
+        /// changed classes. On failure nothing is written and the error is added to the container
+        /// (a new one when null); it is thrown when throwOnError is true.
+        /// </summary>
+        public void Submit(UbiErrorContainer errors, bool throwOnError)
+        {
+            if (errors == null)
+            {
+                errors = new UbiErrorContainer();
+            }
+            UbiCache cache = _mainManager.Cache;
+            bool written = false;
+            using (UbiSqlConnection cnx = cache.AllocDbConnection())
+            {
+                cnx.AutoCommit = false;
+                try
+                {
+                    foreach (UbiBaseObject obj in _deletedObjects)
+                    {
+                        cnx.Delete(obj);
+                    }
+                    cnx.Commit();
+                    written = true;
+                }
+                catch (Exception ex)
+                {
+                    cnx.Rollback();
+                    UbiLog.Exception(ex);
+                    errors.AddError(null, null, UbiException.GetMessage(ex));
+                }
+            }
+            if (written)
+            {
+                List<UbiBaseObject.Factory> factories = new List<UbiBaseObject.Factory>();
+                foreach (UbiBaseObject obj in _deletedObjects)
+                {
+                    if (!factories.Contains(obj.GetFactory()))
+                    {
+                        factories.Add(obj.GetFactory());
+                        cache.InvalidateCache(obj.GetFactory());
+                    }
+                }
+            }
+            _deletedObjects.Clear();
+            if (throwOnError && !errors.IsAccepted())
+            {
+                throw errors.ToException();
+            }
+        }
     }
 }

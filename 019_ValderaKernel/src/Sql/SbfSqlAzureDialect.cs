@@ -307,7 +307,7 @@ namespace Valdera.Kernel.Sql
                 {
                     if (usedCnx != cnx)
                     {
-                        usedCnx.Dispose();
+                        ((IDisposable)usedCnx).Dispose();
                     }
                 }
             }
@@ -399,7 +399,7 @@ namespace Valdera.Kernel.Sql
                 {
                     if (usedCnx != cnx)
                     {
-                        usedCnx.Dispose();
+                        ((IDisposable)usedCnx).Dispose();
 
                     }
                 }

@@ -304,7 +304,7 @@ WHERE [sys].[schemas].name = '{0}' and (xtype='U' or xtype='V')", EscapeSqlLiter
                                 }
                                 else
                                 {
-                                    UbiLog.Warning("READ_DB_SCHEMA", "Could not retrieve default value for column '" + column.Table.Name + "'.'" + column.Name + "', constraintId = " + constraintId);
+                                    UbiLog.Warning("READ_DB_SCHEMA", "Could not retrieve default value for column '" + currentTable.Name + "'.'" + column.Name + "', constraintId = " + constraintId);
                                 }
                             }
 
@@ -721,7 +721,7 @@ WHERE [sys].[schemas].name = '{0}' and (xtype='U' or xtype='V')", EscapeSqlLiter
                 return true;
             }
 
-            if (propType == typeof(UbiDuration) && dataType == typeof(int))
+            if (propType == typeof(UbiDuration) && (dataType == typeof(int) || dataType == typeof(long)))
             {
                 return true;
             }

@@ -1445,7 +1445,12 @@ namespace Valdera.Kernel.Sql
                             ((OleDbConnection) this.Connection).Open();
                         }
                         else if (string.Compare(strA, "Azure", true) == 0)
+                        {
+                            // An Azure database is reached as a SQL Server one, with the driver's extender.
                             this.ConnectionExtender = SbfSqlDriversManager.Instance.Azure.CreateConnectionExtender(this);
+                            this.Connection = (IDbConnection) new SqlConnection(str2);
+                            ((SqlConnection) this.Connection).Open();
+                        }
                         else
                             throw new UbiException("unknown driver: " + strA);
                     }

@@ -11,6 +11,11 @@ namespace Valdera.Kernel.Meta.AppFabric
 
         bool ShouldSetDistributedLock { get; }
 
+        /// <summary>
+        /// False when the object's cache is not distributed: it is then only locked locally.
+        /// </summary>
+        bool UseDistributedCache { get; }
+
         void OnDistributedLockAcquired();
     }
 }

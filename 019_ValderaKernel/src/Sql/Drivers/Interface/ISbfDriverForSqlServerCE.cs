@@ -1,6 +1,9 @@
+using Sage.Common.Tools.Plugins;
+
 namespace Valdera.Kernel.Sql.Drivers.Interface
 {
-    public interface ISbfDriverForSqlServerCE
+    /// <summary>The SQL Server Compact driver, loaded as a plug-in.</summary>
+    public interface ISbfDriverForSqlServerCE : ISbfDriver, IUbiDriver, ISctPlugin
     {
     }
 }

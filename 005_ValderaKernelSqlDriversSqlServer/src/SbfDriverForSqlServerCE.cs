@@ -1,0 +1,12 @@
+namespace Valdera.Kernel.Sql.Drivers.SqlServerCE
+{
+    using Valdera.Kernel.Sql.Drivers.SqlServerCE.Astract;
+
+    /// <summary>
+    /// The SQL Server Compact driver that SbfSqlDriversManager hands out; the abstract base does
+    /// all the work.
+    /// </summary>
+    public sealed class SbfDriverForSqlServerCE : SbfDriverForSqlServerCEAbstract
+    {
+    }
+}
