@@ -57,10 +57,16 @@ namespace Valdera.Kernel.Meta
             get { return false; }
         }
 
+        /// <summary>
+        /// Called before the cache says it is initialized; nothing to do by default.
+        /// </summary>
         public virtual void BeforeCacheInitialized()
         {
         }
 
+        /// <summary>
+        /// Called once the cache is initialized; nothing to do by default.
+        /// </summary>
         public virtual void CacheInitialized()
         {
         }

@@ -419,11 +419,11 @@ namespace Valdera.Kernel.Meta
             }
 
             /// <summary>
-            /// True for the kernel's own classes; their factories override it.
+            /// True for the kernel's own classes, whose factories are ISbfSystemFactory.
             /// </summary>
             public virtual bool IsSystem
             {
-                get { return false; }
+                get { return this is ISbfSystemFactory; }
             }
 
             /// <summary>

@@ -20,7 +20,10 @@ namespace Valdera.Kernel.Meta
             }
         }
 
-        protected UbiManagerObject(Factory factory, UbiMainManager mainManager)
+        /// <summary>
+        /// The factory may be any class's: generated managers are built from their model.
+        /// </summary>
+        protected UbiManagerObject(UbiBaseObject.Factory factory, UbiMainManager mainManager)
             : base(factory, mainManager)
         {
         }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
 using Valdera.Kernel.Collections;
 using Valdera.Kernel.Core;
 using Valdera.Kernel.Sql;
@@ -75,7 +76,11 @@ namespace Valdera.Kernel.Meta
                 {
                     foreach (UbiBaseObject obj in _deletedObjects)
                     {
-                        cnx.Delete(obj);
+                        using (IDbCommand command = cnx.CreateCommand())
+                        {
+                            command.CommandText = obj.GetFactory().SqlGetDeleteString(cnx.Dialect, obj);
+                            cnx.Delete(obj, command);
+                        }
                     }
                     cnx.Commit();
                     written = true;

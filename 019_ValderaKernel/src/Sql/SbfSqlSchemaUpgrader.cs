@@ -19,8 +19,9 @@ namespace Valdera.Kernel.Sql
 
         /// <summary>
         /// Creates the table if missing; otherwise, unless skipVerification, adds the missing
-        /// columns (except preCreatedColumns, already added). Does nothing for a factory the cache
-        /// has already configured.
+        /// columns (except preCreatedColumns, already added) and runs the commands the factory
+        /// gives to upgrade its table from the version the database's information records. Does
+        /// nothing for a factory the cache has already configured.
         /// </summary>
         public static void ConfigureTable(
             UbiSqlConnection cnx,
@@ -38,6 +39,9 @@ namespace Valdera.Kernel.Sql
             if (!CreateTableIfMissing(cnx, cache, factory, offLineCommandsLauncher) && !skipVerification)
             {
                 AddMissingColumns(cnx, cache, factory, preCreatedColumns, offLineCommandsLauncher);
+                List<string> commands = new List<string>();
+                factory.AddUserDefinedSchemaPatch(cache.InformationManager.GetInformation(cache.World), cnx, cache, cache.GetTableName(factory, true), commands);
+                Launch(cnx, commands, onLineCommandsLauncher);
             }
             cache.MarkAsConfigured(factory);
         }
@@ -78,15 +82,12 @@ namespace Valdera.Kernel.Sql
             SbfSqlDialect.TableSchema table = new SbfSqlDialect.TableSchema(GetSchemaTableName(cache, tableName));
             StringBuilder sql = new StringBuilder("CREATE TABLE ").Append(GetQualifiedTableName(cache, factory)).Append(" (");
             string separator = "";
-            foreach (UbiProperty property in factory.Properties)
+            foreach (UbiProperty property in factory.ColumnProperties)
             {
-                if (property.HasColumn)
-                {
-                    bool notNull = property.IsMandatory || (primaryKey != null && Array.IndexOf(primaryKey.Properties, property) >= 0);
-                    sql.Append(separator).Append(GetColumnDefinition(dialect, property, notNull));
-                    separator = ", ";
-                    table.AddColumn(NewColumnSchema(property, !notNull));
-                }
+                bool notNull = property.IsMandatory || (primaryKey != null && Array.IndexOf(primaryKey.Properties, property) >= 0);
+                sql.Append(separator).Append(GetColumnDefinition(dialect, property, notNull));
+                separator = ", ";
+                table.AddColumn(NewColumnSchema(property, !notNull));
             }
             if (primaryKey != null)
             {
@@ -126,10 +127,9 @@ namespace Valdera.Kernel.Sql
             }
             SbfSqlDialect dialect = cache.ConnectionInfo.Dialect;
             List<string> commands = new List<string>();
-            foreach (UbiProperty property in factory.Properties)
+            foreach (UbiProperty property in factory.ColumnProperties)
             {
-                if (property.HasColumn && FindColumn(table, property.ColumnName) == null
-                    && (excludedProperties == null || !excludedProperties.Contains(property)))
+                if (FindColumn(table, property.ColumnName) == null && (excludedProperties == null || !excludedProperties.Contains(property)))
                 {
                     commands.Add("ALTER TABLE " + GetQualifiedTableName(cache, factory) + " ADD " + GetColumnDefinition(dialect, property, false));
                     table.AddColumn(NewColumnSchema(property, true));
@@ -161,7 +161,7 @@ namespace Valdera.Kernel.Sql
         /// <summary>
         /// The table name to write in SQL: bracketed, after the schema name when there is one.
         /// </summary>
-        internal static string GetQualifiedTableName(UbiCache cache, UbiBaseObject.Factory factory)
+        private static string GetQualifiedTableName(UbiCache cache, UbiBaseObject.Factory factory)
         {
             SbfSqlDialect dialect = cache.ConnectionInfo.Dialect;
             string schemaName = cache.ConnectionInfo.SchemaName;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using Valdera.Kernel.Meta;
 using Valdera.Kernel.Sql;
 
 namespace Valdera.Kernel.Meta.Information
