@@ -3,6 +3,7 @@ using System.IO;
 using Valdera.Kernel.Core;
 using Valdera.Kernel.Sql;
 using Valdera.Kernel.Sql.Drivers;
+using Valdera.Kernel.Sql.Drivers.SqlServerCE;
 using Xunit;
 
 namespace Backend.Tests
@@ -16,6 +17,12 @@ namespace Backend.Tests
                 : base("SqlCompactTests", false)
             {
             }
+        }
+
+        public SqlCompactTests()
+        {
+            // As the application does when it starts.
+            SbfSqlDriversManager.Instance.SqlServerCE = new SbfDriverForSqlServerCE();
         }
 
         private static string NewSdfFile()

@@ -19,25 +19,6 @@ namespace Valdera.Kernel.Sql
         /// </summary>
         public static UbiCollection QueryDatabase(SbfQueryContext query)
         {
-            return QueryDatabase(query, UbiBaseObject.PositionEnum.Equal);
-        }
-
-        /// <summary>
-        /// At most max objects (all for a negative max) of the index's class whose index
-        /// properties are at the position of the values.
-        /// </summary>
-        public static UbiCollection QueryDatabase(UbiCache cache, bool useQueryCache, UbiIndex index, UbiBaseObject.PositionEnum position, object[] values, int max)
-        {
-            using (SbfContext context = SbfContext.FromMainManager(cache.MainManager))
-            {
-                return QueryDatabase(context.QueryContext.SetMainFactory(index.DeclaringClass).SetIndexToQuery(index).SetValuesForIndex(values)
-                    .SetMaxResultCount(max).SetUseQueryCache(useQueryCache).SetQueryTarget(SbfQueryContext.QueryTargetEnum.Database)
-                    .SetUseDistributedCache(cache.UseDistributedCache), position);
-            }
-        }
-
-        private static UbiCollection QueryDatabase(SbfQueryContext query, UbiBaseObject.PositionEnum position)
-        {
             UbiCache cache = query.MainManager.Cache;
             SbfSqlDialect dialect = cache.ConnectionInfo.Dialect;
             SbfSqlParametrizedStatement where = SbfSqlParametrizedStatement.CopyOf(query.SqlWhereClauseWithParam);
@@ -48,7 +29,7 @@ namespace Valdera.Kernel.Sql
                 {
                     string column = dialect.BracketName(properties[i].ColumnName);
                     object value = query.ValuesForIndex[i];
-                    where.And(value == null ? column + " IS NULL" : column + Comparison(position) + where.AddParameter(value, properties[i].Domain));
+                    where.And(value == null ? column + " IS NULL" : column + " = " + where.AddParameter(value, properties[i].Domain));
                 }
             }
             SqlCombineCacheConditions(cache, query.MainFactory, ref where);
@@ -92,14 +73,23 @@ namespace Valdera.Kernel.Sql
             return result;
         }
 
-        private static string Comparison(UbiBaseObject.PositionEnum position)
+        /// <summary>
+        /// At most max objects (all for a negative max) of the index's class whose index
+        /// properties have the values (Equal, the only position).
+        /// </summary>
+        public static UbiCollection QueryDatabase(UbiCache cache, bool useQueryCache, UbiIndex index, UbiBaseObject.PositionEnum position, object[] values, int max)
         {
-            return " = ";
+            using (SbfContext context = SbfContext.FromMainManager(cache.MainManager))
+            {
+                return QueryDatabase(context.QueryContext.SetMainFactory(index.DeclaringClass).SetIndexToQuery(index).SetValuesForIndex(values)
+                    .SetMaxResultCount(max).SetUseQueryCache(useQueryCache).SetQueryTarget(SbfQueryContext.QueryTargetEnum.Database)
+                    .SetUseDistributedCache(cache.UseDistributedCache));
+            }
         }
 
         /// <summary>
-        /// SELECT of the query's properties (all those with a column by default) from the table
-        /// of its class, with its SQL condition, its order (SQL order, else the index's, else the
+        /// SELECT of the query's properties (all the columns by default) from the table of its
+        /// class, with its SQL condition, its order (SQL order, else the index's, else the
         /// primary key's) and its paging.
         /// </summary>
         public static string SqlGetQueryString(SbfQueryContext query)
@@ -109,18 +99,9 @@ namespace Valdera.Kernel.Sql
             UbiBaseObject.Factory factory = query.MainFactory;
 
             List<string> columns = new List<string>();
-            foreach (UbiProperty property in query.PropertiesToQuery ?? factory.Properties)
+            foreach (UbiProperty property in query.PropertiesToQuery ?? factory.ColumnProperties)
             {
-                if (query.PropertiesToQuery != null || property.HasColumn)
-                {
-                    columns.Add(dialect.BracketName(property.ColumnName));
-                }
-            }
-
-            string table = dialect.BracketName(cache.GetTableName(factory, dialect.HasExtraColumns()));
-            if (cache.ConnectionInfo.SchemaName != null)
-            {
-                table = dialect.BracketName(cache.ConnectionInfo.SchemaName) + "." + table;
+                columns.Add(dialect.BracketName(property.ColumnName));
             }
 
             string orderBy = query.SqlOrderByClause;
@@ -135,7 +116,7 @@ namespace Valdera.Kernel.Sql
                 orderBy = sb.ToString();
             }
 
-            return dialect.GetSqlQueryString(String.Join(", ", columns), dialect.GetSqlFromClause(query.UseDistributedCache, table),
+            return dialect.GetSqlQueryString(String.Join(", ", columns), dialect.GetSqlFromClause(query.UseDistributedCache, factory.SqlTableName(dialect, cache)),
                 query.SqlWhereClause, orderBy, query.StartResultPos, query.MaxResultCount);
         }
 

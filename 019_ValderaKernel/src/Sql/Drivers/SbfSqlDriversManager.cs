@@ -1,5 +1,4 @@
 using Valdera.Kernel.Sql.Drivers.Interface;
-using Valdera.Kernel.Sql.Drivers.SqlServerCE;
 
 namespace Valdera.Kernel.Sql.Drivers
 {
@@ -12,7 +11,11 @@ namespace Valdera.Kernel.Sql.Drivers
         {
         }
 
-        public ISbfDriverForSqlServerCE SqlServerCE { get; } = new SbfDriverForSqlServerCE();
+        /// <summary>
+        /// The SQL Server Compact driver: a plug-in of its own assembly (005), registered here by
+        /// the application when it starts.
+        /// </summary>
+        public ISbfDriverForSqlServerCE SqlServerCE { get; set; }
 
         public SbfDriverForAzure Azure { get; } = new SbfDriverForAzure();
     }
