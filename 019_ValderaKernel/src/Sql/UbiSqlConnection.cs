@@ -707,6 +707,14 @@ namespace Valdera.Kernel.Sql
             return flag;
         }
 
+        /// <summary> A command for a statement whose values are bound as parameters.</summary>
+        private IDbCommand CommandFor(string sql)
+        {
+            IDbCommand command = this.CreateCommand();
+            command.CommandText = sql;
+            return command;
+        }
+
         public IDbCommand CreateCommand()
         {
             IDbCommand command = this.Connection.CreateCommand();
@@ -739,8 +747,10 @@ namespace Valdera.Kernel.Sql
             {
                 // Without a prepared command, the insert SQL is generated from the factory with
                 // the current context.
+                // The statement takes its values as parameters, bound as for a prepared command.
                 sqlStr = bizlogInstance.GetFactory().SqlGetInsertString(context, this.Dialect, bizlogInstance);
-                this.ExecuteSingle(sqlStr);
+                this.Insert(context, bizlogInstance, this.CommandFor(sqlStr));
+                return;
             }
             this.IncrementInsertCount();
             // Dirty flags are reset only after the single-row check has passed, so a failed insert
@@ -775,7 +785,10 @@ namespace Valdera.Kernel.Sql
                 // A null update string means nothing to write. No statement runs, yet the update
                 // counter still increases and dirty flags are reset.
                 if (sqlStr != null)
-                    this.ExecuteSingle(sqlStr);
+                {
+                    this.Update(bizlogInstance, this.CommandFor(sqlStr), props);
+                    return;
+                }
             }
 
             this.IncrementUpdateCount();
@@ -802,7 +815,8 @@ namespace Valdera.Kernel.Sql
             else
             {
                 string sqlStr = bizlogInstance.GetFactory().SqlGetDeleteString(this.Dialect, bizlogInstance);
-                this.ExecuteSingle(sqlStr);
+                this.Delete(bizlogInstance, this.CommandFor(sqlStr));
+                return;
             }
             this.IncrementDeleteCount();
         }
@@ -827,7 +841,7 @@ namespace Valdera.Kernel.Sql
             else
             {
                 string sqlStr = bizlogInstance.GetFactory().SqlGetDeleteString(this.Dialect, bizlogInstance);
-                num = this.SqlExecuteNonQuery(sqlStr);
+                return this.TryDelete(bizlogInstance, this.CommandFor(sqlStr));
             }
             // Counted even when no row was deleted.
             this.IncrementDeleteCount();
