@@ -4,7 +4,6 @@
 using System;
 using Bratania.Shell.Model;
 using Bratania.Shell.Model.Services;
-using Bratania.Shell.Model.BrataniaAction;
 using Bratania.Shell.Kernel;
 using Valdera.Kernel.Meta;
 using Valdera.Kernel.Collections;

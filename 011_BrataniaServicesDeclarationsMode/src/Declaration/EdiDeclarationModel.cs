@@ -4,18 +4,12 @@ using Valdera.Kernel.Core;
 using Valdera.Kernel.DateTime;
 using Valdera.Kernel.Meta;
 using Bratania.Services.Declarations.Model.Main;
-using Bratania.Services.Declarations.Model.Organization;
-using Bratania.Services.Declarations.Model.Staging;
-using Bratania.Services.Declarations.Model.Site;
 using Valdera.Kernel.Collections;
-using Valdera.Kernel.Domains;
 using Bratania.Shell.Kernel;
-using Valdera.Kernel.String;
 using CmpEnum = Valdera.Kernel.Core.UbiString.Domain.CmpEnum;
 using CharConstraintEnum = Valdera.Kernel.Core.UbiString.Domain.CharConstraintEnum;
 using Bratania.Services.Declarations.Protocol;
 using Valdera.Kernel.Expressions;
-using Valdera.Kernel.Query;
 using System.Resources;
 namespace Bratania.Services.Declarations.Model.Declaration
 {

@@ -1,7 +1,6 @@
 using System;
 using Valdera.Kernel.DateTime;
 using Valdera.Kernel.Meta;
-using Valdera.Kernel.World;
 using Bratania.Services.Declarations.Model;
 using System.Collections.Generic;
 using Bratania.Services.Declarations.Protocol;

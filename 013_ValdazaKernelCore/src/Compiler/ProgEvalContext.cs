@@ -12,9 +12,7 @@ using Valdaza.Kernel.Core.Server;
 using Valdaza.Kernel.Core.Resource;
 using Valdaza.Kernel.Core.ResourceManager;
 using Valdaza.Kernel.Core.FileManager;
-using Valdaza.Kernel.Core.Session;
 using Valdaza.Kernel.Core.Render;
-using Valdaza.Kernel.Core.Construct;
 using Valdaza.Kernel.Core.State;
 
 using Valdaza.Kernel.Core.Globalization;
@@ -27,8 +25,6 @@ using Valdera.Kernel.Collections;
 //
 using Valdaza.Kernel.Tools;
 using Valdaza.Kernel.Tools.Config;
-using Valdaza.Kernel.Tools.Security;
-using Valdaza.Kernel.Tools.Formatter;
 
 
 namespace Valdaza.Kernel.Core.Compiler

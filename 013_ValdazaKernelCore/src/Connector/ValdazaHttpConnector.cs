@@ -9,7 +9,6 @@ using Valdera.Kernel.Collections;
 using Valdera.Kernel.Core;
 using Valdera.Kernel.DateTime;
 using Valdera.Kernel.Http;
-using Valdera.Kernel.Http.UbiHtmlLexic;
 using Valdaza.Kernel.Core.Connector;
 using Valdaza.Kernel.Tools.Config;
 
@@ -49,7 +48,9 @@ namespace Valdaza.Kernel.Core.Connector
 
 		public override String unescape(string st)
 		{
-			return Microsoft.JScript.GlobalObject.unescape(st);
+			// JavaScript unescape (%XX and %uXXXX); Microsoft.JScript is not available under Mono
+			return System.Text.RegularExpressions.Regex.Replace(st, "%u([0-9A-Fa-f]{4})|%([0-9A-Fa-f]{2})",
+				m => ((char)Convert.ToInt32(m.Groups[1].Success ? m.Groups[1].Value : m.Groups[2].Value, 16)).ToString());
 		}
 
 		public UbiHttpSession.Context SessionContext
@@ -215,9 +216,8 @@ namespace Valdaza.Kernel.Core.Connector
 			_needSecuritySwitch = false;
 			string protocol = (_needSecureMode) ? "https://" : "http://";
 			Context.Write("<script language='JavaScript'>");
-			// SitePath already starts with "/", so this gives "host//site" unless SitePath is
-			// empty.
-			string redirectPath = Context.Request.Url.Host + "/" + SitePath;
+			// SitePath already starts with "/".
+			string redirectPath = Context.Request.Url.Host + SitePath;
 			// Going to https always uses the site path; going back to http prefers the stored
 			// return page.
 			if (_needSecureMode)

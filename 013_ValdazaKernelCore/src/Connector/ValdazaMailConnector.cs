@@ -11,7 +11,6 @@ using Valdera.Kernel.Http;
 using Valdera.Kernel.Meta;
 using Valdera.Kernel.Expressions;
 using Valdera.Kernel.Collections;
-using Valdera.Kernel.Web.Text;
 using Valdera.Kernel.Web.Mail;
 
 using Valdaza.Kernel.Core.Server;

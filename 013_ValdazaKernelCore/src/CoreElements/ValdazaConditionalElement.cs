@@ -3,18 +3,10 @@ using System.ComponentModel;
 using Valdera.Kernel.Core;
 using Valdera.Kernel.Meta;
 using Valdera.Desktop.Design;
-using Valdera.Desktop.UI;
-using Valdera.Kernel.Data;
 using Valdera.Kernel.Expressions;
-using Valdera.Kernel.Library;
 using Valdaza.Kernel.Core.Render;
-using Valdaza.Kernel.Core.DefEdit;
 using Valdaza.Kernel.Core.CoreEnums;
 using Valdaza.Kernel.Core.Compiler;
-using Valdaza.Kernel.Core.Debug;
-using Valdaza.Kernel.Aspx.WebControls;
-using Valdaza.Kernel.Tools.UI;
-using Valdaza.Kernel.Tools.UI.DesDialogs;
 using Sage.Shared.Core;
 
 namespace Valdaza.Kernel.Core.CoreElements {

@@ -1,10 +1,8 @@
 using Valdaza.Kernel.Core.Binding;
 using Valdaza.Kernel.Core.Compiler;
 using Valdaza.Kernel.Core.CoreEnums;
-using Valdaza.Kernel.Core.Event;
 using Valdaza.Kernel.Core.FileManager;
 using Valdaza.Kernel.Core.Operation;
-using Valdaza.Kernel.Core.Profile;
 using Valdaza.Kernel.Core.Resource;
 using Valdaza.Kernel.Core.Server;
 using Valdaza.Kernel.Tools.Error;

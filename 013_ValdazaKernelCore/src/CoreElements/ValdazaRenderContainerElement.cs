@@ -11,7 +11,6 @@ namespace Valdaza.Kernel.Core.CoreElements
     using Valdera.Kernel.Domains;
     using Valdera.Kernel.Expressions;
     using Valdera.Kernel.Meta;
-    using Valdera.Kernel.Session;
     using System;
     using System.ComponentModel;
     using System.Web.UI;

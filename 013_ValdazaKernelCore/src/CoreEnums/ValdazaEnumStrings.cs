@@ -1,6 +1,5 @@
 namespace Valdaza.Kernel.Core.CoreEnums
 {
-    using Valdaza.Kernel.Tools.i18n;
 
     /// <summary>
     /// Adds nothing to its base class.

@@ -8,7 +8,6 @@ using Valdera.Kernel.Collections;
 using Valdera.Kernel.Meta;
 
 using Valdaza.Kernel.Core.Render;
-using Sage.Common.Tools.Threading;
 using Valdaza.Kernel.Tools.Config;
 using Valdaza.Kernel.Tools.Error;
 

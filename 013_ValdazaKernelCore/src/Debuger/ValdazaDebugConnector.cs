@@ -14,7 +14,6 @@ namespace Valdaza.Kernel.Core.Debuger
 
 	using Valdaza.Kernel.Tools.Config;
 	using Valdaza.Kernel.Core.CoreInterface;
-	using Valdaza.Kernel.Core.Events;
 	using Valdaza.Kernel.Core.FileManager;
 	using Valdaza.Kernel.Core.Connector;
 	using Valdaza.Kernel.Core.Server;

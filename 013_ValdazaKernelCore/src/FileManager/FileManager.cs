@@ -3,7 +3,6 @@ using System.Collections;
 using System.IO;
 using System.Threading;
 using System.Xml;
-using Sage.Common.Tools.Threading;
 using Valdaza.Kernel.Core.CoreElements;
 using Valdaza.Kernel.Core.CoreInterface;
 using Valdaza.Kernel.Core.Globalization;

@@ -1,12 +1,10 @@
 using Valdaza.Kernel.Core.Compiler;
 using Valdaza.Kernel.Core.CoreElements;
 using Valdaza.Kernel.Core.Expression;
-using Valdaza.Kernel.Core.Package;
 using Valdaza.Kernel.Core.Resource;
 using Valdera.Kernel.Collections;
 using Valdera.Kernel.Expressions;
 using Valdera.Kernel.Meta;
-using Valdera.Kernel.Query;
 
 namespace Valdaza.Kernel.Core.Operation
 {

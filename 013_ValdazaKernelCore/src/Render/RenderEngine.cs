@@ -13,7 +13,6 @@ using Valdaza.Kernel.Core.FileManager;
 using Valdaza.Kernel.Core.CoreElements;
 using Valdaza.Kernel.Core.Debuger;
 using Valdaza.Kernel.Core.Script;
-using Valdaza.Kernel.Core.CoreElements.ValdazaElement;
 using Valdaza.Kernel.Tools.Config;
 
 namespace Valdaza.Kernel.Core.Render

@@ -732,15 +732,15 @@ namespace Valdaza.Kernel.Core.Render
     #endregion
 	
     #region internal
-    private static ResourceManager _resourceManager;
+    private static System.Resources.ResourceManager _resourceManager;
 		[EditorBrowsable(EditorBrowsableState.Advanced)]
-		public static ResourceManager ResourceManager
+		public static System.Resources.ResourceManager ResourceManager
 		{
 			get
 			{
 				if ((_resourceManager == null))
 				{
-					_resourceManager = new ResourceManager("Valdaza.Kernel.Core.Render.RenderLocalizedStringsBase", typeof(RenderLocalizedStringsBase).Assembly);
+					_resourceManager = new System.Resources.ResourceManager("Valdaza.Kernel.Core.Render.RenderLocalizedStringsBase", typeof(RenderLocalizedStringsBase).Assembly);
 				}
 
 				return _resourceManager;

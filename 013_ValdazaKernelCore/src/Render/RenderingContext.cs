@@ -10,11 +10,7 @@ using Valdera.Kernel.Expressions;
 using Valdera.Kernel.Collections;
 using Valdera.Kernel.Domains;
 using Valdera.Kernel.Http;
-using Valdera.Kernel.Security;
-using Valdera.Kernel.Serializing;
 using Valdera.Kernel.Xml;
-using Valdera.Kernel.Debuger;
-using Valdera.Kernel.Xemantics;
 
 using Valdaza.Kernel.Core.CoreInterface;
 using Valdaza.Kernel.Core.Server;
@@ -30,7 +26,6 @@ using Valdaza.Kernel.Core.Render;
 using Valdaza.Kernel.Core.Debuger;
 using Valdaza.Kernel.Tools.Config;
 using Valdaza.Kernel.Tools.StringHelpers;
-using Valdaza.Kernel.Tools.Security;
 
 namespace Valdaza.Kernel.Core.Render
 {
@@ -558,7 +553,7 @@ namespace Valdaza.Kernel.Core.Render
 			}
 		}
 		//----------------------------------------------------------------------------
-		public FileManager FileManager { get; set; }
+		public FileManager.FileManager FileManager { get; set; }
 		//----------------------------------------------------------------------------
 		public ValdazaSite Site	{ get; set; }
 		//----------------------------------------------------------------------------

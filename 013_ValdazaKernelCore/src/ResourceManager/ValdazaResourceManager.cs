@@ -13,21 +13,15 @@ using System.Xml;
 using Valdaza.Kernel.Core.Core;
 using Valdaza.Kernel.Core.FileManager;
 using Valdaza.Kernel.Core.Resource;
-using Valdaza.Kernel.Core.Context;
 using Valdaza.Kernel.Core.Compiler;
 using Valdaza.Kernel.Core.Server;
-using Valdaza.Kernel.Core.Attributes;
-using Valdaza.Kernel.Core.Exec;
-using Valdaza.Kernel.Core.Replication;
 using Valdaza.Kernel.Core.CoreElements;
 using Valdaza.Kernel.Core.CoreInterface;
 using Valdaza.Kernel.Tools.Cache;
 using Valdaza.Kernel.Tools.Config;
 using Valdaza.Kernel.Tools.Error;
 using Valdaza.Kernel.Tools.Log;
-using Valdaza.Kernel.Core.Exceptions;
 using Valdaza.Kernel.Core.Operation;
-using Sage.Common.Tools.Threading;
 
 namespace Valdaza.Kernel.Core.ResourceManager {
 /// <summary>

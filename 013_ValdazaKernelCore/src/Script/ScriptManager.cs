@@ -5,7 +5,6 @@ using Valdaza.Kernel.Core.Render;
 using Valdaza.Kernel.Core.FileManager;
 using Valdaza.Kernel.Core.Binding;
 using Valdaza.Kernel.Core.Connector;
-using Valdaza.Kernel.Core.Session;
 using Valdaza.Kernel.Tools.StringHelpers;
 using Valdera.Kernel.Collections;
 using Valdera.Kernel.Core;

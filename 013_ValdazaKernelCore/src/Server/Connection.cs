@@ -19,7 +19,7 @@ namespace Valdaza.Kernel.Core.Server
         private NameValueCollection _getArgs;
         private NetworkStream _ns;
         private List<byte> _responseBuffer = new List<byte>();
-        private string _contentType = "Content-Type: text/html; charset=utf-8";
+        private string _contentType = "text/html";
         private IWebServerNotify _webServerNotify;
 
         private readonly string _defaultPageName = "index.html";
@@ -431,7 +431,7 @@ namespace Valdaza.Kernel.Core.Server
         }
         public void SetHtmlContentType()
         {
-            _contentType = "Content-Type: text/html; charset=utf-8";
+            _contentType = "text/html";
         }
 
         public void SetHtmlContentTypeIso()

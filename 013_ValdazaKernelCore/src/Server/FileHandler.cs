@@ -33,7 +33,7 @@ namespace Valdaza.Kernel.Core.Server
             // MAPPED RESOURCES
             if (accesMode.Equals("mapped"))
             {
-                using (var inFile = new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+                using (var inFile = File.Exists(fileName) ? new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite) : null)
                 {
                     _copyToOutput(fileName, context.Response, inFile);
                 }

@@ -15,11 +15,9 @@ using Valdaza.Kernel.Core.FileManager;
 
 using Valdera.Kernel.Collections;
 using Valdera.Kernel.Core;
-using Valdera.Kernel.Core.Docs;
 using Valdera.Kernel.Diagnostics;
-using Valdera.Kernel.Domains.UbiCSharpObject;
+using Valdera.Kernel.Domains;
 using Valdera.Kernel.Http;
-using Valdera.Kernel.Tools;
 
 using Valdaza.Kernel.Core.Core;
 using Valdaza.Kernel.Core.Resource;
@@ -31,7 +29,6 @@ using Valdaza.Kernel.Tools.Log;
 using Valdera.Kernel.Meta;
 using System.Windows.Forms;
 using Valdera.Kernel.Web;
-using Valdera.Desktop.Web;
 using Valdera.Kernel.Web.Mail;
 
 namespace Valdaza.Kernel.Core.Server
@@ -40,7 +37,7 @@ namespace Valdaza.Kernel.Core.Server
     /// ValdazaServer is a singleton object taking in charge the processing
     /// of valdaza xml page.
     /// </summary>
-    public sealed class ValdazaServer : IUbiWebServerNotify, ISessionHandler
+    public sealed class ValdazaServer : IWebServerNotify, ISessionHandler
     {
         static ValdazaServer _valdazaServer;
 
@@ -178,7 +175,7 @@ namespace Valdaza.Kernel.Core.Server
             }
         }
 
-        public static Domain DefaultDomain = new Domain(typeof(ValdazaServer));
+        public static UbiCSharpObject.Domain DefaultDomain = new UbiCSharpObject.Domain(typeof(ValdazaServer));
 
         //==============================================================
         // SECONDARY CACHE
@@ -909,7 +906,7 @@ namespace Valdaza.Kernel.Core.Server
                         UbiLog.DataLog("VALDAZA", "ProcessValdazaRequest::CheckReload");
                     CheckReload(rm, valdazaSite, session, masterKey);
 
-                    if (httpCx is ValdazaInternalHttpConnector)
+                    if (httpCx is ValdazaInternalHttpConnector && session != null)
                         session.CleanDirtyFile();
 
                     if (_handleException(null, httpCx, masterKey, valdazaSite, session, false))
@@ -1645,7 +1642,8 @@ namespace Valdaza.Kernel.Core.Server
                 {
                     if (ValdazaEnvironment.CountersEnabled)
                         session.Counters.RemoveObject(session);
-                    EventHandler.EndSession(session.Site, session, sessionKey);
+                    if (EventHandler != null)
+                        EventHandler.EndSession(session.Site, session, sessionKey);
                     session.Clean();
                 }
             }
@@ -2305,7 +2303,7 @@ namespace Valdaza.Kernel.Core.Server
             return null;
         }
 
-        UbiWebServer _webServer;
+        WebServer _webServer;
         ValdazaInternalHttpConnector _internalHttpCnx;
         string _internalMasterKey;
         Random _randGen;
@@ -2314,7 +2312,7 @@ namespace Valdaza.Kernel.Core.Server
 
         public void StartInternalWebServer(string masterKey, string rootPath)
         {
-            _webServer = new UbiWebServer();
+            _webServer = new WebServer();
             _webServer.Port = ValdazaEnvironment.WebServerPort;
             _webServer.WebRootPath = rootPath;
             _webServer.WebServerNotify = this;
@@ -2323,25 +2321,25 @@ namespace Valdaza.Kernel.Core.Server
             _internalHttpCnx = new ValdazaInternalHttpConnector(_internalMasterKey, "");
         }
 
-        public bool OnGet(NameValueCollection getVar)
+        public bool OnGet(NameValueCollection getVar, Connection cnx)
         {
             _internalHttpCnx.QueryStringValues = getVar;
             _internalHttpCnx.FormValues = new NameValueCollection();
 
-            ProcessInternalRequest();
+            ProcessInternalRequest(cnx);
             return false;
         }
 
-        public bool OnPost(NameValueCollection getVar, NameValueCollection postVar)
+        public bool OnPost(NameValueCollection getVar, NameValueCollection postVar, Connection cnx)
         {
             _internalHttpCnx.QueryStringValues = getVar;
             _internalHttpCnx.FormValues = postVar;
 
-            ProcessInternalRequest();
+            ProcessInternalRequest(cnx);
             return false;
         }
 
-        public void ProcessInternalRequest()
+        public void ProcessInternalRequest(Connection cnx)
         {
             _internalHttpCnx.OutputFileName = null;
             _internalHttpCnx.Device = "pdf";
@@ -2349,29 +2347,29 @@ namespace Valdaza.Kernel.Core.Server
             ProcessValdazaRequest(_internalHttpCnx, "", _internalMasterKey);
 
             string fileName = _internalHttpCnx.OutputFileName;
-            _webServer.SetHtmlContentType();
-            _webServer.SendString("<html>");
+            cnx.SetHtmlContentType();
+            cnx.SendString("<html>");
 
-            _webServer.SendString("<body style=\"margin:0\">");
+            cnx.SendString("<body style=\"margin:0\">");
 
-            _webServer.SendString(
+            cnx.SendString(
                 "<object id=\"PDFObj\" height=100% width=100% type=\"application/pdf\" data=\"" + fileName + "\"></object>");
 
 
-            _webServer.SendString("<script>");
-            _webServer.SendString("function toPdf(arg1, arg2, arg3, arg4)");
-            _webServer.SendString("{");
-            _webServer.SendString("   var PDFObject = document.getElementById('PDFObj');");
-            _webServer.SendString("   if (PDFObject!=null)");
-            _webServer.SendString("      PDFObject.postMessage([arg1, arg2, arg3, arg4])");
-            _webServer.SendString("}");
-            _webServer.SendString("</script>");
-            _webServer.SendString("</body>");
+            cnx.SendString("<script>");
+            cnx.SendString("function toPdf(arg1, arg2, arg3, arg4)");
+            cnx.SendString("{");
+            cnx.SendString("   var PDFObject = document.getElementById('PDFObj');");
+            cnx.SendString("   if (PDFObject!=null)");
+            cnx.SendString("      PDFObject.postMessage([arg1, arg2, arg3, arg4])");
+            cnx.SendString("}");
+            cnx.SendString("</script>");
+            cnx.SendString("</body>");
 
-            _webServer.SendString("</html>");
+            cnx.SendString("</html>");
         }
 
-        public bool OnPut(NameValueCollection getPut, string putStr)
+        public bool OnPut(NameValueCollection getPut, string putStr, Connection cnx)
         {
             throw new NotSupportedException();
         }
@@ -2457,7 +2455,8 @@ namespace Valdaza.Kernel.Core.Server
             {
 
                 var req = new ValdazaHttpConnector(httpCx);
-                _server._debugTopBanner(req, null, "");
+                string masterKey = _servlet.GetValdazaMasterKey(req.SiteName);
+                _server._debugTopBanner(req, _server.InitSite(masterKey, req.SiteName), masterKey);
 
             }
         }

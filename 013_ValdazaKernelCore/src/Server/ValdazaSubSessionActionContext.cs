@@ -7,7 +7,6 @@ using Valdera.Kernel.Expressions;
 using Valdera.Kernel.Domains;
 
 using Valdaza.Kernel.Tools.StringHelpers;
-using Valdaza.Kernel.Core.Service;
 using Valdaza.Kernel.Core.Connector;
 using Valdaza.Kernel.Core.Compiler;
 using Valdaza.Kernel.Core.Render;

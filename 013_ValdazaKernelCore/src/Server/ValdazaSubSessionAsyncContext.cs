@@ -5,7 +5,6 @@ using Valdera.Kernel.Meta;
 using Valdera.Kernel.Core;
 
 using Valdaza.Kernel.Tools.StringHelpers;
-using Valdaza.Kernel.Core.Service;
 using Valdaza.Kernel.Core.Render;
 using Valdaza.Kernel.Core.Resource;
 using Valdaza.Kernel.Core.Connector;

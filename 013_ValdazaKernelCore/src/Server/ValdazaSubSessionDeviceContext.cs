@@ -3,10 +3,7 @@ using Valdera.Kernel.Core;
 using Valdera.Kernel.Collections;
 using Valdera.Kernel.Domains;
 
-using Valdaza.Kernel.Core.Service;
 using Valdaza.Kernel.Core.Render;
-using Valdaza.Kernel.Core.Configuration;
-using Valdaza.Kernel.Core.Network;
 using Valdaza.Kernel.Core.Connector;
 using Valdaza.Kernel.Core.CoreEnums;
 

@@ -7,7 +7,6 @@ using System.Xml;
 using Valdera.Kernel.Collections;
 using Valdera.Kernel.Core;
 using Valdera.Kernel.Meta;
-using Valdera.Kernel.Resources;
 using Valdera.Kernel.Xml;
 
 namespace Valdaza.Kernel.Core.Server

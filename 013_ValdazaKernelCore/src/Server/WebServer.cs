@@ -58,7 +58,7 @@ namespace Valdaza.Kernel.Core.Server
         {
             try
             {
-                _serverSock = CreateSocketBindAndListen(AddressFamily.InterNetwork, IPAddress.Any, Port);
+                _serverSock = CreateSocketBindAndListen(AddressFamily.InterNetwork, _addressType, Port);
             }
             catch
             {

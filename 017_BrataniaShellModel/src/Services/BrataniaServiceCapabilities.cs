@@ -1,5 +1,4 @@
 using System;
-using Valdera.Kernel.Services;
 using Valdera.Kernel.DateTime;
 using Bratania.Shell.Kernel;
 

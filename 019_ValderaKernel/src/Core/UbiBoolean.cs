@@ -17,6 +17,8 @@ namespace Valdera.Kernel.Core
         /// </summary>
         public static readonly UbiDomain DefaultDomain = UbiDomain.Boolean;
 
+        public static readonly UbiDomain NullableDomain = new UbiGenericDomain<bool>(UbiDomainKind.BOOLEAN, typeof(bool?), "boolean", true);
+
         public static bool IsTypeBoolean(Type type)
         {
             return type == typeof(bool) || type == typeof(bool?);

@@ -1,5 +1,7 @@
 using System;
+using System.Globalization;
 using System.Linq;
+using Sage.Shared.Core;
 using Valdera.Kernel.Meta;
 
 namespace Valdera.Kernel.Core
@@ -10,14 +12,19 @@ namespace Valdera.Kernel.Core
     public static class UbiCSharpEnum
     {
         /// <summary>
-        /// The values of a C# enum, stored as their member names.
+        /// The values of a C# enum, stored as their member names, or as their numbers in the type
+        /// the enum's EnumSqlType attribute gives.
         /// </summary>
         [Serializable]
         public sealed class Domain : UbiGenericDomain<Enum>
         {
+            private readonly Type _sqlType;
+
             private Domain(Type enumType, bool nullable)
                 : base(UbiDomainKind.ENUM, nullable ? typeof(Nullable<>).MakeGenericType(enumType) : enumType, enumType.FullName, nullable)
             {
+                EnumSqlTypeAttribute sqlType = (EnumSqlTypeAttribute)Attribute.GetCustomAttribute(enumType, typeof(EnumSqlTypeAttribute));
+                _sqlType = sqlType == null ? null : sqlType.SqlType;
             }
 
             public static Domain MakeDomain(Type enumType, bool nullable)
@@ -26,26 +33,37 @@ namespace Valdera.Kernel.Core
             }
 
             /// <summary>
-            /// The length of the longest member name.
+            /// The length of the longest member name; 0 for numbers.
             /// </summary>
             public override int StorageSize
             {
-                get { return Enum.GetNames(ValueType).Max(name => name.Length); }
+                get { return _sqlType != null ? 0 : Enum.GetNames(ValueType).Max(name => name.Length); }
             }
 
             protected override Type StorageType
             {
-                get { return typeof(string); }
+                get { return _sqlType ?? typeof(string); }
             }
 
             protected override object ToStorage(object val)
             {
-                return val.ToString();
+                return _sqlType != null ? Convert.ChangeType(val, _sqlType, CultureInfo.InvariantCulture) : val.ToString();
             }
 
             protected override object FromStorage(object stored)
             {
-                return Enum.Parse(ValueType, stored.ToString());
+                string name = stored as string;
+                return name != null ? Enum.Parse(ValueType, name) : Enum.ToObject(ValueType, stored);
+            }
+
+            /// <summary>
+            /// Reads a member name or number.
+            /// </summary>
+            public override object ParseValue(string s)
+            {
+                if (s == null || (s.Length == 0 && IsNullable))
+                    return null;
+                return Enum.Parse(ValueType, s.Trim());
             }
         }
     }

@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using Valdera.Kernel.Meta;
 
 namespace Valdera.Kernel.Core
 {
@@ -10,6 +11,11 @@ namespace Valdera.Kernel.Core
     {
         public const int MaxValue = int.MaxValue;
         public const long MaxLongValue = long.MaxValue;
+
+        /// <summary>
+        /// The domain of 32-bit integers, not nullable.
+        /// </summary>
+        public static readonly UbiDomain Int32Domain = UbiDomain.Int;
 
         private static readonly object _zero = 0;
 

@@ -83,6 +83,19 @@ namespace Valdera.Kernel.Core
                 get { return _maxLength; }
             }
 
+            /// <summary>
+            /// The value as text; a text longer than the domain's length is refused.
+            /// </summary>
+            public override object ConvertValue(object val)
+            {
+                string s = (string)base.ConvertValue(val);
+                if (s != null && _maxLength >= 0 && s.Length > _maxLength)
+                {
+                    throw new UbiException("The text '" + s + "' is longer than the " + _maxLength + " characters allowed");
+                }
+                return s;
+            }
+
             public override int CompareValues(object val1, object val2)
             {
                 if (val1 == null || val2 == null)

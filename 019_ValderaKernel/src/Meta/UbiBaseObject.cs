@@ -3,9 +3,11 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Data;
 using System.Reflection;
+using System.Resources;
 using System.Text;
 using Valdera.Kernel.Collections;
 using Valdera.Kernel.Core;
+using Valdera.Kernel.DateTime;
 using Valdera.Kernel.Expressions;
 using Valdera.Kernel.Meta.Information;
 using Valdera.Kernel.Sql;
@@ -23,6 +25,20 @@ namespace Valdera.Kernel.Meta
         public enum PositionEnum
         {
             Equal
+        }
+
+        /// <summary>
+        /// The declared domain of relations to an object of a class the model does not name.
+        /// </summary>
+        public static readonly UbiDomain DefaultDomain = new AnyClassDomain();
+
+        [Serializable]
+        private sealed class AnyClassDomain : UbiDomain
+        {
+            internal AnyClassDomain()
+                : base(typeof(UbiBaseObject), true)
+            {
+            }
         }
 
         private readonly Factory _factory;
@@ -150,6 +166,32 @@ namespace Valdera.Kernel.Meta
         }
 
         /// <summary>
+        /// Stamps an object about to be written when its class supports system timestamps: its
+        /// modification stamp, and its creation stamp when it is inserted. With properties (the
+        /// columns an update writes), the stamp is added to them.
+        /// </summary>
+        internal void StampSystemTimestamps(bool inserted, BitArray properties)
+        {
+            if (!_factory.SupportsSystemTimestamps)
+            {
+                return;
+            }
+            UbiTimestamp now = new UbiTimestamp();
+            if (inserted && _factory.CreationStampProperty != null)
+            {
+                SetPropertyValue(_factory.CreationStampProperty, now);
+            }
+            if (_factory.ModificationStampProperty != null)
+            {
+                SetPropertyValue(_factory.ModificationStampProperty, now);
+                if (properties != null)
+                {
+                    properties[IndexOf(_factory.ModificationStampProperty)] = true;
+                }
+            }
+        }
+
+        /// <summary>
         /// Sets a value read from the database, which leaves the property clean.
         /// </summary>
         internal void LoadPropertyValue(UbiProperty property, object value)
@@ -200,10 +242,11 @@ namespace Valdera.Kernel.Meta
 
         /// <summary>
         /// Puts the values of all the columns (an insert) in the command's parameters from index
-        /// on; returns the index that follows.
+        /// on, the object stamped first; returns the index that follows.
         /// </summary>
         public int PutSqlValues(SbfContext context, SbfSqlDialect dialect, IDbCommand command, int index, bool keys, bool nonKeys)
         {
+            StampSystemTimestamps(true, null);
             return PutSqlValues(dialect, command, index, keys, nonKeys, null);
         }
 
@@ -317,7 +360,7 @@ namespace Valdera.Kernel.Meta
         /// registers itself with its world.
         /// </summary>
         [Serializable]
-        public abstract class Factory : UbiDomain
+        public abstract class Factory : UbiClass
         {
             private readonly UbiBaseWorld _world;
             private readonly Type _type;
@@ -394,6 +437,39 @@ namespace Valdera.Kernel.Meta
             {
                 return _name;
             }
+
+            /// <summary>
+            /// The key the class is known by outside its world: by default the full name of its
+            /// type; the models give the full name of their interface.
+            /// </summary>
+            public string RegistrationKey
+            {
+                get { return GetDefaultRegistrationKey(); }
+            }
+
+            protected virtual string GetDefaultRegistrationKey()
+            {
+                return _type.FullName;
+            }
+
+            /// <summary>
+            /// The resources holding the texts of the class (labels, messages); null when it has
+            /// none.
+            /// </summary>
+            public virtual ResourceManager GetResourceManager()
+            {
+                return null;
+            }
+
+            /// <summary>
+            /// True when the kernel stamps the objects as they are written: CreationStampProperty
+            /// when inserted, ModificationStampProperty at every write.
+            /// </summary>
+            public bool SupportsSystemTimestamps { get; protected set; }
+
+            public UbiProperty CreationStampProperty { get; protected set; }
+
+            public UbiProperty ModificationStampProperty { get; protected set; }
 
             #region Kind of class
 
@@ -878,7 +954,8 @@ namespace Valdera.Kernel.Meta
             /// <summary>
             /// UPDATE table SET (the given non key columns, all when null) WHERE (primary key),
             /// the parameters in the order of PutSqlValues(.., false, true, properties) then
-            /// PutSqlValues(.., true, false, null); null when there is no column to write.
+            /// PutSqlValues(.., true, false, null); null when there is no column to write. When
+            /// there is, the object is stamped and its modification stamp joins the properties.
             /// </summary>
             public string SqlGetUpdateString(SbfSqlDialect dialect, UbiBaseObject obj, BitArray properties)
             {
@@ -891,6 +968,8 @@ namespace Valdera.Kernel.Meta
                 {
                     return null;
                 }
+                obj.StampSystemTimestamps(false, properties);
+                columns = SelectColumns(false, true, properties);
                 int index = 0;
                 string set = SqlAssignments(dialect, columns, ", ", ref index);
                 string where = SqlAssignments(dialect, SelectColumns(true, false, null), " AND ", ref index);

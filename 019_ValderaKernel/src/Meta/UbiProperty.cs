@@ -41,40 +41,48 @@ namespace Valdera.Kernel.Meta
         private Flags _flags;
         private UbiExpression _expression;
 
-        public UbiProperty(UbiBaseObject.Factory owner, string name, UbiDomain domain)
+        public UbiProperty(UbiClass owner, string name, UbiDomain domain)
             : this(owner, name, name, domain, null, Flags.None)
         {
         }
 
-        public UbiProperty(UbiBaseObject.Factory owner, string name, UbiDomain domain, Flags flags)
+        public UbiProperty(UbiClass owner, string name, UbiDomain domain, Flags flags)
             : this(owner, name, name, domain, null, flags)
         {
         }
 
-        public UbiProperty(UbiBaseObject.Factory owner, string name, string columnName, UbiDomain domain, Flags flags)
+        public UbiProperty(UbiClass owner, string name, string columnName, UbiDomain domain)
+            : this(owner, name, columnName, domain, null, Flags.None)
+        {
+        }
+
+        public UbiProperty(UbiClass owner, string name, string columnName, UbiDomain domain, Flags flags)
             : this(owner, name, columnName, domain, null, flags)
         {
         }
 
-        public UbiProperty(UbiBaseObject.Factory owner, string name, UbiDomain domain, string expression)
+        public UbiProperty(UbiClass owner, string name, UbiDomain domain, string expression)
             : this(owner, name, name, domain, expression, Flags.None)
         {
         }
 
-        public UbiProperty(UbiBaseObject.Factory owner, string name, UbiDomain domain, string expression, Flags flags)
+        public UbiProperty(UbiClass owner, string name, UbiDomain domain, string expression, Flags flags)
             : this(owner, name, name, domain, expression, flags)
         {
         }
 
-        private UbiProperty(UbiBaseObject.Factory owner, string name, string columnName, UbiDomain domain, string expression, Flags flags)
+        /// <summary>
+        /// The owner is a factory: the kernel's only classes.
+        /// </summary>
+        private UbiProperty(UbiClass owner, string name, string columnName, UbiDomain domain, string expression, Flags flags)
         {
-            _declaringClass = owner;
+            _declaringClass = (UbiBaseObject.Factory)owner;
             _name = name;
             _columnName = columnName;
             _domain = domain;
             _expressionString = expression;
             _flags = flags;
-            Index = owner.AddProperty(this);
+            Index = _declaringClass.AddProperty(this);
         }
 
         public string Name
@@ -98,13 +106,18 @@ namespace Valdera.Kernel.Meta
         public int Index { get; private set; }
 
         /// <summary>
-        /// The domain of the values: for a relation finding one object (a unique index given
-        /// its whole key), the class of that object; otherwise the declared domain.
+        /// The domain of the values: the class a domain thunk names; for a relation finding one
+        /// object (a unique index given its whole key), the class of that object; otherwise the
+        /// declared domain.
         /// </summary>
         public UbiDomain Domain
         {
             get
             {
+                if (_domain is UbiDomainThunk)
+                {
+                    return ((UbiDomainThunk)_domain).Resolve(_declaringClass.WorldObject);
+                }
                 if (_expressionString == null || _domain is UbiBaseObject.Factory)
                 {
                     return _domain;
@@ -126,6 +139,12 @@ namespace Valdera.Kernel.Meta
         /// The value new objects start with.
         /// </summary>
         public object DefaultValue { get; set; }
+
+        /// <summary>
+        /// The properties of other classes whose values this property's values designate, as a
+        /// foreign key designates its row.
+        /// </summary>
+        public UbiPropertyThunk[] PropertyReferences { get; set; }
 
         /// <summary>
         /// The text of the relation, "Class.Index(args)", or null for a stored property.

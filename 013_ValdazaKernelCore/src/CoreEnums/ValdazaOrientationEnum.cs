@@ -1,0 +1,10 @@
+namespace Valdaza.Kernel.Core.CoreEnums
+{
+    /// <summary>
+    /// Page or device orientation.
+    /// </summary>
+    public enum ValdazaOrientationEnum
+    {
+        Portrait
+    }
+}

@@ -1,0 +1,17 @@
+using Valdera.Kernel.Expressions;
+using Valdera.Kernel.Meta;
+
+namespace Valdera.Kernel.Collections
+{
+    /// <summary>
+    /// A collection of the objects of a class, typed by T, the interface they implement: the
+    /// models' NewCollection make them, so the lists of a class keep its type.
+    /// </summary>
+    public class UbiList<T> : UbiCollection
+    {
+        public UbiList(UbiDomain elementDomain, object[] contents, UbiExpression[] sortExpressions, int sortBits, object[] restrictingValues, bool readOnly)
+            : base(elementDomain, contents, sortExpressions, sortBits, restrictingValues, readOnly)
+        {
+        }
+    }
+}

@@ -1,0 +1,74 @@
+using System.Collections.Generic;
+using System.Net.Mail;
+using System.Net.Mime;
+using System.Text;
+
+namespace Valdera.Kernel.Web.Mail
+{
+    /// <summary>
+    /// A mail to send with UbiMailSender. Addresses are given as text; several addresses are
+    /// separated by commas.
+    /// </summary>
+    public class UbiMailMessage
+    {
+        private readonly List<UbiMailAttachment> _attachments = new List<UbiMailAttachment>();
+        private readonly List<UbiMailAttachment> _visuals = new List<UbiMailAttachment>();
+
+        public string From { get; set; }
+        public string To { get; set; }
+        public string Cc { get; set; }
+        public string Bcc { get; set; }
+        public string Subject { get; set; }
+        public string Body { get; set; }
+
+        /// <summary>True when the body is HTML.</summary>
+        public bool HtmlEncoding { get; set; }
+
+        public Encoding BodyEncoding { get; set; }
+
+        public void AddAttachment(UbiMailAttachment attachment)
+        {
+            _attachments.Add(attachment);
+        }
+
+        /// <summary>
+        /// Adds a picture that the HTML body shows through "cid:" + its ContentId.
+        /// </summary>
+        public void AddVisual(UbiMailAttachment visual)
+        {
+            _visuals.Add(visual);
+        }
+
+        internal MailMessage ToMailMessage()
+        {
+            var message = new MailMessage();
+            message.From = new MailAddress(From);
+            _addAddresses(message.To, To);
+            _addAddresses(message.CC, Cc);
+            _addAddresses(message.Bcc, Bcc);
+            message.Subject = Subject;
+            message.IsBodyHtml = HtmlEncoding;
+            message.BodyEncoding = BodyEncoding ?? Encoding.UTF8;
+            message.SubjectEncoding = Encoding.UTF8;
+            if (_visuals.Count == 0)
+                message.Body = Body;
+            else
+            {
+                // the pictures go with the HTML body as related parts
+                AlternateView view = AlternateView.CreateAlternateViewFromString(Body ?? "", message.BodyEncoding, MediaTypeNames.Text.Html);
+                foreach (var visual in _visuals)
+                    view.LinkedResources.Add(new LinkedResource(visual.ContentStream, visual.ContentType) { ContentId = visual.ContentId });
+                message.AlternateViews.Add(view);
+            }
+            foreach (var attachment in _attachments)
+                message.Attachments.Add(attachment);
+            return message;
+        }
+
+        private static void _addAddresses(MailAddressCollection addresses, string list)
+        {
+            if (!string.IsNullOrWhiteSpace(list))
+                addresses.Add(list);
+        }
+    }
+}

@@ -1,0 +1,14 @@
+using Valdera.Kernel.Collections;
+
+namespace Valdaza.Kernel.Tools.Cache
+{
+    /// <summary>
+    /// The objects a SiteHash keeps under one key for one site: the first node of a chain linked
+    /// through NextNode (the variants of the key), ended by null.
+    /// </summary>
+    public sealed class SiteEntry
+    {
+        /// <summary>First node of the chain.</summary>
+        public UbiLinkedNode firstNode;
+    }
+}
