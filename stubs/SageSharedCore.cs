@@ -41,4 +41,28 @@ namespace Sage.Shared.Core
 
         public int Position { get; }
     }
+
+    /// <summary>The text stored for the member of an enum stored as text (EnumSqlType(typeof(string))).</summary>
+    [AttributeUsage(AttributeTargets.Field)]
+    public sealed class EnumMemberSqlValueAttribute : Attribute
+    {
+        public EnumMemberSqlValueAttribute(string sqlValue)
+        {
+            SqlValue = sqlValue;
+        }
+
+        public string SqlValue { get; }
+    }
+
+    /// <summary>The class's designers show the labels of the resources of that base name.</summary>
+    [AttributeUsage(AttributeTargets.Class)]
+    public sealed class GlobalizedObjectAttribute : Attribute
+    {
+        public GlobalizedObjectAttribute(string resourceBaseName)
+        {
+            ResourceBaseName = resourceBaseName;
+        }
+
+        public string ResourceBaseName { get; }
+    }
 }

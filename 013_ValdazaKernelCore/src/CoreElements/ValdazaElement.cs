@@ -453,11 +453,11 @@ namespace Valdaza.Kernel.Core.CoreElements {
       // neither yields one.
       if(value.GetType().IsEnum) {
         string label=null;
-        object enumData=Valdera.Kernel.Domains.UbiCSharpEnum.Domain.GetSqlValueFromObject(value);
+        object enumData=UbiCSharpEnum.Domain.GetSqlValueFromObject(value);
         if(enumData!=null) {
           label=enumData.ToString();
         }
-        var enumVal= Valdera.Kernel.Domains.UbiCSharpEnum.Domain.GetEnumLabel((Enum)value);
+        var enumVal= UbiCSharpEnum.Domain.GetEnumLabel((Enum)value);
         if(enumVal!=null) {
           label=enumVal;
         }

@@ -226,8 +226,8 @@ namespace Valdaza.Kernel.Core.CoreElements
 				{
 					return null;
 				}
-				Core.Resource.ValdazaResource res = cCtx.GetResource(subType, val);
-				Core.Resource.ValdazaResource resToUse = res;
+				ValdazaResource res = cCtx.GetResource(subType, val);
+				ValdazaResource resToUse = res;
 				// With isoleBest the session's current variant replaces the resolved resource, so
 				// pEvalCtx must then be non-null.
 				if (isoleBest)
@@ -283,12 +283,12 @@ namespace Valdaza.Kernel.Core.CoreElements
 				}
 				// The name is looked up first among data source resources and then among
 				// publications.
-				Core.Resource.ValdazaResource res = cCtx.GetResource(ValdazaResourceStrings.DATASOURCE_RESOURCE, (string)dSourceAtb);
+				ValdazaResource res = cCtx.GetResource(ValdazaResourceStrings.DATASOURCE_RESOURCE, (string)dSourceAtb);
 				if (res == null)
 				{
 					res = cCtx.GetResource(ValdazaResourceStrings.PUBLICATIONS_RESOURCE, (string)dSourceAtb);
 				}
-				Core.Resource.ValdazaResource resToUse = res;
+				ValdazaResource resToUse = res;
 				if (isoleBest)
 				{
 					resToUse = (ValdazaResource)ValdazaSession.GetCurrentVariant(pEvalCtx.Session, res);
@@ -389,7 +389,7 @@ namespace Valdaza.Kernel.Core.CoreElements
 			String resourceName;
 			String elmName;
 			String subContextName = null;
-			Core.Resource.ValdazaResource res = null;
+			ValdazaResource res = null;
 
 			String val = ValdazaElement.GetStringValue(atb, evalCtx);
 
@@ -434,8 +434,8 @@ namespace Valdaza.Kernel.Core.CoreElements
 				{
 					subContextName = UbiString.SubString(val, indexEnd + 1);
 				}
-				Core.Resource.ValdazaResource pageResource = (ValdazaResource)evalCtx.CompileContext.GetResource(ValdazaResourceStrings.PAGE_RESOURCE, resourceName);
-				Core.Resource.ValdazaResource resourceToUse = pageResource;
+				ValdazaResource pageResource = (ValdazaResource)evalCtx.CompileContext.GetResource(ValdazaResourceStrings.PAGE_RESOURCE, resourceName);
+				ValdazaResource resourceToUse = pageResource;
 				if (isoleBest)
 				{
 					resourceToUse = (ValdazaResource)ValdazaSession.GetCurrentVariant(evalCtx.Session, pageResource);
@@ -486,7 +486,7 @@ namespace Valdaza.Kernel.Core.CoreElements
 				if (res is ValdazaResource)
 				{
 					// Every resource in the NextNode chain is searched, and the first match wins.
-					for (Core.Resource.ValdazaResource sRes = (ValdazaResource)res; sRes != null; sRes = (ValdazaResource)sRes.NextNode)
+					for (ValdazaResource sRes = (ValdazaResource)res; sRes != null; sRes = (ValdazaResource)sRes.NextNode)
 					{
 						ValdazaElement found = sRes.SearchElementByName(compileContext, evalContext, elmName);
 						if (found != null)

@@ -1,9 +1,15 @@
 namespace Valdaza.Kernel.Core.CoreEnums
 {
     /// <summary>
-    /// Horizontal alignment of a render element. The given code names no member.
+    /// Horizontal alignment of a render element (members as labelled in ValdazaEnumStringsBase:
+    /// AlignAny, AlignCenter...).
     /// </summary>
     public enum ValdazaAlignEnum
     {
+        Any,
+        Left,
+        Center,
+        Right,
+        Justify
     }
 }

@@ -61,7 +61,7 @@ namespace Valdaza.Kernel.Core.Debuger
 			_siteName = siteName;
 			_virtualName = virtualName;
 			_supportCssFile = true;
-			FileManager.FileManager.IsDebugMode = true;
+			FileManager.IsDebugMode = true;
 		}
  
 

@@ -626,9 +626,9 @@ namespace Valdaza.Kernel.Core.FileManager
 
                 // An empty destination string throws IndexOutOfRange here; null means the project
                 // path alone is used as a relative path.
-                if (newDir[newDir.Length - 1] != Path.DirectorySeparatorChar)
+                if (newDir[newDir.Length - 1] != System.IO.Path.DirectorySeparatorChar)
                 {
-                    newDir = newDir + Path.DirectorySeparatorChar;
+                    newDir = newDir + System.IO.Path.DirectorySeparatorChar;
                 }
             }
 

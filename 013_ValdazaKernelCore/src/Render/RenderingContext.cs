@@ -1091,7 +1091,7 @@ namespace Valdaza.Kernel.Core.Render
 				}
 				// The form is attached only when it has a parent and is not the element itself or
 				// one of its descendants.
-				if (_needToSetForm(this.Form, rElm))
+				if (_needToSetForm((ValdazaElement)this.Form, rElm))
 				{
 					actx.AddCurrentForm(rElm.GetNameOrId(EvalContext), this.Form);
 				}

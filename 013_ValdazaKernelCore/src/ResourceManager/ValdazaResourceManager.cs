@@ -6,7 +6,6 @@ using Valdera.Kernel.Core;
 using Valdera.Kernel.Collections;
 using Valdera.Kernel.IO;
 using Valdera.Kernel.Diagnostics;
-using Valdera.Kernel.Domains.UbiCSharpObject;
 using Valdera.Kernel.Domains;
 using System.Xml;
 

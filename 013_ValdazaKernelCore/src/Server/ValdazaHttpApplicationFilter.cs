@@ -6,6 +6,7 @@ using System.Web.SessionState;
 using Valdera.Kernel.Collections;
 using Valdera.Kernel.Core;
 using Valdera.Kernel.Http;
+using Valdaza.Kernel.Core.Render;
 
 namespace Valdaza.Kernel.Core.Server
 {

@@ -37,7 +37,7 @@ namespace Valdaza.Kernel.Core.Style
 
             if (themesPath != null)
             {
-                var indexOfDir = themesPath.LastIndexOf(FileManager.FileManager.BSc);
+                var indexOfDir = themesPath.LastIndexOf(FileManager.BSc);
 
                 return UbiString.SubString(themesPath, 0, indexOfDir);
             }
@@ -48,7 +48,7 @@ namespace Valdaza.Kernel.Core.Style
                 throw new UbiException("internal error : no _global directory registered");
             }
 
-            return globalDir + FileManager.FileManager.BSc + FileManager.FileManager.DIR_THEMES;
+            return globalDir + FileManager.BSc + FileManager.DIR_THEMES;
         }
 
         /// <summary>
@@ -73,7 +73,7 @@ namespace Valdaza.Kernel.Core.Style
                 return null;
             }
 
-            return siteLocalPath + FileManager.FileManager.BSc + FileManager.FileManager.DIR_THEMES;
+            return siteLocalPath + FileManager.BSc + FileManager.DIR_THEMES;
         }
 
         /// <summary>
@@ -98,10 +98,10 @@ namespace Valdaza.Kernel.Core.Style
                 return null;
             }
 
-            return siteLocalPath + FileManager.FileManager.BSc + FileManager.FileManager.DIR_UPLOAD +
-                   FileManager.FileManager.BSc +
-                   FileManager.FileManager.ValdazaDirectory(site.MasterKey) + FileManager.FileManager.BSc
-                   + FileManager.FileManager.DIR_THEMES;
+            return siteLocalPath + FileManager.BSc + FileManager.DIR_UPLOAD +
+                   FileManager.BSc +
+                   FileManager.ValdazaDirectory(site.MasterKey) + FileManager.BSc
+                   + FileManager.DIR_THEMES;
         }
 
         /// <summary>
@@ -385,7 +385,7 @@ namespace Valdaza.Kernel.Core.Style
         {
             if (siteThemeDir == null) return;
 
-            var settings = new UbiApplicationSettings(siteThemeDir + FileManager.FileManager.BSc + FileManager.FileManager.DIR_RESOURCES + FileManager.FileManager.BSc + themeName + FileManager.FileManager.BSc + themeColor, _settingsName);
+            var settings = new UbiApplicationSettings(siteThemeDir + FileManager.BSc + FileManager.DIR_RESOURCES + FileManager.BSc + themeName + FileManager.BSc + themeColor, _settingsName);
 
             settings.SetStringValue(_copyFromThemeName, themeNameFrom);
             settings.SetStringValue(_copyFromThemeColor, themeColorFrom);
@@ -421,7 +421,7 @@ namespace Valdaza.Kernel.Core.Style
                 return themeSettings;
             }
 
-            var settings = new UbiApplicationSettings(siteThemeDir + FileManager.FileManager.BSc + FileManager.FileManager.DIR_RESOURCES + FileManager.FileManager.BSc + themeName + FileManager.FileManager.BSc + themeColor, _settingsName);
+            var settings = new UbiApplicationSettings(siteThemeDir + FileManager.BSc + FileManager.DIR_RESOURCES + FileManager.BSc + themeName + FileManager.BSc + themeColor, _settingsName);
 
             themeSettings[0] = settings.GetStringValue(_copyFromThemeName, "");
             themeSettings[1] = settings.GetStringValue(_copyFromThemeColor, "");

@@ -106,6 +106,34 @@ namespace Valdera.Kernel.Collections
             _items.Add(item);
         }
 
+        /// <summary>
+        /// Adds the item, or puts it in place of the equal item the collection holds.
+        /// </summary>
+        public void AddOrReplaceObject(object item)
+        {
+            int index = _items.IndexOf(item);
+            if (index < 0)
+            {
+                Add(item);
+            }
+            else if (_readOnly)
+            {
+                throw new UbiException("The collection is read only");
+            }
+            else
+            {
+                _items[index] = item;
+            }
+        }
+
+        /// <summary>
+        /// A read only collection of the same contents.
+        /// </summary>
+        public UbiCollection Freeze()
+        {
+            return new UbiCollection(_elementDomain, _items.ToArray(), _sortExpressions, _sortBits, _restrictingValues, true);
+        }
+
         public IEnumerator GetEnumerator()
         {
             return _items.GetEnumerator();

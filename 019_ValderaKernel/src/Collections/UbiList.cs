@@ -9,6 +9,14 @@ namespace Valdera.Kernel.Collections
     /// </summary>
     public class UbiList<T> : UbiCollection
     {
+        /// <summary>
+        /// An empty list of the values of T's domain.
+        /// </summary>
+        public UbiList()
+            : base(UbiDomain.ForType(typeof(T)))
+        {
+        }
+
         public UbiList(UbiDomain elementDomain, object[] contents, UbiExpression[] sortExpressions, int sortBits, object[] restrictingValues, bool readOnly)
             : base(elementDomain, contents, sortExpressions, sortBits, restrictingValues, readOnly)
         {

@@ -1,6 +1,8 @@
 using System;
 using System.Globalization;
 using System.Linq;
+using System.Reflection;
+using System.Resources;
 using Sage.Shared.Core;
 using Valdera.Kernel.Meta;
 
@@ -54,6 +56,81 @@ namespace Valdera.Kernel.Core
             {
                 string name = stored as string;
                 return name != null ? Enum.Parse(ValueType, name) : Enum.ToObject(ValueType, stored);
+            }
+
+            /// <summary>
+            /// The member of the enum (or nullable enum) type that the value designates: a member,
+            /// its name (whatever the case), its stored text (EnumMemberSqlValue) or its number;
+            /// null when none.
+            /// </summary>
+            public static object GetMember(Type enumType, object value)
+            {
+                return GetMember(enumType, value, null);
+            }
+
+            /// <summary>
+            /// The member the value designates, or defaultValue when none.
+            /// </summary>
+            public static object GetMember(Type enumType, object value, object defaultValue)
+            {
+                Type type = Nullable.GetUnderlyingType(enumType) ?? enumType;
+                if (value == null)
+                {
+                    return defaultValue;
+                }
+                if (type.IsInstanceOfType(value))
+                {
+                    return value;
+                }
+                string text = value as string;
+                if (text == null)
+                {
+                    return Enum.IsDefined(type, value) ? Enum.ToObject(type, value) : defaultValue;
+                }
+                foreach (string name in Enum.GetNames(type))
+                {
+                    object member = Enum.Parse(type, name);
+                    if (string.Equals(name, text.Trim(), StringComparison.OrdinalIgnoreCase) || text == (string)GetSqlValueFromObject(member))
+                    {
+                        return member;
+                    }
+                }
+                return defaultValue;
+            }
+
+            /// <summary>
+            /// The text the member is stored as (its EnumMemberSqlValue), or null when it has
+            /// none.
+            /// </summary>
+            public static object GetSqlValueFromObject(object value)
+            {
+                FieldInfo field = value.GetType().GetField(value.ToString(), BindingFlags.Public | BindingFlags.Static);
+                EnumMemberSqlValueAttribute sqlValue = field == null ? null : (EnumMemberSqlValueAttribute)Attribute.GetCustomAttribute(field, typeof(EnumMemberSqlValueAttribute));
+                return sqlValue == null ? null : sqlValue.SqlValue;
+            }
+
+            /// <summary>
+            /// The label of the member: the resource "EnumType_Member" of the ResourceManager of
+            /// the holder the enum's EnumSqlType attribute names; null when there is none.
+            /// </summary>
+            public static string GetEnumLabel(Enum value)
+            {
+                EnumSqlTypeAttribute sqlType = (EnumSqlTypeAttribute)Attribute.GetCustomAttribute(value.GetType(), typeof(EnumSqlTypeAttribute));
+                PropertyInfo holder = sqlType == null || sqlType.ResourceManagerHolder == null ? null
+                    : sqlType.ResourceManagerHolder.GetProperty("ResourceManager", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static);
+                ResourceManager resources = holder == null ? null : holder.GetValue(null, null) as ResourceManager;
+                if (resources == null)
+                {
+                    return null;
+                }
+                try
+                {
+                    return resources.GetString(value.GetType().Name + "_" + value);
+                }
+                catch (MissingManifestResourceException)
+                {
+                    return null;
+                }
             }
 
             /// <summary>

@@ -17,7 +17,26 @@ namespace Valdera.Kernel.Core
             I = i;
         }
 
+        /// <summary>
+        /// A member with its own text, which scripts and pages receive as its value.
+        /// </summary>
+        protected UbiEnum(int i, object sqlValue)
+        {
+            I = i;
+            SqlValue = sqlValue;
+        }
+
         public int I { get; }
+
+        /// <summary>
+        /// The member's text, or null when it has none.
+        /// </summary>
+        public object SqlValue { get; }
+
+        public override string ToString()
+        {
+            return SqlValue == null ? base.ToString() : SqlValue.ToString();
+        }
 
         /// <summary>
         /// The members of an enumeration type, stored as their numbers.

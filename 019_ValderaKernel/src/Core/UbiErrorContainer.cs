@@ -12,11 +12,32 @@ namespace Valdera.Kernel.Core
     [Serializable]
     public class UbiErrorContainer
     {
-        private readonly List<Error> _errors = new List<Error>();
+        private readonly List<UbiError> _errors = new List<UbiError>();
 
         public void AddError(UbiBaseObject obj, string property, string message)
         {
-            _errors.Add(new Error(obj, property, message));
+            _errors.Add(new UbiError(UbiError.SeverityEnum.Error, obj, property, message));
+        }
+
+        public void Add(UbiError error)
+        {
+            _errors.Add(error);
+        }
+
+        /// <summary>
+        /// The first error about that property of that object (or form container), or null.
+        /// </summary>
+        public UbiError Lookup(object container, string property)
+        {
+            return _errors.Find(e => e.Container == container && e.Property == property);
+        }
+
+        /// <summary>
+        /// The errors, in the order they were added.
+        /// </summary>
+        public IList<UbiError> Errors
+        {
+            get { return _errors.AsReadOnly(); }
         }
 
         public int ErrorCount
@@ -41,9 +62,9 @@ namespace Valdera.Kernel.Core
             get
             {
                 StringBuilder sb = new StringBuilder();
-                foreach (Error error in _errors)
+                foreach (UbiError error in _errors)
                 {
-                    if (error.Object == null && error.Property == null)
+                    if (error.Container == null && error.Property == null)
                     {
                         if (sb.Length > 0)
                         {
@@ -63,7 +84,7 @@ namespace Valdera.Kernel.Core
         public UbiException ToException()
         {
             StringBuilder sb = new StringBuilder();
-            foreach (Error error in _errors)
+            foreach (UbiError error in _errors)
             {
                 if (sb.Length > 0)
                 {
@@ -76,23 +97,6 @@ namespace Valdera.Kernel.Core
                 sb.Append(error.Message);
             }
             return new UbiException(sb.ToString());
-        }
-
-        [Serializable]
-        private sealed class Error
-        {
-            public Error(UbiBaseObject obj, string property, string message)
-            {
-                Object = obj;
-                Property = property;
-                Message = message;
-            }
-
-            public UbiBaseObject Object { get; private set; }
-
-            public string Property { get; private set; }
-
-            public string Message { get; private set; }
         }
     }
 }

@@ -71,6 +71,14 @@ namespace Valdera.Kernel.Core
 
             public CmpEnum Cmp { get; }
 
+            /// <summary>
+            /// A new empty list of strings.
+            /// </summary>
+            public UbiList<string> NewCollection()
+            {
+                return new UbiList<string>();
+            }
+
             public CharConstraintEnum CharConstraint { get; }
 
             /// <summary>
@@ -187,6 +195,102 @@ namespace Valdera.Kernel.Core
                 sb.Append(char.IsLetterOrDigit(c) || c == '_' ? c : '_');
             }
             return sb.ToString();
+        }
+
+        /// <summary>
+        /// The text with its arguments in place of {0}, {1}... (current culture).
+        /// </summary>
+        public static string Format(string format, params object[] args)
+        {
+            return string.Format(format, args);
+        }
+
+        /// <summary>
+        /// The string without trailing blanks; null stays null.
+        /// </summary>
+        public static string TailTrim(string s)
+        {
+            return s?.TrimEnd();
+        }
+
+        /// <summary>
+        /// The string cut to at most maxLength characters, "..." marking the cut; null stays null.
+        /// </summary>
+        public static string GlobalSample(string s, int maxLength)
+        {
+            return s == null || s.Length <= maxLength ? s : s.Substring(0, maxLength) + "...";
+        }
+
+        /// <summary>
+        /// The text with each line end (\r\n, \r or \n) written as newline.
+        /// </summary>
+        public static string ConvertNewlines(string s, string newline)
+        {
+            return s?.Replace("\r\n", "\n").Replace('\r', '\n').Replace("\n", newline);
+        }
+
+        /// <summary>
+        /// The string with every occurrence of oldValue replaced; null stays null.
+        /// </summary>
+        public static string Replace(string s, string oldValue, string newValue)
+        {
+            return s?.Replace(oldValue, newValue);
+        }
+
+        /// <summary>
+        /// The string encoded for a URL (UTF-8, %XX).
+        /// </summary>
+        public static string UrlEncode(string s)
+        {
+            return System.Web.HttpUtility.UrlEncode(s);
+        }
+
+        /// <summary>
+        /// The one shared instance of the string's text, so that equal strings are kept once.
+        /// </summary>
+        public static string Make(string s)
+        {
+            return s == null ? null : string.Intern(s);
+        }
+
+        /// <summary>
+        /// The string as a JavaScript literal between single quotes (double quotes when
+        /// doubleQuotes), its quotes, backslashes and line ends escaped; null gives null.
+        /// </summary>
+        public static string JsQuote(string s, bool doubleQuotes)
+        {
+            if (s == null)
+            {
+                return "null";
+            }
+            char quote = doubleQuotes ? '"' : '\'';
+            StringBuilder sb = new StringBuilder(s.Length + 2).Append(quote);
+            foreach (char c in s)
+            {
+                switch (c)
+                {
+                    case '\\': sb.Append("\\\\"); break;
+                    case '\n': sb.Append("\\n"); break;
+                    case '\r': sb.Append("\\r"); break;
+                    case '\t': sb.Append("\\t"); break;
+                    default:
+                        if (c == quote)
+                        {
+                            sb.Append('\\');
+                        }
+                        sb.Append(c);
+                        break;
+                }
+            }
+            return sb.Append(quote).ToString();
+        }
+
+        /// <summary>
+        /// True for an address of the form name@domain.tld, without blanks.
+        /// </summary>
+        public static bool IsValidEmail(string s)
+        {
+            return s != null && System.Text.RegularExpressions.Regex.IsMatch(s, @"^[^@\s]+@[^@\s]+\.[^@\s]+$");
         }
 
         /// <summary>

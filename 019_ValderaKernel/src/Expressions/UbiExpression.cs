@@ -1,18 +1,126 @@
 using System;
+using Valdera.Kernel.Core;
+using Valdera.Kernel.Domains;
 using Valdera.Kernel.Meta;
 
 namespace Valdera.Kernel.Expressions
 {
     /// <summary>
     /// A node of an expression evaluated on an object (the "this" object): a property read, a
-    /// constant, an index lookup or an operator.
+    /// constant, an index lookup, an operator, a call... An expression compiled from a text keeps
+    /// it as its ExpressionFormula; it can be compiled again from it in another context.
     /// </summary>
-    public abstract class UbiExpression
+    public abstract class UbiExpression : UbiOperationTarget
     {
+        private string _formula;
+
         /// <summary>
         /// The value of the expression for the given object.
         /// </summary>
         protected internal abstract object GetValue(SbfContext context, object thisObj);
+
+        /// <summary>
+        /// Assigns the value through the expression; an expression that is not assignable
+        /// refuses it.
+        /// </summary>
+        protected internal virtual void SetValue(SbfContext context, object thisObj, object val)
+        {
+            throw new UbiException("The expression " + Format(false) + " cannot be assigned");
+        }
+
+        /// <summary>
+        /// Assigns the value; isInitialAssign tells a first assignment (of a new object) from a
+        /// change. By default both are the same assignment.
+        /// </summary>
+        protected internal virtual void SetValue(SbfContext context, object thisObj, object val, bool isInitialAssign)
+        {
+            SetValue(context, thisObj, val);
+        }
+
+        public virtual bool IsAssignable
+        {
+            get { return false; }
+        }
+
+        /// <summary>
+        /// The domain of the values; null when unknown.
+        /// </summary>
+        public virtual UbiDomain Domain
+        {
+            get { return null; }
+        }
+
+        /// <summary>
+        /// The domain of the "this" object the expression is evaluated on; null when any.
+        /// </summary>
+        public virtual UbiDomain ThisDomain
+        {
+            get { return null; }
+        }
+
+        /// <summary>
+        /// The domain the expression names when it is the name of a type; null otherwise.
+        /// </summary>
+        public virtual UbiDomain TypeConstant
+        {
+            get { return null; }
+        }
+
+        /// <summary>
+        /// The expression as text; exact asks for a text that compiles back to it.
+        /// </summary>
+        public virtual string Format(bool exact)
+        {
+            return _formula ?? GetType().Name;
+        }
+
+        /// <summary>
+        /// The text the expression was compiled from, or its formatted text.
+        /// </summary>
+        public string ExpressionFormula
+        {
+            get { return _formula ?? Format(true); }
+            set { _formula = value; }
+        }
+
+        /// <summary>
+        /// True when the expression was given its text.
+        /// </summary>
+        internal bool HasFormula
+        {
+            get { return _formula != null; }
+        }
+
+        /// <summary>
+        /// The expression compiled again from its text in the context; the expression itself
+        /// when it has no text.
+        /// </summary>
+        public virtual UbiExpression Recompile(UbiCompilationContext compileContext)
+        {
+            return _formula == null ? this : compileContext.Compile(_formula);
+        }
+
+        /// <summary>
+        /// Applies the operation to the expressions this one is made of; false stops the
+        /// propagation. An expression made of no other has nothing to propagate to.
+        /// </summary>
+        public virtual bool PropagateOperation(UbiOperation operation, UbiOperationParameter parameter)
+        {
+            return true;
+        }
+
+        /// <summary>
+        /// Adds the validation rules of the value the expression gives, as the field named
+        /// bindingName edits it; a plain expression has none.
+        /// </summary>
+        public virtual void AddEditConstraints(UbiEvaluationContext evalContext, object thisObj, string bindingName, UbiValidateConstraints constraints)
+        {
+        }
+
+        public override string ToString()
+        {
+            return Format(false);
+        }
 
         /// <summary>
         /// The expression this one is made of, if any (the index lookup of a relation).

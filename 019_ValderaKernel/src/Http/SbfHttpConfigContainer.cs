@@ -3,19 +3,20 @@ using System.Configuration;
 namespace Valdera.Kernel.Http
 {
     /// <summary>
-    /// HTTP settings of the web application, read from its appSettings.
+    /// Settings of the HTTP layer, read from the application settings ("Http.Name" keys); a
+    /// missing or unreadable value is false.
     /// </summary>
     public static class SbfHttpConfigContainer
     {
         /// <summary>
-        /// Whether pages may switch to https (appSetting "Sbf.Http.HttpsEnabled"; off when absent).
+        /// Pages may switch to https.
         /// </summary>
         public static bool IsHttpsEnabled
         {
             get
             {
                 bool enabled;
-                return bool.TryParse(ConfigurationManager.AppSettings["Sbf.Http.HttpsEnabled"], out enabled) && enabled;
+                return bool.TryParse(ConfigurationManager.AppSettings["Http.IsHttpsEnabled"], out enabled) && enabled;
             }
         }
     }

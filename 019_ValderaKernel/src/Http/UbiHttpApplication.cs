@@ -79,15 +79,15 @@ namespace Valdera.Kernel.Http
         }
 
         /// <summary>
-        /// Ends the kernel session kept in the ending ASP.NET session, then tells the filters.
+        /// Tells the filters, then ends the kernel session kept in the ending ASP.NET session.
         /// </summary>
         protected void Session_End(object sender, EventArgs e)
         {
+            foreach (var filter in _registeredFilters())
+                filter.Session_End(this, Session, null, null, sender, e);
             var httpSession = UbiHttpSession.From(Session);
             if (httpSession != null)
                 httpSession.End();
-            foreach (var filter in _registeredFilters())
-                filter.Session_End(this, Session, null, null, sender, e);
         }
     }
 }

@@ -397,7 +397,7 @@ namespace Valdera.Kernel.Meta
                 world.AddClass(this);
             }
 
-            public string Name
+            public override string Name
             {
                 get { return _name; }
             }
@@ -476,7 +476,7 @@ namespace Valdera.Kernel.Meta
             /// <summary>
             /// True when the class has no objects of its own, only those of its subclasses.
             /// </summary>
-            public virtual bool IsAbstract
+            public override bool IsAbstract
             {
                 get { return _type.IsAbstract; }
             }
@@ -536,7 +536,7 @@ namespace Valdera.Kernel.Meta
             /// <summary>
             /// Registers a property of the class; returns its index.
             /// </summary>
-            internal int AddProperty(UbiProperty property)
+            internal override int AddProperty(UbiProperty property)
             {
                 _properties.Add(property);
                 _propertyArray = null;

@@ -32,6 +32,7 @@ namespace Valdera.Kernel.Meta
         }
 
         private readonly List<UbiDomain> _domains = new List<UbiDomain>();
+        private readonly Dictionary<string, UbiDomain> _aliases = new Dictionary<string, UbiDomain>();
         private readonly UbiArrayList _classes = new UbiArrayList();
 
         /// <summary>
@@ -86,14 +87,58 @@ namespace Valdera.Kernel.Meta
         /// </summary>
         public void AddClass(UbiDomain domain)
         {
-            if (_domains.Contains(domain))
+            lock (_domains)
             {
-                return;
+                if (_domains.Contains(domain))
+                {
+                    return;
+                }
+                _domains.Add(domain);
+                if (domain is UbiBaseObject.Factory)
+                {
+                    _classes.Add(domain);
+                }
             }
-            _domains.Add(domain);
-            if (domain is UbiBaseObject.Factory)
+        }
+
+        /// <summary>
+        /// Makes the domain known under another name too (a tag name, for example).
+        /// </summary>
+        public void AddAlias(UbiDomain domain, string alias)
+        {
+            lock (_domains)
             {
-                _classes.Add(domain);
+                _aliases[alias] = domain;
+            }
+        }
+
+        /// <summary>
+        /// The number of domains registered.
+        /// </summary>
+        public int DomainCount
+        {
+            get
+            {
+                lock (_domains)
+                {
+                    return _domains.Count;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Called once every domain is registered: checks each of them (UbiDomain.Verify).
+        /// </summary>
+        public void EndWorldDefinition()
+        {
+            UbiDomain[] domains;
+            lock (_domains)
+            {
+                domains = _domains.ToArray();
+            }
+            foreach (UbiDomain domain in domains)
+            {
+                domain.Verify();
             }
         }
 
@@ -126,11 +171,19 @@ namespace Valdera.Kernel.Meta
         }
 
         /// <summary>
-        /// The domain of that name, or null.
+        /// The domain of that name or alias, or null.
         /// </summary>
         public UbiDomain LookupDomain(string name)
         {
-            return FindFactory(name);
+            lock (_domains)
+            {
+                UbiDomain domain;
+                if (_aliases.TryGetValue(name, out domain))
+                {
+                    return domain;
+                }
+                return _domains.Find(d => d.Name == name);
+            }
         }
 
         /// <summary>

@@ -13,5 +13,10 @@ namespace Valdera.Kernel.Meta
             : base(type, nullable)
         {
         }
+
+        /// <summary>
+        /// Registers a property the class declares; returns its position in the class.
+        /// </summary>
+        internal abstract int AddProperty(UbiProperty property);
     }
 }

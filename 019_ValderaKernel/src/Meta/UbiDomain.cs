@@ -6,6 +6,8 @@ using System.Globalization;
 using System.Xml;
 using Valdera.Kernel.Core;
 using Valdera.Kernel.DateTime;
+using Valdera.Kernel.Domains;
+using Valdera.Kernel.Expressions;
 using Valdera.Kernel.Sql;
 using Valdera.Kernel.Xml;
 
@@ -56,7 +58,7 @@ namespace Valdera.Kernel.Meta
 
         /// <summary>
         /// The domain of the values of a type: a C# enum gets a not nullable enum domain, the
-        /// kernel's value types their default domain.
+        /// kernel's value types their default domain, any other type the domain of its objects.
         /// </summary>
         public static UbiDomain ForType(Type type)
         {
@@ -71,7 +73,69 @@ namespace Valdera.Kernel.Meta
                     return domain;
                 }
             }
-            throw UbiCore.InternalError("No domain for type " + type);
+            return UbiCSharpObject.ForType(type);
+        }
+
+        /// <summary>
+        /// The name of the domain; by default the name of its type.
+        /// </summary>
+        public virtual string Name
+        {
+            get { return Type.Name; }
+        }
+
+        /// <summary>
+        /// True for a domain that has no values of its own (an abstract class).
+        /// </summary>
+        public virtual bool IsAbstract
+        {
+            get { return false; }
+        }
+
+        /// <summary>
+        /// Checks that the domain is complete; throws a UbiException naming what is missing. A
+        /// plain domain has nothing to check.
+        /// </summary>
+        public virtual void Verify()
+        {
+        }
+
+        /// <summary>
+        /// The value of a text typed in an edit field: an empty text is null; a text this domain
+        /// cannot read adds an error about the field to the errors, when given, and gives null.
+        /// </summary>
+        public virtual object EditParse(UbiPropertyContainer container, string fieldName, string text, UbiErrorContainer errors)
+        {
+            if (text == null || text.Trim().Length == 0)
+            {
+                return null;
+            }
+            try
+            {
+                return ParseValue(text.Trim());
+            }
+            catch (Exception ex) when (ex is FormatException || ex is InvalidCastException || ex is OverflowException || ex is ArgumentException || ex is NotSupportedException)
+            {
+                if (errors != null)
+                {
+                    errors.Add(new UbiError(UbiError.SeverityEnum.Error, container, fieldName, "Invalid value: " + text));
+                }
+                return null;
+            }
+        }
+
+        /// <summary>
+        /// An expression giving the value of the source converted to this domain's type, for an
+        /// assignment; the source itself when its values already are of the type.
+        /// </summary>
+        public virtual UbiExpression MakeAssignableExpression(UbiExpression source)
+        {
+            UbiDomain sourceDomain = source.Domain;
+            if (sourceDomain == this || (sourceDomain != null && Type.IsAssignableFrom(sourceDomain.Type)) || Type == typeof(object))
+            {
+                return source;
+            }
+            return new UbiConversionExpression(this, source);
         }
 
         /// <summary>

@@ -18,6 +18,7 @@ namespace Valdera.Kernel.Meta
         XML,
         TIMESTAMP,
         DATE,
-        ENUM
+        ENUM,
+        OBJECT
     }
 }

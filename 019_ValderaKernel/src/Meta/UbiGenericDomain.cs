@@ -17,7 +17,7 @@ namespace Valdera.Kernel.Meta
 
         public UbiDomainKind Kind { get; }
 
-        public string Name { get; }
+        public override string Name { get; }
 
         public override string ToString()
         {

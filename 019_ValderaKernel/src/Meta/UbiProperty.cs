@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using Valdera.Kernel.Core;
 using Valdera.Kernel.Expressions;
 
@@ -33,7 +34,7 @@ namespace Valdera.Kernel.Meta
             Emitted = 256
         }
 
-        private readonly UbiBaseObject.Factory _declaringClass;
+        private readonly UbiClass _declaringClass;
         private readonly string _name;
         private readonly string _columnName;
         private readonly UbiDomain _domain;
@@ -71,12 +72,9 @@ namespace Valdera.Kernel.Meta
         {
         }
 
-        /// <summary>
-        /// The owner is a factory: the kernel's only classes.
-        /// </summary>
         private UbiProperty(UbiClass owner, string name, string columnName, UbiDomain domain, string expression, Flags flags)
         {
-            _declaringClass = (UbiBaseObject.Factory)owner;
+            _declaringClass = owner;
             _name = name;
             _columnName = columnName;
             _domain = domain;
@@ -95,9 +93,25 @@ namespace Valdera.Kernel.Meta
             get { return _columnName; }
         }
 
-        public UbiBaseObject.Factory DeclaringClass
+        public UbiClass DeclaringClass
         {
             get { return _declaringClass; }
+        }
+
+        /// <summary>
+        /// The name of the class that declares the property.
+        /// </summary>
+        public string ClassName
+        {
+            get { return _declaringClass.Name; }
+        }
+
+        /// <summary>
+        /// The declaring class of a business property: relations and thunks only exist there.
+        /// </summary>
+        private UbiBaseObject.Factory Factory
+        {
+            get { return (UbiBaseObject.Factory)_declaringClass; }
         }
 
         /// <summary>
@@ -116,7 +130,7 @@ namespace Valdera.Kernel.Meta
             {
                 if (_domain is UbiDomainThunk)
                 {
-                    return ((UbiDomainThunk)_domain).Resolve(_declaringClass.WorldObject);
+                    return ((UbiDomainThunk)_domain).Resolve(Factory.WorldObject);
                 }
                 if (_expressionString == null || _domain is UbiBaseObject.Factory)
                 {
@@ -176,7 +190,7 @@ namespace Valdera.Kernel.Meta
             int dot = text.IndexOf('.');
             int open = text.IndexOf('(');
             int close = text.LastIndexOf(')');
-            UbiBaseObject.Factory related = dot > 0 && open > dot && close > open ? _declaringClass.WorldObject.FindFactory(text.Substring(0, dot).Trim()) : null;
+            UbiBaseObject.Factory related = dot > 0 && open > dot && close > open ? Factory.WorldObject.FindFactory(text.Substring(0, dot).Trim()) : null;
             UbiIndex index = related == null ? null : related.GetIndexByName(text.Substring(dot + 1, open - dot - 1).Trim());
             if (index == null)
             {
@@ -190,7 +204,7 @@ namespace Valdera.Kernel.Meta
                 {
                     break;
                 }
-                UbiProperty property = _declaringClass.GetProperty(name);
+                UbiProperty property = Factory.GetProperty(name);
                 if (property == null)
                 {
                     throw new UbiException("Invalid relation " + _declaringClass.Name + "." + _name + ": no property " + name);
@@ -230,5 +244,66 @@ namespace Valdera.Kernel.Meta
         {
             _flags |= Flags.IsResult;
         }
+
+        #region Values of instances
+
+        private PropertyInfo _accessor;
+
+        /// <summary>
+        /// True once the .NET accessor of the property is known.
+        /// </summary>
+        public virtual bool IsAlreadyInit()
+        {
+            return _accessor != null;
+        }
+
+        /// <summary>
+        /// Finds the .NET property of the declaring class's type that holds the value: the one of
+        /// the same name, whatever its case.
+        /// </summary>
+        protected internal virtual void InitMethods(UbiClassInstance classInstance)
+        {
+            if (IsAlreadyInit())
+            {
+                return;
+            }
+            PropertyInfo accessor = _declaringClass.Type.GetProperty(_name, BindingFlags.Public | BindingFlags.Instance | BindingFlags.IgnoreCase);
+            if (accessor == null)
+            {
+                throw new UbiException("Class " + ClassName + " has no .NET property " + _name);
+            }
+            _accessor = accessor;
+        }
+
+        /// <summary>
+        /// The value of the property in the instance: a business object's own value, or the
+        /// value of the .NET property of another instance.
+        /// </summary>
+        public virtual object GetInstanceValue(UbiClassInstance instance)
+        {
+            if (instance is UbiBaseObject)
+            {
+                return ((UbiBaseObject)instance).GetPropertyValue(this);
+            }
+            InitMethods(instance);
+            return _accessor.GetValue(instance, null);
+        }
+
+        /// <summary>
+        /// Sets the value of the property in the instance, converted to the property's domain for
+        /// a .NET property.
+        /// </summary>
+        public virtual void SetInstanceValue(UbiClassInstance instance, object value)
+        {
+            if (instance is UbiBaseObject)
+            {
+                ((UbiBaseObject)instance).SetPropertyValue(this, value);
+                return;
+            }
+            InitMethods(instance);
+            _accessor.SetValue(instance, value == null ? null : _domain.ConvertValue(value), null);
+        }
+
+        #endregion
     }
 }

@@ -1,5 +1,6 @@
 using System.IO;
 using System.Net.Mail;
+using System.Web;
 
 namespace Valdera.Kernel.Web.Mail
 {
@@ -16,8 +17,11 @@ namespace Valdera.Kernel.Web.Mail
         {
         }
 
+        /// <summary>
+        /// A file, its content type from its extension.
+        /// </summary>
         public UbiMailAttachment(string fileName)
-            : base(fileName)
+            : base(fileName, MimeMapping.GetMimeMapping(fileName))
         {
         }
     }

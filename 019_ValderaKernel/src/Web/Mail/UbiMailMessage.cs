@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Net.Mail;
-using System.Net.Mime;
 using System.Text;
 
 namespace Valdera.Kernel.Web.Mail
@@ -50,16 +49,10 @@ namespace Valdera.Kernel.Web.Mail
             message.IsBodyHtml = HtmlEncoding;
             message.BodyEncoding = BodyEncoding ?? Encoding.UTF8;
             message.SubjectEncoding = Encoding.UTF8;
-            if (_visuals.Count == 0)
-                message.Body = Body;
-            else
-            {
-                // the pictures go with the HTML body as related parts
-                AlternateView view = AlternateView.CreateAlternateViewFromString(Body ?? "", message.BodyEncoding, MediaTypeNames.Text.Html);
-                foreach (var visual in _visuals)
-                    view.LinkedResources.Add(new LinkedResource(visual.ContentStream, visual.ContentType) { ContentId = visual.ContentId });
-                message.AlternateViews.Add(view);
-            }
+            message.Body = Body;
+            // the pictures travel as inline parts that the body names by their content ids
+            foreach (var visual in _visuals)
+                message.Attachments.Add(visual);
             foreach (var attachment in _attachments)
                 message.Attachments.Add(attachment);
             return message;
