@@ -159,5 +159,12 @@ namespace WebHost
         {
             _ended.Set();
         }
+
+        // HttpRuntime ends a request that failed before the application ran (e.g. in
+        // Application_Start) by closing the connection instead
+        public override void CloseConnection()
+        {
+            _ended.Set();
+        }
     }
 }

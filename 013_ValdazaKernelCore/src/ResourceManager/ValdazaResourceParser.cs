@@ -192,12 +192,17 @@ namespace Valdaza.Kernel.Core.ResourceManager
             ValdazaResource first = null;
             for (FileEntry fentry = _rm.FileManager.TryGetFileEntries(path, siteName); fentry != null; fentry = (FileEntry)fentry.NextNode)
             {
-                ValdazaResource res = LoadChainResource(fentry, chain, id, resType, elt, isReload, language, device, version, themeName, themeColor, loadFile);
-                if (res.LoadCount == 1)
+                // A chain file already loaded is reloaded on its own when it changes.
+                ValdazaResource res = fentry.ChainResource;
+                if (res == null || fentry.IsFirstLoad)
                 {
-                    _rm.AddResourceToCache(res);
+                    res = LoadChainResource(fentry, chain, id, resType, elt, isReload, language, device, version, themeName, themeColor, loadFile);
+                    if (res.LoadCount == 1)
+                    {
+                        _rm.AddResourceToCache(res);
+                    }
+                    _loaded(res, loadResource);
                 }
-                _loaded(res, loadResource);
                 if (first == null)
                 {
                     first = res;

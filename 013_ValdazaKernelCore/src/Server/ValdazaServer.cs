@@ -144,6 +144,16 @@ namespace Valdaza.Kernel.Core.Server
             _engineExtender = new UbiHashtable();
             _randGen = new Random((int)DateTime.Now.Ticks);
 
+            _verifyCoreFactories();
+
+            if (!ValdazaEnvironment.DisableApplicationFilter)
+                UbiHttpApplication.RegisterHttpApplicationFilter(new ValdazaHttpApplicationFilter());
+        }
+
+        // A method of its own: the factories of the element classes register in World, and Mono
+        // runs their static initialisers when the method that uses them is compiled.
+        private static void _verifyCoreFactories()
+        {
             ((UbiDomain)ValdazaElement.FACTORY).Verify();
             ((UbiDomain)ValdazaConditionalElement.FACTORY).Verify();
             ((UbiDomain)ValdazaRenderActionElement.FACTORY).Verify();
@@ -151,9 +161,6 @@ namespace Valdaza.Kernel.Core.Server
             ((UbiDomain)ValdazaRenderContainerElement.FACTORY).Verify();
             ((UbiDomain)ValdazaRenderElement.FACTORY).Verify();
             ((UbiDomain)ValdazaResource.FACTORY).Verify();
-
-            if (!ValdazaEnvironment.DisableApplicationFilter)
-                UbiHttpApplication.RegisterHttpApplicationFilter(new ValdazaHttpApplicationFilter());
         }
 
         readonly UbiHashtable _progCompileContextCache = new UbiHashtable();
