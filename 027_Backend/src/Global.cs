@@ -1,6 +1,8 @@
 using System;
 using Valdaza.Kernel.Core.Server;
 using Valdera.Kernel.Http;
+using Valdera.Kernel.Sql.Drivers;
+using Valdera.Kernel.Sql.Drivers.SqlServerCE;
 
 namespace Backend
 {
@@ -13,6 +15,8 @@ namespace Backend
     {
         protected void Application_Start(object sender, EventArgs e)
         {
+            // The SQL Server Compact driver (005), a plug-in the data layer reaches through the drivers manager.
+            SbfSqlDriversManager.Instance.SqlServerCE = new SbfDriverForSqlServerCE();
             // Creating the page server registers its application filter (ValdazaHttpApplicationFilter).
             ValdazaServer server = ValdazaServer.Server;
         }

@@ -21,6 +21,7 @@ namespace Valdaza.Kernel.Core.Server
         private List<byte> _responseBuffer = new List<byte>();
         private string _contentType = "text/html";
         private IWebServerNotify _webServerNotify;
+        private bool _errorSent;
 
         private readonly string _defaultPageName = "index.html";
         #region Property
@@ -402,7 +403,8 @@ namespace Valdaza.Kernel.Core.Server
             SendStringUnbuffered(string.Format("Date:{0}\r\n", DateTime.Now));
             SendStringUnbuffered(string.Format("Server:{0}\r\n", serverID));
             SendStringUnbuffered("Content-Type: text/html; charset=utf-8\r\n");
-            SendStringUnbuffered("Connection: close\r\n");
+            SendStringUnbuffered("Connection: close\r\n\r\n");
+            _errorSent = true;
         }
         public void Redirect(string url)
         {
@@ -414,6 +416,8 @@ namespace Valdaza.Kernel.Core.Server
 
         public void SendOk()
         {
+            // an error reply is already complete
+            if (_errorSent) return;
             SendStringUnbuffered("HTTP/1.1 200 OK\r\n");
             SendStringUnbuffered(string.Format("Date:{0}\r\n", DateTime.Now));
             SendStringUnbuffered(string.Format("Server:{0}\r\n", serverID));
