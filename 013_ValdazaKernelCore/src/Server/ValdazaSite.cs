@@ -126,15 +126,6 @@ namespace Valdaza.Kernel.Core.Server
         // REDIRECTORS (friendly urls)
         //==============================================================
         /// <summary>
-        /// Registers a redirector under its standard action and under its simplified action.
-        /// </summary>
-        public void AddRedirector(ValdazaRedirector redirector)
-        {
-            _redirectors[redirector.GetStandardAction(new UbiArrayList())] = redirector;
-            _redirectors[redirector.SimplifyAction] = redirector;
-        }
-
-        /// <summary>
         /// The redirector for a standard or simplified action, or null.
         /// </summary>
         public ValdazaRedirector GetRedirector(string action)
@@ -147,11 +138,6 @@ namespace Valdaza.Kernel.Core.Server
         //==============================================================
         // GLOBAL VALUES (registered by the host through MasterEventCB)
         //==============================================================
-        public void SetGlobalValue(string name, object value)
-        {
-            _globalValues[name] = value;
-        }
-
         public object GetGlobalValue(string name)
         {
             return _globalValues[name];
