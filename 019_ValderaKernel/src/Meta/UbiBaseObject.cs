@@ -497,7 +497,7 @@ namespace Valdera.Kernel.Meta
             /// <summary>
             /// True for the kernel's own classes, whose factories are ISbfSystemFactory.
             /// </summary>
-            public virtual bool IsSystem
+            public bool IsSystem
             {
                 get { return this is ISbfSystemFactory; }
             }

@@ -26,11 +26,6 @@ namespace Valdera.Kernel.Meta
 
             public UbiSequenceObject.Factory SequenceFactory { get; private set; }
 
-            public override bool IsSystem
-            {
-                get { return true; }
-            }
-
             public override UbiBaseObject NewInstance(UbiMainManager mainManager)
             {
                 return new UbiSequenceManagerObject(this, mainManager);

@@ -39,11 +39,6 @@ namespace Valdera.Kernel.Meta
                 TableName = "UbiSequence";
             }
 
-            public override bool IsSystem
-            {
-                get { return true; }
-            }
-
             public override UbiBaseObject NewInstance(UbiMainManager mainManager)
             {
                 return new UbiSequenceObject(this, mainManager);

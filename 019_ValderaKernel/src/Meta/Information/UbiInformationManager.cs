@@ -25,11 +25,6 @@ namespace Valdera.Kernel.Meta.Information
 
             public UbiInformationObject.Factory InformationFactory { get; private set; }
 
-            public override bool IsSystem
-            {
-                get { return true; }
-            }
-
             public override UbiBaseObject NewInstance(UbiMainManager mainManager)
             {
                 return new UbiInformationManager(this, mainManager);

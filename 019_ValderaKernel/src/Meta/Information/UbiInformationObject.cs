@@ -27,11 +27,6 @@ namespace Valdera.Kernel.Meta.Information
                 TableName = "UbiInformation";
             }
 
-            public override bool IsSystem
-            {
-                get { return true; }
-            }
-
             public override UbiBaseObject NewInstance(UbiMainManager mainManager)
             {
                 return new UbiInformationObject(this, mainManager);
