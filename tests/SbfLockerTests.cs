@@ -89,5 +89,31 @@ namespace Backend.Tests
             Assert.True(sameAcquired.Wait(5000));
             Assert.True(sameId.Join(5000) && otherId.Join(5000));
         }
+
+        [Fact]
+        public void ThreadsContendingForOneIdNeverHoldItTogether()
+        {
+            string id = Guid.NewGuid().ToString();
+            int holders = 0, overlaps = 0;
+            Thread[] threads = new Thread[4];
+            for (int t = 0; t < threads.Length; t++)
+            {
+                threads[t] = new Thread(() =>
+                {
+                    for (int i = 0; i < 20000; i++)
+                    {
+                        using (SbfLocker.CreateUserLock(id))
+                        {
+                            if (Interlocked.Increment(ref holders) > 1) Interlocked.Increment(ref overlaps);
+                            Interlocked.Decrement(ref holders);
+                        }
+                    }
+                });
+                threads[t].Start();
+            }
+            foreach (Thread thread in threads) Assert.True(thread.Join(60000));
+            Assert.Equal(0, overlaps);
+            Assert.False(IsKnown(id));
+        }
     }
 }

@@ -37,8 +37,9 @@ namespace Backend.Tests
             Assert.Equal("3 weeks", new UbiDuration(3, UbiDuration.UnitEnum.Week).ToString());
             Assert.Equal("1 day 0 hours 5 minutes", Millis(UbiDuration.MillisPerDay + 5 * UbiDuration.MillisPerMinute).ToString());
             Assert.Equal("500 milliseconds", Millis(500).ToString());
-            // 1500 ms is written with "milliseconds", which reads back as minutes.
-            Assert.Equal(1000 + 500 * UbiDuration.MillisPerMinute, Parse(Millis(1500).ToString()).Millis);
+            // Each unit counts once, under its own name: the text written reads back to its value.
+            Assert.Equal(90061001, Parse(Millis(90061001).ToString()).Millis);
+            Assert.Equal(2 * UbiDuration.MillisPerMonth, Parse("2 months").Millis);
 
             UbiDuration hour = new UbiDuration(1, UbiDuration.UnitEnum.Hour);
             UbiDuration sixtyMinutes = new UbiDuration(60, UbiDuration.UnitEnum.Minute);

@@ -36,16 +36,24 @@ namespace Valdera.Kernel.Core
             {
                 _syncRootById.TryGetValue(id, out syncRoot);
             }
-            if (syncRoot == null)
+            // The hold is counted as soon as the lock object is taken, under the same lock as the
+            // release that drops the id, so every waiting or holding thread keeps the same object.
+            // A list, not a set, is used because the same lock may be entered several times.
+            // Each entry is one acquisition that has not yet been released.
+            lock (_acquiredLocalUserLocks)
             {
-                lock (_localUserLocksById)
+                if (syncRoot == null)
                 {
-                    if (!_localUserLocksById.TryGetValue(id, out syncRoot))
+                    lock (_localUserLocksById)
                     {
-                        syncRoot = new UbiLock("user lock # " + id);
-                        _localUserLocksById[id] = syncRoot;
+                        if (!_localUserLocksById.TryGetValue(id, out syncRoot))
+                        {
+                            syncRoot = new UbiLock("user lock # " + id);
+                            _localUserLocksById[id] = syncRoot;
+                        }
                     }
                 }
+                _acquiredLocalUserLocks.Add(syncRoot);
             }
 
             UserAppFabricLockable distributedLockable;
@@ -261,18 +269,6 @@ namespace Valdera.Kernel.Core
             {
                 _localCriticalSectionStart = System.DateTime.UtcNow;
             }
-
-            // Mode : user locker
-            if (!string.IsNullOrEmpty(UserLockId))
-            {
-                // A list, not a set, is used because the same lock may be entered several times.
-                // Each entry is one acquisition that has not yet been released.
-                lock (_acquiredLocalUserLocks)
-                {
-                    _acquiredLocalUserLocks.Add(_localSyncObject);
-                }
-            }
-
 
             // Consigne le niveau de verrou
             if (SbfCoreConfigContainer.CheckLockLevels && _localSyncObject.LockLevel != 0)

@@ -210,20 +210,19 @@ namespace Valdera.Kernel.DateTime
             unit = data[i].Substring(pos);
             i++;
           }
-          // This test is not chained to the ones below, so a unit starting with "y" is added as
-          // years and also checked against every later unit.
+          // The tests are chained, so only the first match applies and each unit counts once. The
+          // order decides ambiguous prefixes, for example "d" is taken as day before any later unit,
+          // and milliseconds are tested before the "m" of minutes. A unit that matches nothing is
+          // ignored and adds nothing.
           if (unit.StartsWith("years") || unit.StartsWith("y", StringComparison.InvariantCultureIgnoreCase)
             || unit.StartsWith(DurationUnitName(UnitEnum.Year, false)) )
             millis += MillisPerYear * val;
           // "M" is matched case-sensitively for months, while lowercase "m" further down means
           // minutes. A month is counted as 31 days.
-          if (unit.StartsWith("months") || unit.StartsWith("M")
+          else if (unit.StartsWith("months") || unit.StartsWith("M")
             || unit.StartsWith(DurationUnitName(UnitEnum.Month, false)))
             millis += MillisPerMonth * val;
-          // From here on the tests are chained, so only the first match applies. The order decides
-          // ambiguous prefixes, for example "d" is taken as day before any later unit. A unit that
-          // matches nothing is ignored and adds nothing.
-          if (unit.StartsWith("weeks") || unit.StartsWith("w", StringComparison.InvariantCultureIgnoreCase)
+          else if (unit.StartsWith("weeks") || unit.StartsWith("w", StringComparison.InvariantCultureIgnoreCase)
             || unit.StartsWith(DurationUnitName(UnitEnum.Week, false)))
             millis += MillisPerWeek * val;
           else if (unit.StartsWith("day") || unit.StartsWith("d", StringComparison.InvariantCultureIgnoreCase)
@@ -232,15 +231,15 @@ namespace Valdera.Kernel.DateTime
           else if (unit.StartsWith("hour") || unit.StartsWith("h", StringComparison.InvariantCultureIgnoreCase)
             || unit.StartsWith(DurationUnitName(UnitEnum.Hour, false)))
             millis += MillisPerHour * val;
+          else if (unit.StartsWith("milliseconds") || unit.StartsWith("z")
+            || unit.StartsWith(DurationUnitName(UnitEnum.Millisecond, false)))
+            millis += val;
           else if (unit.StartsWith("minute") || unit.StartsWith("m")
             || unit.StartsWith(DurationUnitName(UnitEnum.Minute, false)))
             millis += MillisPerMinute * val;
           else if (unit.StartsWith("seconds") || unit.StartsWith("s", StringComparison.InvariantCultureIgnoreCase)
             || unit.StartsWith(DurationUnitName(UnitEnum.Second, false)))
             millis += MillisPerSecond * val;
-          else if (unit.StartsWith("milliseconds") || unit.StartsWith("z")
-            || unit.StartsWith(DurationUnitName(UnitEnum.Millisecond, false)))
-            millis += val;
         }
         return new UbiDuration(millis, UnitEnum.Millisecond);
       }
