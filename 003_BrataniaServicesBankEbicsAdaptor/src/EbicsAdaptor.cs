@@ -76,16 +76,18 @@ namespace Bratania.Services.BankEbics.Adaptor
 			{
 				try 
 				{
-					// The current user name from the environment is passed so the service can tell
-					// who is probing it; any exception here counts as a dead agent.
-					_agent.TestAlive(Environment.GetEnvironmentVariable("USERNAME"));
+					// The current user name is passed so the service can tell who is probing it;
+					// any exception here counts as a dead agent.
+					_agent.TestAlive(Environment.UserName);
 				}
 				catch (Exception e) 
 				{
 					UbiLog.Exception(e);
 					// The channel is unregistered before a new one is built, so the name check
-					// further down finds no stale registration for the reconnect.
-					ChannelServices.UnregisterChannel(_clientChannel);
+					// further down finds no stale registration for the reconnect. It is ours to
+					// unregister only if it was registered: another channel may hold its name.
+					if (ChannelServices.GetChannel(_clientChannel.ChannelName) == _clientChannel)
+						ChannelServices.UnregisterChannel(_clientChannel);
 					// Clearing the agent sends the code below into the reconnect branch instead of
 					// calling Initialize on a dead proxy.
 					_agent = null;
