@@ -18,14 +18,14 @@ namespace Bratania.Products.Welvirix
 		public string GetStatusName(DeclarationBizlogStatusEnum status)
 		{
 			// Statuses with no mapped text return null, so callers must handle null.
-			// ErreurEnvoiAuPortail has a name here but no message in GetStatusMessage.
-			if (status.Equals(DeclarationBizlogStatusEnum.EnvoyeAuProduit))
+			// SageSendError has a name here but no message in GetStatusMessage.
+			if (status.Equals(DeclarationBizlogStatusEnum.ReceivedBySBM))
 				return BrataniaProductsWelvirixStrings.ReceivedBySageProductStatus(ProductName);
-			else if (status.Equals(DeclarationBizlogStatusEnum.ErreurEnvoiAuPortail))
+			else if (status.Equals(DeclarationBizlogStatusEnum.SageSendError))
 				return BrataniaProductsWelvirixStrings.SageSendErrorStatus(AuthorizationPortalName);
-			else if (status.Equals(DeclarationBizlogStatusEnum.ValideParPortail))
+			else if (status.Equals(DeclarationBizlogStatusEnum.AuthorizedBySage))
 				return BrataniaProductsWelvirixStrings.AuthorizedBySageStatus(AuthorizationPortalName);
-			else if (status.Equals(DeclarationBizlogStatusEnum.RejeteParPortail))
+			else if (status.Equals(DeclarationBizlogStatusEnum.RejectedBySage))
 				return BrataniaProductsWelvirixStrings.RejectedBySageStatus(AuthorizationPortalName);
 			else
 				return null;
@@ -39,11 +39,11 @@ namespace Bratania.Products.Welvirix
 		public string GetStatusMessage(DeclarationBizlogStatusEnum status)
 		{
 			// Only three statuses have a message. Every other status returns null.
-			if (status.Equals(DeclarationBizlogStatusEnum.ValideParPortail))
+			if (status.Equals(DeclarationBizlogStatusEnum.AuthorizedBySage))
 				return BrataniaProductsWelvirixStrings.DeclarationAuthorizedBySageMessage(AuthorizationPortalName);
-			else if (status.Equals(DeclarationBizlogStatusEnum.EnvoyeAuProduit))
+			else if (status.Equals(DeclarationBizlogStatusEnum.ReceivedBySBM))
 				return BrataniaProductsWelvirixStrings.DeclarationReceivedBySageProductMessage(ProductName);
-			else if (status.Equals(DeclarationBizlogStatusEnum.RejeteParPortail))
+			else if (status.Equals(DeclarationBizlogStatusEnum.RejectedBySage))
 				return BrataniaProductsWelvirixStrings.DeclarationRejectedBySageMessage(AuthorizationPortalName);
 			else
 				return null;

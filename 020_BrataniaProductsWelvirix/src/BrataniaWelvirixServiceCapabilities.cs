@@ -153,11 +153,11 @@ namespace Bratania.Products.Welvirix
 		/// <summary>
 		/// Retourne le code OPCO du service
 		/// </summary>
-		public ServiceOpCoCodeEnum OpCoCode
+		public Bratania.Shell.Kernel.ServiceOpCoCodeEnum OpCoCode
 		{
 			get
 			{
-				return ServiceOpCoCodeEnum.SagePME;
+				return Bratania.Shell.Kernel.ServiceOpCoCodeEnum.SagePME;
 			}
 		}
 		#endregion
@@ -389,7 +389,7 @@ namespace Bratania.Products.Welvirix
 			}
 			set
 			{
-				SctConfiguration.GetBooleanValue("Proxy.Observers.Enabled", value);
+				SctConfiguration.SetBooleanValue("Proxy.Observers.Enabled", value);
 			}
 		}
 
@@ -417,6 +417,7 @@ namespace Bratania.Products.Welvirix
 			}
 			set
 			{
+				_isProxy = value;
 			}
 		}
 
@@ -485,13 +486,13 @@ namespace Bratania.Products.Welvirix
             // An unknown prefix leaves OrderType as CreateBankEbicsOrder set it. The transfer
             // still runs with the parameter.
             if (command.StartsWith("/A_"))
-                order.OrderType = BkEBankEbicsOrderType.Ach;
+                order.OrderType = BkEBankEbicsOrderType.ServiceName;
             else if (command.StartsWith("/S_"))
-                order.OrderType = BkEBankEbicsOrderType.Vir;
+                order.OrderType = BkEBankEbicsOrderType.Session;
             else if (command.StartsWith("/T_"))
-                order.OrderType = BkEBankEbicsOrderType.Trp;
+                order.OrderType = BkEBankEbicsOrderType.ServiceType;
             else if (command.StartsWith("/F_"))
-                order.OrderType = BkEBankEbicsOrderType.Fil;
+                order.OrderType = BkEBankEbicsOrderType.Fichier;
             order.Parameter = param;
 	        bebiAdaptor.ExecuteTransfert(order);
 	    }

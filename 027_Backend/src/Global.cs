@@ -1,4 +1,6 @@
 using System;
+using Bratania.Products.Welvirix;
+using Bratania.Shell.Bizlog.Services;
 using Valdaza.Kernel.Core.Server;
 using Valdera.Kernel.Http;
 using Valdera.Kernel.Sql.Drivers;
@@ -19,6 +21,8 @@ namespace Backend
             SbfSqlDriversManager.Instance.SqlServerCE = new SbfDriverForSqlServerCE();
             // Creating the page server registers its application filter (ValdazaHttpApplicationFilter).
             ValdazaServer server = ValdazaServer.Server;
+            // The installed product's capabilities (020 Welvirix), which the services read.
+            ServiceCapabilities.Instance = new BrataniaWelvirixServiceCapabilities();
         }
     }
 }

@@ -44,6 +44,20 @@ namespace Valdera.Kernel.Core
             doc.Save(_path);
         }
 
+        /// <summary>
+        /// The setting read as a boolean ("True"/"False"), or defaultValue when it is not set.
+        /// </summary>
+        public bool GetBooleanValue(string name, bool defaultValue)
+        {
+            string value = GetStringValue(name, null);
+            return value == null ? defaultValue : bool.Parse(value);
+        }
+
+        public void SetBooleanValue(string name, bool value)
+        {
+            SetStringValue(name, value.ToString());
+        }
+
         private XmlDocument Load()
         {
             XmlDocument doc = new XmlDocument();
