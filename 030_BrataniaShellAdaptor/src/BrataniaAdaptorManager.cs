@@ -6,7 +6,6 @@ using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
 using Bratania.Shell.Kernel;
-using Sage.Common.Tools.Configuration;
 using Valdera.Kernel.Core;
 
 namespace Bratania.Shell.Adaptor
@@ -19,10 +18,11 @@ namespace Bratania.Shell.Adaptor
     public class BrataniaAdaptorManager : IBrataniaOptionSet
     {
         /// <summary>
-        /// Setting holding the path of the Bratania application (relative to the installation
-        /// folder, or absolute).
+        /// Environment variable holding the path of the Bratania application (relative to the
+        /// installation folder, or absolute). An environment variable, because Mono's System.Web
+        /// hides the application settings from a process that loads it.
         /// </summary>
-        public const string ApplicationPathSetting = "Bratania.ApplicationPath";
+        public const string ApplicationPathSetting = "BRATANIA_APPLICATION_PATH";
 
         private const int LaunchTimeoutMilliseconds = 30000;
 
@@ -81,7 +81,7 @@ namespace Bratania.Shell.Adaptor
             {
                 return;
             }
-            string path = Path.Combine(UbiApplicationData.InstallationFolder, SctConfiguration.GetStringValue(ApplicationPathSetting));
+            string path = Path.Combine(UbiApplicationData.InstallationFolder, Environment.GetEnvironmentVariable(ApplicationPathSetting));
             string arguments;
             _options.TryGetValue("launchArgs", out arguments);
             Process.Start(new ProcessStartInfo(path, arguments ?? "") { UseShellExecute = false });
@@ -135,7 +135,7 @@ namespace Bratania.Shell.Adaptor
                             }
                             foreach (Type type in GetLoadableTypes(assembly))
                             {
-                                if (type == null || type.IsAbstract || !typeof(BrataniaAdaptor).IsAssignableFrom(type))
+                                if (type == null || type.IsAbstract || !IsAdaptorType(type))
                                 {
                                     continue;
                                 }
@@ -152,6 +152,22 @@ namespace Bratania.Shell.Adaptor
                     }
                     return _adaptorTypes;
                 }
+            }
+        }
+
+        /// <summary>
+        /// Whether the type is an adaptor; a type whose fields can't be loaded here (e.g. a window of
+        /// a library this platform lacks) is none.
+        /// </summary>
+        private static bool IsAdaptorType(Type type)
+        {
+            try
+            {
+                return typeof(BrataniaAdaptor).IsAssignableFrom(type);
+            }
+            catch (TypeLoadException)
+            {
+                return false;
             }
         }
 
