@@ -156,19 +156,20 @@ namespace Bratania.Shell.Adaptor
         }
 
         /// <summary>
-        /// Whether the type is an adaptor; a type whose fields can't be loaded here (e.g. a window of
-        /// a library this platform lacks) is none.
+        /// Whether the type derives from BrataniaAdaptor, found through its base types alone: a cast
+        /// check would lay out every type scanned, and Mono keeps a type whose fields it can't load
+        /// here (e.g. a window of a library this platform lacks) unusable afterwards.
         /// </summary>
         private static bool IsAdaptorType(Type type)
         {
-            try
+            for (Type baseType = type.BaseType; baseType != null; baseType = baseType.BaseType)
             {
-                return typeof(BrataniaAdaptor).IsAssignableFrom(type);
+                if (baseType == typeof(BrataniaAdaptor))
+                {
+                    return true;
+                }
             }
-            catch (TypeLoadException)
-            {
-                return false;
-            }
+            return false;
         }
 
         private static Type[] GetLoadableTypes(Assembly assembly)
