@@ -1,7 +1,5 @@
 namespace Bratania.Products.Welvirix
 {
-    using global::System;
-
     /// <summary>
     /// Texts of the Welvirix product, read from the embedded resources
     /// "Bratania.Products.Welvirix.BrataniaProductsWelvirixStringsBase".
@@ -10,7 +8,6 @@ namespace Bratania.Products.Welvirix
     public class BrataniaProductsWelvirixStringsBase
     {
         private static global::System.Resources.ResourceManager _resourceManager;
-        private static global::System.Globalization.CultureInfo _resourceCulture;
 
         internal BrataniaProductsWelvirixStringsBase()
         {
@@ -27,23 +24,11 @@ namespace Bratania.Products.Welvirix
             }
         }
 
-        public static global::System.Globalization.CultureInfo Culture
-        {
-            get
-            {
-                return _resourceCulture;
-            }
-            set
-            {
-                _resourceCulture = value;
-            }
-        }
-
         public static string AuthorizationPortalName
         {
             get
             {
-                return ResourceManager.GetString("AuthorizationPortalName", _resourceCulture);
+                return ResourceManager.GetString("AuthorizationPortalName");
             }
         }
 
@@ -51,7 +36,7 @@ namespace Bratania.Products.Welvirix
         {
             get
             {
-                return ResourceManager.GetString("AuthorizationEdiName", _resourceCulture);
+                return ResourceManager.GetString("AuthorizationEdiName");
             }
         }
 
@@ -59,7 +44,7 @@ namespace Bratania.Products.Welvirix
         {
             get
             {
-                return ResourceManager.GetString("AuthorizationPortalArchiveName", _resourceCulture);
+                return ResourceManager.GetString("AuthorizationPortalArchiveName");
             }
         }
 
@@ -67,7 +52,7 @@ namespace Bratania.Products.Welvirix
         {
             get
             {
-                return ResourceManager.GetString("ErrorDucsTestMessage", _resourceCulture);
+                return ResourceManager.GetString("ErrorDucsTestMessage");
             }
         }
 
@@ -75,7 +60,7 @@ namespace Bratania.Products.Welvirix
         {
             get
             {
-                return ResourceManager.GetString("ReceivedBySageProductStatus", _resourceCulture);
+                return ResourceManager.GetString("ReceivedBySageProductStatus");
             }
         }
 
@@ -83,7 +68,7 @@ namespace Bratania.Products.Welvirix
         {
             get
             {
-                return ResourceManager.GetString("SageSendErrorStatus", _resourceCulture);
+                return ResourceManager.GetString("SageSendErrorStatus");
             }
         }
 
@@ -91,7 +76,7 @@ namespace Bratania.Products.Welvirix
         {
             get
             {
-                return ResourceManager.GetString("AuthorizedBySageStatus", _resourceCulture);
+                return ResourceManager.GetString("AuthorizedBySageStatus");
             }
         }
 
@@ -99,7 +84,7 @@ namespace Bratania.Products.Welvirix
         {
             get
             {
-                return ResourceManager.GetString("RejectedBySageStatus", _resourceCulture);
+                return ResourceManager.GetString("RejectedBySageStatus");
             }
         }
 
@@ -107,7 +92,7 @@ namespace Bratania.Products.Welvirix
         {
             get
             {
-                return ResourceManager.GetString("DeclarationAuthorizedBySageMessage", _resourceCulture);
+                return ResourceManager.GetString("DeclarationAuthorizedBySageMessage");
             }
         }
 
@@ -115,7 +100,7 @@ namespace Bratania.Products.Welvirix
         {
             get
             {
-                return ResourceManager.GetString("DeclarationReceivedBySageProductMessage", _resourceCulture);
+                return ResourceManager.GetString("DeclarationReceivedBySageProductMessage");
             }
         }
 
@@ -123,7 +108,7 @@ namespace Bratania.Products.Welvirix
         {
             get
             {
-                return ResourceManager.GetString("DeclarationRejectedBySageMessage", _resourceCulture);
+                return ResourceManager.GetString("DeclarationRejectedBySageMessage");
             }
         }
 
@@ -131,7 +116,7 @@ namespace Bratania.Products.Welvirix
         {
             get
             {
-                return ResourceManager.GetString("ConnectionTestProductFailed", _resourceCulture);
+                return ResourceManager.GetString("ConnectionTestProductFailed");
             }
         }
     }
