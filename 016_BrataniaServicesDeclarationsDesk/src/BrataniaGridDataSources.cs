@@ -90,15 +90,15 @@ namespace Bratania.Services.Declarations.Desktop
             IEdiDeclarationManager manager = (IEdiDeclarationManager)_manager;
 
             int result = 0;
-            if (status == DeclarationBizlogStatusEnum.Created)
+            if (status == DeclarationBizlogStatusEnum.ReceivedBySBM)
             {
                 result = 1;
             }
-            else if (status == DeclarationBizlogStatusEnum.RefusedByUser)
+            else if (status == DeclarationBizlogStatusEnum.RejectedBySage)
             {
                 result = 5;
             }
-            else if (statusDetail.Status == DeclarationBizlogStatusEnum.Unproccessed || status == DeclarationBizlogStatusEnum.Processing)
+            else if (statusDetail.Status == DeclarationBizlogStatusEnum.ReceivedByEdiPartner || status == DeclarationBizlogStatusEnum.InProgress)
             {
                 result = 3;
             }
@@ -117,27 +117,27 @@ namespace Bratania.Services.Declarations.Desktop
             {
                 result = 5;
             }
-            else if (statusDetail.Status == DeclarationBizlogStatusEnum.ResendWithCorrect)
+            else if (statusDetail.Status == DeclarationBizlogStatusEnum.PartlyRejected)
             {
                 result = 13;
             }
-            else if (statusDetail.Status == DeclarationBizlogStatusEnum.ErrorByResend)
+            else if (statusDetail.Status == DeclarationBizlogStatusEnum.EdiPartnerSendError)
             {
                 result = 5;
             }
-            else if (statusDetail.Status == DeclarationBizlogStatusEnum.RejectByResend)
+            else if (statusDetail.Status == DeclarationBizlogStatusEnum.PostedThenClosed)
             {
                 result = 12;
             }
-            else if (statusDetail.Status == DeclarationBizlogStatusEnum.StatusByRedirect)
+            else if (statusDetail.Status == DeclarationBizlogStatusEnum.InProgressWithErrors)
             {
                 result = 14;
             }
-            else if (statusDetail.Status == DeclarationBizlogStatusEnum.RescueByResendByType || statusDetail.Status == DeclarationBizlogStatusEnum.RescueByResend)
+            else if (statusDetail.Status == DeclarationBizlogStatusEnum.InProgressWithAcceptance || statusDetail.Status == DeclarationBizlogStatusEnum.PartnerConformant)
             {
                 result = 11;
             }
-            else if (statusDetail.Status == DeclarationBizlogStatusEnum.ResendIsAlreadySended)
+            else if (statusDetail.Status == DeclarationBizlogStatusEnum.RejectOrAnomaly)
             {
                 result = 15;
             }
@@ -237,11 +237,11 @@ namespace Bratania.Services.Declarations.Desktop
             int result = 0;
             // Because IsRedirectTransfertStatus is already tested here, the later branch that
             // gives it 4 is never reached.
-            if (declaration.Status == DeclarationBizlogStatusEnum.Created || declaration.IsRescueStatus || declaration.IsRedirectTransfertStatus)
+            if (declaration.Status == DeclarationBizlogStatusEnum.ReceivedBySBM || declaration.IsRescueStatus || declaration.IsRedirectTransfertStatus)
             {
                 result = 1;
             }
-            else if (declaration.Status == DeclarationBizlogStatusEnum.RefusedByUser)
+            else if (declaration.Status == DeclarationBizlogStatusEnum.RejectedBySage)
             {
                 result = 5;
             }
@@ -283,27 +283,27 @@ namespace Bratania.Services.Declarations.Desktop
             {
                 result = 4;
             }
-            else if (declaration.Status == DeclarationBizlogStatusEnum.ResendWithCorrect)
+            else if (declaration.Status == DeclarationBizlogStatusEnum.PartlyRejected)
             {
                 result = 13;
             }
-            else if (declaration.Status == DeclarationBizlogStatusEnum.ErrorByResend)
+            else if (declaration.Status == DeclarationBizlogStatusEnum.EdiPartnerSendError)
             {
                 result = 5;
             }
-            else if (declaration.Status == DeclarationBizlogStatusEnum.RejectByResend)
+            else if (declaration.Status == DeclarationBizlogStatusEnum.PostedThenClosed)
             {
                 result = 12;
             }
-            else if (declaration.Status == DeclarationBizlogStatusEnum.StatusByRedirect)
+            else if (declaration.Status == DeclarationBizlogStatusEnum.InProgressWithErrors)
             {
                 result = 14;
             }
-            else if (declaration.Status == DeclarationBizlogStatusEnum.RescueByResendByType || declaration.Status == DeclarationBizlogStatusEnum.RescueByResend)
+            else if (declaration.Status == DeclarationBizlogStatusEnum.InProgressWithAcceptance || declaration.Status == DeclarationBizlogStatusEnum.PartnerConformant)
             {
                 result = 11;
             }
-            else if (declaration.Status == DeclarationBizlogStatusEnum.ResendIsAlreadySended)
+            else if (declaration.Status == DeclarationBizlogStatusEnum.RejectOrAnomaly)
             {
                 result = 15;
             }
@@ -426,7 +426,7 @@ namespace Bratania.Services.Declarations.Desktop
                         {
                             // Returns the enum value itself, not its label, when the type is
                             // missing.
-                            return EdiDeclarationDeclarationTypeEnum.Other;
+                            return EdiDeclarationDeclarationTypeEnum.Unknown;
                         }
                         return ((IEdiDeclarationManager)(_ds.UbiManager)).ConvertStringDeclarationTypeEnumToLabel((EdiDeclarationDeclarationTypeEnum)type);
                     }
@@ -472,6 +472,27 @@ namespace Bratania.Services.Declarations.Desktop
         public override void SetField(string name, object value)
         {
             throw new Exception("The method or operation is not implemented.");
+        }
+
+        /// <summary>
+        /// A declaration, stored nowhere, with the status of a purge row, on which the icon rules
+        /// of the declarations apply.
+        /// </summary>
+        internal static EdiDeclaration ToDeclaration(BrataniaGridRow row)
+        {
+            EdiDeclarationManagerModel model = (EdiDeclarationManagerModel)((UbiBaseObject)row.DataSource.UbiManager).GetFactory();
+            EdiDeclaration declaration = (EdiDeclaration)model.DeclarationModel.NewInstance();
+            object status = row.GetField("Status");
+            if (status != null)
+            {
+                declaration.Status = (DeclarationBizlogStatusEnum)status;
+            }
+            object isFinalStatus = row.GetField("IsFinalStatus");
+            if (isFinalStatus != null)
+            {
+                declaration.IsFinalStatus = (bool)isFinalStatus;
+            }
+            return declaration;
         }
         #endregion
 
@@ -526,12 +547,12 @@ namespace Bratania.Services.Declarations.Desktop
         }
 
         /// <summary>
-        /// These rows wrap XmlElements, so row.Data as EdiDeclaration can be null when it is passed
-        /// to ComputeImageIndex.
+        /// These rows wrap XmlElements: the icon is computed on a declaration holding the row's
+        /// status (BrataniaPurgeGridRow.ToDeclaration).
         /// </summary>
         private object GetIconIndex(BrataniaGridRow row, string name)
         {
-            return BrataniaDeclGridDataSource.ComputeImageIndex(row.Data as EdiDeclaration);
+            return BrataniaDeclGridDataSource.ComputeImageIndex(BrataniaPurgeGridRow.ToDeclaration(row));
         }
 
         protected override BrataniaGridRow CreateRow(object[] key)
@@ -643,7 +664,7 @@ namespace Bratania.Services.Declarations.Desktop
 
         private object GetIconIndex(BrataniaGridRow row, string name)
         {
-            return BrataniaDeclGridDataSource.ComputeImageIndex(row.Data as EdiDeclaration);
+            return BrataniaDeclGridDataSource.ComputeImageIndex(BrataniaPurgeGridRow.ToDeclaration(row));
         }
 
         protected override BrataniaGridRow CreateRow(object[] key)

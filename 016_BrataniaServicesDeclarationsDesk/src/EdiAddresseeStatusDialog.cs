@@ -216,6 +216,7 @@ namespace Bratania.Services.Declarations.Desktop
 			this._gridEXStatusDetail.Size = new System.Drawing.Size(617, 227);
 			this._gridEXStatusDetail.TabIndex = 0;
 			this._gridEXStatusDetail.GroupsChanging += new Janus.Windows.GridEX.GroupsChangingEventHandler(this._gridGroupsChanging);
+			this._gridEXStatusDetail.FormattingRow += new Janus.Windows.GridEX.RowLoadEventHandler(this._gridEXStatusDetail_FormattingRow);
 			this._gridEXStatusDetail.MouseDown += new System.Windows.Forms.MouseEventHandler(this._gridEXStatusDetail_MouseDown);
 			this._gridEXStatusDetail.MouseUp += new System.Windows.Forms.MouseEventHandler(this._gridEXStatusDetail_MouseUp);
 			// 
@@ -512,11 +513,11 @@ namespace Bratania.Services.Declarations.Desktop
 				bool isFinalStatus = (bool)e.Row.Cells["IsFinalStatus"].Value;
 				DeclarationBizlogStatusEnum status = (DeclarationBizlogStatusEnum)cell.Value;
 				int icone = 0;
-				if (status == DeclarationBizlogStatusEnum.Undefined)
+				if (status == DeclarationBizlogStatusEnum.ReceivedBySBM)
 				{
 					icone = 1;
 				}
-				else if(status == DeclarationBizlogStatusEnum.Error)
+				else if(status == DeclarationBizlogStatusEnum.SageSendError)
 				{
 					icone = 5; //envoi refusé
 				}
@@ -531,27 +532,27 @@ namespace Bratania.Services.Declarations.Desktop
 				{
 					icone = 5;
 				}
-				else if (detail.Status == DeclarationBizlogStatusEnum.Refused)
+				else if (detail.Status == DeclarationBizlogStatusEnum.PartlyRejected)
 				{
 					icone = 13;
 				}
-				else if (detail.Status == DeclarationBizlogStatusEnum.TransferRejected)
+				else if (detail.Status == DeclarationBizlogStatusEnum.RejectedBySage)
 				{
 					icone = 5;
 				}
-				else if (detail.Status == DeclarationBizlogStatusEnum.Cancelled)
+				else if (detail.Status == DeclarationBizlogStatusEnum.PostedThenClosed)
 				{
 					icone = 12;
 				}
-				else if (detail.Status == DeclarationBizlogStatusEnum.CancellationRejected)
+				else if (detail.Status == DeclarationBizlogStatusEnum.InProgressWithErrors)
 				{
 					icone = 14;
 				}
-				else if(detail.Status == DeclarationBizlogStatusEnum.OkWithReservation || detail.Status == DeclarationBizlogStatusEnum.Acquitted)
+				else if(detail.Status == DeclarationBizlogStatusEnum.InProgressWithAcceptance || detail.Status == DeclarationBizlogStatusEnum.PartnerConformant)
 				{
 					icone = 11;
 				}
-				else if (detail.Status == DeclarationBizlogStatusEnum.OkWithReject)
+				else if (detail.Status == DeclarationBizlogStatusEnum.RejectOrAnomaly)
 				{
 					icone = 15;
 				}

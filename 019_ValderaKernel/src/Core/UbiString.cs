@@ -302,5 +302,55 @@ namespace Valdera.Kernel.Core
             list.CopyTo(result);
             return result;
         }
+
+        /// <summary>
+        /// True when the text is not empty and holds decimal digits only.
+        /// </summary>
+        public static bool IsDigitsOnly(string s)
+        {
+            if (string.IsNullOrEmpty(s))
+            {
+                return false;
+            }
+            foreach (char c in s)
+            {
+                if (c < '0' || c > '9')
+                {
+                    return false;
+                }
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// True when the key of a French bank account (RIB) matches its bank, branch and account
+        /// numbers: key = 97 - ((89 bank + 15 branch + 3 account) mod 97), the letters of the
+        /// account counting as digits (A, J: 1; B, K, S: 2... I, R, Z: 9).
+        /// </summary>
+        public static bool VerifyFrenchRIB(string banque, string guichet, string compte, string cle)
+        {
+            StringBuilder digits = new StringBuilder();
+            foreach (char c in compte.ToUpperInvariant())
+            {
+                if (c >= '0' && c <= '9')
+                {
+                    digits.Append(c);
+                }
+                else if (c >= 'A' && c <= 'Z')
+                {
+                    digits.Append("12345678912345678923456789"[c - 'A']);
+                }
+                else
+                {
+                    return false;
+                }
+            }
+            if (!IsDigitsOnly(banque) || !IsDigitsOnly(guichet) || !IsDigitsOnly(cle) || digits.Length == 0)
+            {
+                return false;
+            }
+            decimal rest = (89 * decimal.Parse(banque) + 15 * decimal.Parse(guichet) + 3 * decimal.Parse(digits.ToString())) % 97;
+            return 97 - rest == decimal.Parse(cle);
+        }
     }
 }

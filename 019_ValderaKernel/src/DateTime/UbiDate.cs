@@ -50,6 +50,14 @@ namespace Valdera.Kernel.DateTime
         }
 
         /// <summary>
+        /// The day as a date and time at midnight; the format provider is not needed to give it.
+        /// </summary>
+        public System.DateTime ToDateTime(IFormatProvider provider)
+        {
+            return _value;
+        }
+
+        /// <summary>
         /// Reads a date as the user types it, in the current culture's short date format
         /// (dd/MM/yyyy in French); null for a blank text.
         /// </summary>
