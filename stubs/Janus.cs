@@ -226,7 +226,7 @@ namespace Janus.Windows.EditControls
     public class UIButton : Button
     {
         public Janus.Windows.Common.VisualStyleManager VisualStyleManager { get; set; }
-        public new Janus.Windows.UI.Appearance Appearance { get; set; }
+        public Janus.Windows.UI.Appearance Appearance { get; set; }
         public bool HighlightActiveButton { get; set; }
     }
 }
@@ -549,7 +549,7 @@ namespace Janus.Windows.GridEX
             _row = _rows.Count > 0 ? 0 : -1;
         }
 
-        public int RowCount { get { return _rows.Count; } }
+        public new int RowCount { get { return _rows.Count; } }
 
         public GridEXRow GetRow(int index) { return _rows[index]; }
 
