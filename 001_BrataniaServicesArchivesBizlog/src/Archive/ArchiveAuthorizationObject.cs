@@ -7,29 +7,18 @@ using System.Xml.XPath;
 
 using Bratania.Services.Archives.Bizlog.Main;
 using Bratania.Services.Archives.Model.Archive;
-using Bratania.Services.Archives.Model.Menu;
 using Bratania.Services.Archives.Model.Main;
-using Bratania.Services.Archives.Model.Search;
 using Bratania.Shell.Bizlog;
 using Bratania.Shell.Model;
-using Bratania.Shell.Model.Rammstein;
 using Bratania.Shell.Model.EvleRa;
-using Valdera.Bizlog;
 using Valdera.Kernel.Collections;
 using Valdera.Kernel.Core;
 using Valdera.Kernel.IO;
 using Valdera.Kernel.Meta;
 using Valdera.Kernel.Meta.Information;
-using Valdera.Kernel.Query;
-using Valdera.Kernel.Queue;
-using Valdera.Kernel.Security;
 using Valdera.Kernel.Sql;
-using Valdera.Kernel.Tools;
-using Bratania.Shell.Model.Files;
 using Bratania.Shell.Model.Shared;
-using Bratania.Shell.Services;
 using Bratania.Shell.Kernel;
-using UMh = Valdera.Main.Helper;
 
 namespace Bratania.Services.Archives.Bizlog.Archive
 {

@@ -14,14 +14,12 @@ namespace Bratania.Services.Archives.Bizlog.Archive
     using Valdera.Kernel.Domains;
     using Valdera.Kernel.Meta;
     using Valdera.Kernel.IO;
-    using Valdera.Desktop.Model;
     using Valdera.Desktop.Forms;
     using Bratania.Shell.Bizlog.Main;
-    using Bratania.Shell.Bizlog.Sub;
+    using Bratania.Shell.Bizlog.Services;
     using Bratania.Shell.Model.Services;
     using Bratania.Shell.Model.EvleRa;
     using Bratania.Shell.Model.Shared;
-    using Bratania.Shell.Model.Sub;
     using Bratania.Services.Archives.Model.Archive;
     using Bratania.Services.Archives.Model.Main;
     using Bratania.Services.Archives.Protocol;
@@ -967,9 +965,9 @@ namespace Bratania.Services.Archives.Bizlog.Archive
     {
         switch (type)
         {
-            case TypePeriode.Annuel: this.SharedManager.LogEvent(EdiArchiveBaseStrings.ArchiveEventCreate, archive.Identifiant, "Clôture", BrataniaEventLogSeverityEnum.Informational, EdiArchiveStrings.ArchiveCreateLabel(EdiArchiveBaseStrings.ArchiveAnnuelle, name), archive.StatusLabel, new UbiTimestamp(DateTime.Now)); break;
-            case TypePeriode.Mensualise: this.SharedManager.LogEvent(EdiArchiveBaseStrings.ArchiveEventCreate, archive.Identifiant, "Clôture", BrataniaEventLogSeverityEnum.Informational, EdiArchiveStrings.ArchiveCreateLabel(EdiArchiveBaseStrings.ArchiveMensuelle, name), archive.StatusLabel, new UbiTimestamp(DateTime.Now)); break;
-            case TypePeriode.Periodique: this.SharedManager.LogEvent(EdiArchiveBaseStrings.ArchiveEventCreate, archive.Identifiant, "Clôture", BrataniaEventLogSeverityEnum.Informational, EdiArchiveStrings.ArchiveCreateLabel(EdiArchiveBaseStrings.ArchivePeriodique, name), archive.StatusLabel, new UbiTimestamp(DateTime.Now)); break;
+            case TypePeriode.Annuel: this.SharedManager.LogEvent(EdiArchiveBaseStrings.ArchiveEventCreate, archive.Identifiant, "Clôture", BrataniaEventLogSeverityEnum.ArchiveInformation, EdiArchiveStrings.ArchiveCreateLabel(EdiArchiveBaseStrings.ArchiveAnnuelle, name), archive.StatusLabel, new UbiTimestamp(DateTime.Now)); break;
+            case TypePeriode.Mensualise: this.SharedManager.LogEvent(EdiArchiveBaseStrings.ArchiveEventCreate, archive.Identifiant, "Clôture", BrataniaEventLogSeverityEnum.ArchiveInformation, EdiArchiveStrings.ArchiveCreateLabel(EdiArchiveBaseStrings.ArchiveMensuelle, name), archive.StatusLabel, new UbiTimestamp(DateTime.Now)); break;
+            case TypePeriode.Periodique: this.SharedManager.LogEvent(EdiArchiveBaseStrings.ArchiveEventCreate, archive.Identifiant, "Clôture", BrataniaEventLogSeverityEnum.ArchiveInformation, EdiArchiveStrings.ArchiveCreateLabel(EdiArchiveBaseStrings.ArchivePeriodique, name), archive.StatusLabel, new UbiTimestamp(DateTime.Now)); break;
         }
     }
 
@@ -1755,35 +1753,35 @@ namespace Bratania.Services.Archives.Bizlog.Archive
     {
         if(codeApp == null)
         {
-            return ArchiveType.Comptabilite;
+            return ArchiveType.ArchCpt;
         }
         switch (codeApp)
         {
             case "100CPT":
             case "030CPT":
-                return ArchiveType.Comptabilite;
+                return ArchiveType.ArchCpt;
             case "100MOY":
             case "030MOY":
-                return ArchiveType.SalaireMensuel;
+                return ArchiveType.ArchMdp;
             case "100IMM":
             case "030IMM":
-                return ArchiveType.Immos;
+                return ArchiveType.ArchImmo;
             case "100GES":
             case "030GES":
-                return ArchiveType.GestionCommerciale;
+                return ArchiveType.ArchGescom;
             case "100EFI":
             case "030EFI":
             case "1KSEFI":
             case "DIREFI":
             case "CIELEFI":
-                return ArchiveType.ComptabiliteMoyenne;
+                return ArchiveType.ArchEcf;
             case "100PAI":
             case "030PAI":
-                return ArchiveType.Paye;
+                return ArchiveType.ArchPaie;
             case "100ERP" :
-                return ArchiveType.Paye;
+                return ArchiveType.ArchPaie;
         }
-        return ArchiveType.Comptabilite;
+        return ArchiveType.ArchCpt;
     }
 
     /// <summary>
@@ -1856,7 +1854,7 @@ namespace Bratania.Services.Archives.Bizlog.Archive
 
             ai.UserCode = brataniaLogin.Login;
 
-            ai.DocumentZip = DocumentFormatEnum.Zip;
+            ai.DocumentZip = DocumentFormatEnum.ZipXml;
             ai.CreationStamp = DateTime.Now;
             ai.ArchiveName = archive.Societe + archive.CodeApp + archive.TypePeriod;
 
@@ -1916,11 +1914,11 @@ namespace Bratania.Services.Archives.Bizlog.Archive
             this._saveFileScellement(nomFichierScellement, archiveFileName, archiveType, ai, aar);
 
             // Validation de la réponse reçu du web service SAGE.
-            if (aar.Status == StatusAuthorization.Okay)
+            if (aar.Status == StatusAuthorization.AuthorizedBySage)
             {
                 var secondStr = archive.SourceData + " " + archive.Version;
                 var thirdStr = archive.Societe;
-                this.SharedManager.LogEvent(EdiArchiveBaseStrings.ArchiveEventCreate, archive.Identifiant, "Clôture", BrataniaEventLogSeverityEnum.Informational, EdiArchiveStrings.ArchiveLogPortalOk(secondStr, thirdStr), archive.StatusLabel, new UbiTimestamp(DateTime.Now));
+                this.SharedManager.LogEvent(EdiArchiveBaseStrings.ArchiveEventCreate, archive.Identifiant, "Clôture", BrataniaEventLogSeverityEnum.ArchiveInformation, EdiArchiveStrings.ArchiveLogPortalOk(secondStr, thirdStr), archive.StatusLabel, new UbiTimestamp(DateTime.Now));
 
                 this._createAuthorization(aar.ArchiveId, aar.ArchiveKey, aar.AuthorizationInfo.ToString(),
                         aar.AuthorizationStamp.ToString(), aar.OperationKey, aar.PortalLogin, aar.PortalName.ToString(), aar.Seed, aar.Status.ToString());
@@ -1987,9 +1985,9 @@ namespace Bratania.Services.Archives.Bizlog.Archive
             if (ec.ErrorCount>0)
             {
                 UbiLog.Debug("Nombre d'erreur :" + ec.ErrorCount);
-                foreach (UbiErrorContainer errContainer in ec.Errors)
+                foreach (UbiError error in ec.Errors)
                 {
-                    UbiLog.Debug("   :" + errContainer.GlobalMessage);
+                    UbiLog.Debug("   :" + error.Message);
                 }
             }
         }

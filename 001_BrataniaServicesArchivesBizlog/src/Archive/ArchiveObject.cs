@@ -3,13 +3,11 @@ using Bratania.Services.Archives.Model.Archive;
 using Bratania.Services.Archives.Model.Main;
 using Bratania.Shell.Bizlog.Main;
 using Bratania.Shell.Bizlog.Services;
-using Bratania.Shell.Bizlog.Sys;
 using Bratania.Shell.Model.Services;
 using Bratania.Shell.Model.Shared;
 using System;
 using System.Collections.Generic;
 using System.Xml;
-using Valdera.Kernel.Bizlog;
 using Valdera.Kernel.Collections;
 using Valdera.Kernel.Core;
 using Valdera.Kernel.DateTime;
@@ -542,10 +540,10 @@ namespace Bratania.Services.Archives.Bizlog.Archive
 
             foreach (IEMailResultat result in MainManager.ArchiveManager.GetAllEMailResultats())
             {
-                // A subscription matches only when its ApplicationCode equals CodeApp. BOTH is
-                // always mailed, SUCCESS only on success and ERROR only on failure. A recipient
+                // A subscription matches only when its ApplicationCode equals CodeApp. ErrorSucces
+                // is always mailed, Succes only on success and Error only on failure. A recipient
                 // listed in two matching entries receives two mails.
-                if ((result.ApplicationCode == CodeApp) && ((result.Type == TypeEmail.BOTH) || ((result.Type == TypeEmail.SUCCESS) && archiveOperationSucceeded) || ((result.Type == TypeEmail.ERROR) && !archiveOperationSucceeded)))
+                if ((result.ApplicationCode == CodeApp) && ((result.Type == TypeEmail.ErrorSucces) || ((result.Type == TypeEmail.Succes) && archiveOperationSucceeded) || ((result.Type == TypeEmail.Error) && !archiveOperationSucceeded)))
                     _sendEmail(smtpHost, result.Email, archiveOperationSucceeded);
             }
         }
@@ -604,7 +602,7 @@ namespace Bratania.Services.Archives.Bizlog.Archive
                 {
                     case ArchiveState.Done:
                         {
-                            MainManager.BrataniaMainManager.SharedManager.LogEvent(EdiArchiveBaseStrings.ArchiveGraver, Identifiant, "Clôture", BrataniaEventLogSeverityEnum.Success, EdiArchiveBaseStrings.ArchiveGraverOk, label, new UbiTimestamp(System.DateTime.Now));
+                            MainManager.BrataniaMainManager.SharedManager.LogEvent(EdiArchiveBaseStrings.ArchiveGraver, Identifiant, "Clôture", BrataniaEventLogSeverityEnum.ArchiveInformation, EdiArchiveBaseStrings.ArchiveGraverOk, label, new UbiTimestamp(System.DateTime.Now));
                             break;
                         }
                     case ArchiveState.Error:
@@ -620,7 +618,7 @@ namespace Bratania.Services.Archives.Bizlog.Archive
                 {
                     case ArchiveState.Done:
                         {
-                            MainManager.BrataniaMainManager.SharedManager.LogEvent(EdiArchiveBaseStrings.ArchiveGraverMedia, Identifiant, "Clôture", BrataniaEventLogSeverityEnum.Success, EdiArchiveBaseStrings.ArchiveGraverOkMedia, label, new UbiTimestamp(System.DateTime.Now));
+                            MainManager.BrataniaMainManager.SharedManager.LogEvent(EdiArchiveBaseStrings.ArchiveGraverMedia, Identifiant, "Clôture", BrataniaEventLogSeverityEnum.ArchiveInformation, EdiArchiveBaseStrings.ArchiveGraverOkMedia, label, new UbiTimestamp(System.DateTime.Now));
                             break;
                         }
                     case ArchiveState.Error:

@@ -1,6 +1,5 @@
 using System;
 using System.Globalization;
-using Valdera.Kernel.Strings;
 
 namespace Bratania.Services.Archives.Bizlog.Archive
 {

@@ -6,16 +6,13 @@ using System.Xml.XPath;
 using Bratania.Services.Archives.Bizlog.Main;
 using Bratania.Services.Archives.Model.Archive;
 using Bratania.Services.Archives.Model.Main;
-using Bratania.Services.Archives.Model.Search;
 using Bratania.Shell.Bizlog;
 using Bratania.Shell.Kernel;
 using Bratania.Shell.Model;
 using Bratania.Shell.Model.Shared;
-using Valdera.Bizlog;
 using Valdera.Kernel.Collections;
 using Valdera.Kernel.Core;
 using Valdera.Kernel.Meta;
-using Valdera.Kernel.Tools;
 
 namespace Bratania.Services.Archives.Bizlog.Archive
 {
@@ -42,7 +39,7 @@ namespace Bratania.Services.Archives.Bizlog.Archive
         public void DownloadStandardTableOfContentFromProtal()
         {
             // Does nothing at all when the configured OpCoCode is the excluded value.
-            if (ArchiveCapabilities.Instance.OpCoCode != ServiceOpCoCodeEnum.SageKoala)
+            if (ArchiveCapabilities.Instance.OpCoCode != Bratania.Shell.Kernel.ServiceOpCoCodeEnum.SageKoala)
             {
                 // Any failure, including network or configuration errors, is logged here and never
                 // reaches the caller.
@@ -70,7 +67,7 @@ namespace Bratania.Services.Archives.Bizlog.Archive
                         return;
                     }
 
-                    Bratania.Shell.Model.EvleRa.Summary[] summaries = proxy.GetStandardSummaries();
+                    Bratania.Shell.Model.EvleRa.StandardSummary[] summaries = proxy.GetStandardSummaries();
 
                     if (summaries != null)
                     {

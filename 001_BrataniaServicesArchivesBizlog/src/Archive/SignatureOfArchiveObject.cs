@@ -9,9 +9,7 @@ using Valdera.Kernel.Meta.Information;
 using Valdera.Kernel.Sql;
 using Bratania.Services.Archives.Bizlog.Main;
 using Bratania.Services.Archives.Model.Main;
-using Bratania.Services.Archives.Model.Bizlog;
 using Bratania.Services.Archives.Model.Archive;
-using Valdera.Kernel.Meta.Loader;
 
 namespace Bratania.Services.Archives.Bizlog.Archive
 {

@@ -1,9 +1,7 @@
 using System;
 using Valdera.Kernel.Meta;
-using Valdera.Kernel.Tools;
 using Bratania.Services.Archives.Model.Main;
 using Bratania.Services.Archives.Model.Archive;
-using Sage.Common.Tools.Services;
 
 namespace Bratania.Services.Archives.Bizlog.Main
 {

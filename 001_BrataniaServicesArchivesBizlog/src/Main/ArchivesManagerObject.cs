@@ -1,5 +1,4 @@
 using System;
-using Valdera.Kernel.AuxilliaryObject;
 using Valdera.Kernel.Meta;
 using Bratania.Services.Archives.Model.Main;
 using Valdera.Kernel.Services;

@@ -153,6 +153,8 @@ public sealed class ArchivesWorld: ArchivesModel
     private void ConstructorUserCode()
     {
         BizlogMetaModelVersion = 4;
+        // The shell's world is imported: its tables (event log, logins) live in the archives database.
+        ModuleWorlds.Add(BrataniaWorld);
         //DEF-USER-CODE
     }
 }

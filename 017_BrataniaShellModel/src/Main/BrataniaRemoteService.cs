@@ -5,20 +5,14 @@ using Bratania.Shell.Model.Main;
 using Bratania.Shell.Model.Shared;
 using Bratania.Shell.Model.EvleRa;
 using Bratania.Shell.Kernel;
-using Valdera.Kernel;
 using Valdera.Kernel.Meta;
 using Valdera.Kernel.Remoting;
 using Valdera.Kernel.Services;
 using Valdera.Kernel.Collections;
-using Valdera.Kernel.Results;
 using Valdera.Kernel.DateTime;
-using Valdera.Kernel.Files;
 using Sage.EdiPostFront;
-using Bratania.Shell.Kernel.ProductInfo;
 using System.Xml;
 using Valdera.Kernel.Core;
-using Sage.Common.Security;
-using Sage.Common.Security.Extensions;
 
 
 namespace Bratania.Shell.Model.Main

@@ -1,6 +1,5 @@
 using System;
 using Valdera.Kernel.Meta;
-using Valdera.Kernel.Resources;
 using Bratania.Shell.Model.Main;
 using Bratania.Shell.Model.Services;
 using Valdera.Kernel.DateTime;
@@ -294,7 +293,6 @@ namespace Bratania.Shell.Model.Shared {
     using System.Security.Cryptography.X509Certificates;
     using Valdera.Kernel.Collections;
     using Sage.Shared.Core;
-    using Valdera.Kernel.Resources;
 using Bratania.Shell.Model.Main;
 
     #region Class IBrataniaCertificatValue

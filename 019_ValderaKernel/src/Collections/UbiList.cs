@@ -21,5 +21,22 @@ namespace Valdera.Kernel.Collections
             : base(elementDomain, contents, sortExpressions, sortBits, restrictingValues, readOnly)
         {
         }
+
+        public new T this[int index]
+        {
+            get { return (T)base[index]; }
+        }
+
+        /// <summary>
+        /// The objects of the list for which the condition on the properties of their class, such
+        /// as "Code = 'X'", is true.
+        /// </summary>
+        public UbiList<T> SuchThat(string condition)
+        {
+            using (SbfContext context = SbfContext.FromLazyScopeEvaluator())
+            {
+                return (UbiList<T>)SuchThat(context, UbiConditionParser.Parse((UbiBaseObject.Factory)ElementDomain, condition));
+            }
+        }
     }
 }

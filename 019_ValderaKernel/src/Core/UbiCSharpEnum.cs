@@ -99,6 +99,15 @@ namespace Valdera.Kernel.Core
             }
 
             /// <summary>
+            /// The value a query compares the stored member with: its stored text
+            /// (EnumMemberSqlValue), or its name.
+            /// </summary>
+            public static object GetSqlValue(Enum value)
+            {
+                return GetSqlValueFromObject(value) ?? value.ToString();
+            }
+
+            /// <summary>
             /// The text the member is stored as (its EnumMemberSqlValue), or null when it has
             /// none.
             /// </summary>

@@ -9,6 +9,8 @@ namespace Valdera.Kernel.Core
     /// </summary>
     public static class UbiMemo
     {
+        public static readonly Domain DefaultDomain = (Domain)UbiDomain.Memo;
+
         /// <summary>
         /// Unicode strings without a length limit, held in the dialect's memo column type.
         /// </summary>

@@ -254,6 +254,15 @@ namespace Valdera.Kernel.Core
         }
 
         /// <summary>
+        /// The string as a literal of a condition ("Code = 'X'"), its backslashes and quotes
+        /// escaped; null gives the null literal.
+        /// </summary>
+        public static string Quote(string s)
+        {
+            return s == null ? "null" : "'" + s.Replace("\\", "\\\\").Replace("'", "\\'") + "'";
+        }
+
+        /// <summary>
         /// The string as a JavaScript literal between single quotes (double quotes when
         /// doubleQuotes), its quotes, backslashes and line ends escaped; null gives null.
         /// </summary>

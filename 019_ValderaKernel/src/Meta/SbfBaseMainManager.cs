@@ -19,6 +19,17 @@ namespace Valdera.Kernel.Meta
             {
                 SetIsManager();
             }
+
+            /// <summary>
+            /// A main manager of the proxy layer, working through the relay, its managers created.
+            /// </summary>
+            public UbiBaseObject NewInstance(Valdera.Proxy.Main.SbfRelay relay, UbiMainManager mainManager)
+            {
+                SbfBaseMainManager result = (SbfBaseMainManager)NewInstance(mainManager);
+                result.Relay = relay;
+                result.InitMainManager();
+                return result;
+            }
         }
 
         private readonly List<SbfBaseMainManager> _subMainManagers = new List<SbfBaseMainManager>();
@@ -26,6 +37,14 @@ namespace Valdera.Kernel.Meta
         protected SbfBaseMainManager(Factory factory, UbiMainManager mainManager)
             : base(factory, mainManager)
         {
+        }
+
+        /// <summary>
+        /// The world of the main manager's class.
+        /// </summary>
+        public UbiBaseWorld World
+        {
+            get { return GetFactory().WorldObject; }
         }
 
         /// <summary>

@@ -158,7 +158,7 @@ namespace Valdera.Kernel.Meta
             return this;
         }
 
-        public SbfQueryContext SetValuesForIndex(object[] values)
+        public SbfQueryContext SetValuesForIndex(params object[] values)
         {
             ValuesForIndex = values;
             return this;

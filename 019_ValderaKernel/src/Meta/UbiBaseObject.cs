@@ -10,7 +10,9 @@ using Valdera.Kernel.Core;
 using Valdera.Kernel.DateTime;
 using Valdera.Kernel.Expressions;
 using Valdera.Kernel.Meta.Information;
+using Valdera.Kernel.Remoting;
 using Valdera.Kernel.Sql;
+using Valdera.Proxy.Main;
 
 namespace Valdera.Kernel.Meta
 {
@@ -20,11 +22,21 @@ namespace Valdera.Kernel.Meta
     /// bit for each value changed since the object was last read from or written to the database.
     /// </summary>
     [Serializable]
-    public abstract class UbiBaseObject : UbiObject
+    public abstract class UbiBaseObject : UbiObject, UbiTransactable
     {
         public enum PositionEnum
         {
             Equal
+        }
+
+        /// <summary>
+        /// Where the object lives: in the data layer of this process (Bizlog), or in another
+        /// process that a relay reaches (Proxy).
+        /// </summary>
+        public enum LayerEnum
+        {
+            Bizlog,
+            Proxy
         }
 
         /// <summary>
@@ -147,7 +159,8 @@ namespace Valdera.Kernel.Meta
             }
             if (property.ExpressionString != null)
             {
-                throw new UbiException(_factory.Name + "." + property.Name + " is a relation: it cannot be set");
+                SetRelation(property, (UbiBaseObject)value);
+                return;
             }
             if (value != null)
             {
@@ -162,8 +175,182 @@ namespace Valdera.Kernel.Meta
             {
                 _values[index] = value;
                 _dirty[index] = true;
+                TrackChange();
             }
         }
+
+        /// <summary>
+        /// Sets a relation to one object: the properties of this object that the relation looks
+        /// the index up with take that object's values of the index (null clears them).
+        /// </summary>
+        private void SetRelation(UbiProperty property, UbiBaseObject target)
+        {
+            UbiIndexExpression lookup = property.Expression.SubExpression as UbiIndexExpression;
+            if (lookup == null || !lookup.Index.IsUnique || lookup.Args.Length != lookup.Index.Properties.Length)
+            {
+                throw new UbiException(_factory.Name + "." + property.Name + " is a relation to several objects: it cannot be set");
+            }
+            for (int i = 0; i < lookup.Args.Length; i++)
+            {
+                UbiPropertyExpression arg = lookup.Args[i] as UbiPropertyExpression;
+                if (arg == null)
+                {
+                    throw new UbiException(_factory.Name + "." + property.Name + " is computed: it cannot be set");
+                }
+                SetPropertyValue(arg.Property, target == null ? null : target.GetPropertyValue(lookup.Index.Properties[i]));
+            }
+        }
+
+        /// <summary>
+        /// A change to a saved object of a class with a table is written by the innermost
+        /// transaction scope open on the thread, if any.
+        /// </summary>
+        private void TrackChange()
+        {
+            UbiTransactionScope scope = UbiTransactionScope.Current;
+            if (scope != null && !_bizlogContext.IsNew && !_factory.IsManager && _factory.HasTable)
+            {
+                scope.Builder.Update(this);
+            }
+        }
+
+        /// <summary>
+        /// Gives a new object its first values: a new Guid to each Guid property of its primary
+        /// key. Classes override it to set their own values, after calling it.
+        /// </summary>
+        public virtual void FillDefaultValues()
+        {
+            if (_factory.PrimaryKey == null)
+            {
+                return;
+            }
+            foreach (UbiProperty property in _factory.PrimaryKey.Properties)
+            {
+                if (property.Domain == UbiGuid.DefaultDomain)
+                {
+                    SetPropertyValue(property, Guid.NewGuid());
+                }
+            }
+        }
+
+        /// <summary>
+        /// Deletes the object, and the objects that belong to it, when the transaction scope open
+        /// on the thread commits.
+        /// </summary>
+        public void Delete()
+        {
+            UbiTransactionScope scope = UbiTransactionScope.Current;
+            if (scope == null)
+            {
+                throw new UbiException("The " + _factory.Name + " object can only be deleted in a transaction scope");
+            }
+            using (SbfContext context = SbfContext.FromMainManager(MainManager))
+            {
+                scope.Builder.Delete(context, this, true);
+            }
+        }
+
+        #region Typed values
+
+        protected string StringPropertyValue(UbiProperty property)
+        {
+            return (string)GetPropertyValue(property);
+        }
+
+        protected void SetStringPropertyValue(UbiProperty property, string value)
+        {
+            SetPropertyValue(property, value);
+        }
+
+        protected bool BooleanPropertyValue(UbiProperty property)
+        {
+            object value = GetPropertyValue(property);
+            return value != null && (bool)value;
+        }
+
+        protected void SetBooleanPropertyValue(UbiProperty property, bool value)
+        {
+            SetPropertyValue(property, value);
+        }
+
+        protected Enum EnumPropertyValue(UbiProperty property)
+        {
+            return (Enum)GetPropertyValue(property);
+        }
+
+        protected void SetEnumPropertyValue(UbiProperty property, Enum value)
+        {
+            SetPropertyValue(property, value);
+        }
+
+        protected UbiTimestamp TimestampPropertyValue(UbiProperty property)
+        {
+            return (UbiTimestamp)GetPropertyValue(property);
+        }
+
+        protected void SetTimestampPropertyValue(UbiProperty property, UbiTimestamp value)
+        {
+            SetPropertyValue(property, value);
+        }
+
+        protected Guid GuidPropertyValue(UbiProperty property)
+        {
+            object value = GetPropertyValue(property);
+            return value == null ? Guid.Empty : (Guid)value;
+        }
+
+        protected UbiCollection CollectionPropertyValue(UbiProperty property)
+        {
+            return (UbiCollection)GetPropertyValue(property);
+        }
+
+        #endregion
+
+        #region Layers
+
+        /// <summary>
+        /// The main manager given at creation, or the object itself for a main manager.
+        /// </summary>
+        internal UbiMainManager OwnMainManager
+        {
+            get { return _mainManager ?? this as UbiMainManager; }
+        }
+
+        /// <summary>
+        /// Proxy for the objects of a main manager that works through a relay.
+        /// </summary>
+        public LayerEnum Layer
+        {
+            get { return OwnMainManager != null && OwnMainManager.Relay != null ? LayerEnum.Proxy : LayerEnum.Bizlog; }
+        }
+
+        /// <summary>
+        /// How a proxy object reaches the process that holds it: the relay of its main manager.
+        /// </summary>
+        public ProxyObjectContext ProxyContext
+        {
+            get { return Layer == LayerEnum.Proxy ? new ProxyObjectContext(OwnMainManager.Relay) : null; }
+        }
+
+        /// <summary>
+        /// Designates the object for another process: its class and its primary key.
+        /// </summary>
+        public UbiRemoteKey RemoteKey
+        {
+            get { return new UbiRemoteKey(_factory.Name, null, Convert.ToString(BizlogContext.PrimaryKey, System.Globalization.CultureInfo.InvariantCulture)); }
+        }
+
+        public sealed class ProxyObjectContext
+        {
+            internal ProxyObjectContext(SbfRelay relay)
+            {
+                Relay = relay;
+            }
+
+            public SbfRelay Relay { get; private set; }
+        }
+
+        #endregion
 
         /// <summary>
         /// Stamps an object about to be written when its class supports system timestamps: its
@@ -341,6 +528,11 @@ namespace Valdera.Kernel.Meta
             }
 
             /// <summary>
+            /// True for an object created in this process and not inserted yet.
+            /// </summary>
+            public bool IsNew { get; internal set; }
+
+            /// <summary>
             /// The commit tick of the cache when the object was read from the database.
             /// </summary>
             public long Tick { get; internal set; }
@@ -395,6 +587,25 @@ namespace Valdera.Kernel.Meta
                 _externalName = externalName;
                 _tableName = name;
                 world.AddClass(this);
+            }
+
+            /// <summary>
+            /// What the model's generated code keeps about the class, besides its properties.
+            /// </summary>
+            public FactoryContext Context { get; protected set; }
+
+            /// <summary>
+            /// Base of the contexts the models' generated code keeps about their class.
+            /// </summary>
+            [Serializable]
+            public abstract class FactoryContext
+            {
+                protected FactoryContext(Factory model)
+                {
+                    Model = model;
+                }
+
+                public Factory Model { get; private set; }
             }
 
             public override string Name
@@ -590,6 +801,14 @@ namespace Valdera.Kernel.Meta
             public UbiIndex PrimaryKey
             {
                 get { return _primaryKey; }
+            }
+
+            /// <summary>
+            /// The index MakeSecondaryKey declared, or null.
+            /// </summary>
+            public UbiIndex SecondaryKey
+            {
+                get { return _indices.Find(index => index.IsSecondaryKey); }
             }
 
             protected void MakePrimaryKey(string name, UbiProperty[] properties)

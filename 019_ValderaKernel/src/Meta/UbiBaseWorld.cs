@@ -312,11 +312,33 @@ namespace Valdera.Kernel.Meta
         }
 
         /// <summary>
+        /// The classes whose tables the world's database holds: its own, then those of the worlds
+        /// it imports (ModuleWorlds).
+        /// </summary>
+        private IEnumerable<UbiBaseObject.Factory> DatabaseClasses
+        {
+            get
+            {
+                foreach (UbiBaseObject.Factory factory in _classes)
+                {
+                    yield return factory;
+                }
+                foreach (UbiBaseWorld moduleWorld in ModuleWorlds)
+                {
+                    foreach (UbiBaseObject.Factory factory in moduleWorld._classes)
+                    {
+                        yield return factory;
+                    }
+                }
+            }
+        }
+
+        /// <summary>
         /// Creates the tables of the classes that have none yet.
         /// </summary>
         public void CreateTables(UbiSqlConnection cnx, UbiCache cache, SbfSqlSchemaUpgrader.CommandsLauncherDelegate commandsLauncher)
         {
-            foreach (UbiBaseObject.Factory factory in _classes)
+            foreach (UbiBaseObject.Factory factory in DatabaseClasses)
             {
                 if (factory.HasTable)
                 {
@@ -346,7 +368,7 @@ namespace Valdera.Kernel.Meta
                 return;
             }
             bool skipVerification = cache.ShouldSkipSchemaVerification(cnx, this);
-            foreach (UbiBaseObject.Factory factory in _classes)
+            foreach (UbiBaseObject.Factory factory in DatabaseClasses)
             {
                 if (factory.HasTable)
                 {

@@ -133,6 +133,16 @@ namespace Valdera.Kernel.Meta
         /// This index when it is unique; otherwise the same index followed by the properties of
         /// the primary key it lacks, which is unique.
         /// </summary>
+        /// <summary>
+        /// The first object of the main manager's cache whose first values of the index are
+        /// values, or null.
+        /// </summary>
+        public UbiBaseObject GetFirstThat(UbiMainManager mainManager, params object[] values)
+        {
+            UbiCollection objects = mainManager.Cache.BizlogLookupObjects(this, UbiBaseObject.PositionEnum.Equal, values, -1);
+            return objects.Count == 0 ? null : (UbiBaseObject)objects[0];
+        }
+
         public UbiIndex MakeUnique()
         {
             if (_isUnique)

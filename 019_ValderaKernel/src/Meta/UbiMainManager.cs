@@ -1,3 +1,5 @@
+using Valdera.Proxy.Main;
+
 namespace Valdera.Kernel.Meta
 {
     /// <summary>
@@ -14,6 +16,11 @@ namespace Valdera.Kernel.Meta
         {
             _parent = mainManager;
         }
+
+        /// <summary>
+        /// The relay a main manager of the proxy layer works through; null in the data layer.
+        /// </summary>
+        public SbfRelay Relay { get; internal set; }
 
         public UbiCache Cache
         {

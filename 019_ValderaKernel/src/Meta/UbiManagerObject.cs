@@ -1,10 +1,15 @@
 using System;
+using System.Collections.Generic;
+using Valdera.Kernel.Collections;
+using Valdera.Kernel.Core;
+using Valdera.Kernel.Expressions;
 
 namespace Valdera.Kernel.Meta
 {
     /// <summary>
     /// Base of the managers: objects that own the instances of some classes for a main manager,
-    /// and that the cache tells when it has been set up.
+    /// and that the cache tells when it has been set up. The generated managers find, create and
+    /// delete their instances through the members below.
     /// </summary>
     public abstract class UbiManagerObject : UbiBaseObject, UbiManager
     {
@@ -19,6 +24,8 @@ namespace Valdera.Kernel.Meta
                 SetIsManager();
             }
         }
+
+        private readonly List<IProcess> _processes = new List<IProcess>();
 
         /// <summary>
         /// The factory may be any class's: generated managers are built from their model.
@@ -36,10 +43,118 @@ namespace Valdera.Kernel.Meta
         }
 
         /// <summary>
-        /// Called once the cache is initialized; nothing to do by default.
+        /// Called once the cache is initialized: tells the registered processes.
         /// </summary>
         public virtual void CacheInitialized()
         {
+            foreach (IProcess process in _processes)
+            {
+                process.CacheInitialized();
+            }
         }
+
+        /// <summary>
+        /// Registers a process of the manager, told when the cache is initialized.
+        /// </summary>
+        protected void RegisterProcess(IProcess process)
+        {
+            _processes.Add(process);
+        }
+
+        #region Instances
+
+        protected UbiCollection GetAllInstances(UbiProperty collectionProperty)
+        {
+            return GetAllInstances(null, collectionProperty, null, null, null);
+        }
+
+        protected UbiCollection GetAllInstances(SbfQueryContext queryContext, UbiProperty collectionProperty)
+        {
+            return GetAllInstances(queryContext, collectionProperty, null, null, null);
+        }
+
+        protected UbiCollection GetAllInstances(UbiProperty collectionProperty, string suchThat, string distinctOn, string sortedBy)
+        {
+            return GetAllInstances(null, collectionProperty, suchThat, distinctOn, sortedBy);
+        }
+
+        /// <summary>
+        /// The objects of the class a collection property of the manager reads, for which the
+        /// condition suchThat holds (all when empty), the first of each distinct value of the
+        /// distinctOn properties, sorted by sortedBy ("Name,-Date").
+        /// </summary>
+        protected UbiCollection GetAllInstances(SbfQueryContext queryContext, UbiProperty collectionProperty, string suchThat, string distinctOn, string sortedBy)
+        {
+            UbiBaseObject.Factory factory = ((UbiIndexExpression)collectionProperty.Expression.SubExpression).Index.DeclaringClass;
+            using (SbfContext context = SbfContext.FromMainManager(MainManager))
+            {
+                SbfQueryContext query = (queryContext ?? context.QueryContext).SetMainManager(MainManager).SetMainFactory(factory).SetUseQueryCache(true)
+                    .SetWhereExpression(String.IsNullOrEmpty(suchThat) ? null : suchThat)
+                    .SetOrderByExpression(String.IsNullOrEmpty(sortedBy) ? null : sortedBy);
+                return query.Query().DistinctOn(distinctOn);
+            }
+        }
+
+        /// <summary>
+        /// The object whose values of the unique index are values, or null.
+        /// </summary>
+        protected UbiBaseObject GetInstanceFromIndex(UbiIndex index, params object[] values)
+        {
+            return MainManager.Cache.BizlogLookupObject(index, PositionEnum.Equal, values);
+        }
+
+        /// <summary>
+        /// The objects whose first values of the index are values.
+        /// </summary>
+        protected UbiCollection GetInstancesFromIndex(UbiIndex index, params object[] values)
+        {
+            return MainManager.Cache.BizlogLookupObjects(index, PositionEnum.Equal, values, -1);
+        }
+
+        /// <summary>
+        /// The objects the query finds with its index and values.
+        /// </summary>
+        protected UbiCollection GetInstancesFromIndex(SbfQueryContext queryContext)
+        {
+            return queryContext.SetMainManager(MainManager).SetMainFactory(queryContext.IndexToQuery.DeclaringClass).Query();
+        }
+
+        protected UbiBaseObject GetInstanceFromPK(UbiBaseObject.Factory factory, params object[] values)
+        {
+            return MainManager.Cache.BizlogLookupObject(factory.PrimaryKey, PositionEnum.Equal, values);
+        }
+
+        /// <summary>
+        /// A new object of the class, with its default values; the transaction scope open on the
+        /// thread inserts it when it commits.
+        /// </summary>
+        protected UbiBaseObject CreateInstance(UbiBaseObject.Factory factory)
+        {
+            UbiBaseObject obj = factory.NewInstance(MainManager);
+            obj.BizlogContext.IsNew = true;
+            obj.FillDefaultValues();
+            UbiTransactionScope scope = UbiTransactionScope.Current;
+            if (scope != null)
+            {
+                scope.Builder.Insert(obj);
+            }
+            return obj;
+        }
+
+        /// <summary>
+        /// Deletes the object, and those that belong to it, at once; false, with the errors in
+        /// the container, when it could not be deleted.
+        /// </summary>
+        protected bool Delete(UbiBaseObject obj, UbiErrorContainer errorContainer)
+        {
+            using (UbiTransactionScope scope = new UbiTransactionScope(MainManager))
+            {
+                obj.Delete();
+                scope.Commit(errorContainer, false);
+            }
+            return errorContainer.IsAccepted();
+        }
+
+        #endregion
     }
 }

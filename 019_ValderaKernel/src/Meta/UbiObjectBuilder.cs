@@ -8,17 +8,42 @@ using Valdera.Kernel.Sql;
 namespace Valdera.Kernel.Meta
 {
     /// <summary>
-    /// Gathers changes to objects of a main manager's cache, then writes them in one database
-    /// transaction (Submit).
+    /// Gathers changes to objects of a main manager's cache (new objects, changed objects and
+    /// deleted ones), then writes them in one database transaction (Submit): the inserts, the
+    /// updates of the changed columns, then the deletions.
     /// </summary>
     public class UbiObjectBuilder
     {
         private readonly UbiMainManager _mainManager;
         private readonly List<UbiBaseObject> _deletedObjects = new List<UbiBaseObject>();
+        private readonly List<UbiBaseObject> _insertedObjects = new List<UbiBaseObject>();
+        private readonly List<UbiBaseObject> _updatedObjects = new List<UbiBaseObject>();
 
         public UbiObjectBuilder(UbiMainManager mainManager)
         {
             _mainManager = mainManager;
+        }
+
+        /// <summary>
+        /// Marks a new object to be inserted.
+        /// </summary>
+        public void Insert(UbiBaseObject obj)
+        {
+            if (!_insertedObjects.Contains(obj))
+            {
+                _insertedObjects.Add(obj);
+            }
+        }
+
+        /// <summary>
+        /// Marks a changed object to be updated; a new object is inserted instead.
+        /// </summary>
+        public void Update(UbiBaseObject obj)
+        {
+            if (!_insertedObjects.Contains(obj) && !_updatedObjects.Contains(obj))
+            {
+                _updatedObjects.Add(obj);
+            }
         }
 
         /// <summary>
@@ -50,6 +75,11 @@ namespace Valdera.Kernel.Meta
                     }
                 }
             }
+            if (_insertedObjects.Remove(obj))
+            {
+                return;
+            }
+            _updatedObjects.Remove(obj);
             if (!_deletedObjects.Contains(obj))
             {
                 _deletedObjects.Add(obj);
@@ -74,6 +104,17 @@ namespace Valdera.Kernel.Meta
                 cnx.AutoCommit = false;
                 try
                 {
+                    using (SbfContext context = SbfContext.FromMainManager(_mainManager))
+                    {
+                        foreach (UbiBaseObject obj in _insertedObjects)
+                        {
+                            cnx.Insert(context, obj);
+                        }
+                    }
+                    foreach (UbiBaseObject obj in _updatedObjects)
+                    {
+                        cnx.Update(obj, null, obj.BizlogContext.DirtyProperties);
+                    }
                     foreach (UbiBaseObject obj in _deletedObjects)
                     {
                         using (IDbCommand command = cnx.CreateCommand())
@@ -95,7 +136,14 @@ namespace Valdera.Kernel.Meta
             if (written)
             {
                 List<UbiBaseObject.Factory> factories = new List<UbiBaseObject.Factory>();
-                foreach (UbiBaseObject obj in _deletedObjects)
+                foreach (UbiBaseObject obj in _insertedObjects)
+                {
+                    obj.BizlogContext.IsNew = false;
+                }
+                List<UbiBaseObject> changed = new List<UbiBaseObject>(_insertedObjects);
+                changed.AddRange(_updatedObjects);
+                changed.AddRange(_deletedObjects);
+                foreach (UbiBaseObject obj in changed)
                 {
                     if (!factories.Contains(obj.GetFactory()))
                     {
@@ -104,6 +152,8 @@ namespace Valdera.Kernel.Meta
                     }
                 }
             }
+            _insertedObjects.Clear();
+            _updatedObjects.Clear();
             _deletedObjects.Clear();
             if (throwOnError && !errors.IsAccepted())
             {

@@ -7,7 +7,8 @@ namespace Valdera.Kernel.Meta
     /// <summary>
     /// A unit of work on a main manager: changes are gathered in the Builder and written by
     /// Commit. While a scope is open its main manager is "involved in a transaction", so its cache
-    /// is not invalidated under it. Disposing without Commit drops what was gathered.
+    /// is not invalidated under it. Disposing without Commit drops what was gathered. The objects
+    /// created, changed or deleted on a thread go to the innermost scope open on it (Current).
     /// </summary>
     public class UbiTransactionScope : IDisposable
     {
@@ -16,8 +17,22 @@ namespace Valdera.Kernel.Meta
         /// </summary>
         private static readonly Dictionary<UbiMainManager, int> _openScopes = new Dictionary<UbiMainManager, int>();
 
+        /// <summary>
+        /// The scopes open on this thread, the innermost last.
+        /// </summary>
+        [ThreadStatic]
+        private static List<UbiTransactionScope> _threadScopes;
+
         private readonly UbiMainManager _mainManager;
         private bool _disposed;
+
+        /// <summary>
+        /// A scope on a main manager seen through the interface of its world's main manager.
+        /// </summary>
+        public UbiTransactionScope(object mainManager)
+            : this((UbiMainManager)mainManager)
+        {
+        }
 
         public UbiTransactionScope(UbiMainManager mainManager)
         {
@@ -29,6 +44,19 @@ namespace Valdera.Kernel.Meta
                 _openScopes.TryGetValue(mainManager, out count);
                 _openScopes[mainManager] = count + 1;
             }
+            if (_threadScopes == null)
+            {
+                _threadScopes = new List<UbiTransactionScope>();
+            }
+            _threadScopes.Add(this);
+        }
+
+        /// <summary>
+        /// The innermost scope open on this thread, or null.
+        /// </summary>
+        public static UbiTransactionScope Current
+        {
+            get { return _threadScopes == null || _threadScopes.Count == 0 ? null : _threadScopes[_threadScopes.Count - 1]; }
         }
 
         public UbiObjectBuilder Builder { get; private set; }
@@ -65,6 +93,10 @@ namespace Valdera.Kernel.Meta
                 return;
             }
             _disposed = true;
+            if (_threadScopes != null)
+            {
+                _threadScopes.Remove(this);
+            }
             lock (_openScopes)
             {
                 int count = _openScopes[_mainManager] - 1;
