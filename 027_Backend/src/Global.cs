@@ -1,5 +1,6 @@
 using System;
 using Bratania.Products.Welvirix;
+using Bratania.Services.Declarations.Bizlog.Declaration;
 using Bratania.Shell.Bizlog.Services;
 using Valdaza.Kernel.Core.Server;
 using Valdera.Kernel.Http;
@@ -23,6 +24,7 @@ namespace Backend
             ValdazaServer server = ValdazaServer.Server;
             // The installed product's capabilities (020 Welvirix), which the services read.
             ServiceCapabilities.Instance = new BrataniaWelvirixServiceCapabilities();
+            DeclarationCapabilities.Instance = new BrataniaWelvirixDeclarationCapabilities();
         }
     }
 }

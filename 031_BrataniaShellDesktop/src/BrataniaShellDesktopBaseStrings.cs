@@ -33,5 +33,20 @@ namespace Bratania.Shell.Desktop
         {
             get { return ResourceManager.GetString("ProductIDDN"); }
         }
+
+        public static string GroupByThisFieldText
+        {
+            get { return ResourceManager.GetString("GroupByThisFieldText"); }
+        }
+
+        public static string NotGroupByThisFieldText
+        {
+            get { return ResourceManager.GetString("NotGroupByThisFieldText"); }
+        }
+
+        public static string FieldChooserTitle
+        {
+            get { return ResourceManager.GetString("FieldChooserTitle"); }
+        }
     }
 }

@@ -1,12 +1,16 @@
 using System;
+using System.Configuration;
 using System.IO;
 using Valdera.Kernel.Core;
 
 namespace Bratania.Shell.Bizlog.Main
 {
 	/// <summary>
-	/// The preferences of the shell. The user's own (Settings) are kept in Bratania\Preferences.xml
-	/// under the user's application data.
+	/// The preferences of the shell: the SMTP server that mails the notifications (host or
+	/// host:port), whether an archive takes every file of its source folder, and the common
+	/// folder of the installation. They start from the application settings
+	/// ("Bratania.MailerSmtpHost", "Bratania.ArchiveGravureAllFiles"). The user's own (Settings)
+	/// are kept in Bratania\Preferences.xml under the user's application data.
 	/// </summary>
 	public static class BrataniaPreferences
 	{
@@ -16,6 +20,15 @@ namespace Bratania.Shell.Bizlog.Main
 		public static UbiApplicationSettings Settings
 		{
 			get { return _settings; }
+		}
+
+		public static string MailerSmtpHost { get; set; } = ConfigurationManager.AppSettings["Bratania.MailerSmtpHost"];
+
+		public static bool ArchiveGravureAllFiles { get; set; } = String.Equals(ConfigurationManager.AppSettings["Bratania.ArchiveGravureAllFiles"], "true", StringComparison.OrdinalIgnoreCase);
+
+		public static string CommonFolder
+		{
+			get { return UbiApplicationData.CommonFolder; }
 		}
 	}
 }
