@@ -42,7 +42,7 @@ namespace Bratania.Shell.Model.Services
         /// This code is sent to the portal, so it must be one of the values the portal service
         /// accepts.
         /// </summary>
-        ServiceOpCoCodeEnum OpCoCode { get; }
+        Bratania.Shell.Kernel.ServiceOpCoCodeEnum OpCoCode { get; }
         string AuthorizationPortalArchiveName { get; }
         /// <summary>
         /// Each IsUsabled check turns one declaration or banking feature on or off for the current

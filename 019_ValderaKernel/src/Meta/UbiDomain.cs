@@ -239,6 +239,7 @@ namespace Valdera.Kernel.Meta
                 case TypeCode.Double: return FromStorage(rs.GetDouble(colIndex));
                 case TypeCode.Decimal: return FromStorage(rs.GetDecimal(colIndex));
                 case TypeCode.String: return FromStorage(rs.GetString(colIndex));
+                case TypeCode.DateTime: return FromStorage(rs.GetDateTime(colIndex));
             }
             if (t == typeof(System.Guid))
                 return FromStorage(rs.GetString(colIndex));

@@ -108,10 +108,22 @@ namespace Valdera.Kernel.Services
             }
             SbfSqlConnectionInfo connectionInfo = new SbfSqlConnectionInfo(dialect, url, null, null, null);
             dialect.ParseDatabaseUrl(url, connectionInfo);
-            // A local SQL Server Compact database is created at its first opening.
-            if (dialect is SbfSqlServerCompactDialect && !File.Exists(connectionInfo.DbName))
+            // A local SQL Server Compact database is a file of the application's folder when its
+            // path is relative; it is created at its first opening.
+            if (dialect is SbfSqlServerCompactDialect)
             {
-                SbfSqlDriversManager.Instance.SqlServerCE.CreateDataBase("Data Source='" + connectionInfo.DbName + "';");
+                string file = connectionInfo.DbName;
+                if (!Path.IsPathRooted(file))
+                {
+                    file = Path.Combine(UbiApplicationData.InstallationFolder, file);
+                    connectionInfo = new SbfSqlConnectionInfo(dialect, "SqlCompact:Data Source=" + file, null, null, null);
+                    connectionInfo.DbName = file;
+                }
+                if (!File.Exists(file))
+                {
+                    Directory.CreateDirectory(Path.GetDirectoryName(file));
+                    SbfSqlDriversManager.Instance.SqlServerCE.CreateDataBase("Data Source='" + file + "';");
+                }
             }
             UbiCache cache = new UbiCache(connectionInfo, GetWorld());
             cache.InitializeTables();

@@ -74,6 +74,11 @@ namespace Valdera.Kernel.Sql
             return Convert.ToDecimal(_reader.GetValue(i), CultureInfo.InvariantCulture);
         }
 
+        public System.DateTime GetDateTime(int i)
+        {
+            return Convert.ToDateTime(_reader.GetValue(i), CultureInfo.InvariantCulture);
+        }
+
         public void Dispose()
         {
             _reader.Dispose();
