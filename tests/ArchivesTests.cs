@@ -1,6 +1,8 @@
 using System;
+using System.Collections;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
 using System.Threading;
@@ -11,6 +13,9 @@ using Bratania.Shell.Adaptor;
 using Bratania.Shell.Bizlog.Main;
 using Bratania.Shell.Bizlog.Services;
 using Bratania.Shell.Model.Services;
+using Bratania.Shell.Model.Shared;
+using netDumbster.smtp;
+using Valdera.Kernel.Collections;
 using Valdera.Kernel.Meta;
 using Valdera.Kernel.Sql.Drivers;
 using Valdera.Kernel.Sql.Drivers.SqlServerCE;
@@ -141,6 +146,123 @@ namespace Backend.Tests
             IArchiveSummaryItem journal = (IArchiveSummaryItem)Assert.Single(Manager.GetArchive(monthly.Identifiant).ArchiveSummuryItem);
             Assert.Equal(Path.Combine(_source, "Journal Mars-15.pdf"), journal.FileName);
             Assert.Equal(2, Manager.GetAllArchives().Count);
+        }
+        [Fact]
+        public void ArchiveFromFields_NeedsARegisteredApplication()
+        {
+            AddApplicationAndModels();
+
+            IArchive monthly = Manager.CreateArchive("Société Test", "100GES", "1.0", "Mars", _source, TypePeriode.Mensualise, "01/03/2015", "31/03/2015");
+            Assert.Equal(ArchiveState.Completed, monthly.Status);
+            Assert.Equal(TypePeriode.Mensualise, monthly.ModelSummuryHeader.TypePeriod);
+            // Every file of the folder is taken; those the model names get its label.
+            UbiList<IArchiveSummaryItem> items = Manager.GetArchive(monthly.Identifiant).ArchiveSummuryItem;
+            Assert.Equal(4, items.Count);
+            Assert.Equal(2, items.SuchThat("Label = 'Journal'").Count);
+            Assert.Equal(2, items.SuchThat("Label = 'Document inattendu'").Count);
+
+            Assert.Null(Manager.CreateArchive("Société Test", "999XXX", "1.0", "", _source, TypePeriode.Annuel, "01/01/2015", "31/12/2015"));
+            Assert.Equal(1, Manager.GetAllArchives().Count);
+        }
+
+        [Fact]
+        public void ArchiveExportedToAFile_IsImportedIntoAnotherDatabaseWithItsFiles()
+        {
+            AddApplicationAndModels();
+            BrataniaPreferences.ArchiveGravureAllFiles = true;
+            IArchive archive = CreateFromInfo("2015-01-01", "2015-12-31");
+            string transfer = Path.Combine(_dir, "transfert.xml");
+            Assert.True(archive.Transferer(transfer));
+            Assert.Equal(ArchiveState.Transferred, Manager.GetArchive(archive.Identifiant).Status);
+
+            OpenDatabase("Second.sdf");
+            Assert.Null(Manager.GetArchive(archive.Identifiant));
+            string folder = Directory.CreateDirectory(Path.Combine(_dir, "import")).FullName;
+            object[] result = Manager.FileToArchiveBase(null, transfer, true, folder, null);
+            Assert.Equal(new object[] { 1, false, 1 }, result);
+            IArchive imported = Manager.GetArchive(archive.Identifiant);
+            Assert.Equal("Société Test", imported.Societe);
+            Assert.Equal(TypePeriode.Annuel, imported.TypePeriod);
+            IArchiveSummaryItem item = (IArchiveSummaryItem)Assert.Single(imported.ArchiveSummuryItem);
+            Assert.Equal("Bilan", item.Label);
+            Assert.Equal("contenu de Bilan 2015.pdf", File.ReadAllText(Path.Combine(folder, "Bilan 2015.pdf")));
+            // A second import of the same file adds nothing.
+            Assert.Equal(0, Manager.FileToArchiveBase(null, transfer, true, folder, null)[0]);
+        }
+
+        [Fact]
+        public void StateChangeAfterBurning_IsLoggedAndMailedToItsSubscribers()
+        {
+            AddApplicationAndModels();
+            IArchive archive = CreateFromInfo("2015-01-01", "2015-12-31");
+            Manager.CreateEMailResultat("tous@example.test", "100GES", "GesCom", TypeEmail.ErrorSucces);
+            IEMailResultat onSuccess = Manager.CreateEMailResultat("succes@example.test", "100GES", "GesCom", TypeEmail.Aucun);
+            using (UbiTransactionScope scope = new UbiTransactionScope(ArchivesCacheContainer.MainManager))
+            {
+                onSuccess.OnSucces = true;
+                scope.Commit();
+            }
+            Manager.CreateEMailResultat("erreurs@example.test", "100GES", "GesCom", TypeEmail.Error);
+            Manager.CreateEMailResultat("autre@example.test", "030PAI", "Paie", TypeEmail.ErrorSucces);
+
+            using (SimpleSmtpServer smtp = SimpleSmtpServer.Start(2526))
+            {
+                BrataniaPreferences.MailerSmtpHost = "127.0.0.1:2526";
+                try
+                {
+                    archive.ChangeStateArchive(ArchiveState.Done, "DVD", "/media/dvd", true);
+                }
+                finally
+                {
+                    BrataniaPreferences.MailerSmtpHost = null;
+                }
+                IArchive burnt = Manager.GetArchive(archive.Identifiant);
+                Assert.Equal(ArchiveState.Done, burnt.Status);
+                Assert.Equal("/media/dvd", burnt.TargetArchive);
+                for (int i = 0; i < 50 && smtp.ReceivedEmailCount < 2; i++)
+                    Thread.Sleep(100);
+                Assert.Equal(new[] { "succes@example.test", "tous@example.test" }, Array.ConvertAll(smtp.ReceivedEmail, m => m.ToAddresses[0].Address).OrderBy(a => a));
+                Assert.Equal("Archives de test", smtp.ReceivedEmail[0].Headers["Subject"]);
+            }
+            BrataniaEventLog burnLog = null;
+            foreach (BrataniaEventLog log in ArchivesCacheContainer.Container.Cache.QueryInstances("BrataniaEventLog"))
+                if (log.CodeEvent == "Gravure de l'archive")
+                    burnLog = log;
+            Assert.Equal(archive.Identifiant, burnLog.ItemIdentification);
+            Assert.Equal(BrataniaEventLogSeverityEnum.ArchiveInformation, burnLog.Severity);
+            Assert.Equal("L'archive a été gravée" + Environment.NewLine + "DVD", burnLog.Description);
+        }
+
+        [Fact]
+        public void DuplicateAndDelete()
+        {
+            AddApplicationAndModels();
+            IArchive archive = Manager.CreateArchive("Société Test", "100GES", "1.0", "", _source, TypePeriode.Annuel, "01/01/2015", "31/12/2015");
+            IArchive copy = archive.Duplicate();
+            Assert.NotEqual(archive.Identifiant, copy.Identifiant);
+            Assert.Equal(archive.ModelSummuryHeader.Identifiant, copy.ModelSummuryHeader.Identifiant);
+            Assert.Equal(4, copy.ArchiveSummuryItem.Count);
+
+            Manager.DeleteArchive(archive);
+            Assert.Null(Manager.GetArchive(archive.Identifiant));
+            Assert.Equal(0, Manager.GetParentArchiveItem(archive.Identifiant).Count);
+            Assert.Equal(4, Manager.GetArchive(copy.Identifiant).ArchiveSummuryItem.Count);
+        }
+
+        [Fact]
+        public void XmlFile_IsPointedAtAStylesheet()
+        {
+            string xml = Path.Combine(_source, "balance.xml");
+            File.WriteAllText(xml, "<?xml version=\"1.0\"?><Balance/>");
+            AddApplicationAndModels();
+            IArchive archive = Manager.CreateArchive("Société Test", "100GES", "1.0", "", _source, TypePeriode.Annuel, "01/01/2015", "31/12/2015");
+            IArchiveSummaryItem item = Manager.GetArchive(archive.Identifiant).ArchiveSummuryItem.SuchThat("Label = 'Document inattendu'")[0];
+
+            item.ModifyXmlFileWithStyleSheetFile(xml, "AccountArchStyleSheetView.xsl", "/styles");
+            item.ModifyXmlFileWithStyleSheetFile(xml, "AccountArchStyleSheetView.xsl", "/common/styles");
+            string text = File.ReadAllText(xml);
+            Assert.Contains("<?xml-stylesheet type=\"text/xsl\" href=\"/common/styles\\AccountArchStyleSheetView.xsl\"?>", text);
+            Assert.Equal(1, text.Split(new[] { "xml-stylesheet" }, StringSplitOptions.None).Length - 1);
         }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using Bratania.Services.Archives.Bizlog.Main;
 using Valdaza.Kernel.Core.Server;
 using Valdera.Kernel.Http;
 using Valdera.Kernel.Sql.Drivers;
@@ -19,6 +20,8 @@ namespace Backend
             SbfSqlDriversManager.Instance.SqlServerCE = new SbfDriverForSqlServerCE();
             // Creating the page server registers its application filter (ValdazaHttpApplicationFilter).
             ValdazaServer server = ValdazaServer.Server;
+            // The archives data layer (001): its database (Archives.DatabaseUrl in web.config), its tables created or upgraded.
+            ArchivesCacheContainer.Container.Initialize();
         }
     }
 }

@@ -159,7 +159,8 @@ namespace Bratania.Services.Archives.Bizlog.Archive
             }
             set
             {
-                OnError = value;
+                // The type keeps the success flag and takes the error flag.
+                Type = value ? (OnSucces ? TypeEmail.ErrorSucces : TypeEmail.Error) : (OnSucces ? TypeEmail.Succes : TypeEmail.Aucun);
             }
         }
         /// <summary>
@@ -178,7 +179,8 @@ namespace Bratania.Services.Archives.Bizlog.Archive
             }
             set
             {
-                OnSucces = value;
+                // The type keeps the error flag and takes the success flag.
+                Type = value ? (OnError ? TypeEmail.ErrorSucces : TypeEmail.Succes) : (OnError ? TypeEmail.Error : TypeEmail.Aucun);
             }
         }
         /// <summary>

@@ -156,11 +156,12 @@ namespace Valdera.Kernel.Meta
         }
 
         /// <summary>
-        /// The factory of that name, or null.
+        /// The factory of that name among the world's classes and those of the worlds it imports,
+        /// or null.
         /// </summary>
         public UbiBaseObject.Factory FindFactory(string name)
         {
-            foreach (UbiBaseObject.Factory factory in _classes)
+            foreach (UbiBaseObject.Factory factory in DatabaseClasses)
             {
                 if (factory.Name == name)
                 {
