@@ -17,6 +17,7 @@ using Bratania.Shell.Model.Shared;
 using netDumbster.smtp;
 using Valdera.Kernel.Collections;
 using Valdera.Kernel.Meta;
+using Valdera.Kernel.Sql;
 using Valdera.Kernel.Sql.Drivers;
 using Valdera.Kernel.Sql.Drivers.SqlServerCE;
 using Xunit;
@@ -148,6 +149,26 @@ namespace Backend.Tests
             Assert.Equal(2, Manager.GetAllArchives().Count);
         }
         [Fact]
+        public void DatabaseOfAnOlderVersion_IsUpgradedBySchemaPatches()
+        {
+            AddApplicationAndModels();
+            IArchive archive = Manager.CreateArchive("Société Test", "100GES", "1.0", "", _source, TypePeriode.Annuel, "01/01/2015", "31/12/2015");
+            using (UbiSqlConnection cnx = ArchivesCacheContainer.Container.Cache.AllocDbConnection())
+            {
+                cnx.ExecuteNonQuery("UPDATE [UbiInformation] SET [BizlogMetaModelVersion] = 2 WHERE [WorldName] = 'Archives'");
+                cnx.ExecuteNonQuery("UPDATE [Archive] SET [SourceData] = 'Sage Start Comptabilité Facture'");
+                cnx.ExecuteNonQuery("UPDATE [ApplicationLaunch] SET [Version] = '15'");
+            }
+            Guid instanceId = ((Valdera.Kernel.Meta.IUbiInstanceIdHolder)archive).InstanceId;
+
+            OpenDatabase("Archives.sdf");
+            IArchive upgraded = Manager.GetArchive(archive.Identifiant);
+            Assert.Equal("Sage 30 Start", upgraded.SourceData);
+            Assert.NotEqual(instanceId, ((Valdera.Kernel.Meta.IUbiInstanceIdHolder)upgraded).InstanceId);
+            Assert.Equal(0, Manager.GetAllApplicationLaunchs().Count);
+        }
+
+        [Fact]
         public void ArchiveFromFields_NeedsARegisteredApplication()
         {
             AddApplicationAndModels();
@@ -169,8 +190,9 @@ namespace Backend.Tests
         public void ArchiveExportedToAFile_IsImportedIntoAnotherDatabaseWithItsFiles()
         {
             AddApplicationAndModels();
-            BrataniaPreferences.ArchiveGravureAllFiles = true;
-            IArchive archive = CreateFromInfo("2015-01-01", "2015-12-31");
+            IArchive archive = Manager.CreateArchive("Société Test", "100GES", "1.0", "", _source, TypePeriode.Annuel, "01/01/2015", "31/12/2015");
+            // A file gone before the export leaves its item without contents.
+            File.Delete(Path.Combine(_source, "notes.txt"));
             string transfer = Path.Combine(_dir, "transfert.xml");
             Assert.True(archive.Transferer(transfer));
             Assert.Equal(ArchiveState.Transferred, Manager.GetArchive(archive.Identifiant).Status);
@@ -183,9 +205,10 @@ namespace Backend.Tests
             IArchive imported = Manager.GetArchive(archive.Identifiant);
             Assert.Equal("Société Test", imported.Societe);
             Assert.Equal(TypePeriode.Annuel, imported.TypePeriod);
-            IArchiveSummaryItem item = (IArchiveSummaryItem)Assert.Single(imported.ArchiveSummuryItem);
-            Assert.Equal("Bilan", item.Label);
+            Assert.Equal(4, imported.ArchiveSummuryItem.Count);
+            Assert.Single(imported.ArchiveSummuryItem.SuchThat("Label = 'Bilan'"));
             Assert.Equal("contenu de Bilan 2015.pdf", File.ReadAllText(Path.Combine(folder, "Bilan 2015.pdf")));
+            Assert.Equal(3, Directory.GetFiles(folder).Length);
             // A second import of the same file adds nothing.
             Assert.Equal(0, Manager.FileToArchiveBase(null, transfer, true, folder, null)[0]);
         }

@@ -1647,14 +1647,19 @@ namespace Bratania.Services.Archives.Bizlog.Archive
                         fileName = folder + "\\" + fileName;
 
                         this._createArchiveSummaryItem(arc, xmlItem.SelectSingleNode("Identifiant").InnerText, xmlItem.SelectSingleNode("IdentifiantModelItemToc").InnerText, fileName, xmlItem.SelectSingleNode("Label").InnerText, (ArchiveItem)Enum.Parse(typeof(ArchiveItem), xmlItem.SelectSingleNode("ItemState").InnerText));
-                        string docContents = xmlItem.SelectSingleNode("FileContents").InnerText;
-                        byte[] byteDoc = this.SharedManager.UnZipDocumentToByte(docContents);
-
-                        // FileMode.Create overwrites an existing file of the same name in the
-                        // folder.
-                        using (System.IO.FileStream stream = new System.IO.FileStream(fileName, System.IO.FileMode.Create, System.IO.FileAccess.Write))
+                        // An item whose file was missing at the export has no FileContents: it is
+                        // imported without a file.
+                        XmlNode contentsNode = xmlItem.SelectSingleNode("FileContents");
+                        if (contentsNode != null)
                         {
-                            stream.Write(byteDoc, 0, byteDoc.Length);
+                            byte[] byteDoc = this.SharedManager.UnZipDocumentToByte(contentsNode.InnerText);
+
+                            // FileMode.Create overwrites an existing file of the same name in the
+                            // folder.
+                            using (System.IO.FileStream stream = new System.IO.FileStream(fileName, System.IO.FileMode.Create, System.IO.FileAccess.Write))
+                            {
+                                stream.Write(byteDoc, 0, byteDoc.Length);
+                            }
                         }
                     }
                     else
