@@ -51,6 +51,7 @@ namespace Backend.Tests
 
         private readonly string _dir;
         private readonly string _source;
+        private readonly CultureInfo _culture = Thread.CurrentThread.CurrentCulture;
 
         public ArchivesTests()
         {
@@ -66,6 +67,7 @@ namespace Backend.Tests
 
         public void Dispose()
         {
+            Thread.CurrentThread.CurrentCulture = _culture;
             BrataniaPreferences.ArchiveGravureAllFiles = false;
             Directory.Delete(_dir, true);
         }
