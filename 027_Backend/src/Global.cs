@@ -1,5 +1,7 @@
 using System;
 using Bratania.Products.Welvirix;
+using Bratania.Services.Archives.Bizlog.Main;
+using Bratania.Services.Archives.Model.Archive;
 using Bratania.Services.Declarations.Bizlog.Declaration;
 using Bratania.Shell.Bizlog.Services;
 using Valdaza.Kernel.Core.Server;
@@ -23,8 +25,10 @@ namespace Backend
             // Creating the page server registers its application filter (ValdazaHttpApplicationFilter).
             ValdazaServer server = ValdazaServer.Server;
             // The installed product's capabilities (020 Welvirix), which the services read.
-            ServiceCapabilities.Instance = new BrataniaWelvirixServiceCapabilities();
+            ServiceCapabilities.Instance = ArchiveCapabilities.Instance = new BrataniaWelvirixServiceCapabilities();
             DeclarationCapabilities.Instance = new BrataniaWelvirixDeclarationCapabilities();
+            // The archives data layer (001): its database (Archives.DatabaseUrl in web.config), its tables created or upgraded.
+            ArchivesCacheContainer.Container.Initialize();
         }
     }
 }
