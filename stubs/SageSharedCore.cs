@@ -63,6 +63,11 @@ namespace Sage.Shared.Core
             ResourceBaseName = resourceBaseName;
         }
 
+        public GlobalizedObjectAttribute(Type resourceClass)
+        {
+            ResourceBaseName = resourceClass.FullName;
+        }
+
         public string ResourceBaseName { get; }
     }
 }

@@ -2,7 +2,6 @@ using System;
 using System.Xml;
 using Valdera.Kernel.Core;
 using Valdera.Kernel.Expressions;
-using Valdera.Kernel.Data;
 using Valdera.Kernel.Meta;
 using Valdaza.Kernel.Core;
 using Valdaza.Kernel.Core.Expression;

@@ -4,7 +4,6 @@ using System.Collections;
 using Valdera.Kernel.Core;
 using Valdera.Kernel.Meta;
 using Valdera.Kernel.Expressions;
-using Valdera.Kernel.Data;
 using Valdera.Kernel.Domains;
 using Valdaza.Kernel.Core;
 using Valdaza.Kernel.Core.Expression;

@@ -6,7 +6,6 @@ using Valdera.Desktop.Design;
 using Valdera.Kernel;
 using Valdera.Kernel.Core;
 using Valdera.Kernel.Collections;
-using Valdera.Kernel.Data;
 using Valdera.Kernel.Expressions;
 using Valdera.Kernel.Meta;
 using Valdera.Kernel.Domains;

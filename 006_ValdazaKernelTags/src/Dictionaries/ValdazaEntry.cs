@@ -5,7 +5,6 @@ using Valdera.Desktop.Design;
 using Valdera.Kernel;
 using Valdera.Kernel.Core;
 using Valdera.Kernel.Domains;
-using Valdera.Kernel.Data;
 using Valdera.Kernel.Expressions;
 using Valdera.Kernel.Meta;
 using Valdaza.Kernel.Core.CoreElements;

@@ -1,4 +1,3 @@
-using Valdaza.Kernel.Tools.Settings;
 namespace Valdaza.Kernel.Tags.LayoutV2
 {
 	/// <summary>

@@ -10,7 +10,6 @@ using Valdera.Kernel.Expressions;
 using Valdera.Kernel.Meta;
 using Valdera.Desktop.Design;
 using Valdaza.Kernel.Core;
-using Valdaza.Kernel.Core.Utility;
 using Valdaza.Kernel.Core.CoreElements;
 using Valdaza.Kernel.Core.Compiler;
 using Valdaza.Kernel.Core.Resource;
@@ -72,6 +71,22 @@ namespace Valdaza.Kernel.Tags.LayoutV2 {
 		/// and exactMatch stops the walk.
 		/// </summary>
 		public class HitResult {
+			// The hit codes under the names the cells give them.
+			public const int INSIDE_BOX = HIT_CELL;
+			public const int CELL_LEFT = HIT_CELL_BOUNDARY_WEAST;
+			public const int CELL_RIGHT = HIT_CELL_BOUNDARY_EAST;
+			public const int CELL_TOP = HIT_ROW_BOUNDARY_NORTH;
+			public const int CELL_BOTTOM = HIT_ROW_BOUNDARY_SOUTH;
+			public const int TABLE_TOP = HIT_TABLE_BOUNDARY_NORTH;
+			public const int TABLE_BOTTOM = HIT_TABLE_BOUNDARY_SOUTH;
+			public const int TABLE_RIGHT = HIT_TABLE_BOUNDARY_EAST;
+			public const int TABLE_LEFT = HIT_TABLE_BOUNDARY_WEAST;
+			public const int TABLE_RIGHT_UP = HIT_TABLE_BOUNDARY_NE;
+			public const int TABLE_LEFT_UP = HIT_TABLE_BOUNDARY_NW;
+			public const int TABLE_RIGHT_DOWN = HIT_TABLE_BOUNDARY_SE;
+			public const int TABLE_LEFT_DOWN = HIT_TABLE_BOUNDARY_SW;
+			public const int EMPTY_TABLE = HIT_TABLE;
+
 			public int hitCode;
 			public int hitLevel;
 			public double hitDist;

@@ -6,7 +6,6 @@ using Valdera.Kernel.Expressions;
 using Valdera.Kernel.Meta;
 using Valdaza.Kernel.Core;
 using Valdaza.Kernel.Core.Compiler;
-using Valdaza.Kernel.Core.Utility;
 using Valdaza.Kernel.Core.CoreElements;
 
 namespace Valdaza.Kernel.Tags.LayoutV2 {

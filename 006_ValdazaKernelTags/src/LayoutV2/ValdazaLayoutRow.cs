@@ -6,7 +6,6 @@ using Valdera.Kernel.Expressions;
 using Valdaza.Kernel.Core;
 using Valdaza.Kernel.Core.CoreEnums;
 using Valdaza.Kernel.Core.Compiler;
-using Valdaza.Kernel.Core.Utility;
 using Valdaza.Kernel.Core.CoreElements;
 using Valdera.Kernel.Meta;
 using Valdera.Desktop.Design;

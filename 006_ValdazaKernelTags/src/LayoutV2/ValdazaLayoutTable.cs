@@ -8,9 +8,7 @@ using System.Drawing.Design;
 using Sage.Shared.Core;
 
 using Valdera.Kernel.Core;
-using Valdera.Kernel.Helpers;
 using Valdera.Kernel.Meta;
-using Valdera.Kernel.Namings;
 using Valdera.Kernel.Expressions;
 using Valdera.Kernel.Domains;
 
@@ -23,7 +21,6 @@ using Valdaza.Kernel.Core.Resource;
 using Valdaza.Kernel.Tags.LayoutV2;
 using Valdaza.Kernel.Core.CoreElements;
 using Valdaza.Kernel.Core.CoreEnums;
-using Valdaza.Kernel.Core.Expressions;
 
 namespace Valdaza.Kernel.Tags.LayoutV2
 {
@@ -182,7 +179,7 @@ namespace Valdaza.Kernel.Tags.LayoutV2
 			{
 				// A banner hit wins at once and is marked exact, so no border or corner test can
 				// replace it.
-				result.hitCode = (int)ResizeMode.Move;
+				result.hitCode = HIT_TABLE;
 				result.hitObject = this;
 				result.exactMatch = true;
 				result.hitLevel = levelAct;
@@ -251,7 +248,7 @@ namespace Valdaza.Kernel.Tags.LayoutV2
 				if (dist < result.hitDist && dist < distThreasold)
 				{
 					result.hitDist = dist;
-					result.hitCode = (int)ResizeMode.TopBorder;
+					result.hitCode = HIT_TABLE_BOUNDARY_NORTH;
 					result.hitObject = this;
 				}
 
@@ -259,7 +256,7 @@ namespace Valdaza.Kernel.Tags.LayoutV2
 				if (dist < result.hitDist && dist < distThreasold)
 				{
 					result.hitDist = dist;
-					result.hitCode = (int)ResizeMode.BottomBorder;
+					result.hitCode = HIT_TABLE_BOUNDARY_SOUTH;
 					result.hitObject = this;
 				}
 			}
@@ -270,7 +267,7 @@ namespace Valdaza.Kernel.Tags.LayoutV2
 				if (dist < result.hitDist && dist < distThreasold)
 				{
 					result.hitDist = dist;
-					result.hitCode = (int)ResizeMode.LeftBorder;
+					result.hitCode = HIT_TABLE_BOUNDARY_WEAST;
 					result.hitObject = this;
 				}
 
@@ -278,7 +275,7 @@ namespace Valdaza.Kernel.Tags.LayoutV2
 				if (dist < result.hitDist && dist < distThreasold)
 				{
 					result.hitDist = dist;
-					result.hitCode = (int)ResizeMode.RightBorder;
+					result.hitCode = HIT_TABLE_BOUNDARY_EAST;
 					result.hitObject = this;
 				}
 			}
@@ -294,7 +291,7 @@ namespace Valdaza.Kernel.Tags.LayoutV2
 				if (dist < result.hitDist && dist < DIST_THREASOLD_DIAG)
 				{
 					result.hitDist = dist;
-					result.hitCode = (int)ResizeMode.TopLeft;
+					result.hitCode = HIT_TABLE_BOUNDARY_NW;
 					result.hitObject = this;
 				}
 			}
@@ -307,7 +304,7 @@ namespace Valdaza.Kernel.Tags.LayoutV2
 				if (dist < result.hitDist && dist < DIST_THREASOLD_DIAG)
 				{
 					result.hitDist = dist;
-					result.hitCode = (int)ResizeMode.BottomLeft;
+					result.hitCode = HIT_TABLE_BOUNDARY_SW;
 					result.hitObject = this;
 				}
 			}
@@ -320,7 +317,7 @@ namespace Valdaza.Kernel.Tags.LayoutV2
 				if (dist < result.hitDist && dist < DIST_THREASOLD_DIAG)
 				{
 					result.hitDist = dist;
-					result.hitCode = (int)ResizeMode.BottomRight;
+					result.hitCode = HIT_TABLE_BOUNDARY_SE;
 					result.hitObject = this;
 				}
 			}
@@ -333,7 +330,7 @@ namespace Valdaza.Kernel.Tags.LayoutV2
 				if (dist < result.hitDist && dist < DIST_THREASOLD_DIAG)
 				{
 					result.hitDist = dist;
-					result.hitCode = (int)ResizeMode.TopRight;
+					result.hitCode = HIT_TABLE_BOUNDARY_NE;
 					result.hitObject = this;
 				}
 			}

@@ -5,17 +5,11 @@ using Sage.Shared.Core;
 
 using Valdera.Kernel.Core;
 using Valdera.Kernel.Expressions;
-using Valdera.Kernel.Helpers;
 using Valdera.Kernel.Meta;
-using Valdera.Kernel.Namings;
-using Valdera.Kernel.Serialization;
 
-using Valdera.Desktop.Core;
-using Valdera.Desktop.Forms;
 
 using Valdaza.Kernel.Core.Compiler;
 using Valdaza.Kernel.Core.CoreElements;
-using Valdaza.Kernel.Core.Expressions;
 using Valdaza.Kernel.Core.Globalization;
 using Valdaza.Kernel.Core.Resource;
 using Valdaza.Kernel.Tags;
@@ -189,8 +183,8 @@ namespace Valdaza.Kernel.Tags.LayoutV2
 
 			// Begin is registered before End, so the End descriptor can be linked back to its
 			// Begin.
-			DelimiterDescriptor dBegin = baselayout.AddDelimiter((int)ValdazaLayoutDelimiterEnum.Begin,sTagType, startTagRef, sCount, zoneName);
-			DelimiterDescriptor dEnd   = baselayout.AddDelimiter((int)ValdazaLayoutDelimiterEnum.End,eTagType, endTagRef, eCount, zoneName);
+			DelimiterDescriptor dBegin = baselayout.AddDelimiter(Baselayout.DELIMITER_REGION_START,sTagType, startTagRef, sCount, zoneName);
+			DelimiterDescriptor dEnd   = baselayout.AddDelimiter(Baselayout.DELIMITER_REGION_END,eTagType, endTagRef, eCount, zoneName);
 			dEnd.Assoc = dBegin;
         }
 

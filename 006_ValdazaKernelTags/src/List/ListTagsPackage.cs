@@ -1,6 +1,5 @@
 using Valdaza.Kernel.Core.Compiler;
 using Valdaza.Kernel.Core.Globalization;
-using Valdaza.Kernel.Core.Language;
 using Valdaza.Kernel.Core.Server;
 using Valdaza.Kernel.Core.Resource;
 using Valdaza.Kernel.Core.Render;

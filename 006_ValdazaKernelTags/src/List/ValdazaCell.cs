@@ -10,7 +10,6 @@ using Valdaza.Kernel.Tags.Render;
 
 using Valdera.Kernel.Meta;
 using Valdera.Kernel.Core;
-using Valdera.Kernel.Runtime;
 using Valdera.Kernel.Expressions;
 using Valdera.Desktop.Design;
 
@@ -39,10 +38,10 @@ namespace Valdaza.Kernel.Tags.List
             {
                 // Prompt, value and noWrap accept a value or a function expression; colSpan and
                 // rowSpan are stored as plain strings, and exactWidth as a boolean.
-                PromptProperty = new UbiValdazaProperty(this, "prompt", "prompt", UbiString.DefaultDomain, CoreEnums.ValdazaExpressionModeEnum.value | CoreEnums.ValdazaExpressionModeEnum.function);
-                ValueProperty = new UbiValdazaProperty(this, "value", "value", UbiString.DefaultDomain, CoreEnums.ValdazaExpressionModeEnum.value | CoreEnums.ValdazaExpressionModeEnum.function);
+                PromptProperty = new UbiValdazaProperty(this, "prompt", "prompt", UbiString.DefaultDomain, Valdaza.Kernel.Core.CoreEnums.ValdazaExpressionModeEnum.value | Valdaza.Kernel.Core.CoreEnums.ValdazaExpressionModeEnum.function);
+                ValueProperty = new UbiValdazaProperty(this, "value", "value", UbiString.DefaultDomain, Valdaza.Kernel.Core.CoreEnums.ValdazaExpressionModeEnum.value | Valdaza.Kernel.Core.CoreEnums.ValdazaExpressionModeEnum.function);
                 ColSpanProperty = new UbiValdazaProperty(this, "colSpan", "colspan", UbiString.DefaultDomain);
-                NoWrapProperty = new UbiValdazaProperty(this, "noWrap", "nowrap", UbiString.DefaultDomain, CoreEnums.ValdazaExpressionModeEnum.value | CoreEnums.ValdazaExpressionModeEnum.function);
+                NoWrapProperty = new UbiValdazaProperty(this, "noWrap", "nowrap", UbiString.DefaultDomain, Valdaza.Kernel.Core.CoreEnums.ValdazaExpressionModeEnum.value | Valdaza.Kernel.Core.CoreEnums.ValdazaExpressionModeEnum.function);
                 ExactWidthProperty = new UbiValdazaProperty(this, "exactWidth", "exactwidth", UbiBoolean.DefaultDomain);
                 RowSpanProperty = new UbiValdazaProperty(this, "rowSpan", "rowspan", UbiString.DefaultDomain);
             }

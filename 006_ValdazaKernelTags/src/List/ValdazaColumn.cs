@@ -3,7 +3,6 @@ using Valdaza.Kernel.Core.Compiler;
 using Valdaza.Kernel.Core.CoreElements;
 using Valdaza.Kernel.Core.CoreEnums;
 using Valdaza.Kernel.Core.Resource;
-using Valdaza.Kernel.Tools.Resource;
 using Valdera.Desktop.Design;
 using Valdera.Kernel.Core;
 using Valdera.Kernel.Expressions;

@@ -2,7 +2,6 @@ using Valdaza.Kernel.Core.Compiler;
 using Valdaza.Kernel.Core.CoreElements;
 using Valdaza.Kernel.Core.CoreEnums;
 using Valdaza.Kernel.Core.Resource;
-using Valdaza.Kernel.Tools.Resource;
 using System.Collections.Generic;
 using System.ComponentModel;
 using Valdera.Desktop.Design;

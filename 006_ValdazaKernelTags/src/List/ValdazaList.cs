@@ -3,15 +3,11 @@ using Valdaza.Kernel.Core.CoreElements;
 using Valdaza.Kernel.Core.CoreEnums;
 using Valdaza.Kernel.Core.Resource;
 using Valdaza.Kernel.Core.Server;
-using Valdaza.Kernel.Tools.Resource;
 using System;
 using Valdera.Desktop.Design;
 using Valdera.Kernel.Core;
-using Valdera.Kernel.Diag;
 using Valdera.Kernel.Expressions;
 using Valdera.Kernel.Meta;
-using Valdera.Kernel.Session;
-using Valdera.Kernel.Xml.Serialize;
 
 namespace Valdaza.Kernel.Tags.List {
     /// <summary>

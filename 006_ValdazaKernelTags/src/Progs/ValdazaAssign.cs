@@ -1,20 +1,16 @@
 namespace Valdaza.Kernel.Tags.Progs
 {
     using Valdera.Kernel.Core;
-    using Valdera.Kernel.Debug;
     using Valdera.Kernel.Diagnostics;
     using Valdera.Kernel.Expressions;
     using Valdera.Kernel.Meta;
-    using Valdera.Kernel.RealTime;
     using Valdera.Kernel.Reflection;
     using Valdaza.Kernel.Core.Compiler;
     using Valdaza.Kernel.Core.CoreEnums;
     using Valdaza.Kernel.Core.CoreElements;
-    using Valdaza.Kernel.Core.Debug;
     using Valdaza.Kernel.Core.Globalization;
     using Valdaza.Kernel.Core.Resource;
     using Valdaza.Kernel.Core.Server;
-    using Valdaza.Kernel.Core.Stylesheets;
     using Valdaza.Kernel.Tools.Error;
     using System;
     using Valdaza.Kernel.Tags.Progs.Scripting;
@@ -88,8 +84,8 @@ namespace Valdaza.Kernel.Tags.Progs
         /// Both expressions stay null until their attributes are set; Format and Compile then
         /// receive null.
         /// </summary>
-        private UbiExpression _target = null;
-        private UbiExpression _value  = null;
+        private object _target = null;
+        private object _value  = null;
 
         [System.ComponentModel.ReadOnly(true), System.ComponentModel.Category("Scripting")]
         public string Target

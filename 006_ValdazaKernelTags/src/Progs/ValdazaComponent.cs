@@ -2,25 +2,19 @@ namespace Valdaza.Kernel.Tags.Progs
 {
     using Valdera.Kernel;
     using Valdera.Kernel.Core;
-    using Valdera.Kernel.Debug;
     using Valdera.Kernel.Diagnostics;
     using Valdera.Kernel.Expressions;
     using Valdera.Kernel.Meta;
-    using Valdera.Kernel.RealTime;
     using Valdera.Kernel.Reflection;
-    using Valdaza.Kernel.Core.Collections;
     using Valdaza.Kernel.Core.Compiler;
     using Valdaza.Kernel.Core.CoreElements;
     using Valdaza.Kernel.Core.CoreEnums;
-    using Valdaza.Kernel.Core.Debug;
     using Valdaza.Kernel.Core.Globalization;
     using Valdaza.Kernel.Core.Resource;
     using Valdaza.Kernel.Core.Server;
-    using Valdaza.Kernel.Core.Stylesheets;
     using Valdaza.Kernel.Tools.Error;
     using Valdaza.Kernel.Tags.Progs.Scripting;
     using System;
-    using Valdaza.Kernel.Core.CoreElements.Interfaces;
 
     /// <summary>
     /// Abstract base of script tags that contain statement children; cannot be created directly.

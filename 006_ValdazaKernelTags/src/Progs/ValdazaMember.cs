@@ -4,14 +4,11 @@ namespace Valdaza.Kernel.Tags.Progs
     using Valdera.Kernel.Diagnostics;
     using Valdera.Kernel.Expressions;
     using Valdera.Kernel.Meta;
-    using Valdera.Kernel.RealTime;
     using Valdera.Kernel.Reflection;
     using Valdaza.Kernel.Core.Compiler;
-    using Valdaza.Kernel.Core.Debug;
     using Valdaza.Kernel.Core.Globalization;
     using Valdaza.Kernel.Core.Resource;
     using Valdaza.Kernel.Core.Server;
-    using Valdaza.Kernel.Core.Stylesheets;
     using Valdaza.Kernel.Tools.Error;
     using System;
     using Valdaza.Kernel.Tags.Progs.Scripting;

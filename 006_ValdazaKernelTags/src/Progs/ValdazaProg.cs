@@ -26,7 +26,7 @@ namespace Valdaza.Kernel.Tags.Progs
 
         #region ValdazaProg Implementation
 
-        public Script Script { get; set; }
+        public Scripting.Script Script { get; set; }
 
         #region ValdazaElement override
 
@@ -68,11 +68,11 @@ namespace Valdaza.Kernel.Tags.Progs
 				// GetScope reports.
 				if (!Scope.HasValue)
                 {
-                    this.Script = new Script(this, name, ValdazaVariableScopeEnum.Local);
+                    this.Script = new Scripting.Script(this, name, ValdazaVariableScopeEnum.Local);
                 }
                 else
                 {
-					this.Script = new Script(this, name, Scope);
+					this.Script = new Scripting.Script(this, name, Scope);
 				}
 
                 try

@@ -23,7 +23,7 @@ namespace Valdaza.Kernel.Tags.Progs
     /// </summary>
     public sealed class ValdazaProperty : ValdazaMember
     {
-        public override void BuildMember(Script script, ProgCompileContext context)
+        public override void BuildMember(Scripting.Script script, ProgCompileContext context)
         {
             string name = Identifier;
             try

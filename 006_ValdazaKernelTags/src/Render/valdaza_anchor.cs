@@ -5,9 +5,7 @@ namespace Valdaza.Kernel.Tags.Render
 
 	using Valdera.Kernel.Core;
 	using Valdera.Kernel.Meta;
-	using Valdera.Kernel.Desktop;
 	using Valdera.Kernel.Domains;
-	using Valdera.Kernel.Bindings;
 	using Valdera.Kernel.Expressions;
 
 	using Valdaza.Kernel.Core;
@@ -15,11 +13,9 @@ namespace Valdaza.Kernel.Tags.Render
 	using Valdaza.Kernel.Core.Compiler;
 	using Valdaza.Kernel.Core.CoreElements;
 	using Valdaza.Kernel.Core.CoreEnums;
-	using Valdaza.Kernel.Core.BuildRuntime;
 	
 	using Sage.Shared.Core;
 
-	using Valdaza.Kernel.Tools.Attributes;
 
 	/// <summary>
 	/// Markup tag "anchor" with prefix "valdaza-render", carrying one expression-valued attribute,

@@ -3,7 +3,6 @@ namespace Valdaza.Kernel.Tags.Render
 	using System;
 
 	using Valdera.Kernel.Meta;
-	using Valdera.Kernel.Desktop;
 	using Valdera.Kernel.Expressions;
 
 	using Valdaza.Kernel.Core;
@@ -13,7 +12,6 @@ namespace Valdaza.Kernel.Tags.Render
 
 	using Sage.Shared.Core;
 
-	using Valdaza.Kernel.Tools.Attributes;
 
 	/// <summary>
 	/// Line break tag "br"; adds no attributes of its own, so all behaviour comes from

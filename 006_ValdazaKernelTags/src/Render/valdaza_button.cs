@@ -5,7 +5,6 @@ namespace Valdaza.Kernel.Tags.Render
 
 	using Valdera.Kernel.Core;
 	using Valdera.Kernel.Meta;
-	using Valdera.Kernel.Desktop;
 	using Valdera.Kernel.Domains;
 	using Valdera.Kernel.Expressions;
 
@@ -18,7 +17,6 @@ namespace Valdaza.Kernel.Tags.Render
 
 	using Sage.Shared.Core;
 
-	using Valdaza.Kernel.Tools.Attributes;
 
 	/// <summary>
 	/// Button tag; Prompt is an expression, while the scripting handlers and icon are plain strings

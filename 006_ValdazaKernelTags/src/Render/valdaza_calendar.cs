@@ -5,7 +5,6 @@ namespace Valdaza.Kernel.Tags.Render
 
 	using Valdera.Kernel.Core;
 	using Valdera.Kernel.Meta;
-	using Valdera.Kernel.Desktop;
 	using Valdera.Kernel.Domains;
 	using Valdera.Kernel.Expressions;
 
@@ -18,7 +17,6 @@ namespace Valdaza.Kernel.Tags.Render
 
 	using Sage.Shared.Core;
 
-	using Valdaza.Kernel.Tools.Attributes;
 
 	/// <summary>
 	/// Calendar picker tag; image and alt are expressions, the remaining attributes are literal
@@ -173,7 +171,7 @@ namespace Valdaza.Kernel.Tags.Render
 		public ValdazaElement GetTargetControl(ProgCompileContext compileContext, ProgEvalContext evalCtx)
 		{
 			// Resolves the element named by Target relative to this tag.
-			return GetOutputControl(compileContext, evalCtx, Target, this);
+			return ValdazaRenderChainedElement.GetOutputControl(compileContext, evalCtx, Target, this);
 		}
 
 		#region Compilation

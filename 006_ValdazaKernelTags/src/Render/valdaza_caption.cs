@@ -3,7 +3,6 @@ namespace Valdaza.Kernel.Tags.Render
 	using System;
 
 	using Valdera.Kernel.Meta;
-	using Valdera.Kernel.Desktop;
 	using Valdera.Kernel.Expressions;
 
 	using Valdaza.Kernel.Core;
@@ -12,7 +11,6 @@ namespace Valdaza.Kernel.Tags.Render
 
 	using Sage.Shared.Core;
 
-	using Valdaza.Kernel.Tools.Attributes;
 
 	/// <summary>
 	/// Caption tag with no attributes of its own; the factory marks it as not editable.

@@ -5,7 +5,6 @@ namespace Valdaza.Kernel.Tags.Render
 
 	using Valdera.Kernel.Core;
 	using Valdera.Kernel.Meta;
-	using Valdera.Kernel.Desktop;
 	using Valdera.Kernel.Domains;
 	using Valdera.Kernel.Expressions;
 
@@ -18,7 +17,6 @@ namespace Valdaza.Kernel.Tags.Render
 
 	using Sage.Shared.Core;
 
-	using Valdaza.Kernel.Tools.Attributes;
 
 	/// <summary>
 	/// Checkbox form element; checked is an expression evaluated to a string, appearance an

@@ -28,10 +28,10 @@ namespace Valdaza.Kernel.Tags.Render
         }
 
         /// <summary>
-        /// Registered with the tag name "error" under the "valdaza-render" prefix, so markup refers to
-        /// it by that name, not "criterias".
+        /// Registered with the tag name "criterias" under the "valdaza-render" prefix, the name its
+        /// device element is found by.
         /// </summary>
-        public static Factory FACTORY = new Factory("valdaza_criterias", "error", "valdaza-render", typeof(valdaza_criterias));
+        public static Factory FACTORY = new Factory("valdaza_criterias", "criterias", "valdaza-render", typeof(valdaza_criterias));
 
         /// <summary>
         /// Display names for the factory's properties are looked up from the named generic strings

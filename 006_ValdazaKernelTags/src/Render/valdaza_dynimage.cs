@@ -7,12 +7,10 @@ using Valdera.Kernel.Core;
 using Valdera.Kernel.Domains;
 using Valdera.Kernel.Expressions;
 using Valdera.Kernel.Meta;
-using Valdera.Kernel.Utils;
 using Sage.Shared.Core;
 using Valdaza.Kernel.Core.CoreElements;
 using Valdaza.Kernel.Core.CoreEnums;
 using Valdaza.Kernel.Core.Compiler;
-using Valdaza.Kernel.Render.Device;
 
 namespace Valdaza.Kernel.Tags.Render
 {

@@ -7,7 +7,6 @@ using Valdera.Kernel.Core;
 using Valdera.Kernel.Domains;
 using Valdera.Kernel.Meta;
 using Valdera.Kernel.Expressions;
-using Valdera.Kernel.Utils;
 using Sage.Shared.Core;
 using Valdaza.Kernel.Core.CoreElements;
 using Valdaza.Kernel.Core.CoreEnums;

@@ -230,7 +230,7 @@ namespace Valdaza.Kernel.Tags.Render {
                 // compiled it.
                 _BindingObject = (UbiExpression)Compile("valdaza_form@binding", _BindingObject, cCtx);
                 UbiExpression exp = GetExpression(_BindingObject);
-                if (exp is Script) {
+                if (exp is Progs.Scripting.Script) {
                     return exp;
                 }
                 if (exp is UbiValdazaResourceExpression) {

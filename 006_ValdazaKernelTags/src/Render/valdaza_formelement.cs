@@ -3,14 +3,11 @@ using System.ComponentModel;
 
 using Sage.Shared.Core;
 
-using Valdera.Shared.Core;
 using Valdera.Kernel.Meta;
 using Valdera.Kernel.Expressions;
 using Valdera.Kernel.Core;
-using Valdera.Kernel.Pane;
 using Valdera.Desktop.Design;
 
-using Valdaza.Shared.Core.Rtf;
 using Valdaza.Kernel.Core.Server;
 using Valdaza.Kernel.Core.Render;
 using Valdaza.Kernel.Core.Binding;

@@ -5,7 +5,6 @@ using Valdaza.Kernel.Core.Server;
 using Valdaza.Kernel.Tags.Publications.Helpers;
 using Valdaza.Kernel.Tags.Publications.Interface;
 using Valdera.Kernel.Core;
-using Valdera.Kernel.Desktop.Design.Wp;
 using Valdera.Kernel.Expressions;
 using System;
 using System.Drawing.Design;

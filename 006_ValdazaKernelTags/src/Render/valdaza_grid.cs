@@ -3,7 +3,6 @@ using Valdaza.Kernel.Core.CoreElements;
 using Valdaza.Kernel.Core.Render;
 using Valdaza.Kernel.Core.Server;
 using Valdera.Kernel.Core;
-using Valdera.Kernel.Desktop.Design.Wp;
 using Valdera.Kernel.Expressions;
 using System;
 using System.Drawing.Design;

@@ -2,15 +2,11 @@ using System;
 using Valdaza.Kernel.Core.Compiler;
 using Valdaza.Kernel.Core.Render;
 using Valdaza.Kernel.Core.CoreElements;
-using Sage.Solfege.Objects;
 using Sage.Shared.Core;
-using Valdaza.Kernel.Core.Config;
-using Valdaza.Kernel.Core.LogManager;
 
 using Valdaza.Kernel.Tags.Publications.Helpers;
 using Valdera.Kernel.Core;
 using Valdera.Kernel.Expressions;
-using Valdaza.Kernel.Core.Objects;
 using Valdera.Kernel.Meta;
 using Valdaza.Kernel.Tags.Publications.Interface;
 

@@ -2,14 +2,10 @@ using System;
 using Valdaza.Kernel.Core.Compiler;
 using Valdaza.Kernel.Core.Render;
 using Valdaza.Kernel.Core.CoreElements;
-using Sage.Solfege.Objects;
 using Sage.Shared.Core;
-using Valdaza.Kernel.Core.Config;
-using Valdaza.Kernel.Core.LogManager;
 
 using Valdera.Kernel.Core;
 using Valdera.Kernel.Expressions;
-using Valdaza.Kernel.Core.Objects;
 using Valdera.Kernel.Meta;
 
 namespace Valdaza.Kernel.Tags.Render

@@ -9,6 +9,7 @@ using Valdaza.Kernel.Core.Compiler;
 using Valdera.Kernel.Expressions;
 using Valdaza.Kernel.Core.Render;
 using Valdaza.Kernel.Core.Resource;
+using Valdaza.Kernel.Core.CoreEnums;
 using Valdaza.Kernel.Tags.Enum;
 using Valdaza.Kernel.Core.Server;
 using Valdaza.Kernel.Core.Connector;

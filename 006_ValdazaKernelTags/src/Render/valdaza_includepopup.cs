@@ -14,7 +14,6 @@ using Valdaza.Kernel.Core.Server;
 using System.ComponentModel;
 using Sage.Shared.Core;
 using Valdera.Kernel.Collections;
-using Valdera.Kernel.Meta.Sbf;
 using Valdaza.Kernel.Tags.Enum;
 // METAGEN-BEGIN (DO NOT REMOVE)
 namespace Valdaza.Kernel.Tags.Render {

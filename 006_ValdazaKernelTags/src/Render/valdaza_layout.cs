@@ -3,15 +3,12 @@ using System.ComponentModel;
 
 using Valdera.Kernel;
 using Valdera.Kernel.Core;
-using Valdera.Kernel.Core.Collections;
 using Valdera.Kernel.Expressions;
 using Valdera.Kernel.Meta;
-using Valdera.Arena.Core.Data;
 
 using Sage.Shared.Core;
 
 using Valdaza.Kernel.Core;
-using Valdaza.Kernel.Core.Exp;
 using Valdaza.Kernel.Core.CoreEnums;
 using Valdaza.Kernel.Core.CoreElements;
 using Valdaza.Kernel.Core.Compiler;
@@ -21,7 +18,6 @@ using Valdaza.Kernel.Tags.Enum;
 using System.Drawing.Design;
 using Valdera.Desktop.Design;
 using Valdaza.Kernel.Tags.LayoutV2.Helpers;
-using Valdaza.Kernel.Core.Functions;
 
 namespace Valdaza.Kernel.Tags.Render
 {

@@ -2,16 +2,12 @@ using System;
 
 using Valdera.Kernel;
 using Valdera.Kernel.Core;
-using Valdera.Kernel.Core.Collections;
 using Valdera.Kernel.Expressions;
 using Valdera.Kernel.Meta;
-using Valdera.Arena.Core.Data;
-using Valdera.Arena.Resource;
 
 using Sage.Shared.Core;
 
 using Valdaza.Kernel.Core;
-using Valdaza.Kernel.Core.Exp;
 using Valdaza.Kernel.Core.CoreEnums;
 
 

@@ -10,11 +10,7 @@ using Valdaza.Kernel.Core.Render;
 using Valdaza.Kernel.Core.Script;
 using Valdaza.Kernel.Tags.Render.Helpers;
 using Sage.Shared.Core;
-using Valdera.Kernel.Tools;
-using Valdera.Kernel.UI.Data;
 using Valdera.Desktop.Design;
-using Valdera.Kernel.Security;
-using Valdaza.Kernel.Core.Elements;
 using Valdaza.Kernel.Core.Resource;
 
 namespace Valdaza.Kernel.Tags.Render

@@ -6,7 +6,6 @@ using Valdaza.Kernel.Core.CoreElements;
 using System.CodeDom;
 using Valdera.Desktop.Design;
 using Valdaza.Kernel.Core.Compiler;
-using Valdera.Kernel.Interface;
 using Sage.Shared.Core;
 
 namespace Valdaza.Kernel.Tags.Render

@@ -5,7 +5,6 @@ namespace Valdaza.Kernel.Tags.Render
     using Valdera.Desktop.Design;
     using Valdera.Kernel.Core;
     using Valdera.Kernel.Meta;
-    using Valdera.Kernel.Containers;
     using Valdera.Kernel.Expressions;
     using Valdera.Kernel.Domains;
     using Sage.Shared.Core;

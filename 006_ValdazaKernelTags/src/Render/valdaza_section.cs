@@ -5,7 +5,6 @@ namespace Valdaza.Kernel.Tags.Render
     using Valdera.Kernel.Domains;
     using Valdera.Kernel.Core;
     using Valdera.Kernel.Meta;
-    using Valdera.Kernel.Containers;
     using Valdera.Kernel.Expressions;
     using Sage.Shared.Core;
     using Valdaza.Kernel.Core.CoreElements;

@@ -1,7 +1,6 @@
 using System;
 using Valdera.Kernel.Core;
 using Valdera.Kernel.Meta;
-using Valdera.Kernel.XmlManager;
 using Valdera.Kernel.Expressions;
 using Sage.Shared.Core;
 
@@ -51,7 +50,7 @@ namespace Valdaza.Kernel.Tags.Render
 			: base(name, valdazaTagName, valdazaTagPrefix, tp)
 			{
 				// Create generic VALDAZA properties.
-				TrackerIdProperty = new UbiValdazaProperty(this, "trackerId", "trackerId", UbiString.DefaultDomain, CoreEnums.ValdazaExpressionModeEnum.valdazaEditExpressionMode);
+				TrackerIdProperty = new UbiValdazaProperty(this, "trackerId", "trackerId", UbiString.DefaultDomain, Valdaza.Kernel.Core.CoreEnums.ValdazaExpressionModeEnum.valdazaEditExpressionMode);
 			}
 			#endregion public Factory(string name, string valdazaTagName, string valdazaTagPrefix, Type tp)
 	

@@ -1,7 +1,6 @@
 using System;
 using Valdera.Kernel.Core;
 using Valdera.Kernel.Meta;
-using Valdera.Kernel.XmlManager;
 using Valdera.Kernel.Expressions;
 using Sage.Shared.Core;
 
@@ -80,25 +79,25 @@ namespace Valdaza.Kernel.Tags.Render
 			: base(name, valdazaTagName, valdazaTagPrefix, tp)
 			{
 				// Create generic VALDAZA properties.
-				FontFamilyProperty = new UbiValdazaProperty(this, "fontFamily", "font-family", UbiString.DefaultDomain, CoreEnums.ValdazaExpressionModeEnum.valdazaEditExpressionMode);
-				FontSizeProperty = new UbiValdazaProperty(this, "fontSize", "font-size", UbiString.DefaultDomain, CoreEnums.ValdazaExpressionModeEnum.valdazaEditExpressionMode);
-				FontStyleProperty = new UbiValdazaProperty(this, "fontStyle", "font-style", UbiString.DefaultDomain, CoreEnums.ValdazaExpressionModeEnum.valdazaEditExpressionMode);
-				FontWeightProperty = new UbiValdazaProperty(this, "fontWeight", "font-weight", UbiString.DefaultDomain, CoreEnums.ValdazaExpressionModeEnum.valdazaEditExpressionMode);
-				FontUnderlineProperty = new UbiValdazaProperty(this, "fontUnderline", "font-underline", UbiString.DefaultDomain, CoreEnums.ValdazaExpressionModeEnum.valdazaEditExpressionMode);
+				FontFamilyProperty = new UbiValdazaProperty(this, "fontFamily", "font-family", UbiString.DefaultDomain, Valdaza.Kernel.Core.CoreEnums.ValdazaExpressionModeEnum.valdazaEditExpressionMode);
+				FontSizeProperty = new UbiValdazaProperty(this, "fontSize", "font-size", UbiString.DefaultDomain, Valdaza.Kernel.Core.CoreEnums.ValdazaExpressionModeEnum.valdazaEditExpressionMode);
+				FontStyleProperty = new UbiValdazaProperty(this, "fontStyle", "font-style", UbiString.DefaultDomain, Valdaza.Kernel.Core.CoreEnums.ValdazaExpressionModeEnum.valdazaEditExpressionMode);
+				FontWeightProperty = new UbiValdazaProperty(this, "fontWeight", "font-weight", UbiString.DefaultDomain, Valdaza.Kernel.Core.CoreEnums.ValdazaExpressionModeEnum.valdazaEditExpressionMode);
+				FontUnderlineProperty = new UbiValdazaProperty(this, "fontUnderline", "font-underline", UbiString.DefaultDomain, Valdaza.Kernel.Core.CoreEnums.ValdazaExpressionModeEnum.valdazaEditExpressionMode);
 				// xSpace and ySpace get no expression mode, and their properties are plain
 				// strings, so their values are never compiled or evaluated.
 				XSpaceProperty = new UbiValdazaProperty(this, "xSpace", "xSpace", UbiString.DefaultDomain);
 				YSpaceProperty = new UbiValdazaProperty(this, "ySpace", "ySpace", UbiString.DefaultDomain);
-				MenuTextColorProperty = new UbiValdazaProperty(this, "menuTextColor", "textColor", UbiString.DefaultDomain, CoreEnums.ValdazaExpressionModeEnum.valdazaEditExpressionMode);
-				MenuTextHoverColorProperty = new UbiValdazaProperty(this, "menuTextHoverColor", "hoverColor", UbiString.DefaultDomain, CoreEnums.ValdazaExpressionModeEnum.valdazaEditExpressionMode);
-				MenuTextHoverBgColorProperty = new UbiValdazaProperty(this, "menuTextHoverBgColor", "hoverBgColor", UbiString.DefaultDomain, CoreEnums.ValdazaExpressionModeEnum.valdazaEditExpressionMode);
-				ImageProperty = new UbiValdazaProperty(this, "image", "image", UbiString.DefaultDomain, CoreEnums.ValdazaExpressionModeEnum.valdazaEditExpressionMode);
+				MenuTextColorProperty = new UbiValdazaProperty(this, "menuTextColor", "textColor", UbiString.DefaultDomain, Valdaza.Kernel.Core.CoreEnums.ValdazaExpressionModeEnum.valdazaEditExpressionMode);
+				MenuTextHoverColorProperty = new UbiValdazaProperty(this, "menuTextHoverColor", "hoverColor", UbiString.DefaultDomain, Valdaza.Kernel.Core.CoreEnums.ValdazaExpressionModeEnum.valdazaEditExpressionMode);
+				MenuTextHoverBgColorProperty = new UbiValdazaProperty(this, "menuTextHoverBgColor", "hoverBgColor", UbiString.DefaultDomain, Valdaza.Kernel.Core.CoreEnums.ValdazaExpressionModeEnum.valdazaEditExpressionMode);
+				ImageProperty = new UbiValdazaProperty(this, "image", "image", UbiString.DefaultDomain, Valdaza.Kernel.Core.CoreEnums.ValdazaExpressionModeEnum.valdazaEditExpressionMode);
 				// The boolean attributes get no expression mode either; their properties are
 				// stored as objects and read back through UbiBoolean.Unbox.
 				WithCheckProperty = new UbiValdazaProperty(this, "withCheck", "withCheck", UbiBoolean.DefaultDomain);
 				SortedProperty = new UbiValdazaProperty(this, "sorted", "sorted", UbiBoolean.DefaultDomain);
 				LabelEditProperty = new UbiValdazaProperty(this, "labelEdit", "labelEdit", UbiBoolean.DefaultDomain);
-				ActionOnProperty = new UbiValdazaProperty(this, "actionOn", "actionOn", UbiString.DefaultDomain, CoreEnums.ValdazaExpressionModeEnum.valdazaEditExpressionMode);
+				ActionOnProperty = new UbiValdazaProperty(this, "actionOn", "actionOn", UbiString.DefaultDomain, Valdaza.Kernel.Core.CoreEnums.ValdazaExpressionModeEnum.valdazaEditExpressionMode);
 				ShowLinesProperty = new UbiValdazaProperty(this, "showLines", "showLines", UbiBoolean.DefaultDomain);
 				ShowPlusMinusProperty = new UbiValdazaProperty(this, "showPlusMinus", "showPlusMinus", UbiBoolean.DefaultDomain);
 				ShowRootLinesProperty = new UbiValdazaProperty(this, "showRootLines", "showRootLines", UbiBoolean.DefaultDomain);

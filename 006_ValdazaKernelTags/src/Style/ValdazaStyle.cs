@@ -2,26 +2,15 @@ using System;
 using System.ComponentModel;
 using Valdera.Kernel.Meta;
 using Valdera.Kernel.Core;
-using Valdera.Kernel.Layout;
-using Valdera.Kernel.Renderer;
-using Valdera.Kernel.Actions;
-using Valdera.Kernel.DataGraph;
-using Valdera.Kernel.Iterators;
 using Valdera.Kernel.Expressions;
 using Valdera.Kernel.Http;
-using Valdera.Kernel.Exceptions;
 
 using Valdera.Desktop.Design;
 
 using Valdaza.Kernel.Core.CoreElements;
 using Valdaza.Kernel.Core.Compiler;
 using Valdaza.Kernel.Core.Render;
-using Valdaza.Kernel.Core.Render.HostControls;
 using Valdaza.Kernel.Core.Resource;
-using Valdaza.Kernel.Core.Session;
-using Valdaza.Kernel.Core.DataGraph;
-using Valdaza.Kernel.Core.Targets;
-using Valdaza.Kernel.Core.Router;
 
 using Valdaza.Kernel.Tags.Script;
 

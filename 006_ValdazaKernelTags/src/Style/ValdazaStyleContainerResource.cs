@@ -1,15 +1,8 @@
 using System;
 using Valdera.Kernel.Meta;
 using Valdera.Kernel.Core;
-using Valdera.Kernel.DataGraph;
 using Valdera.Kernel.Expressions;
-using Valdera.Kernel.Actions;
 using Valdera.Kernel.Http;
-using Valdera.Kernel.Exceptions;
-using Valdera.Kernel.Layout;
-using Valdera.Kernel.Protocol;
-using Valdera.Kernel.Renderer;
-using Valdera.Kernel.Iterators;
 
 using Valdaza.Kernel.Core.Resource;
 using Valdaza.Kernel.Core.Compiler;

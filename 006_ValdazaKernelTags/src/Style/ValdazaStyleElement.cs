@@ -8,11 +8,9 @@ using Valdera.Desktop.Design;
 using Valdera.Kernel.Domains;
 using Sage.Shared.Core;
 using Valdaza.Kernel.Tags.Enum;
-using Valdaza.Kernel.Core.Renderer;
 using Valdaza.Kernel.Core.CoreEnums;
 using Valdaza.Kernel.Core.Compiler;
 using System.Runtime.CompilerServices;
-using Valdaza.Kernel.Core.Visualizer;
 using Valdaza.Kernel.Core.CoreElements;
 using static Valdaza.Kernel.Core.Resource.ValdazaResourceStrings;
 

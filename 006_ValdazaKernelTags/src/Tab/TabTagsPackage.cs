@@ -1,7 +1,6 @@
 using Valdera.Kernel.Meta;
 
 #region Valdaza specific
-using Valdaza.Kernel.Core.Session;
 using Valdaza.Kernel.Core.Server;
 using Valdaza.Kernel.Core.Resource;
 #endregion

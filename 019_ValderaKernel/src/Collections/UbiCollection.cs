@@ -134,6 +134,19 @@ namespace Valdera.Kernel.Collections
             return new UbiCollection(_elementDomain, _items.ToArray(), _sortExpressions, _sortBits, _restrictingValues, true);
         }
 
+        /// <summary>
+        /// A hash of the items, in their order: two collections of the same items give the same.
+        /// </summary>
+        public int HashCode2()
+        {
+            int hash = 17;
+            foreach (object item in _items)
+            {
+                hash = unchecked(hash * 31 + (item == null ? 0 : item.GetHashCode()));
+            }
+            return hash;
+        }
+
         public IEnumerator GetEnumerator()
         {
             return _items.GetEnumerator();

@@ -49,14 +49,26 @@ namespace Valdera.Kernel.Core
             {
             }
 
+            private readonly UbiDomain _storageDomain;
+
+            /// <summary>
+            /// The members stored as values of the storage domain (as their text for a string
+            /// domain).
+            /// </summary>
+            public Domain(Type enumType, bool nullable, UbiDomain storageDomain)
+                : this(enumType, nullable)
+            {
+                _storageDomain = storageDomain;
+            }
+
             protected override Type StorageType
             {
-                get { return typeof(int); }
+                get { return _storageDomain != null ? _storageDomain.Type : typeof(int); }
             }
 
             protected override object ToStorage(object val)
             {
-                return ((UbiEnum)val).I;
+                return _storageDomain != null && _storageDomain.Type == typeof(string) ? (object)val.ToString() : ((UbiEnum)val).I;
             }
 
             /// <summary>
@@ -64,11 +76,12 @@ namespace Valdera.Kernel.Core
             /// </summary>
             protected override object FromStorage(object stored)
             {
-                int i = Convert.ToInt32(stored, CultureInfo.InvariantCulture);
+                string text = stored as string;
+                int i = text == null ? Convert.ToInt32(stored, CultureInfo.InvariantCulture) : 0;
                 foreach (FieldInfo field in Type.GetFields(BindingFlags.Public | BindingFlags.Static))
                 {
                     UbiEnum member = field.GetValue(null) as UbiEnum;
-                    if (member != null && member.I == i)
+                    if (member != null && (text == null ? member.I == i : text == member.ToString()))
                     {
                         return member;
                     }

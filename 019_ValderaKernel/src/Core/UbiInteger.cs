@@ -17,6 +17,11 @@ namespace Valdera.Kernel.Core
         /// </summary>
         public static readonly UbiDomain Int32Domain = UbiDomain.Int;
 
+        /// <summary>
+        /// The domain of 64-bit integers.
+        /// </summary>
+        public static readonly UbiDomain Int64Domain = UbiDomain.ForType(typeof(long));
+
         private static readonly object _zero = 0;
 
         /// <summary>

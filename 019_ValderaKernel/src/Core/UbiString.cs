@@ -240,6 +240,65 @@ namespace Valdera.Kernel.Core
         /// <summary>
         /// The string encoded for a URL (UTF-8, %XX).
         /// </summary>
+        /// <summary>
+        /// The text as an identifier, which Demangle turns back into the text: letters and digits
+        /// are kept, '_' is doubled, any other character is written "_" and its four hex digits.
+        /// </summary>
+        public static string Mangle(string s)
+        {
+            if (s == null)
+            {
+                return null;
+            }
+            StringBuilder text = new StringBuilder(s.Length);
+            foreach (char c in s)
+            {
+                if (c == '_')
+                {
+                    text.Append("__");
+                }
+                else if (char.IsLetterOrDigit(c) && c < 128)
+                {
+                    text.Append(c);
+                }
+                else
+                {
+                    text.Append('_').Append(((int)c).ToString("x4"));
+                }
+            }
+            return text.ToString();
+        }
+
+        /// <summary>
+        /// The text a Mangle identifier stands for.
+        /// </summary>
+        public static string Demangle(string s)
+        {
+            if (s == null)
+            {
+                return null;
+            }
+            StringBuilder text = new StringBuilder(s.Length);
+            for (int i = 0; i < s.Length; i++)
+            {
+                if (s[i] != '_')
+                {
+                    text.Append(s[i]);
+                }
+                else if (i + 1 < s.Length && s[i + 1] == '_')
+                {
+                    text.Append('_');
+                    i++;
+                }
+                else
+                {
+                    text.Append((char)Convert.ToInt32(s.Substring(i + 1, 4), 16));
+                    i += 4;
+                }
+            }
+            return text.ToString();
+        }
+
         public static string UrlEncode(string s)
         {
             return System.Web.HttpUtility.UrlEncode(s);

@@ -2,11 +2,12 @@ namespace Valdera.Kernel.Expressions
 {
     /// <summary>
     /// Where expressions are compiled: it compiles a text and tells what a name designates. Its
-    /// scope holds the local variables visible to the expressions.
+    /// scope holds the local variables visible to the expressions; a script pushes a scope for
+    /// what it declares and pops it when done.
     /// </summary>
     public abstract class UbiCompilationContext
     {
-        private readonly UbiScope _scope = new UbiScope();
+        private UbiScope _scope = new UbiScope();
 
         /// <summary>
         /// The scope of the local variables.
@@ -14,6 +15,26 @@ namespace Valdera.Kernel.Expressions
         public UbiScope Scope
         {
             get { return _scope; }
+        }
+
+        /// <summary>
+        /// Opens a scope inside the current one; newFrame when its variables live in a stack
+        /// frame of their own (a method's).
+        /// </summary>
+        public void PushScope(bool newFrame)
+        {
+            _scope = new UbiScope(_scope, newFrame);
+        }
+
+        /// <summary>
+        /// Closes the scope opened last.
+        /// </summary>
+        public void PopScope()
+        {
+            if (_scope.Parent != null)
+            {
+                _scope = _scope.Parent;
+            }
         }
 
         /// <summary>

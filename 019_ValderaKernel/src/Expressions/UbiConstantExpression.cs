@@ -14,6 +14,22 @@ namespace Valdera.Kernel.Expressions
             _value = value;
         }
 
+        /// <summary>
+        /// A constant of the given domain.
+        /// </summary>
+        public UbiConstantExpression(UbiDomain domain, object value)
+        {
+            _domain = domain;
+            _value = value;
+        }
+
+        private readonly UbiDomain _domain;
+
+        public override object ConstantValue
+        {
+            get { return _value; }
+        }
+
         protected internal override object GetValue(SbfContext context, object thisObj)
         {
             return _value;
@@ -24,7 +40,7 @@ namespace Valdera.Kernel.Expressions
         /// </summary>
         public override UbiDomain Domain
         {
-            get { return UbiDomain.ForType(_value == null ? typeof(object) : _value.GetType()); }
+            get { return _domain ?? UbiDomain.ForType(_value == null ? typeof(object) : _value.GetType()); }
         }
 
         /// <summary>

@@ -117,6 +117,70 @@ namespace Valdera.Kernel.Expressions
         {
         }
 
+        /// <summary>
+        /// The value of a constant expression; null for any other.
+        /// </summary>
+        public virtual object ConstantValue
+        {
+            get { return null; }
+        }
+
+        /// <summary>
+        /// The expressions' texts between open and close, separated by sep.
+        /// </summary>
+        public static string FormatArray(UbiExpression[] expressions, bool exact, string open, string sep, string close)
+        {
+            System.Text.StringBuilder text = new System.Text.StringBuilder(open);
+            for (int i = 0; i < expressions.Length; i++)
+            {
+                if (i > 0)
+                {
+                    text.Append(sep);
+                }
+                text.Append(expressions[i] == null ? "null" : expressions[i].Format(exact));
+            }
+            return text.Append(close).ToString();
+        }
+
+        /// <summary>
+        /// Applies the operation to each expression; false as soon as one stops the propagation.
+        /// </summary>
+        public static bool ArrayPropagate(UbiExpression[] expressions, UbiOperation operation, UbiOperationParameter parameter)
+        {
+            foreach (UbiExpression expression in expressions)
+            {
+                if (expression != null && !operation.ApplyTo(expression, parameter))
+                {
+                    return false;
+                }
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// The expression as a statement of a script: by default, itself.
+        /// </summary>
+        public virtual UbiExpression MakeStatement()
+        {
+            return this;
+        }
+
+        /// <summary>
+        /// True when the statement ends its block abruptly (a return): nothing may follow it.
+        /// </summary>
+        public virtual bool CheckAbruptCompletion()
+        {
+            return false;
+        }
+
+        /// <summary>
+        /// The expression this one stands in (the script of a method, the method of a block).
+        /// </summary>
+        public virtual UbiExpression ParentContext
+        {
+            get { return null; }
+        }
+
         public override string ToString()
         {
             return Format(false);

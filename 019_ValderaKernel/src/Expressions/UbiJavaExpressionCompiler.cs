@@ -15,7 +15,7 @@ namespace Valdera.Kernel.Expressions
     /// virtual Make* methods, which an engine overrides. Type names are looked up in the imported
     /// packages (namespaces) and the world's domains.
     /// </summary>
-    public class UbiJavaExpressionCompiler
+    public class UbiJavaExpressionCompiler : UbiExpressionCompiler
     {
         private readonly UbiBaseWorld _world;
         private readonly List<string> _importedPackages = new List<string>();
@@ -57,7 +57,7 @@ namespace Valdera.Kernel.Expressions
         /// "void"...), a domain of the world, or a .NET type of an imported package or named in
         /// full; null when none.
         /// </summary>
-        public UbiDomain CompileDomain(string name)
+        public override UbiDomain CompileDomain(string name)
         {
             UbiDomain domain;
             if (_domains.TryGetValue(name, out domain))

@@ -125,6 +125,55 @@ namespace Valdera.Kernel.Meta
         }
 
         /// <summary>
+        /// The text of the value as an edit field shows it: empty for null, numbers and dates in
+        /// the current culture.
+        /// </summary>
+        public virtual string EditFormat(object val)
+        {
+            if (val == null)
+            {
+                return "";
+            }
+            IFormattable formattable = val as IFormattable;
+            return formattable != null ? formattable.ToString(null, System.Globalization.CultureInfo.CurrentCulture) : val.ToString();
+        }
+
+        /// <summary>
+        /// True when the edited text is a number (an edit field then aligns it to the right).
+        /// </summary>
+        public virtual bool IsEditFormatNumeric
+        {
+            get
+            {
+                switch (System.Type.GetTypeCode(ValueType))
+                {
+                    case TypeCode.Byte: case TypeCode.SByte: case TypeCode.Int16: case TypeCode.UInt16:
+                    case TypeCode.Int32: case TypeCode.UInt32: case TypeCode.Int64: case TypeCode.UInt64:
+                    case TypeCode.Single: case TypeCode.Double: case TypeCode.Decimal:
+                        return !ValueType.IsEnum;
+                    default:
+                        return false;
+                }
+            }
+        }
+
+        /// <summary>
+        /// The value as a constant of an expression text ('text', 12, 5L...).
+        /// </summary>
+        public virtual string FormatConstant(object val)
+        {
+            return new UbiConstantExpression(this, ConvertValue(val)).Format(true);
+        }
+
+        /// <summary>
+        /// Adds the validation rules the values of this domain carry for the field bindingName
+        /// that expression edits; a domain of plain values carries none.
+        /// </summary>
+        public virtual void AddPropertyConstraints(UbiEvaluationContext evalContext, object thisObj, UbiExpression expression, string bindingName, UbiValidateConstraints constraints)
+        {
+        }
+
+        /// <summary>
         /// An expression giving the value of the source converted to this domain's type, for an
         /// assignment; the source itself when its values already are of the type.
         /// </summary>

@@ -28,6 +28,23 @@ namespace Valdera.Kernel.Meta
             return _factory;
         }
 
+        private UbiPropertyStorage _storage;
+
+        /// <summary>
+        /// The values the object keeps itself for its class's properties.
+        /// </summary>
+        protected UbiPropertyStorage Storage
+        {
+            get { return _storage ?? (_storage = new UbiPropertyStorage()); }
+        }
+
+        /// <summary>
+        /// Tells that a property of the object changed, for what shows it (the designer).
+        /// </summary>
+        protected virtual void Refresh()
+        {
+        }
+
         /// <summary>
         /// A copy of the object with the same values: the values of the class's properties and
         /// the object's other fields, shared, not copied in turn.

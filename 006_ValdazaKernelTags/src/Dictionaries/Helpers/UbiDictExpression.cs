@@ -1,7 +1,6 @@
 using System;
 using Valdera.Kernel;
 using Valdera.Kernel.Core;
-using Valdera.Kernel.Data;
 using Valdera.Kernel.Expressions;
 using Valdera.Kernel.Meta;
 using Valdaza.Kernel.Core;

@@ -2,12 +2,9 @@ using Valdaza.Kernel.Core.CoreElements;
 using Valdaza.Kernel.Core.Resource;
 using Valdaza.Kernel.Core.Server;
 using Valdaza.Kernel.Core.State;
-using Valdaza.Kernel.Tools.Settings;
 using System.Text;
 using Valdera.Kernel.Collections;
-using Valdera.Kernel.Connector;
 using Valdera.Kernel.Core;
-using Valdera.Kernel.Settings;
 
 namespace Valdaza.Kernel.Tags.List.Helpers {
 	/// <summary>

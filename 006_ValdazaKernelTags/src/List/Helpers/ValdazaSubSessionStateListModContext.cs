@@ -1,5 +1,4 @@
 using Valdaza.Kernel.Core.CoreElements;
-using Valdaza.Kernel.Core.Storage;
 using Valdaza.Kernel.Core.State;
 using Valdaza.Kernel.Core.Connector;
 using Valdera.Kernel.Core;

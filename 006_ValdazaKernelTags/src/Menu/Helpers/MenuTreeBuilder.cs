@@ -7,7 +7,6 @@ using Valdaza.Kernel.Tools.Error;
 
 using Valdera.Kernel.Core;
 using Valdera.Kernel.Collections;
-using Valdaza.Kernel.Tags.Menu.LeftMenu;
 using Valdaza.Kernel.Tags.Tab;
 
 namespace Valdaza.Kernel.Tags.Menu.Helpers

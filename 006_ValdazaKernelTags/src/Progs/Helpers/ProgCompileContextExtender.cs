@@ -100,7 +100,7 @@ namespace Valdaza.Kernel.Tags.Progs.Helpers
 					// The referenced prog is compiled first so its Script and declarations exist
 					// before the name lookup.
 					prog.Compile((ProgCompileContext) compileContext, false);
-					Script script = prog.Script;
+					Scripting.Script script = prog.Script;
 					UbiExpression decl = script.ResolveName(name);
 					if (decl == null && Char.IsLetter(name[0])) 
                     {
@@ -139,7 +139,7 @@ namespace Valdaza.Kernel.Tags.Progs.Helpers
                 {
                     ValdazaProg prog = (ValdazaProg) resourceExpr.GetCompileValue((ProgCompileContext) compileContext);
                     prog.Compile((ProgCompileContext) compileContext, false);
-                    Script script = prog.Script;
+                    Scripting.Script script = prog.Script;
                     UbiExpression decl = script.ResolveName(name);
                     if (decl == null && Char.IsLetter(name[0])) 
                     {

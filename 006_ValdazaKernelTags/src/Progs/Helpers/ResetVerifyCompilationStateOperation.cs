@@ -54,9 +54,9 @@ namespace Valdaza.Kernel.Tags.Progs.Helpers
 
             // A Script's flag is cleared here; if it is also an ValdazaElement, the next block clears
             // it again and walks its children.
-            if (target is Script)
+            if (target is Scripting.Script)
             {
-                Script script = (Script)target;
+                Scripting.Script script = (Scripting.Script)target;
                 script.AlreadyVerify = false;
             }
             if (target is ValdazaElement)

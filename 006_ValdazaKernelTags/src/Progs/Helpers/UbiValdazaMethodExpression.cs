@@ -67,7 +67,7 @@ namespace Valdaza.Kernel.Tags.Progs.Helpers
         {
             ProgEvalContext evalContext = (ProgEvalContext)context.ExpressionContext;
             MethodDeclaration methodDecl;
-            Script script;
+            Scripting.Script script;
             // A target that does not yield an ValdazaProg makes the call return null.
             if (_target != null)
             {
@@ -132,7 +132,7 @@ namespace Valdaza.Kernel.Tags.Progs.Helpers
                 // ApplyTo returns false.
                 for (ValdazaProg prog = (ValdazaProg)pCtx.GetResource(resType, resName); prog != null && result; prog = (ValdazaProg)prog.NextNode)
                 {
-                    Script script = prog.Script;
+                    Scripting.Script script = prog.Script;
                     if (script != null)
                     {
                         UbiExpression expr = script.ResolveName(_methodName);

@@ -30,7 +30,7 @@ namespace Valdaza.Kernel.Tags.Progs.Helpers
         /// <summary>
         /// Null, an empty formatted constant or an empty quoted string ('') all count as no value.
         /// </summary>
-        private static string _getValue(Script script, Property prop, SbfContext context)
+        private static string _getValue(Scripting.Script script, Property prop, SbfContext context)
         {
             object value = prop.GetValue(context, script);
             if (value == null)
@@ -50,7 +50,7 @@ namespace Valdaza.Kernel.Tags.Progs.Helpers
         /// read as "x:gap:pattern": gap changes the bracket depth and "?" in pattern is replaced by
         /// the value. Returns "" for a null script and null when nothing is produced.
         /// </summary>
-        public static string GetFilter(Script script, SbfContext context)
+        public static string GetFilter(Scripting.Script script, SbfContext context)
         {
             if (script == null || script.Properties == null)
             {

@@ -8,18 +8,13 @@ namespace Valdaza.Kernel.Tags.Progs.Scripting
     using Valdaza.Kernel.Core.Globalization;
     using Valdaza.Kernel.Core.Server;
     using Valdaza.Kernel.Core.CoreElements;
-    using Valdaza.Kernel.Core.Pager;
-    using Valdaza.Kernel.Tools.Compiler;
-    using Valdaza.Kernel.Core.Description;
     using Valdaza.Kernel.Core.FileManager;
     using Valdaza.Kernel.Core.Variable;
-    using Valdaza.Kernel.Tags.Progs.Data;
     using Valdaza.Kernel.Tags.Progs.Helpers;
 
 
     using Valdera.Kernel.Collections;
     using Valdera.Kernel.Core;
-    using Valdera.Kernel.Desktop;
     using Valdera.Kernel.Domains;
     using Valdera.Kernel.Expressions;
     using Valdera.Kernel.Meta;

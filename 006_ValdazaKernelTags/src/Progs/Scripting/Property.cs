@@ -8,18 +8,13 @@ namespace Valdaza.Kernel.Tags.Progs.Scripting
     using Valdaza.Kernel.Core.Globalization;
     using Valdaza.Kernel.Core.Server;
     using Valdaza.Kernel.Core.CoreElements;
-    using Valdaza.Kernel.Core.Pager;
-    using Valdaza.Kernel.Tools.Compiler;
-    using Valdaza.Kernel.Core.Description;
     using Valdaza.Kernel.Core.FileManager;
     using Valdaza.Kernel.Core.Variable;
-    using Valdaza.Kernel.Tags.Progs.Data;
     using Valdaza.Kernel.Tags.Progs.Helpers;
 
 
     using Valdera.Kernel.Collections;
     using Valdera.Kernel.Core;
-    using Valdera.Kernel.Desktop;
     using Valdera.Kernel.Domains;
     using Valdera.Kernel.Expressions;
     using Valdera.Kernel.Meta;
@@ -180,7 +175,7 @@ namespace Valdaza.Kernel.Tags.Progs.Scripting
             ProgEvalContext valdazaContext = (ProgEvalContext)context.ExpressionContext;
             // The value lives in the session's variable manager for this property's scope. When
             // there is no manager for that scope, the property reads as null.
-            IVariableManager variableManager = valdazaContext.Session.GetVariableManager(Scope);
+            IVariableManager variableManager = valdazaContext.Session.GetVariableManager((ValdazaVariableScopeEnum)Scope);
 
             if (variableManager == null) return null;
 
@@ -196,7 +191,7 @@ namespace Valdaza.Kernel.Tags.Progs.Scripting
                 throw ErrorHelper.GetValdazaError(null, EngineLocalizedStringsBase.ERR_ASSIGN_READONLY + _name, _filePosition);
             }
             ProgEvalContext valdazaContext = (ProgEvalContext)context.ExpressionContext;
-            IVariableManager variableManager = valdazaContext.Session.GetVariableManager(Scope);
+            IVariableManager variableManager = valdazaContext.Session.GetVariableManager((ValdazaVariableScopeEnum)Scope);
 
             // When there is no manager for the scope, the write is silently dropped.
             if (variableManager != null)
@@ -248,7 +243,7 @@ namespace Valdaza.Kernel.Tags.Progs.Scripting
         /// This dereferences _defValue, which the constructor allows to be null when a type is
         /// given.
         /// </summary>
-        public UbiExpression DefaultExpression { get { return _defValue.GetExpression(); } }
+        public UbiExpression DefaultExpression { get { return ValdazaElement.GetExpression(_defValue); } }
 
         public override void AddEditConstraints(UbiEvaluationContext evalContext, object thisObj, string bindingName, UbiValidateConstraints constraints)
         {
@@ -267,7 +262,7 @@ namespace Valdaza.Kernel.Tags.Progs.Scripting
             result = result && base.PropagateOperation(operation, parameter);
             // The operation is also applied to the default value's expression after the base has
             // accepted it.
-            result = result && operation.ApplyTo(_defValue.GetExpression(), parameter);
+            result = result && operation.ApplyTo(ValdazaElement.GetExpression(_defValue), parameter);
             return result;
         }
 

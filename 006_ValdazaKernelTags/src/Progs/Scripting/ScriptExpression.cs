@@ -10,6 +10,7 @@ using Valdera.Kernel.Domains;
 using Valdera.Kernel.Expressions;
 using Valdera.Kernel.Meta;
 using Valdera.Kernel.Core;
+using Valdera.Kernel.Reflection;
 
 namespace Valdaza.Kernel.Tags.Progs.Scripting
 {

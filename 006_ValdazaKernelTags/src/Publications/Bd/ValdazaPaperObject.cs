@@ -3,16 +3,10 @@ namespace Valdaza.Kernel.Tags.Publications.Bd
     using Valdera.Kernel;
     using Valdera.Kernel.Collections;
     using Valdera.Kernel.Core;
-    using Valdera.Kernel.Date;
-    using Valdera.Kernel.Debug;
     using Valdera.Kernel.Expressions;
     using Valdera.Kernel.Meta;
-    using Valdaza.Kernel.Core.Collections;
     using Valdaza.Kernel.Core.Compiler;
-    using Valdaza.Kernel.Core.Debug;
-    using Valdaza.Kernel.Core.Interface;
     using Valdaza.Kernel.Core.Render;
-    using Valdaza.Kernel.Core.Repository;
     using Valdaza.Kernel.Core.Server;
     using Valdaza.Kernel.Tools.Error;
     using Valdaza.Kernel.Tags.Publications.Interface;

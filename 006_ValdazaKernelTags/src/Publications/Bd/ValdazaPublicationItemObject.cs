@@ -3,15 +3,10 @@ namespace Valdaza.Kernel.Tags.Publications.Bd
     using Valdera.Kernel;
     using Valdera.Kernel.Collections;
     using Valdera.Kernel.Core;
-    using Valdera.Kernel.Date;
-    using Valdera.Kernel.Debug;
     using Valdera.Kernel.Expressions;
     using Valdera.Kernel.Meta;
     using Valdaza.Kernel.Core;
-    using Valdaza.Kernel.Core.Collections;
     using Valdaza.Kernel.Core.Compiler;
-    using Valdaza.Kernel.Core.Debug;
-    using Valdaza.Kernel.Core.Interface;
     using Valdaza.Kernel.Core.Render;
     using Valdaza.Kernel.Core.Resource;
     using Valdaza.Kernel.Core.Server;

@@ -6,7 +6,6 @@ using Valdaza.Kernel.Core.Operation;
 using Valdaza.Kernel.Tags.Dictionaries;
 using Valdaza.Kernel.Tags.Dictionaries.Helpers;
 using Valdaza.Kernel.Tags.Progs.Helpers;
-using Valdera.Kernel.NL;
 using Valdera.Kernel.Domains;
 using Valdera.Kernel.Expressions;
 using Valdaza.Kernel.Tags.Progs;

@@ -7,7 +7,6 @@ using Valdera.Kernel.Core;
 using Valdera.Kernel.Expressions;
 using Valdera.Kernel.Collections;
 
-using Valdaza.Kernel.Core.Utils;
 using Valdaza.Kernel.Core.Render;
 using Valdaza.Kernel.Tags.Style;
 using Valdaza.Kernel.Core.State;
@@ -641,15 +640,15 @@ namespace Valdaza.Kernel.Tags.Render.Helpers
 					{
 						if (data.isDataBound || data.isIntBound)
 						{
-							nextedElement = column.GetResource(ctx);
+							nextedElement = (ValdazaRenderElement)column.GetResource(ctx);
 						}
 						else if (cell == null && rowData.item != null)
 						{
-							nextedElement = rowData.item.GetResource(ctx);
+							nextedElement = (ValdazaRenderElement)rowData.item.GetResource(ctx);
 						}
 						else if (cell != null)
 						{
-							nextedElement = cell.GetResource(ctx);
+							nextedElement = (ValdazaRenderElement)cell.GetResource(ctx);
 						}
 					}
 

@@ -1,29 +1,16 @@
 using System.Drawing.Imaging;
 
-using Valdera.Kernel.Serialization;
-using Valdera.Platform.Dynamique;
 using Valdera.Kernel.Core;
 using Valdera.Kernel.Meta;
-using Valdera.Kernel.Types;
 
 using Valdaza.Kernel.Tools.StringHelpers;
 using Valdaza.Kernel.Core.Resource;
 using Valdaza.Kernel.Core.Server;
 using Valdaza.Kernel.Core.FileManager;
 using Valdaza.Kernel.Core.Compiler;
-using Valdaza.Kernel.Core.Query;
 using Valdaza.Kernel.Core.Render;
-using Valdaza.Kernel.Core.Utils;
-using Valdaza.Kernel.Core.Collections;
-using Valdaza.Kernel.Core.Cache;
 using Valdaza.Kernel.Core.CoreElements;
-using Valdaza.Kernel.Core.Mapping;
-using Valdaza.Kernel.Core.Database;
-using Valdaza.Kernel.Core.Adapter;
 using Valdaza.Kernel.Core.State;
-using Valdaza.Kernel.Core.Security;
-using Valdaza.Kernel.Core.Media;
-using Valdaza.Kernel.Core.Platform;
 
 using Valdaza.Kernel.Tags.Progs.Scripting;
 

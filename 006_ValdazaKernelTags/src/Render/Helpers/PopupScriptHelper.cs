@@ -1,7 +1,6 @@
 using System;
 using Valdaza.Kernel.Core.Resource;
 using Valdaza.Kernel.Core.Compiler;
-using Valdaza.Kernel.Core.Collections;
 using Valdera.Kernel.Core;
 using Valdera.Kernel.Collections;
 using Valdera.Kernel.Expressions;

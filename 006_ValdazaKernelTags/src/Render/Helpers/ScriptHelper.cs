@@ -8,14 +8,12 @@ using Valdaza.Kernel.Core.Resource;
 using Valdaza.Kernel.Core.Compiler;
 using Valdaza.Kernel.Core.Operation;
 using Valdaza.Kernel.Core.Server;
-using Valdaza.Kernel.Core.Collections;
 using Valdaza.Kernel.Core.Expression;
 using Valdaza.Kernel.Tools.Error;
 using Valdaza.Kernel.Tools.StringHelpers;
 using Valdera.Kernel.Expressions;
 using Valdera.Kernel.Domains;
 using Valdaza.Kernel.Core.Globalization;
-using Valdaza.Kernel.Core.Logging;
 using System;
 
 

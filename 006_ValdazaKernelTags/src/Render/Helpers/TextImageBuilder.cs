@@ -13,11 +13,8 @@ using Valdaza.Kernel.Tools.Image;
 using Valdaza.Kernel.Core.Server;
 using Valdaza.Kernel.Core.FileManager; 
 using Valdaza.Kernel.Core.Compiler;
-using Valdaza.Kernel.Core.Query;
 using Valdaza.Kernel.Core.Render;
-using Valdaza.Kernel.Core.Utils; 
 using Valdaza.Kernel.Core.CoreElements;
-using Valdaza.Kernel.Core.Media;  
 using Valdaza.Kernel.Core.Resource;
 
 namespace Valdaza.Kernel.Tags.Render.Helpers
