@@ -1,5 +1,10 @@
 using System;
+using System.Collections.Specialized;
+using System.Configuration;
+using System.IO;
+using System.Web;
 using Valdaza.Kernel.Core.Server;
+using Valdaza.Kernel.Tags;
 using Valdera.Kernel.Http;
 using Valdera.Kernel.Sql.Drivers;
 using Valdera.Kernel.Sql.Drivers.SqlServerCE;
@@ -19,6 +24,26 @@ namespace Backend
             SbfSqlDriversManager.Instance.SqlServerCE = new SbfDriverForSqlServerCE();
             // Creating the page server registers its application filter (ValdazaHttpApplicationFilter).
             ValdazaServer server = ValdazaServer.Server;
+            // The page engine's tag set (006), the masters (tag repositories) named in appSettings, then the end of the engine's start.
+            AllTagsPackage.Init();
+            RegisterMasters(server, ConfigurationManager.AppSettings, HttpRuntime.AppDomainAppPath);
+            server.EndInit();
+        }
+
+        /// <summary>
+        /// Registers each master named in the settings: "ValdazaMaster.&lt;masterKey&gt;" =
+        /// "folder;main file;URL base", the folder taken from the application's folder when relative.
+        /// </summary>
+        public static void RegisterMasters(ValdazaServer server, NameValueCollection settings, string appPath)
+        {
+            foreach (string key in settings.AllKeys)
+            {
+                if (key.StartsWith("ValdazaMaster."))
+                {
+                    string[] master = settings[key].Split(';');
+                    server.Register(Path.Combine(appPath, master[0].Trim()), master[2].Trim(), master[1].Trim(), key.Substring("ValdazaMaster.".Length), null);
+                }
+            }
         }
     }
 }

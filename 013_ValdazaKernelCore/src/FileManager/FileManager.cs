@@ -682,6 +682,15 @@ namespace Valdaza.Kernel.Core.FileManager
         /// <summary>
         /// Get the fileEntry registered for a local file path.
         /// </summary>
+        /// <summary>
+        /// The key of a local path in the path index: lower-cased, with one separator whichever the
+        /// path was written with (the entries' local paths and the file system's full names).
+        /// </summary>
+        private static string _pathKey(string path)
+        {
+            return path.Replace(FSc, BSc).ToLower();
+        }
+
         public FileEntry GetFileEntryFromPath(string filePath)
         {
             UbiValdazaPerfMonitor.IncrementResLockQueue();
@@ -691,7 +700,7 @@ namespace Valdaza.Kernel.Core.FileManager
                 UbiValdazaPerfMonitor.DecrementResLockQueue();
                 // The argument must be a full local path. It is lower-cased to match how
                 // _initFileEntry stores it.
-                return (FileEntry) _filePathCache[filePath.ToLower()];
+                return (FileEntry) _filePathCache[_pathKey(filePath)];
             }
         }
 
@@ -858,7 +867,7 @@ namespace Valdaza.Kernel.Core.FileManager
                     // The file is removed from the path index and the key cache first. The project
                     // tree keeps the entry if another variant in the same chain still has the same
                     // project path.
-                    _filePathCache.Remove(fileEntry.LocalPath.ToLower());
+                    _filePathCache.Remove(_pathKey(fileEntry.LocalPath));
                     string projectPath = fileEntry.ProjectPath;
                     IsolationResult iRes = _isoleComponent(projectPath);
                     _fileEntryCache.RemoveObject(iRes.l1Key, fileEntry.SiteName, fileEntry);
@@ -1214,7 +1223,7 @@ namespace Valdaza.Kernel.Core.FileManager
                     UbiValdazaPerfMonitor.IncrementOnFileSystemChange();
 
                     // update cache with new urlPath
-                    FileEntry fileEntry = (FileEntry) _filePathCache[path.ToLower()];
+                    FileEntry fileEntry = (FileEntry) _filePathCache[_pathKey(path)];
                     FileEntry fileEntry2 = null;
 
                     // removing the ValdazaServer.ValdazaServer.DYNIMAGE dir can  have some sctranges effect, let's remove it from the model
@@ -1237,7 +1246,7 @@ namespace Valdaza.Kernel.Core.FileManager
                             oldIsDir = Directory.Exists(path2);
                             oldEntry = oldIsDir ? (FileSystemInfo) new DirectoryInfo(path2) : new FileInfo(path2);
                             path2 = oldEntry.FullName;
-                            fileEntry2 = (FileEntry) _filePathCache[path2.ToLower()];
+                            fileEntry2 = (FileEntry) _filePathCache[_pathKey(path2)];
                         }
                         catch (Exception ex)
                         {
@@ -1580,7 +1589,7 @@ namespace Valdaza.Kernel.Core.FileManager
             // The project tree receives the same FileEntry object as the resource tree. Both must
             // be cleaned in RemoveEntryFromCache.
             projectRootDir.AddFileEntry(fileName, fe);
-            string lower = ValdazaElement.MakeString(fullPath.ToLower());
+            string lower = ValdazaElement.MakeString(_pathKey(fullPath));
             // The path index key must be lower-case, matching lookups in GetFileEntryFromPath and
             // OnFileSystemChange.
             _filePathCache[lower] = (fe);

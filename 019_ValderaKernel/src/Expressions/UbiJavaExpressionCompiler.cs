@@ -36,6 +36,7 @@ namespace Valdera.Kernel.Expressions
             _domains["short"] = UbiDomain.ForType(typeof(short));
             _domains["long"] = UbiDomain.ForType(typeof(long));
             _domains["float"] = UbiDomain.ForType(typeof(float));
+            _domains["object"] = UbiDomain.ForType(typeof(object));
         }
 
         /// <summary>
@@ -88,15 +89,23 @@ namespace Valdera.Kernel.Expressions
             return type;
         }
 
+        /// <summary>
+        /// The type of that full name, a nested type being named with dots too ("Outer.Inner").
+        /// </summary>
         private static Type FindType(string fullName)
         {
-            foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
+            for (string name = fullName; name != null; )
             {
-                Type type = assembly.GetType(fullName, false);
-                if (type != null)
+                foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
                 {
-                    return type;
+                    Type type = assembly.GetType(name, false);
+                    if (type != null)
+                    {
+                        return type;
+                    }
                 }
+                int dot = name.LastIndexOf('.');
+                name = dot < 0 ? null : name.Substring(0, dot) + "+" + name.Substring(dot + 1);
             }
             return null;
         }
@@ -260,6 +269,13 @@ namespace Valdera.Kernel.Expressions
 
             internal UbiExpression ParseAll()
             {
+                SkipBlanks();
+                if (string.CompareOrdinal(_text, _pos, "return", 0, 6) == 0 && (_pos + 6 == _text.Length || char.IsWhiteSpace(_text[_pos + 6])))
+                {
+                    _pos += 6;
+                    SkipBlanks();
+                    return new UbiReturnExpression(_pos < _text.Length ? ParseAll() : null);
+                }
                 UbiExpression result = ParseConditional();
                 SkipBlanks();
                 if (_pos < _text.Length)

@@ -73,6 +73,14 @@ namespace Valdera.Kernel.Meta
                     return domain;
                 }
             }
+            // A class of the tag library or of the object model is its registered factory (its
+            // static FACTORY), which the compilers recognize.
+            System.Reflection.FieldInfo factoryField = type.GetField("FACTORY", System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.DeclaredOnly);
+            UbiDomain factory = factoryField == null ? null : factoryField.GetValue(null) as UbiDomain;
+            if (factory != null && factory.Type == type)
+            {
+                return factory;
+            }
             return UbiCSharpObject.ForType(type);
         }
 
