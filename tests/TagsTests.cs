@@ -2,6 +2,19 @@ using System;
 using System.Collections.Specialized;
 using System.IO;
 using Valdaza.Kernel.Core.Compiler;
+using Valdaza.Kernel.Core.Connector;
+using Valdaza.Kernel.Core.State;
+using Valdaza.Kernel.Tags.Datasource;
+using Valdaza.Kernel.Tags.List.Helpers;
+using Valdaza.Kernel.Core.CoreEnums;
+using Valdaza.Kernel.Core.Binding;
+using Valdaza.Kernel.Core.Render;
+using Valdaza.Kernel.Tags.Menu;
+using Valdaza.Kernel.Tags.Menu.Helpers;
+using Valdaza.Kernel.Tags.Render;
+using Valdaza.Kernel.Tags.Tab;
+using Valdaza.Kernel.Tools.Collection;
+using Valdaza.Kernel.Tools.Error;
 using Valdaza.Kernel.Core.Server;
 using Valdaza.Kernel.Tags;
 using Valdera.Kernel.Expressions;
@@ -32,11 +45,30 @@ namespace Backend.Tests
             Server.EndInit();
         }
 
-        public const string MainFile = @"<resources xmlns:valdaza-dictionary='valdaza-dictionary' xmlns:valdaza-prog='valdaza-prog'>
+        public const string MainFile = @"<resources xmlns:valdaza-dictionary='valdaza-dictionary' xmlns:valdaza-prog='valdaza-prog' xmlns:valdaza-menu='valdaza-menu' xmlns:valdaza-tab='valdaza-tab' xmlns:valdaza-render='valdaza-render'>
+  <menu name='main'>
+    <valdaza-menu:option name='home' prompt='Accueil'/>
+    <valdaza-menu:option name='admin' prompt='Admin' condition='=false'/>
+    <valdaza-menu:option name='help' prompt='Aide'>
+      <valdaza-menu:option name='faq' prompt='FAQ'/>
+    </valdaza-menu:option>
+  </menu>
+  <page name='home' title='Accueil'>
+    <valdaza-tab:col name='tabs'>
+      <valdaza-tab:page name='t1' label='Un'/>
+      <valdaza-tab:page name='t2' label='Deux' condition='=false'/>
+      <valdaza-tab:page name='t3' label='Trois'/>
+    </valdaza-tab:col>
+  </page>
   <dictionary name='dict' language='fr'>
     <valdaza-dictionary:entry name='key' value='Valeur globale'/>
     <valdaza-dictionary:entry name='other' value='Valeur globale'/>
   </dictionary>
+  <datasource name='towns'>
+    <data>
+      <town name='Lyon'/><town name='Nantes'/><town name='Paris'/><town name='Rennes'/><town name='Tours'/>
+    </data>
+  </datasource>
   <prog name='calc' scope='Session'>
     <valdaza-prog:property name='total' type='integer' scope='Session' value='=3'/>
     <valdaza-prog:method name='twice' returnType='integer'>
@@ -103,6 +135,90 @@ namespace Backend.Tests
 
             var error = Assert.ThrowsAny<Exception>(() => session.CompileContext.Compile("calc.nope(1)"));
             Assert.Contains("nope", error.ToString());
+        }
+
+        private static string _names(System.Collections.IEnumerator items)
+        {
+            var names = new System.Collections.Generic.List<string>();
+            while (items.MoveNext())
+                names.Add(((System.Xml.XmlElement)items.Current).GetAttribute("name"));
+            return string.Join(",", names);
+        }
+
+        [Fact]
+        public void XmlDatasource_ReadPageByPage_AndWholeUntilItsEnd()
+        {
+            var towns = (ValdazaXmlDatasource)_tags.Server.GetResourceManager(TagsFixture.Master).GetResource("datasource", "towns", "site1", false);
+            Assert.Equal(5, towns.Count);
+            Assert.Equal("Lyon,Nantes", _names(towns.GetPageIterator(0, 2, 1)));
+            Assert.Equal("Paris,Rennes", _names(towns.GetPageIterator(1, 2, 1)));
+            Assert.Equal("Tours", _names(towns.GetPageIterator(2, 2, 1)));
+            Assert.Equal("Lyon,Nantes,Paris,Rennes,Tours", _names(towns.GetEnumerator()));
+        }
+
+        [Fact]
+        public void ListState_PageAndSortTakenFromTheRequestOfItsWidgetOnly()
+        {
+            ValdazaSession session = _session();
+            // The list's context opened in the session, as the link of its pager opens it, reads the request.
+            var listContext = (ValdazaSubSessionStateListModContext)session.GetOpenContext(typeof(ValdazaSubSessionStateListModContext), true);
+            listContext.Source = "towns_1";
+            var request = new ValdazaFakeHttpConnector("page", "site1");
+            request.Args["__valdaza_numpage_towns"] = new[] { "3" };
+            request.Args["__valdaza_sortcolumn_towns"] = new[] { "2" };
+            listContext.InitRequestProcessing(session, request);
+
+            var state = new ValdazaListState("towns_1");
+            Assert.Equal(StateManager.STATE_UPDATE, state.Init(session, "towns_1"));
+            Assert.Equal("2#-2", state.Key);
+            Assert.True(state.HasChange());
+            state.Init(session, "towns_1");
+            Assert.Equal("2#+2", state.Key);
+
+            var other = new ValdazaListState("cities_1");
+            Assert.Equal(StateManager.STATE_NONE, other.Init(session, "cities_1"));
+            Assert.Equal(-1, other.CurrentPage);
+        }
+
+        // The context a page renders in, which the html device (next issue) will allocate; here only what the
+        // menu and tab builders read of it: the session, its evaluation context and the request.
+        private sealed class PageContext : RenderingContext
+        {
+            public PageContext(ValdazaSession session) : base(ValdazaServer.Server.RenderEngine)
+            {
+                Session = session;
+                Site = session.Site;
+                ValdazaConnector = new ValdazaFakeHttpConnector("page", session.Site.SiteName);
+                session.EvalContext.RenderingContext = this;
+            }
+
+            public override void RenderError(Position position, string target, string text, string action, ValdazaErrorModeEnum errorMode, bool showError, bool showLink) { throw new NotSupportedException(); }
+
+            public override void HideElement(System.Xml.XmlElement element, bool noSpaceReserve, bool isForm) { throw new NotSupportedException(); }
+        }
+
+        private static string _tree(Node node)
+        {
+            string text = node.Id + "(" + node.Label;
+            foreach (Node child in node.Children)
+                text += " " + _tree(child);
+            return text + ")";
+        }
+
+        [Fact]
+        public void MenuAndTabs_BuiltIntoATree_AnEntryWhoseConditionIsFalseLeftOut()
+        {
+            ValdazaSession session = _session();
+            var ctx = new PageContext(session);
+            var rm = _tags.Server.GetResourceManager(TagsFixture.Master);
+
+            Tree menu = MenuTreeBuilder.InitTree(ctx, (ValdazaMenu)rm.GetResource("menu", "main", "site1", false), null);
+            Assert.Equal("( home(Accueil) help(Aide faq(FAQ)))", _tree(menu.RootNode));
+            Assert.IsType<MenuNodeInfo>(menu.RootNode.Children[1].Children[0].ExtInfo);
+
+            var page = (valdaza_page)rm.GetResource("page", "home", "site1", false);
+            var tabs = (ValdazaTabPageCol)page.Children[0];
+            Assert.Equal("( t1(Un) t3(Trois))", _tree(MenuTreeBuilder.InitTree(ctx, tabs, null).RootNode));
         }
     }
 }

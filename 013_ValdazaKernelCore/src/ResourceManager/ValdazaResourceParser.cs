@@ -238,6 +238,12 @@ namespace Valdaza.Kernel.Core.ResourceManager
                 {
                     continue;
                 }
+                // The "data" element of a datasource is its data, not a tag.
+                if (parent == root && resType == ValdazaResourceStrings.DATASOURCE_RESOURCE && node.LocalName == ValdazaResourceStrings.DATASOURCE_TAG)
+                {
+                    root.SetDataSource(node.LocalName, node);
+                    continue;
+                }
                 ValdazaElement child = _newElement(root, parent, resType, (XmlElement)node);
                 parent.AddChildElement(child);
                 _loadChilds(root, child, resType, node.FirstChild, node);

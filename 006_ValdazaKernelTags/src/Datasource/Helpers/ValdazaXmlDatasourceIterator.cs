@@ -31,8 +31,8 @@ namespace Valdaza.Kernel.Tags.Datasource.Helpers
 
 			_startPos = -1;
 			_pos = -1;
-			// The unpaged iterator stops at the last child because _updateCurrent clamps to it.
-			_max = UbiInteger.MaxValue;
+			// The unpaged iterator stops at the last child.
+			_max = _xmlSource.ChildNodes.Count;
 
 			_updateCurrent();
 		}
@@ -106,10 +106,14 @@ namespace Valdaza.Kernel.Tags.Datasource.Helpers
 		}
 
 		/// <summary>
-		/// Always returns true; callers must use Count or _max to know when to stop.
+		/// False once the last item of the page (or of the source) has been read.
 		/// </summary>
 		public bool MoveNext() 
 		{
+			if (_pos + 1 >= _max)
+			{
+				return false;
+			}
 			_pos++;
 			_updateCurrent();		
 

@@ -5,7 +5,7 @@ using Valdera.Kernel.Core;
 
 namespace Valdaza.Kernel.Tags.List.Helpers {
     /// <summary>
-    /// Reads paging arguments, keyed by SourceBase, from the request. A value of -1 means the
+    /// Reads paging and sort arguments, keyed by SourceBase, from the request. A value of -1 means the
     /// argument was absent.
     /// </summary>
     public class ValdazaSubSessionStateListModContext : Valdaza.Kernel.Core.Server.ValdazaSubSessionStateModContext {
@@ -32,11 +32,16 @@ namespace Valdaza.Kernel.Tags.List.Helpers {
         {
 			string numOfPage = req.StringArg("__valdaza_numpage_" + this.SourceBase, null);
 			string nbItemsByPage = req.StringArg("__valdaza_nbitemsbypage_" + this.SourceBase, null);
+			string sortColumn = req.StringArg("__valdaza_sortcolumn_" + this.SourceBase, null);
 			if (numOfPage != null)
 			{
                  // Pages are 1-based in the request and 0-based here, so "3" becomes 2. The
                  // fallback argument of 1 becomes page 0.
                  CurrentPage = UbiInteger.Parse(numOfPage, 1) - 1;
+            }
+            if (sortColumn != null)
+            {
+                 Column = UbiInteger.Parse(sortColumn, -1);
             }
             if (nbItemsByPage != null)
             {
