@@ -13,6 +13,10 @@ using Valdaza.Kernel.Tags.Menu;
 using Valdaza.Kernel.Tags.Menu.Helpers;
 using Valdaza.Kernel.Tags.Render;
 using Valdaza.Kernel.Tags.Tab;
+using Valdaza.Kernel.Tags.Enum;
+using Valdaza.Kernel.Tags.Publications.Interface;
+using Valdaza.Kernel.Tags.Style;
+using Valdaza.Kernel.Tags.Style.Helpers;
 using Valdaza.Kernel.Tools.Collection;
 using Valdaza.Kernel.Tools.Error;
 using Valdaza.Kernel.Core.Server;
@@ -43,9 +47,25 @@ namespace Backend.Tests
             var settings = new NameValueCollection { { "ValdazaMaster." + Master, "demo;main.xml;http://127.0.0.1/demo/" } };
             Global.RegisterMasters(Server, settings, Dir);
             Server.EndInit();
+            var m = typeof(ValdazaServer).GetMethod("_getException", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+            Exception ex = (Exception)m.Invoke(Server, new object[] { "demo", "_global" });
+            if (ex != null) File.WriteAllText("/tmp/exp/ex.txt", ex.ToString());
         }
 
-        public const string MainFile = @"<resources xmlns:valdaza-dictionary='valdaza-dictionary' xmlns:valdaza-prog='valdaza-prog' xmlns:valdaza-menu='valdaza-menu' xmlns:valdaza-tab='valdaza-tab' xmlns:valdaza-render='valdaza-render'>
+        public const string MainFile = @"<resources xmlns:valdaza-dictionary='valdaza-dictionary' xmlns:valdaza-prog='valdaza-prog' xmlns:valdaza-menu='valdaza-menu' xmlns:valdaza-tab='valdaza-tab' xmlns:valdaza-render='valdaza-render' xmlns:valdaza-style='valdaza-style' xmlns:valdaza-publication='valdaza-publication'>
+  <style name='site'>
+    <valdaza-style:styleElement name='.title' color='#ff0000' font-style='italic' font-weight='bold'/>
+    <valdaza-style:styleElement name='.title:hover' color='#00ff00'/>
+    <valdaza-style:styleElement name='h1' font-size='2em'/>
+  </style>
+  <publication name='news'>
+    <valdaza-publication:group name='front'>
+      <valdaza-publication:paper name='paper1'>
+        <valdaza-publication:heading name='head1'><valdaza-publication:frame name='intro'/></valdaza-publication:heading>
+        <valdaza-publication:heading name='head2'><valdaza-publication:frame name='sport'/><valdaza-publication:frame name='meteo'/></valdaza-publication:heading>
+      </valdaza-publication:paper>
+    </valdaza-publication:group>
+  </publication>
   <menu name='main'>
     <valdaza-menu:option name='home' prompt='Accueil'/>
     <valdaza-menu:option name='admin' prompt='Admin' condition='=false'/>
@@ -53,7 +73,7 @@ namespace Backend.Tests
       <valdaza-menu:option name='faq' prompt='FAQ'/>
     </valdaza-menu:option>
   </menu>
-  <page name='home' title='Accueil'>
+  <page name='home' title='Accueil' styleresource='site'>
     <valdaza-tab:col name='tabs'>
       <valdaza-tab:page name='t1' label='Un'/>
       <valdaza-tab:page name='t2' label='Deux' condition='=false'/>
@@ -219,6 +239,40 @@ namespace Backend.Tests
             var page = (valdaza_page)rm.GetResource("page", "home", "site1", false);
             var tabs = (ValdazaTabPageCol)page.Children[0];
             Assert.Equal("( t1(Un) t3(Trois))", _tree(MenuTreeBuilder.InitTree(ctx, tabs, null).RootNode));
+        }
+
+        [Fact]
+        public void Publication_GroupPaperHeadingAndFrameReachedByName()
+        {
+            ValdazaSession session = _session();
+            var news = _tags.Server.GetResourceManager(TagsFixture.Master).GetResource("publication", "news", "site1", false);
+            var group = (IGroup)news.GetChild("front");
+            Assert.Equal(1, group.PaperCount);
+            IPaper paper = group.GetPaper(group.DefaultPaper);
+            Assert.Equal(2, paper.HeadingCount);
+            IHeading heading = paper.GetHeading("head2");
+            Assert.Equal(2, heading.FrameCount);
+            Assert.Equal("meteo", heading.GetFrame("meteo").GetName(session.EvalContext));
+            Assert.Equal("intro", paper.GetHeading(paper.CurrentHeading).GetFrame(0).GetName(session.EvalContext));
+        }
+
+        [Fact]
+        public void Style_RulesOfThePageCollectedBySelectorAndPseudoClass()
+        {
+            ValdazaSession session = _session();
+            var ctx = new PageContext(session);
+            var page = (valdaza_page)_tags.Server.GetResourceManager(TagsFixture.Master).GetResource("page", "home", "site1", false);
+            var styles = new ValdazaStyleContext(ctx);
+            styles.AddStyleResource((ValdazaStyle)page.GetStyleResource(ctx));
+
+            ValdazaStyleContext.StyleTab title = styles.GetStyleFor("title", "t1", "label");
+            ValdazaStyleElement standard = title.GetStyleDesc("standard").StyleElement;
+            Assert.Equal("#ff0000", standard.Color);
+            Assert.Equal(ValdazaFontStyleEnum.ITALIC, standard.FontStyle);
+            Assert.Equal(ValdazaFontWeightEnum.BOLD, standard.FontWeight);
+            Assert.Equal("#00ff00", title.GetStyleDesc("hover").StyleElement.Color);
+            Assert.Equal("2em", styles.GetStyleFor("none", "t1", "h1").GetStyleDesc("standard").StyleElement.FontSize);
+            Assert.Null(styles.GetStyleFor("none", "t1", "label"));
         }
     }
 }

@@ -134,13 +134,14 @@ namespace Valdera.Kernel.Core
             }
 
             /// <summary>
-            /// Reads a member name or number.
+            /// Reads a member name (whatever the case), its stored text (as tag files write it) or
+            /// its number.
             /// </summary>
             public override object ParseValue(string s)
             {
                 if (s == null || (s.Length == 0 && IsNullable))
                     return null;
-                return Enum.Parse(ValueType, s.Trim());
+                return GetMember(ValueType, s) ?? Enum.Parse(ValueType, s.Trim());
             }
         }
     }
