@@ -2,6 +2,7 @@ using System;
 using System.Collections.Specialized;
 using System.IO;
 using Valdaza.Kernel.Core.Compiler;
+using Valdaza.Kernel.Core.Converter;
 using Valdaza.Kernel.Core.Connector;
 using Valdaza.Kernel.Core.State;
 using Valdaza.Kernel.Tags.Datasource;
@@ -18,7 +19,6 @@ using Valdaza.Kernel.Tags.Publications.Interface;
 using Valdaza.Kernel.Tags.Style;
 using Valdaza.Kernel.Tags.Style.Helpers;
 using Valdaza.Kernel.Tools.Collection;
-using Valdaza.Kernel.Tools.Error;
 using Valdaza.Kernel.Core.Server;
 using Valdaza.Kernel.Tags;
 using Valdera.Kernel.Expressions;
@@ -39,17 +39,15 @@ namespace Backend.Tests
         {
             Dir = Path.Combine(Path.GetTempPath(), "tags-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Path.Combine(Dir, "demo", "_valdaza_demo", "Resources"));
-            File.WriteAllText(Path.Combine(Dir, "demo", "_valdaza_demo", "Resources", "main.xml"), MainFile);
+            File.WriteAllText(Path.Combine(Dir, "demo", "_valdaza_demo", "Resources", "main.valdaza"), MainFile);
             Directory.CreateDirectory(Path.Combine(Dir, "demo", "site1", "Upload", "_valdaza_demo", "Resources"));
-            File.WriteAllText(Path.Combine(Dir, "demo", "site1", "Upload", "_valdaza_demo", "Resources", "main.xml"), SiteFile);
+            File.WriteAllText(Path.Combine(Dir, "demo", "site1", "Upload", "_valdaza_demo", "Resources", "main.valdaza"), SiteFile);
+            File.WriteAllText(Path.Combine(Dir, "demo", "_valdaza_demo", "Resources", "news.valdaza"), News("v1"));
             Server = ValdazaServer.Server;
             AllTagsPackage.Init();
-            var settings = new NameValueCollection { { "ValdazaMaster." + Master, "demo;main.xml;http://127.0.0.1/demo/" } };
+            var settings = new NameValueCollection { { "ValdazaMaster." + Master, "demo;main.valdaza;http://127.0.0.1/demo/" } };
             Global.RegisterMasters(Server, settings, Dir);
             Server.EndInit();
-            var m = typeof(ValdazaServer).GetMethod("_getException", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
-            Exception ex = (Exception)m.Invoke(Server, new object[] { "demo", "_global" });
-            if (ex != null) File.WriteAllText("/tmp/exp/ex.txt", ex.ToString());
         }
 
         public const string MainFile = @"<resources xmlns:valdaza-dictionary='valdaza-dictionary' xmlns:valdaza-prog='valdaza-prog' xmlns:valdaza-menu='valdaza-menu' xmlns:valdaza-tab='valdaza-tab' xmlns:valdaza-render='valdaza-render' xmlns:valdaza-style='valdaza-style' xmlns:valdaza-publication='valdaza-publication'>
@@ -66,6 +64,7 @@ namespace Backend.Tests
       </valdaza-publication:paper>
     </valdaza-publication:group>
   </publication>
+  <include file='news.valdaza'/>
   <menu name='main'>
     <valdaza-menu:option name='home' prompt='Accueil'/>
     <valdaza-menu:option name='admin' prompt='Admin' condition='=false'/>
@@ -107,6 +106,11 @@ namespace Backend.Tests
     <valdaza-dictionary:entry name='key' value='Valeur du site'/>
   </dictionary>
 </resources>";
+
+        public static string News(string message)
+        {
+            return "<resources xmlns:valdaza-dictionary='valdaza-dictionary'><dictionary name='flash'><valdaza-dictionary:entry name='msg' value='" + message + "'/></dictionary></resources>";
+        }
 
         public void Dispose()
         {
@@ -273,6 +277,44 @@ namespace Backend.Tests
             Assert.Equal("#00ff00", title.GetStyleDesc("hover").StyleElement.Color);
             Assert.Equal("2em", styles.GetStyleFor("none", "t1", "h1").GetStyleDesc("standard").StyleElement.FontSize);
             Assert.Null(styles.GetStyleFor("none", "t1", "label"));
+        }
+
+        [Fact]
+        public void ConverterV1toV2_OldTagFileAttributesRenamedReplacedOrDropped()
+        {
+            var doc = new System.Xml.XmlDocument();
+            doc.LoadXml(@"<resources>
+  <dictionary name='old' sgxstudiotype='grid'><entry name='k' Value='v' convertMode='1'/></dictionary>
+  <style name='s'><styleElement name='.t' style='textcolor: red; valign: top' font-underline='true' cellspacing='2'/></style>
+  <layout name='l'><layoutCell valign='center' align='any' bordercolor='#000'/></layout>
+</resources>");
+            var converter = new ValdazaConverterV1toV2();
+            foreach (System.Xml.XmlElement element in doc.SelectNodes("//*"))
+                converter.Convert(element);
+
+            Assert.Equal("<dictionary name=\"old\" designTimeDictionaryType=\"grid\"><entry name=\"k\" value=\"v\" /></dictionary>", doc.DocumentElement.ChildNodes[0].OuterXml);
+            var style = (System.Xml.XmlElement)doc.SelectSingleNode("//styleElement");
+            Assert.Equal("red", style.GetAttribute("color"));
+            Assert.Equal("top", style.GetAttribute("vAlign"));
+            Assert.Equal("underline", style.GetAttribute("font-underline"));
+            Assert.False(style.HasAttribute("style") || style.HasAttribute("cellspacing") || style.HasAttribute("textcolor"));
+            Assert.Equal("<layoutCell valign=\"middle\" align=\"left\" />", doc.SelectSingleNode("//layoutCell").OuterXml);
+        }
+
+        [Fact]
+        public void CompileState_ChangedTagFileReloadedAndRecompiled()
+        {
+            ValdazaSession session = _session();
+            Assert.Equal("v1", _eval(session, "flash.msg"));
+
+            string path = Path.Combine(_tags.Dir, "demo", "_valdaza_demo", "Resources", "news.valdaza");
+            File.WriteAllText(path, TagsFixture.News("v2"));
+            var rm = _tags.Server.GetResourceManager(TagsFixture.Master);
+            // What the file system watcher hands on when the file changes.
+            rm.FileManager.OnFileSystemChange(this, new FileSystemEventArgs(WatcherChangeTypes.Changed, Path.GetDirectoryName(path), "news.valdaza"));
+            rm.CheckState(session.Site, session.Site.SiteName, session, TagsFixture.Master, session.CompileContext, true, null, null);
+
+            Assert.Equal("v2", _eval(_session(), "flash.msg"));
         }
     }
 }

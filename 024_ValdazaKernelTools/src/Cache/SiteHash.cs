@@ -7,7 +7,8 @@ namespace Valdaza.Kernel.Tools.Cache
     /// <summary>
     /// Cache of linked nodes by site and key. The objects of the master live under the site
     /// "_global" and are seen by every site; a site sees its own object first when it has one for
-    /// the key. Nodes added under the same site and key are chained through NextNode (variants).
+    /// the key, and the master's ones after it. Nodes added under the same site and key are chained
+    /// through NextNode (variants).
     /// </summary>
     public sealed class SiteHash
     {
@@ -55,7 +56,10 @@ namespace Valdaza.Kernel.Tools.Cache
             return entry == null ? null : entry.firstNode;
         }
 
-        /// <summary>Adds the node at the end of the chain of the key for the site.</summary>
+        /// <summary>
+        /// Adds the node at the end of the site's own part of the chain of the key (a site's chain
+        /// goes on with the master's one).
+        /// </summary>
         public void AddObject(string key, string siteName, UbiLinkedNode node)
         {
             lock (_lock)
@@ -73,28 +77,32 @@ namespace Valdaza.Kernel.Tools.Cache
                     entry = new SiteEntry();
                     entries[key] = entry;
                 }
-                UbiLinkedNode last = null;
-                for (UbiLinkedNode ptr = entry.firstNode; ptr != null; ptr = ptr.NextNode)
+                for (UbiLinkedNode ptr = entry.firstNode; ptr != null; ptr = ptr == entry.lastNode ? null : ptr.NextNode)
                 {
                     if (ptr == node)
                     {
                         return;
                     }
-                    last = ptr;
                 }
-                node.SetNextNode(null);
-                if (last == null)
+                bool newMasterFirst = site == GLOBAL_SITE && entry.firstNode == null;
+                node.SetNextNode(site == GLOBAL_SITE ? null : _masterFirst(key));
+                if (entry.lastNode == null)
                 {
                     entry.firstNode = node;
                 }
                 else
                 {
-                    last.SetNextNode(node);
+                    entry.lastNode.SetNextNode(node);
+                }
+                entry.lastNode = node;
+                if (newMasterFirst)
+                {
+                    _relinkSites(key, node);
                 }
             }
         }
 
-        /// <summary>Takes the node out of the chain of the key for the site.</summary>
+        /// <summary>Takes the node out of the site's own part of the chain of the key.</summary>
         public void RemoveObject(string key, string siteName, UbiLinkedNode node)
         {
             lock (_lock)
@@ -107,19 +115,28 @@ namespace Valdaza.Kernel.Tools.Cache
                     return;
                 }
                 UbiLinkedNode previous = null;
-                for (UbiLinkedNode ptr = entry.firstNode; ptr != null; ptr = ptr.NextNode)
+                for (UbiLinkedNode ptr = entry.firstNode; ptr != null; ptr = ptr == entry.lastNode ? null : ptr.NextNode)
                 {
                     if (ptr == node)
                     {
+                        bool wasMasterFirst = site == GLOBAL_SITE && previous == null;
                         if (previous == null)
                         {
-                            entry.firstNode = node.NextNode;
+                            entry.firstNode = node == entry.lastNode ? null : node.NextNode;
                         }
                         else
                         {
                             previous.SetNextNode(node.NextNode);
                         }
+                        if (node == entry.lastNode)
+                        {
+                            entry.lastNode = previous;
+                        }
                         node.SetNextNode(null);
+                        if (wasMasterFirst)
+                        {
+                            _relinkSites(key, entry.firstNode);
+                        }
                         break;
                     }
                     previous = ptr;
@@ -127,6 +144,30 @@ namespace Valdaza.Kernel.Tools.Cache
                 if (entry.firstNode == null)
                 {
                     entries.Remove(key);
+                }
+            }
+        }
+
+        private UbiLinkedNode _masterFirst(string key)
+        {
+            Hashtable entries = (Hashtable)_sites[GLOBAL_SITE];
+            SiteEntry entry = entries == null ? null : (SiteEntry)entries[key];
+            return entry == null ? null : entry.firstNode;
+        }
+
+        /// <summary>The sites' chains of the key go on with the master's new first node.</summary>
+        private void _relinkSites(string key, UbiLinkedNode masterFirst)
+        {
+            foreach (DictionaryEntry siteEntries in _sites)
+            {
+                if ((string)siteEntries.Key == GLOBAL_SITE)
+                {
+                    continue;
+                }
+                SiteEntry entry = (SiteEntry)((Hashtable)siteEntries.Value)[key];
+                if (entry != null && entry.lastNode != null)
+                {
+                    entry.lastNode.SetNextNode(masterFirst);
                 }
             }
         }
@@ -191,7 +232,7 @@ namespace Valdaza.Kernel.Tools.Cache
                 }
                 foreach (SiteEntry entry in ((Hashtable)siteEntries.Value).Values)
                 {
-                    for (UbiLinkedNode ptr = entry.firstNode; ptr != null; ptr = ptr.NextNode)
+                    for (UbiLinkedNode ptr = entry.firstNode; ptr != null; ptr = ptr == entry.lastNode ? null : ptr.NextNode)
                     {
                         nodes.Add(ptr);
                     }
