@@ -3,6 +3,7 @@ using System.Collections.Specialized;
 using System.IO;
 using Valdaza.Kernel.Core.Compiler;
 using Valdaza.Kernel.Core.Converter;
+using Valdaza.Kernel.Tags.Progs;
 using Valdaza.Kernel.Core.Connector;
 using Valdaza.Kernel.Core.State;
 using Valdaza.Kernel.Tags.Datasource;
@@ -156,6 +157,14 @@ namespace Backend.Tests
             _eval(session, "calc.bump(5)");
             Assert.Equal(8, _eval(session, "calc.total"));
             Assert.Equal(3, _eval(_session(), "calc.total"));
+            // The property as a form bound to the prog reads and sets it.
+            var total = (IProperty)((ValdazaProg)_tags.Server.GetResourceManager(TagsFixture.Master).GetResource("prog", "calc", "site1", false)).Script.ResolveName("total");
+            using (SbfContext context = SbfContext.FromExpressionContext(session.EvalContext))
+            {
+                total.SetValue(context, null, 11, false);
+                Assert.Equal(11, total.GetValue(context));
+            }
+            Assert.Equal(11, _eval(session, "calc.total"));
 
             var error = Assert.ThrowsAny<Exception>(() => session.CompileContext.Compile("calc.nope(1)"));
             Assert.Contains("nope", error.ToString());

@@ -288,7 +288,7 @@ namespace Valdaza.Kernel.Tags.Progs.Scripting
         /// <returns>the value</returns>
         public object GetValue(SbfContext context)
         {
-            throw new UbiException("NYI");
+            return GetValue(context, null);
         }
 
         /// <summary>
@@ -300,7 +300,7 @@ namespace Valdaza.Kernel.Tags.Progs.Scripting
         /// <param name="isInitialAssign">is it the first assignation</param>
         public void SetValue(SbfContext context, object thisObj, object val, bool isInitialAssign)
         {
-            throw new UbiException("NYI");
+            SetValuei(context, thisObj, val, isInitialAssign);
         }
     }
 }
