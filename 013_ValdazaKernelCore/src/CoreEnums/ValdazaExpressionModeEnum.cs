@@ -25,7 +25,6 @@ namespace Valdaza.Kernel.Core.CoreEnums
         Any,
         BOTH,
         BindToWrite,
-        Compiled,
         EVALUATE,
         Expression,
         Full,
@@ -33,7 +32,6 @@ namespace Valdaza.Kernel.Core.CoreEnums
         MIXED,
         MandatoryExpression,
         NonUpdatable,
-        OnlyExpression,
         OptionalExpression,
         Pattern,
         PropExpression,
@@ -41,14 +39,17 @@ namespace Valdaza.Kernel.Core.CoreEnums
         SGXDYNAMIC,
         Script,
         Scriptable,
-        TEXT,
         Text,
         ValdazaExpressionValue,
         XExpression,
-        bindable,
         function,
-        scriptable,
         valdazaEditExpressionMode,
-        value
+        value,
+        // The same modes under their other spellings.
+        TEXT = Text,
+        bindable = Bindable,
+        scriptable = Scriptable,
+        OnlyExpression = ONLY_EXPRESSION,
+        Compiled = COMPILED_EXPRESSION
     }
 }

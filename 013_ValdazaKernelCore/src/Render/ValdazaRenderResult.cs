@@ -17,8 +17,8 @@ namespace Valdaza.Kernel.Core.Render
         /// <summary>The element rendered nothing and its children are skipped.</summary>
         DoNotRenderAndSkipChildren = 1,
         /// <summary>The element rendered its whole block itself; the children are skipped.</summary>
-        BLOCK_RENDERED = 2,
+        BLOCK_RENDERED = DoNotRenderAndSkipChildren,
         /// <summary>The rendering is complete; the children are skipped.</summary>
-        DONE = 3
+        DONE = DoNotRenderAndSkipChildren
     }
 }
