@@ -20,6 +20,7 @@ namespace Valdaza.Kernel.Tags.Render
 			valdaza_formelement_chained.FACTORY.Verify();
 			valdaza_linebreak.FACTORY.Verify();
 			valdaza_listBase.FACTORY.Verify();
+
 			server.RegisterCompileContextExtenders("session", new SessionScriptHelper());
 			server.RegisterCompileContextExtenders("popup", new PopupScriptHelper());
 
@@ -62,6 +63,9 @@ namespace Valdaza.Kernel.Tags.Render
 			world.AddAlias(valdaza_page.FACTORY, "valdaza-render:page");
 			world.AddAlias(valdaza_page_param.FACTORY, "valdaza-render:pageParam");
 			world.AddAlias(valdaza_page_params.FACTORY, "valdaza-render:pageParams");
+			// The page parameters also under the names the element XML writer gives them.
+			world.AddAlias(valdaza_page_param.FACTORY, "valdaza-render:page_param");
+			world.AddAlias(valdaza_page_params.FACTORY, "valdaza-render:page_params");
 			world.AddAlias(valdaza_panel.FACTORY, "valdaza-render:panel");
 			world.AddAlias(valdaza_paper.FACTORY, "valdaza-render:paper");
 			world.AddAlias(valdaza_password.FACTORY, "valdaza-render:password");

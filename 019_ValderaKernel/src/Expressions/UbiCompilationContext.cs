@@ -19,11 +19,12 @@ namespace Valdera.Kernel.Expressions
 
         /// <summary>
         /// Opens a scope inside the current one; newFrame when its variables live in a stack
-        /// frame of their own (a method's).
+        /// frame of their own (a method's), which the evaluation opens when it calls the method:
+        /// a variable's value is kept in the frame open when it is set.
         /// </summary>
         public void PushScope(bool newFrame)
         {
-            _scope = new UbiScope(_scope, newFrame);
+            _scope = new UbiScope(_scope);
         }
 
         /// <summary>

@@ -17,18 +17,16 @@ namespace Valdera.Kernel.Expressions
 
         private readonly int _key;
         private readonly UbiScope _parent;
-        private readonly bool _newFrame;
         private readonly Dictionary<string, UbiVariableExpression> _variables = new Dictionary<string, UbiVariableExpression>();
 
         public UbiScope()
         {
         }
 
-        internal UbiScope(UbiScope parent, bool newFrame)
+        internal UbiScope(UbiScope parent)
         {
             _key = Interlocked.Increment(ref _lastKey);
             _parent = parent;
-            _newFrame = newFrame;
         }
 
         public int Key
