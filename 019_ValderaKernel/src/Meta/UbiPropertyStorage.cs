@@ -21,6 +21,22 @@ namespace Valdera.Kernel.Meta
         }
 
         /// <summary>
+        /// A storage of its own with the same values.
+        /// </summary>
+        public UbiPropertyStorage Copy()
+        {
+            UbiPropertyStorage copy = new UbiPropertyStorage();
+            lock (_values)
+            {
+                foreach (KeyValuePair<UbiProperty, object> value in _values)
+                {
+                    copy._values[value.Key] = value.Value;
+                }
+            }
+            return copy;
+        }
+
+        /// <summary>
         /// Sets the value; null clears it.
         /// </summary>
         public void SetProperty(UbiProperty property, object value)

@@ -51,7 +51,9 @@ namespace Valdera.Kernel.Meta
         /// </summary>
         public UbiSerializableObject Dup()
         {
-            return (UbiSerializableObject)MemberwiseClone();
+            UbiSerializableObject copy = (UbiSerializableObject)MemberwiseClone();
+            copy._storage = _storage == null ? null : _storage.Copy();
+            return copy;
         }
 
         #region ICustomTypeDescriptor: the object's own .NET description
