@@ -15,7 +15,7 @@ namespace Valdera.Kernel.Expressions
     /// virtual Make* methods, which an engine overrides. Type names are looked up in the imported
     /// packages (namespaces) and the world's domains.
     /// </summary>
-    public class UbiJavaExpressionCompiler
+    public class UbiJavaExpressionCompiler : UbiExpressionCompiler
     {
         private readonly UbiBaseWorld _world;
         private readonly List<string> _importedPackages = new List<string>();
@@ -36,6 +36,7 @@ namespace Valdera.Kernel.Expressions
             _domains["short"] = UbiDomain.ForType(typeof(short));
             _domains["long"] = UbiDomain.ForType(typeof(long));
             _domains["float"] = UbiDomain.ForType(typeof(float));
+            _domains["object"] = UbiDomain.ForType(typeof(object));
         }
 
         /// <summary>
@@ -57,7 +58,7 @@ namespace Valdera.Kernel.Expressions
         /// "void"...), a domain of the world, or a .NET type of an imported package or named in
         /// full; null when none.
         /// </summary>
-        public UbiDomain CompileDomain(string name)
+        public override UbiDomain CompileDomain(string name)
         {
             UbiDomain domain;
             if (_domains.TryGetValue(name, out domain))
@@ -88,15 +89,23 @@ namespace Valdera.Kernel.Expressions
             return type;
         }
 
+        /// <summary>
+        /// The type of that full name, a nested type being named with dots too ("Outer.Inner").
+        /// </summary>
         private static Type FindType(string fullName)
         {
-            foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
+            for (string name = fullName; name != null; )
             {
-                Type type = assembly.GetType(fullName, false);
-                if (type != null)
+                foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
                 {
-                    return type;
+                    Type type = assembly.GetType(name, false);
+                    if (type != null)
+                    {
+                        return type;
+                    }
                 }
+                int dot = name.LastIndexOf('.');
+                name = dot < 0 ? null : name.Substring(0, dot) + "+" + name.Substring(dot + 1);
             }
             return null;
         }
@@ -260,6 +269,13 @@ namespace Valdera.Kernel.Expressions
 
             internal UbiExpression ParseAll()
             {
+                SkipBlanks();
+                if (string.CompareOrdinal(_text, _pos, "return", 0, 6) == 0 && (_pos + 6 == _text.Length || char.IsWhiteSpace(_text[_pos + 6])))
+                {
+                    _pos += 6;
+                    SkipBlanks();
+                    return new UbiReturnExpression(_pos < _text.Length ? ParseAll() : null);
+                }
                 UbiExpression result = ParseConditional();
                 SkipBlanks();
                 if (_pos < _text.Length)
