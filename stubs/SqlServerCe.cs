@@ -136,6 +136,9 @@ WHERE t.schema = 'main' AND t.type = 'table' AND t.name NOT LIKE 'sqlite%';";
     /// <summary>Command on a <see cref="SqlCeConnection"/>; it runs on the SQLite connection behind it.</summary>
     public sealed class SqlCeCommand : IDbCommand
     {
+        /// <summary>CE names an index within its table, SQLite within the database: the index takes its table's name first.</summary>
+        private static readonly Text.RegularExpressions.Regex IndexName = new Text.RegularExpressions.Regex(@"^(CREATE (?:UNIQUE )?INDEX )\[([^\]]+)\] ON \[([^\]]+)\]");
+
         private readonly SqliteCommand _command = new SqliteCommand();
         private readonly SqlCeParameterCollection _parameters = new SqlCeParameterCollection();
 
@@ -166,7 +169,7 @@ WHERE t.schema = 'main' AND t.type = 'table' AND t.name NOT LIKE 'sqlite%';";
         {
             _command.Connection = ((SqlCeConnection)Connection).Inner;
             _command.Transaction = (SqliteTransaction)Transaction;
-            _command.CommandText = CommandText;
+            _command.CommandText = CommandText == null ? null : IndexName.Replace(CommandText, "$1[$3.$2] ON [$3]");
             _command.CommandTimeout = CommandTimeout;
             _command.Parameters.Clear();
             foreach (SqlCeParameter parameter in _parameters)

@@ -10,6 +10,7 @@ using Bratania.Services.Declarations.Bizlog.Declaration;
 using Bratania.Shell.Bizlog.Services;
 using Valdaza.Kernel.Core.Server;
 using Valdaza.Kernel.Tags;
+using Valdaza.Kernel.Tags.Publications.Bd;
 using Valdera.Kernel.Http;
 using Valdera.Kernel.Sql.Drivers;
 using Valdera.Kernel.Sql.Drivers.SqlServerCE;
@@ -38,6 +39,8 @@ namespace Backend
             AllTagsPackage.Init();
             RegisterMasters(server, ConfigurationManager.AppSettings, HttpRuntime.AppDomainAppPath);
             server.EndInit();
+            // The publication store (006 Publications/Bd) on the classes the tags registered: its database (ValdazaPublications.DatabaseUrl in web.config).
+            ValdazaPublicationCacheContainer.Container.Initialize();
         }
 
         /// <summary>

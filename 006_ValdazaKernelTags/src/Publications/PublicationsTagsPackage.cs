@@ -1,4 +1,5 @@
 using Valdaza.Kernel.Core.Server;
+using Valdaza.Kernel.Tags.Publications.Bd;
 
 namespace Valdaza.Kernel.Tags.Publications
 {
@@ -20,6 +21,13 @@ namespace Valdaza.Kernel.Tags.Publications
 			world.AddAlias(ValdazaPaper.FACTORY, "valdaza-publication:paper");
 			// The publication tag is registered without the "valdaza-publication:" prefix.
 			world.AddAlias(ValdazaPublication.FACTORY, "publication");
+			// The publication store's classes (Bd), once; ValdazaPublicationCacheContainer keeps them in its database.
+			if (PublicationManagerFactory == null)
+			{
+				PublicationManagerFactory = new ValdazaPublicationManagerObject.Factory(world);
+			}
 		}
+
+		public static ValdazaPublicationManagerObject.Factory PublicationManagerFactory { get; private set; }
 	}
 }

@@ -59,6 +59,15 @@ namespace Valdera.Kernel.Core
                 return Make(maxLength, CmpEnum.eq, CharConstraintEnum.None);
             }
 
+            /// <summary>
+            /// Non-unicode strings of maxLength characters, compared as written, null allowed when
+            /// nullable.
+            /// </summary>
+            public static Domain Make(int maxLength, bool nullable)
+            {
+                return Make(maxLength, CmpEnum.eq, CharConstraintEnum.None, false, nullable);
+            }
+
             public static Domain Make(int maxLength, CmpEnum cmp, CharConstraintEnum charConstraint)
             {
                 return Make(maxLength, cmp, charConstraint, false, false);

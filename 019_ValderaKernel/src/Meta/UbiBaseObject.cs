@@ -299,6 +299,12 @@ namespace Valdera.Kernel.Meta
             return value == null ? Guid.Empty : (Guid)value;
         }
 
+        protected int IntPropertyValue(UbiProperty property)
+        {
+            object value = GetPropertyValue(property);
+            return value == null ? 0 : (int)value;
+        }
+
         protected UbiCollection CollectionPropertyValue(UbiProperty property)
         {
             return (UbiCollection)GetPropertyValue(property);
@@ -814,6 +820,14 @@ namespace Valdera.Kernel.Meta
             protected void MakePrimaryKey(string name, UbiProperty[] properties)
             {
                 _primaryKey = new UbiIndex(this, name, properties, true, true);
+            }
+
+            /// <summary>
+            /// The form with a description of the key; the kernel does not use it.
+            /// </summary>
+            protected void MakePrimaryKey(string name, UbiProperty[] properties, string description)
+            {
+                MakePrimaryKey(name, properties);
             }
 
             /// <summary>

@@ -904,22 +904,28 @@ namespace Valdera.Kernel.Meta
 		}
 
 		/// <summary>
-		/// Invalidates only the first map whose factory matches. Returns false when this cache has
-		/// no map for the factory. It takes no class map lock.
+		/// Invalidates the map whose factory matches, and the maps of the abstract classes it
+		/// derives from, whose objects include its own. Returns false when this cache has no map
+		/// for the factory. It takes no class map lock.
 		/// </summary>
 		public bool InvalidateCache(UbiBaseObject.Factory factory)
 		{
 			long commitTick = NextCommitTick();
+			bool found = false;
 
 			foreach (UbiClassMap map in _classMaps.Values)
 			{
 				if (factory == map.Factory)
 				{
 					map.InvalidateAll(commitTick);
-					return true;
+					found = true;
+				}
+				else if (map.Factory.IsAbstract && map.Factory.GetAllSubclasses().Contains(factory))
+				{
+					map.InvalidateAll(commitTick);
 				}
 			}
-			return false;
+			return found;
 		}
 
 		internal bool HasClassMap(UbiBaseObject.Factory factory)

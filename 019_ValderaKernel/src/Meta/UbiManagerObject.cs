@@ -36,6 +36,14 @@ namespace Valdera.Kernel.Meta
         }
 
         /// <summary>
+        /// The world of the manager's class.
+        /// </summary>
+        public UbiBaseWorld World
+        {
+            get { return GetFactory().WorldObject; }
+        }
+
+        /// <summary>
         /// Called before the cache says it is initialized; nothing to do by default.
         /// </summary>
         public virtual void BeforeCacheInitialized()
@@ -117,6 +125,31 @@ namespace Valdera.Kernel.Meta
         protected UbiCollection GetInstancesFromIndex(SbfQueryContext queryContext)
         {
             return queryContext.SetMainManager(MainManager).SetMainFactory(queryContext.IndexToQuery.DeclaringClass).Query();
+        }
+
+        /// <summary>
+        /// The object a key path names, "Class.Index(value1,value2...)": the object of the class
+        /// of the world whose values of the unique index are the values, read by the domains of
+        /// the index's properties; null when there is none.
+        /// </summary>
+        protected UbiBaseObject GetValue(string path)
+        {
+            int dot = path.IndexOf('.');
+            int open = path.IndexOf('(');
+            int close = path.LastIndexOf(')');
+            UbiBaseObject.Factory factory = dot > 0 && open > dot && close > open ? World.FindFactory(path.Substring(0, dot).Trim()) : null;
+            UbiIndex index = factory == null ? null : factory.GetIndexByName(path.Substring(dot + 1, open - dot - 1).Trim());
+            string[] texts = path.Substring(open + 1, Math.Max(close - open - 1, 0)).Split(',');
+            if (index == null || texts.Length != index.Properties.Length)
+            {
+                throw new UbiException("Invalid key path " + path);
+            }
+            object[] values = new object[texts.Length];
+            for (int i = 0; i < texts.Length; i++)
+            {
+                values[i] = index.Properties[i].Domain.ConvertValue(texts[i].Trim());
+            }
+            return GetInstanceFromIndex(index, values);
         }
 
         protected UbiBaseObject GetInstanceFromPK(UbiBaseObject.Factory factory, params object[] values)

@@ -36,20 +36,26 @@ namespace Valdera.Kernel.Sql
             SqlCombineOriginalTableJoin(query.MainFactory, ref where, dialect.HasExtraColumns());
 
             // The kernel expressions are evaluated on the rows read, so the paging comes after them.
+            // An abstract class has no table: its objects are the rows of its concrete subclasses,
+            // read with the same condition, so the paging also comes after.
             bool inMemory = !String.IsNullOrEmpty(query.WhereExpression) || !String.IsNullOrEmpty(query.OrderByExpression)
-                || !String.IsNullOrEmpty(query.DistinctOnExpression) || query.ComputePagingTotalCount;
+                || !String.IsNullOrEmpty(query.DistinctOnExpression) || query.ComputePagingTotalCount || query.MainFactory.IsAbstract;
             UbiCollection result = query.MainFactory.NewCollection();
-            using (SbfContext context = SbfContext.FromSourceContext(query.Context))
+            IList<UbiBaseObject.Factory> factories = query.MainFactory.IsAbstract ? query.MainFactory.GetAllSubclasses() : new[] { query.MainFactory };
+            foreach (UbiBaseObject.Factory factory in factories)
             {
-                SbfQueryContext sqlQuery = context.QueryContext.SetSqlWhereClause(where);
-                if (inMemory)
+                using (SbfContext context = SbfContext.FromSourceContext(query.Context))
                 {
-                    sqlQuery.ResetPaging();
-                }
-                using (UbiSqlConnection cnx = cache.AllocDbConnection())
-                using (IDbCommand command = where.CreateCommand(cnx, SqlGetQueryString(sqlQuery)))
-                {
-                    cnx.FillCollection(sqlQuery, command, result);
+                    SbfQueryContext sqlQuery = context.QueryContext.SetSqlWhereClause(where).SetMainFactory(factory);
+                    if (inMemory)
+                    {
+                        sqlQuery.ResetPaging();
+                    }
+                    using (UbiSqlConnection cnx = cache.AllocDbConnection())
+                    using (IDbCommand command = where.CreateCommand(cnx, SqlGetQueryString(sqlQuery)))
+                    {
+                        cnx.FillCollection(sqlQuery, command, result);
+                    }
                 }
             }
 

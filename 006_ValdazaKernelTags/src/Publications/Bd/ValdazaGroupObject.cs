@@ -64,7 +64,7 @@ namespace Valdaza.Kernel.Tags.Publications.Bd
 
         public IPaper GetPaper(string paperName)
         {
-            return (IPaper) AllChildItems[0];
+            return (IPaper) GetChildItem(paperName);
         }
 
         #endregion

@@ -59,7 +59,7 @@ namespace Valdaza.Kernel.Tags.Publications.Bd
 
         public IFrame GetFrame(string frameName)
         {
-            return (IFrame) AllChildItems[0];
+            return (IFrame) GetChildItem(frameName);
         }
 
         #endregion

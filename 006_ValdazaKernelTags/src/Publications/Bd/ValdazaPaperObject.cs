@@ -68,7 +68,7 @@ namespace Valdaza.Kernel.Tags.Publications.Bd
 
         public IHeading GetHeading(string headingName)
         {
-            return (IHeading) AllChildItems[0];
+            return (IHeading) GetChildItem(headingName);
         }
 
         #endregion

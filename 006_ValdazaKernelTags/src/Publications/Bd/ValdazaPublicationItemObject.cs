@@ -59,7 +59,7 @@ namespace Valdaza.Kernel.Tags.Publications.Bd
             }
 
             public Factory(ValdazaPublicationManagerObject.Factory manager)
-                : base(manager.ValdazaWorld, typeof(ValdazaPublicationItemObject), "ValdazaPublicationItemObject")
+                : this(manager.ValdazaWorld, typeof(ValdazaPublicationItemObject), "ValdazaPublicationItemObject")
             {
                 // Primary key on ItemId; the manager's colItems collection looks items up through
                 // this key name.
@@ -67,14 +67,14 @@ namespace Valdaza.Kernel.Tags.Publications.Bd
             }
 
             /// <summary>
-            /// True only when the factory's own runtime type is this exact class; subclass
+            /// True only when the factory's own runtime type is this exact class's factory; subclass
             /// factories report false.
             /// </summary>
             public override bool IsAbstract
             {
                 get
                 {
-                    return (GetType() == typeof(ValdazaPublicationItemObject));
+                    return (GetType() == typeof(Factory));
                 }
             }
 
@@ -124,6 +124,21 @@ namespace Valdaza.Kernel.Tags.Publications.Bd
         private Factory _getFactory()
         {
             return (Factory) GetFactory();
+        }
+
+        /// <summary>
+        /// The direct child whose name (GetName) is the given one, or null.
+        /// </summary>
+        protected IPubObject GetChildItem(string name)
+        {
+            foreach (ValdazaPublicationItemObject child in AllChildItems)
+            {
+                if (child.GetName(null) == name)
+                {
+                    return child;
+                }
+            }
+            return null;
         }
 
         #region override function ValdazaElement

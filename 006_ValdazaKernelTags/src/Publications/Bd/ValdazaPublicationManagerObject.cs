@@ -94,20 +94,21 @@ namespace Valdaza.Kernel.Tags.Publications.Bd
         }
 
         /// <summary>
-        /// Returns items filtered by a DiffKey condition passed as a text expression.
+        /// Returns the items whose DiffKey is diffKey, through a DiffKey condition passed as a text
+        /// expression.
         /// </summary>
         public UbiCollection GetItemsFor(string diffKey)
         {
-            return GetAllInstances(_getFactory().ColPubObject, "DiffKey='test'", "", "");
+            return GetAllInstances(_getFactory().ColPubObject, "DiffKey='" + diffKey.Replace("'", "''") + "'", "", "");
         }
 
         /// <summary>
-        /// Builds a key path such as "ValdazaPublicationItemObject.IdxPrimaryKey(7)" for id "7";
+        /// Builds a key path such as "ValdazaPublicationItemObject.idxPrimaryKey(7)" for id "7";
         /// the id text goes into the path as given.
         /// </summary>
         public ValdazaPublicationItemObject GetItemsById(string itemId)
         {
-            return (ValdazaPublicationItemObject) GetValue("ValdazaPublicationItemObject.IdxPrimaryKey(" + itemId + ")");
+            return (ValdazaPublicationItemObject) GetValue("ValdazaPublicationItemObject.idxPrimaryKey(" + itemId + ")");
         }
     }
 }

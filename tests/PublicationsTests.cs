@@ -1,0 +1,88 @@
+using System;
+using System.IO;
+using System.Linq;
+using Valdaza.Kernel.Core.Server;
+using Valdaza.Kernel.Tags.Publications;
+using Valdaza.Kernel.Tags.Publications.Bd;
+using Valdaza.Kernel.Tags.Publications.Interface;
+using Valdera.Kernel.Meta;
+using Valdera.Kernel.Sql.Drivers;
+using Valdera.Kernel.Sql.Drivers.SqlServerCE;
+using Xunit;
+
+namespace Backend.Tests
+{
+    /// <summary>
+    /// The publication store (006 Publications/Bd): its classes registered with the publication tags, its SQL Server
+    /// Compact database (the SQLite stand-in) opened by ValdazaPublicationCacheContainer as the start opens it.
+    /// </summary>
+    public sealed class PublicationsTests : IDisposable
+    {
+        private readonly string _dir = Path.Combine(Path.GetTempPath(), "publications-" + Guid.NewGuid().ToString("N"));
+
+        public PublicationsTests()
+        {
+            SbfSqlDriversManager.Instance.SqlServerCE = new SbfDriverForSqlServerCE();
+            ValdazaServer server = ValdazaServer.Server;
+            PublicationsTagsPackage.Init();
+            ValdazaPublicationCacheContainer.Container.DatabaseUrl = "SqlCompact:Data Source=" + Path.Combine(_dir, "Publications.sdf");
+            ValdazaPublicationCacheContainer.Container.Initialize();
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(_dir, true);
+        }
+
+        private static ValdazaPublicationManagerObject Manager
+        {
+            get { return ValdazaPublicationCacheContainer.MainManager.PublicationManager; }
+        }
+
+        /// <summary>A new item of the class, inserted when the transaction scope open commits.</summary>
+        private static void Add(string className, int id, int parentId, string diffKey)
+        {
+            var factory = (ValdazaPublicationItemObject.Factory)Manager.ValdazaWorld.FindFactory(className);
+            UbiBaseObject item = factory.NewInstance(ValdazaPublicationCacheContainer.MainManager);
+            item.SetPropertyValue(factory.ItemId, id);
+            item.SetPropertyValue(factory.ParentId, parentId);
+            item.SetPropertyValue(factory.DiffKey, diffKey);
+            UbiTransactionScope.Current.Builder.Insert(item);
+        }
+
+        private static void AddGroupWithTwoPapers()
+        {
+            using (var scope = new UbiTransactionScope(ValdazaPublicationCacheContainer.MainManager))
+            {
+                Add("ValdazaGroupObject", 1, 0, "site1");
+                Add("ValdazaPaperObject", 2, 1, "site1");
+                Add("ValdazaPaperObject", 3, 1, "site1");
+                Add("ValdazaGroupObject", 4, 0, "site2");
+                scope.Commit();
+            }
+        }
+
+        [Fact]
+        public void Item_StoredThroughTheManager_ReadBackForItsOwner()
+        {
+            AddGroupWithTwoPapers();
+
+            Assert.Equal(new[] { 1, 2, 3 }, Manager.GetItemsFor("site1").Cast<ValdazaPublicationItemObject>().Select(i => i.ItemId).OrderBy(i => i));
+            var group = (IGroup)Manager.GetItemsById("1");
+            Assert.IsType<ValdazaGroupObject>(group);
+            Assert.Equal(2, group.PaperCount);
+            Assert.Equal(4, Manager.AllItems.Count);
+        }
+
+        [Fact]
+        public void Item_OfAnotherOwnerOrAnotherName_NotTheOneAskedFor()
+        {
+            AddGroupWithTwoPapers();
+
+            Assert.Equal(4, ((ValdazaPublicationItemObject)Manager.GetItemsFor("site2").Cast<object>().Single()).ItemId);
+            var group = (IGroup)Manager.GetItemsById("1");
+            Assert.Equal("3", ((IPubObject)group.GetPaper("3")).GetName(null));
+            Assert.Null(group.GetPaper("4"));
+        }
+    }
+}
