@@ -12,10 +12,15 @@ using Xunit;
 
 namespace Backend.Tests
 {
+    /// <summary>The page server is one per process: the store's tests run apart from the tags' tests, which start it too.</summary>
+    [CollectionDefinition("Publications", DisableParallelization = true)]
+    public sealed class PublicationsCollection { }
+
     /// <summary>
     /// The publication store (006 Publications/Bd): its classes registered with the publication tags, its SQL Server
     /// Compact database (the SQLite stand-in) opened by ValdazaPublicationCacheContainer as the start opens it.
     /// </summary>
+    [Collection("Publications")]
     public sealed class PublicationsTests : IDisposable
     {
         private readonly string _dir = Path.Combine(Path.GetTempPath(), "publications-" + Guid.NewGuid().ToString("N"));
