@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using Bratania.Products.Welvirix;
 using Bratania.Services.Archives.Bizlog.Main;
 using Bratania.Services.Archives.Model.Archive;
@@ -29,6 +30,10 @@ namespace Backend
             DeclarationCapabilities.Instance = new BrataniaWelvirixDeclarationCapabilities();
             // The archives data layer (001): its database (Archives.DatabaseUrl in web.config), its tables created or upgraded.
             ArchivesCacheContainer.Container.Initialize();
+            // The archives served over .NET Remoting to the other processes of this machine (Archives.RemotingPort, 8151 by default),
+            // on threads of the French culture their dates are written in.
+            CultureInfo.DefaultThreadCurrentCulture = CultureInfo.GetCultureInfo("fr-FR");
+            ArchivesRemoteAgent.Initialize();
         }
     }
 }

@@ -814,7 +814,7 @@ namespace Bratania.Services.Archives.Bizlog.Archive
         return this.DownloadStandardModelTOCImplementation(messageException, null);
     }
 
-    private void _saveSummary(StandardSummary[] standardSummaries)
+    internal void _saveSummary(StandardSummary[] standardSummaries)
     {
         foreach (StandardSummary stdsummary in standardSummaries)
         {
@@ -1879,7 +1879,17 @@ namespace Bratania.Services.Archives.Bizlog.Archive
             }
 
             ai.DocumentHash = (string)data[0];
-            ai.OpCoCode = (Bratania.Shell.Model.EvleRa.ServiceOpCoCodeEnum)Enum.Parse(typeof(Bratania.Shell.Model.EvleRa.ServiceOpCoCodeEnum), ArchiveCapabilities.Instance.OpCoCode.ToString());
+            // The portal knows Sage PME as Sage France, and the codes it lacks as Unknown.
+            Bratania.Shell.Model.EvleRa.ServiceOpCoCodeEnum opCoCode;
+            if (ArchiveCapabilities.Instance.OpCoCode == Bratania.Shell.Kernel.ServiceOpCoCodeEnum.SagePME)
+            {
+                opCoCode = Bratania.Shell.Model.EvleRa.ServiceOpCoCodeEnum.SageFrance;
+            }
+            else if (!Enum.TryParse(ArchiveCapabilities.Instance.OpCoCode.ToString(), out opCoCode))
+            {
+                opCoCode = Bratania.Shell.Model.EvleRa.ServiceOpCoCodeEnum.Unknown;
+            }
+            ai.OpCoCode = opCoCode;
             ai.Comments = archive.Commentaire;
             ai.ArchiveSize = ((int)data[1]).ToString(NumberFormatInfo.CurrentInfo);
             ai.ArchiveWelviRixVersion = ServiceCapabilities.Instance.ProductVersion;

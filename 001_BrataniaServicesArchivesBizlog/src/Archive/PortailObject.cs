@@ -73,6 +73,7 @@ namespace Bratania.Services.Archives.Bizlog.Archive
                     {
                         using (UbiTransactionScope scope = new UbiTransactionScope(Manager.MainManager))
                         {
+                            ((ArchiveManagerObject)Manager)._saveSummary(summaries);
                             scope.Commit();
                         }
                     }

@@ -186,7 +186,8 @@ namespace Valdera.Kernel.Expressions
         private UbiProperty FindProperty()
         {
             string name = ReadName();
-            UbiProperty property = _factory.GetProperty(name);
+            // As SQL reads a column's name, a property's name is read whatever its case.
+            UbiProperty property = _factory.GetProperty(name) ?? Array.Find(_factory.Properties, p => String.Equals(p.Name, name, StringComparison.OrdinalIgnoreCase));
             if (property == null)
             {
                 throw Error("unknown property '" + name + "' in " + _factory.Name);

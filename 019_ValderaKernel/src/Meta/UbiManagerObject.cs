@@ -81,11 +81,17 @@ namespace Valdera.Kernel.Meta
         /// <summary>
         /// The objects of the class a collection property of the manager reads, for which the
         /// condition suchThat holds (all when empty), the first of each distinct value of the
-        /// distinctOn properties, sorted by sortedBy ("Name,-Date").
+        /// distinctOn properties, sorted by sortedBy ("Name,-Date"); in the proxy layer, those
+        /// the agent finds.
         /// </summary>
         protected UbiCollection GetAllInstances(SbfQueryContext queryContext, UbiProperty collectionProperty, string suchThat, string distinctOn, string sortedBy)
         {
             UbiBaseObject.Factory factory = ((UbiIndexExpression)collectionProperty.Expression.SubExpression).Index.DeclaringClass;
+            if (Layer == LayerEnum.Proxy)
+            {
+                // The proxy layer asks the agent its relay reaches.
+                return ProxyContext.Relay.QueryInstances(factory, suchThat, distinctOn, sortedBy);
+            }
             using (SbfContext context = SbfContext.FromMainManager(MainManager))
             {
                 SbfQueryContext query = (queryContext ?? context.QueryContext).SetMainManager(MainManager).SetMainFactory(factory).SetUseQueryCache(true)

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.Remoting.Channels;
 using System.Runtime.Remoting.Channels.Tcp;
+using Valdera.Kernel.Collections;
 using Valdera.Kernel.Core;
 using Valdera.Kernel.Meta;
 using Valdera.Kernel.Remoting;
@@ -148,7 +149,7 @@ namespace Valdera.Proxy.Main
 
         /// <summary>
         /// The proxy object the key designates: an object of its class in the main manager of
-        /// the proxy layer, holding its primary key.
+        /// the proxy layer, holding the values the agent has for it; null when it has none.
         /// </summary>
         protected UbiBaseObject GetProxy(UbiRemoteKey key)
         {
@@ -157,9 +158,41 @@ namespace Valdera.Proxy.Main
                 return null;
             }
             UbiBaseObject.Factory factory = _world.FindFactory(key.InterfaceName);
+            object[] values = Agent.GetValues(GetContext(), key);
+            return values == null ? null : NewProxy(factory, values);
+        }
+
+        /// <summary>
+        /// The objects of the class the agent finds (see UbiManagerObject.GetAllInstances), as
+        /// proxy objects.
+        /// </summary>
+        public UbiCollection QueryInstances(UbiBaseObject.Factory factory, string suchThat, string distinctOn, string sortedBy)
+        {
+            object[][] rows = Agent.QueryInstances(GetContext(), factory.Name, suchThat, distinctOn, sortedBy);
+            object[] objects = new object[rows.Length];
+            for (int i = 0; i < rows.Length; i++)
+            {
+                objects[i] = NewProxy(factory, rows[i]);
+            }
+            return factory.NewCollection(objects, null, 0, null, true);
+        }
+
+        /// <summary>
+        /// The generic service of the agent, at the address of its own.
+        /// </summary>
+        private ISbfRemoteAgent Agent
+        {
+            get { return (ISbfRemoteAgent)Activator.GetObject(typeof(ISbfRemoteAgent), "tcp://" + _host + ":" + _port + "/" + _serviceName); }
+        }
+
+        private UbiBaseObject NewProxy(UbiBaseObject.Factory factory, object[] values)
+        {
             UbiBaseObject proxy = factory.NewInstance(UbiMainManager);
-            UbiProperty keyProperty = factory.PrimaryKey.Properties[0];
-            proxy.LoadPropertyValue(keyProperty, keyProperty.Domain.ConvertValue(key.Key));
+            UbiProperty[] columns = factory.ColumnProperties;
+            for (int i = 0; i < columns.Length; i++)
+            {
+                proxy.LoadPropertyValue(columns[i], values[i]);
+            }
             return proxy;
         }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.Serialization;
 namespace Bratania.Services.Archives.Model.Archive
 {
 	/// <summary>
@@ -26,6 +27,21 @@ namespace Bratania.Services.Archives.Model.Archive
 			: base( message, innerException )
 		{
 			Error = error;
+		}
+
+		/// <summary>
+		/// L'erreur passe d'un processus à l'autre (agent distant) avec sa raison.
+		/// </summary>
+		protected ArchiveException( SerializationInfo info, StreamingContext context )
+			: base( info, context )
+		{
+			Error = (ArchiveExceptionErrorEnum)info.GetValue( "Error", typeof( ArchiveExceptionErrorEnum ) );
+		}
+
+		public override void GetObjectData( SerializationInfo info, StreamingContext context )
+		{
+			base.GetObjectData( info, context );
+			info.AddValue( "Error", Error );
 		}
 
 		public ArchiveExceptionErrorEnum Error { get; private set; }

@@ -1,0 +1,176 @@
+using System;
+using System.Data.SqlServerCe;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using Bratania.Products.Welvirix;
+using Xunit;
+
+namespace Backend.Tests
+{
+    /// <summary>
+    /// The program started as its web application is (stubs/WebHost, Global.Application_Start), its archives agent on
+    /// port 58152 (Archives.RemotingPort) and its portal the EvleRa stand-in on 58191 (Bratania.DeclarationSageUrl), with
+    /// the portal's login stored in its database. The second process is tests/ArchivesClient.
+    /// </summary>
+    public sealed class ArchivesRemotingFixture : IDisposable
+    {
+        public const string PortalUrl = "http://127.0.0.1:58191/";
+        public readonly string Dir;
+        public readonly string Source;
+        private readonly string _client;
+        private readonly EvleRaPortalServer.Server _portal = new EvleRaPortalServer.Server(58191);
+        private readonly WebHost.Server _web;
+
+        public ArchivesRemotingFixture()
+        {
+            string repo = AppContext.BaseDirectory;
+            while (!File.Exists(Path.Combine(repo, "Backend.csproj")))
+                repo = Path.GetDirectoryName(repo.TrimEnd('/'));
+            _client = Path.Combine(repo, "tests", "ArchivesClient", "bin", "Debug", "net48", "ArchivesClient.exe");
+            Dir = Path.Combine(Path.GetTempPath(), "remoting-" + Guid.NewGuid().ToString("N"));
+            string app = Path.Combine(Dir, "app");
+            Directory.CreateDirectory(Path.Combine(app, "bin"));
+            File.Copy(Path.Combine(repo, "Backend", "Global.asax"), Path.Combine(app, "Global.asax"));
+            File.WriteAllText(Path.Combine(app, "web.config"), File.ReadAllText(Path.Combine(repo, "Backend", "web.config"))
+                .Replace("127.0.0.1:58190", "127.0.0.1:58191")
+                .Replace("<appSettings>", "<appSettings>\n    <add key=\"Archives.RemotingPort\" value=\"58152\" />"));
+            foreach (string file in Directory.GetFiles(AppContext.BaseDirectory))
+                if (file.EndsWith(".dll") || file.EndsWith(".exe"))
+                    File.Copy(file, Path.Combine(app, "bin", Path.GetFileName(file)));
+            Source = Directory.CreateDirectory(Path.Combine(Dir, "source")).FullName;
+            foreach (string name in new[] { "Bilan 2015.pdf", "Grand livre 2015.pdf", "notes.txt" })
+                File.WriteAllText(Path.Combine(Source, name), "contenu de " + name);
+
+            _portal.Start();
+            Put("stand-in/accounts/archiviste", "secret");
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            _web = new WebHost.Server(port, app, "/");
+            // the first request starts the application
+            new WebClient().DownloadString(_web.Root + "ValdazaFileHandler.axd?path=" + Uri.EscapeDataString(Path.Combine(Source, "notes.txt")) + "&mode=mapped");
+
+            // the portal's login, as the shell stores it
+            using (var cnx = new SqlCeConnection("Data Source=" + Path.Combine(app, "App_Data", "Archives.sdf")))
+            {
+                cnx.Open();
+                var command = cnx.CreateCommand();
+                command.CommandText = "INSERT INTO [BrataniaLogin] ([InstanceId], [SBMId], [ServiceName], [Login], [KeepPassword], [Password]) VALUES (@p0, @p1, @p2, @p3, @p4, @p5)";
+                object[] values = { Guid.NewGuid(), Guid.NewGuid().ToString(), BrataniaProductsWelvirixStringsBase.AuthorizationPortalName, "archiviste", true, Convert.ToBase64String(Encoding.UTF8.GetBytes("secret")) };
+                for (int i = 0; i < values.Length; i++)
+                    command.Parameters.Add(new SqlCeParameter { ParameterName = "@p" + i, Value = values[i] });
+                command.ExecuteNonQuery();
+            }
+        }
+
+        public void Dispose()
+        {
+            _web.Dispose();
+            _portal.Dispose();
+            Directory.Delete(Dir, true);
+        }
+
+        /// <summary>Gives the portal stand-in what it answers from.</summary>
+        public void Put(string route, string body)
+        {
+            using (var client = new WebClient { Encoding = Encoding.UTF8 })
+                client.UploadString(PortalUrl + route, "PUT", body);
+        }
+
+        /// <summary>Runs the second process with the commands; the lines it writes.</summary>
+        public string[] Client(params string[] commands)
+        {
+            var start = new ProcessStartInfo("mono", "\"" + _client + "\" " + string.Join(" ", commands.Select(c => "\"" + c + "\"")))
+            {
+                UseShellExecute = false,
+                RedirectStandardOutput = true,
+                RedirectStandardError = true,
+            };
+            using (Process process = Process.Start(start))
+            {
+                string output = process.StandardOutput.ReadToEnd();
+                string error = process.StandardError.ReadToEnd();
+                process.WaitForExit();
+                Assert.True(process.ExitCode == 0, output + error);
+                return output.Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
+            }
+        }
+    }
+
+    public class ArchivesRemotingTests : IClassFixture<ArchivesRemotingFixture>
+    {
+        private readonly ArchivesRemotingFixture _fx;
+
+        public ArchivesRemotingTests(ArchivesRemotingFixture fx) { _fx = fx; }
+
+        private void GiveApplications(params string[] codes)
+        {
+            _fx.Put("stand-in/applications", "<ApplicationNames>" + string.Concat(codes.Select(c => "<ApplicationName LongName=\"Application " + c + "\" Code=\"" + c + "\" Version=\"1.0\" />")) + "</ApplicationNames>");
+        }
+
+        private void GiveModels()
+        {
+            _fx.Put("stand-in/summaries", "<StandardSummaries><StandardSummary ApplicationName=\"Gestion commerciale\" ApplicationCode=\"100GES\" Version=\"1.0\" Description=\"Clôture\" CreationDate=\"2015-01-01T00:00:00\" PeriodType=\"Annuel\">"
+                + "<SubSummaries><SubSummary><Name>Bilan</Name><Filename>*Bilan*.pdf</Filename></SubSummary><SubSummary><Name>Grand livre</Name><Filename>*livre*.pdf</Filename></SubSummary></SubSummaries>"
+                + "</StandardSummary></StandardSummaries>");
+        }
+
+        private string CreateArchive()
+        {
+            GiveApplications("100GES");
+            GiveModels();
+            return _fx.Client("applications", "models", "create|Société Test|100GES|1.0|Clôture|" + _fx.Source + "|Annuel|01/01/2015|31/12/2015").Last();
+        }
+
+        [Fact]
+        public void SecondProcess_CreatesAnArchiveAndListsTheArchives_ThroughTheRelay()
+        {
+            string id = CreateArchive();
+
+            Assert.Contains(id + " Société Test 100GES Annuel Completed", _fx.Client("list"));
+        }
+
+        [Fact]
+        public void PortalDownloads_StoreModelsAndApplications_AndDeleteAnApplicationGoneFromThePortal()
+        {
+            GiveApplications("100GES", "100IMM");
+            GiveModels();
+
+            string[] lines = _fx.Client("applications", "models");
+            Assert.Equal(new[] { "True", "100GES 1.0 Application 100GES", "100IMM 1.0 Application 100IMM", "True", "100GES 1.0 Annuel Gestion commerciale" }, lines.Take(5));
+            Assert.Equal(new[] { "Bilan *Bilan*.pdf", "Grand livre *livre*.pdf" }, lines.Skip(5).OrderBy(l => l));
+
+            GiveApplications("100GES");
+            Assert.Equal(new[] { "True", "100GES 1.0 Application 100GES" }, _fx.Client("applications"));
+        }
+
+        [Fact]
+        public void Sealing_WritesTheSealFileAndStoresTheAuthorization_AndAWrongLoginGivesThePortalError()
+        {
+            string id = CreateArchive();
+            string seal = Path.Combine(_fx.Dir, "scellement-" + id + ".xml");
+
+            string[] lines = _fx.Client("seal|" + id + "|" + seal);
+            Assert.Equal("True", lines[0]);
+            Assert.Contains(id + " AuthorizedBySage archiviste", lines);
+            string text = File.ReadAllText(seal);
+            Assert.Contains("<Fichier>" + Path.Combine(_fx.Source, "Bilan 2015.pdf"), text);
+            Assert.Contains("<i12>AuthorizedBySage</i12>", text);
+
+            _fx.Put("stand-in/accounts/archiviste", "changé");
+            try
+            {
+                Assert.Equal("PortalError: Identifiant ou mot de passe du portail incorrect (archiviste)", _fx.Client("seal|" + id + "|" + seal)[0]);
+            }
+            finally
+            {
+                _fx.Put("stand-in/accounts/archiviste", "secret");
+            }
+        }
+    }
+}
