@@ -7,6 +7,8 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using Bratania.Products.Welvirix;
+using Bratania.Services.Archives.Bizlog.Main;
+using Bratania.Services.Archives.Model.Main;
 using Xunit;
 
 namespace Backend.Tests
@@ -141,12 +143,28 @@ namespace Backend.Tests
             GiveApplications("100GES", "100IMM");
             GiveModels();
 
-            string[] lines = _fx.Client("applications", "models");
-            Assert.Equal(new[] { "True", "100GES 1.0 Application 100GES", "100IMM 1.0 Application 100IMM", "True", "100GES 1.0 Annuel Gestion commerciale" }, lines.Take(5));
-            Assert.Equal(new[] { "Bilan *Bilan*.pdf", "Grand livre *livre*.pdf" }, lines.Skip(5).OrderBy(l => l));
+            Assert.Equal(new[] { "100GES 1.0 Application 100GES", "100IMM 1.0 Application 100IMM", "True" }, _fx.Client("applications").OrderBy(l => l, StringComparer.Ordinal));
+            string[] models = _fx.Client("models");
+            Assert.Equal("True", models[0]);
+            Assert.Empty(new[] { "100GES 1.0 Annuel Gestion commerciale", "Bilan *Bilan*.pdf", "Grand livre *livre*.pdf" }.Except(models));
 
             GiveApplications("100GES");
             Assert.Equal(new[] { "True", "100GES 1.0 Application 100GES" }, _fx.Client("applications"));
+        }
+
+        [Fact]
+        public void PortalProcess_SavesTheStandardModelsItDownloads()
+        {
+            _fx.Put("stand-in/summaries", "<StandardSummaries><StandardSummary ApplicationName=\"Immobilisations\" ApplicationCode=\"100IMM\" Version=\"1.0\" Description=\"\" CreationDate=\"2015-01-01T00:00:00\" PeriodType=\"Annuel\">"
+                + "<SubSummaries><SubSummary><Name>Tableau</Name><Filename>*immo*.pdf</Filename></SubSummary></SubSummaries></StandardSummary></StandardSummaries>");
+            var relay = new ArchivesRelay();
+            relay.SetConnectionInfo("127.0.0.1", 58152, ArchivesRemoteServiceRegistration.ServiceName);
+            relay.Connect();
+            relay.ArchivePortailDownloadStandardTableOfContentFromProtal();
+
+            // the models are listed from the program's database: the portal now gives none
+            _fx.Put("stand-in/summaries", "<StandardSummaries />");
+            Assert.Contains("100IMM 1.0 Annuel Immobilisations", _fx.Client("models"));
         }
 
         [Fact]
