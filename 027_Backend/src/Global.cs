@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Specialized;
 using System.Configuration;
+using System.Globalization;
 using System.IO;
 using System.Web;
 using Bratania.Products.Welvirix;
@@ -35,6 +36,10 @@ namespace Backend
             DeclarationCapabilities.Instance = new BrataniaWelvirixDeclarationCapabilities();
             // The archives data layer (001): its database (Archives.DatabaseUrl in web.config), its tables created or upgraded.
             ArchivesCacheContainer.Container.Initialize();
+            // The archives served over .NET Remoting to the other processes of this machine (Archives.RemotingPort, 8151 by default),
+            // on threads of the French culture their dates are written in.
+            CultureInfo.DefaultThreadCurrentCulture = CultureInfo.GetCultureInfo("fr-FR");
+            ArchivesRemoteAgent.Initialize();
             // The page engine's tag set (006), the masters (tag repositories) named in appSettings, then the end of the engine's start.
             AllTagsPackage.Init();
             RegisterMasters(server, ConfigurationManager.AppSettings, HttpRuntime.AppDomainAppPath);
