@@ -8,6 +8,8 @@ using Bratania.Services.Archives.Bizlog.Main;
 using Bratania.Services.Archives.Model.Archive;
 using Bratania.Services.Declarations.Bizlog.Declaration;
 using Bratania.Shell.Bizlog.Services;
+using Valdaza.Kernel.Aspx.Render;
+using Valdaza.Kernel.Core.Render;
 using Valdaza.Kernel.Core.Server;
 using Valdaza.Kernel.Tags;
 using Valdera.Kernel.Http;
@@ -37,6 +39,9 @@ namespace Backend
             // The page engine's tag set (006), the masters (tag repositories) named in appSettings, then the end of the engine's start.
             AllTagsPackage.Init();
             RegisterMasters(server, ConfigurationManager.AppSettings, HttpRuntime.AppDomainAppPath);
+            // The html output device (026), which renders the pages, and the pages (*.asp, web.config) handed to the engine.
+            server.RenderEngine.RegisterOutputPackage(new ValdazaOutputFactory("html", typeof(HtmlRenderingContext).Namespace, "Html"));
+            server.AddDefaultHandler(new UbiServlet());
             server.EndInit();
         }
 

@@ -1,5 +1,6 @@
 using Valdaza.Kernel.Core.Render;
 using Valdaza.Kernel.Tools.Log;
+using Valdera.Kernel.Http;
 
 namespace Valdaza.Kernel.Core.FileManager
 {
@@ -35,11 +36,16 @@ namespace Valdaza.Kernel.Core.FileManager
             // The mapped form passes the local path, whereas the embedded form passes the URL
             // path.
             if (IsNeedMapping)
-                return "/sgxdemo/ValdazaFileHandler.axd?path=" + LocalPath + "&mode=mapped";
+                return FileHandlerUrl + "?path=" + LocalPath + "&mode=mapped";
             if (IsEmbeddedResource)
-                return "/sgxdemo/ValdazaFileHandler.axd?path=" + url + "&mode=ressource";
+                return FileHandlerUrl + "?path=" + url + "&mode=ressource";
             return url;
         }
+
+        /// <summary>
+        /// The file handler of the web application (web.config), under its virtual directory.
+        /// </summary>
+        public static string FileHandlerUrl => FileManager.AppendUrlPath(UbiServlet.VirtualDirectory ?? "/", "ValdazaFileHandler.axd", false);
 
         /// <summary>
         /// Gives public access to the protected UrlPath without the handler rewriting that

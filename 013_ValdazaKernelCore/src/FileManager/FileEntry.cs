@@ -14,7 +14,6 @@ using Valdaza.Kernel.Tools.Log;
 using Valdera.Kernel.DateTime;
 
 using Valdaza.Kernel.Core.Resource;
-using Valdaza.Kernel.Aspx;
 using Valdaza.Kernel.Core.Core;
 using Valdaza.Kernel.Core.Server;
 using Valdaza.Kernel.Core.Render;
@@ -889,12 +888,12 @@ namespace Valdaza.Kernel.Core.FileManager
                 {
                     string charContent = "";
 
-                    // Embedded resources are read from the assembly holding ValdazaResourceWrapper,
+                    // Embedded resources are read from the Valdaza.Kernel.Aspx assembly (ValdazaResourceWrapper's),
                     // with UrlPath as the manifest name. A missing stream hashes empty content
                     // instead of failing.
                     if (IsEmbeddedResource)
                     {
-                        Stream manifestStr = Assembly.GetAssembly(typeof(ValdazaResourceWrapper)).GetManifestResourceStream(UrlPath);
+                        Stream manifestStr = Assembly.Load("Valdaza.Kernel.Aspx").GetManifestResourceStream(UrlPath);
                         if (manifestStr != null) charContent = new StreamReader(manifestStr).ReadToEnd();
                     }
                     else

@@ -212,7 +212,7 @@ namespace Valdaza.Kernel.Core.Render
 
 				public void CreateDocumentType(String contentType)
 				{
-						_xmlDoc.AppendChild(_xmlDoc.CreateDocumentType(contentType,"","",""));
+						_xmlDoc.AppendChild(_xmlDoc.CreateDocumentType(contentType,null,null,null));
 				}
 
 				public XmlCDataSection CreateNewTextUnparsed(String content)

@@ -502,7 +502,7 @@ namespace Valdaza.Kernel.Core.Script
             }
 
             RenderCode(ctx, scriptBuffer, "_browser." + "DefaultUrl" + "\t\t" + "= '" + defaultUrl + "';" + RenderStrings.CRLF);
-            RenderCode(ctx, scriptBuffer, "_browser." + "SimplifyMode" + "\t" + "= " + ((ctx.Session.SimplifyUrlState)).ToString() + RenderStrings.CRLF);
+            RenderCode(ctx, scriptBuffer, "_browser." + "SimplifyMode" + "\t" + "= " + ((ctx.Session.SimplifyUrlState)).ToString().ToLower() + ";" + RenderStrings.CRLF);
             RenderCode(ctx, scriptBuffer, "_browser." + "_text" + "\t\t" + "= null;" + RenderStrings.CRLF);
             RenderCode(ctx, scriptBuffer, "_browser." + "_days" + "\t\t" + "= null;" + RenderStrings.CRLF);
             RenderCode(ctx, scriptBuffer, "_browser._leapDays" + " " + "= null;" + RenderStrings.CRLF);

@@ -1,6 +1,5 @@
 namespace Valdaza.Kernel.Core.Server
 {
-    using Valdaza.Kernel.Aspx;
     using System.IO;
     using System.Reflection;
     using System.Web;
@@ -23,7 +22,7 @@ namespace Valdaza.Kernel.Core.Server
         /// <param name="context">httpContext</param>
         public void ProcessRequest(HttpContext context)
         {
-            var valdazaFileNames = Assembly.GetAssembly(typeof(ValdazaResourceWrapper));
+            var valdazaFileNames = Assembly.Load("Valdaza.Kernel.Aspx");
             var fileName = context.Request.QueryString["path"];
             var accesMode = context.Request.QueryString["mode"];
             var mid = accesMode.IndexOf('?');

@@ -496,7 +496,8 @@ namespace Valdaza.Kernel.Core.Server
         }
 
         /// <summary>
-        /// Puts the posted values into the form's object; false when they have errors.
+        /// Checks the posted values against the form's rules and puts them into the form's object;
+        /// false when they have errors.
         /// </summary>
         private bool _bindForm(ValdazaSubSessionActionContext actionContext, ValdazaConnector req)
         {
@@ -504,6 +505,8 @@ namespace Valdaza.Kernel.Core.Server
             CurrentBindingObj = form;
             var container = new BaseFormContainer(EvalContext, form.BindingObject);
             container.InitFromRequest(req);
+            if (actionContext.ValidateConstraints != null)
+                container.ValidateBaseConstraints(EvalContext, FormErrors, actionContext.ValidateConstraints);
             container.InitToInstance(form, FormErrors, _formElementMap, actionContext.ThisMap);
             string key = form.GetNameOrId(EvalContext) + "#" + _hash(form.BindingObject);
             if (FormErrors.IsAccepted())

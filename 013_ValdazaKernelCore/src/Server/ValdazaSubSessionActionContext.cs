@@ -325,6 +325,11 @@ namespace Valdaza.Kernel.Core.Server
       #endregion
 
       public UbiHashtable ThisMap { get; set; }
+
+      /// <summary>
+      /// The validation rules of the form the action posts, checked on the posted values.
+      /// </summary>
+      public UbiValidateConstraints ValidateConstraints { get; set; }
    }
 
    public class ValdazaTemplateBindingObjectContainer : ValdazaBindingContainerObject, ValdazaBindingObject

@@ -72,6 +72,20 @@ namespace Valdera.Kernel.Core
             }
 
             /// <summary>
+            /// A member given by its number, or by its name (as a tag file's attribute gives it).
+            /// </summary>
+            public override object ParseValue(string s)
+            {
+                FieldInfo field = _storageDomain == null && s != null && s.Length > 0 && !char.IsDigit(s[0]) && s[0] != '-'
+                    ? Type.GetField(s, BindingFlags.Public | BindingFlags.Static) : null;
+                if (field != null && field.GetValue(null) is UbiEnum)
+                {
+                    return field.GetValue(null);
+                }
+                return base.ParseValue(s);
+            }
+
+            /// <summary>
             /// The member of the enumeration with the stored number.
             /// </summary>
             protected override object FromStorage(object stored)

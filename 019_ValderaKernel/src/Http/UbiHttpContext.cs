@@ -199,9 +199,14 @@ namespace Valdera.Kernel.Http
             get { return _context.Response.IsRequestBeingRedirected; }
         }
 
+        /// <summary>The expiry date of the response; none when null.</summary>
         public UbiTimestamp Expires
         {
-            set { _context.Response.ExpiresAbsolute = value.DateTime; }
+            set
+            {
+                if (value != null)
+                    _context.Response.ExpiresAbsolute = value.DateTime;
+            }
         }
 
         public string ContentType

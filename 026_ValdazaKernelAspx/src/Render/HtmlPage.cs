@@ -1,0 +1,306 @@
+using System.Xml;
+using Valdaza.Kernel.Core.Compiler;
+using Valdaza.Kernel.Core.CoreElements;
+using Valdaza.Kernel.Core.Render;
+using Valdaza.Kernel.Tags.Render;
+
+namespace Valdaza.Kernel.Aspx.Render
+{
+    /// <summary>
+    /// page: the page of the request is the html document (head with its title, description,
+    /// keywords and icons; body with its margins, background and onload script, the page's global
+    /// error, then its content and scripts); a page included in another is a div.
+    /// </summary>
+    public class HtmlPage : HtmlElement
+    {
+        public override ValdazaRenderResult BeginRender(RenderingContext ctx, ValdazaRenderElement elm)
+        {
+            if (elm != ctx.MainResource)
+            {
+                Open(ctx, elm, "div");
+                return ValdazaRenderResult.Ok;
+            }
+            var page = (valdaza_page)elm;
+            ProgEvalContext evalCtx = ctx.EvalContext;
+            ctx.CreateDocumentType("html");
+            ctx.PushElement(ctx.CreateNewElement("html"));
+            ctx.PushElement(ctx.CreateNewElement("head"));
+            ctx.CreateNewElement("meta").SetAttribute("charset", "utf-8");
+            AddText(ctx, "title", page.GetTitle(evalCtx));
+            _addMeta(ctx, "description", page.GetDescription());
+            _addMeta(ctx, "keywords", page.GetKeywords());
+            _addLink(ctx, "icon", page.GetFavicon(evalCtx));
+            _addLink(ctx, "apple-touch-icon", page.GetAppleTouchIcon(evalCtx));
+            Close(ctx);
+            XmlElement body = Open(ctx, elm, "body");
+            string style = "";
+            if (page.GetLeftMargin() != null) style += "margin-left:" + page.GetLeftMargin() + ";";
+            if (page.GetTopMargin() != null) style += "margin-top:" + page.GetTopMargin() + ";";
+            if (page.GetRightMargin() != null) style += "margin-right:" + page.GetRightMargin() + ";";
+            if (page.GetBottomMargin() != null) style += "margin-bottom:" + page.GetBottomMargin() + ";";
+            if (page.GetBgImage() != null) style += "background-image:url(" + _url(ctx, page.GetBgImage()) + ");";
+            if (page.GetBgRepeat() != null) style += "background-repeat:" + page.GetBgRepeat() + ";";
+            SetAttribute(body, "style", style);
+            if (page.GetOnLoadCondition(evalCtx))
+            {
+                SetAttribute(body, "onload", page.GetOnLoad(evalCtx));
+            }
+            ctx.SetErrorPosition("valdaza_Global", null);
+            ctx.AddErrorElement("valdaza_Global");
+            return ValdazaRenderResult.Ok;
+        }
+
+        public override ValdazaRenderResult EndRender(RenderingContext ctx, ValdazaRenderElement elm)
+        {
+            if (elm == ctx.MainResource)
+            {
+                ctx.ScriptManager.RenderScripts(ctx);
+                Close(ctx);
+            }
+            Close(ctx);
+            return ValdazaRenderResult.Ok;
+        }
+
+        private static void _addMeta(RenderingContext ctx, string name, string content)
+        {
+            if (!string.IsNullOrEmpty(content))
+            {
+                XmlElement meta = ctx.CreateNewElement("meta");
+                meta.SetAttribute("name", name);
+                meta.SetAttribute("content", content);
+            }
+        }
+
+        private static void _addLink(RenderingContext ctx, string rel, string file)
+        {
+            if (!string.IsNullOrEmpty(file))
+            {
+                XmlElement link = ctx.CreateNewElement("link");
+                link.SetAttribute("rel", rel);
+                link.SetAttribute("href", _url(ctx, file));
+            }
+        }
+
+        /// <summary>
+        /// The url of a file of the site (its entry in the file manager), else the text given.
+        /// </summary>
+        internal static string _url(RenderingContext ctx, string file)
+        {
+            var entry = ctx.TryGetFileEntry(file);
+            return entry != null && !string.IsNullOrEmpty(entry.GetUrlPath(ctx)) ? entry.GetUrlPath(ctx) : file;
+        }
+    }
+
+    /// <summary>
+    /// include: the included page is rendered in its place by the tag itself.
+    /// </summary>
+    public class HtmlInclude : HtmlTransparent
+    {
+    }
+
+    /// <summary>
+    /// region: a region of the layout engine, a div.
+    /// </summary>
+    public class HtmlRegion : HtmlContainer
+    {
+        public HtmlRegion() : base("div") { }
+    }
+
+    /// <summary>
+    /// section: a fieldset with its title as legend, without border when drawBorder is false.
+    /// </summary>
+    public class HtmlSection : HtmlElement
+    {
+        public override ValdazaRenderResult BeginRender(RenderingContext ctx, ValdazaRenderElement elm)
+        {
+            var section = (valdaza_section)elm;
+            XmlElement fieldset = Open(ctx, elm, "fieldset");
+            SetAttribute(fieldset, "role", section.GetRole());
+            if (!section.GetDrawBorder())
+            {
+                fieldset.SetAttribute("style", "border:none");
+            }
+            if (!string.IsNullOrEmpty(section.GetTitle()))
+            {
+                AddText(ctx, "legend", section.GetTitle());
+            }
+            return ValdazaRenderResult.Ok;
+        }
+
+        public override ValdazaRenderResult EndRender(RenderingContext ctx, ValdazaRenderElement elm)
+        {
+            Close(ctx);
+            return ValdazaRenderResult.Ok;
+        }
+    }
+
+    /// <summary>
+    /// panel: a div headed by its title.
+    /// </summary>
+    public class HtmlPanel : HtmlElement
+    {
+        public override ValdazaRenderResult BeginRender(RenderingContext ctx, ValdazaRenderElement elm)
+        {
+            Open(ctx, elm, "div");
+            string title = ((valdaza_panel)elm).GetTitle(ctx.EvalContext);
+            if (!string.IsNullOrEmpty(title))
+            {
+                AddText(ctx, "div", title);
+            }
+            return ValdazaRenderResult.Ok;
+        }
+
+        public override ValdazaRenderResult EndRender(RenderingContext ctx, ValdazaRenderElement elm)
+        {
+            Close(ctx);
+            return ValdazaRenderResult.Ok;
+        }
+    }
+
+    /// <summary>
+    /// layout: a table (border, cellspacing, cellpadding) whose cell holds the children.
+    /// </summary>
+    public class HtmlLayout : HtmlElement
+    {
+        public override ValdazaRenderResult BeginRender(RenderingContext ctx, ValdazaRenderElement elm)
+        {
+            var layout = (valdaza_layout)elm;
+            XmlElement table = Open(ctx, elm, "table");
+            SetAttribute(table, "border", layout.GetBorder());
+            SetAttribute(table, "cellspacing", layout.GetCellSpacing());
+            SetAttribute(table, "cellpadding", layout.GetCellPadding());
+            ctx.PushElement(ctx.CreateNewElement("tr"));
+            ctx.PushElement(ctx.CreateNewElement("td"));
+            return ValdazaRenderResult.Ok;
+        }
+
+        public override ValdazaRenderResult EndRender(RenderingContext ctx, ValdazaRenderElement elm)
+        {
+            Close(ctx);
+            Close(ctx);
+            Close(ctx);
+            return ValdazaRenderResult.Ok;
+        }
+    }
+
+    /// <summary>
+    /// custom: a container (panels, groups, headings), a div.
+    /// </summary>
+    public class HtmlCustom : HtmlContainer
+    {
+        public HtmlCustom() : base("div") { }
+    }
+
+    /// <summary>
+    /// merge: its children, on the data of its chained resource.
+    /// </summary>
+    public class HtmlMerge : HtmlTransparent
+    {
+    }
+
+    /// <summary>
+    /// caption: a caption holding its children.
+    /// </summary>
+    public class HtmlCaption : HtmlContainer
+    {
+        public HtmlCaption() : base("caption") { }
+    }
+
+    /// <summary>
+    /// hr: a horizontal rule.
+    /// </summary>
+    public class HtmlHr : HtmlElement
+    {
+        public override ValdazaRenderResult BeginRender(RenderingContext ctx, ValdazaRenderElement elm)
+        {
+            Add(ctx, elm, "hr");
+            return ValdazaRenderResult.Ok;
+        }
+    }
+
+    /// <summary>
+    /// separator: renders as an &lt;hr /&gt; separator.
+    /// </summary>
+    public class HtmlSeparator : HtmlHr
+    {
+    }
+
+    /// <summary>
+    /// br: a line break.
+    /// </summary>
+    public class HtmlBr : HtmlElement
+    {
+        public override ValdazaRenderResult BeginRender(RenderingContext ctx, ValdazaRenderElement elm)
+        {
+            Add(ctx, elm, "br");
+            return ValdazaRenderResult.Ok;
+        }
+    }
+
+    /// <summary>
+    /// anchor: a named anchor holding its children.
+    /// </summary>
+    public class HtmlAnchor : HtmlElement
+    {
+        public override ValdazaRenderResult BeginRender(RenderingContext ctx, ValdazaRenderElement elm)
+        {
+            XmlElement a = Open(ctx, elm, "a");
+            SetAttribute(a, "name", ((valdaza_anchor)elm).GetAnchorName(ctx.EvalContext));
+            return ValdazaRenderResult.Ok;
+        }
+
+        public override ValdazaRenderResult EndRender(RenderingContext ctx, ValdazaRenderElement elm)
+        {
+            Close(ctx);
+            return ValdazaRenderResult.Ok;
+        }
+    }
+
+    /// <summary>
+    /// xml: its children, with no element of its own.
+    /// </summary>
+    public class HtmlXml : HtmlTransparent
+    {
+    }
+
+    /// <summary>
+    /// tracker: a span identified by its tracker id, holding its children.
+    /// </summary>
+    public class HtmlTracker : HtmlElement
+    {
+        public override ValdazaRenderResult BeginRender(RenderingContext ctx, ValdazaRenderElement elm)
+        {
+            XmlElement span = Open(ctx, elm, "span");
+            SetAttribute(span, "id", ((valdaza_tracker)elm).GetTrackerId(ctx.EvalContext));
+            return ValdazaRenderResult.Ok;
+        }
+
+        public override ValdazaRenderResult EndRender(RenderingContext ctx, ValdazaRenderElement elm)
+        {
+            Close(ctx);
+            return ValdazaRenderResult.Ok;
+        }
+    }
+
+    /// <summary>
+    /// print: the print icon (its image), printing the page when clicked.
+    /// </summary>
+    public class HtmlPrint : HtmlElement
+    {
+        public override ValdazaRenderResult BeginRender(RenderingContext ctx, ValdazaRenderElement elm)
+        {
+            XmlElement a = Open(ctx, elm, "a");
+            a.SetAttribute("href", "javascript:window.print()");
+            XmlElement img = ctx.CreateNewElement("img");
+            img.SetAttribute("src", HtmlPage._url(ctx, ((valdaza_print)elm).GetImage(ctx.EvalContext)));
+            img.SetAttribute("alt", RenderLocalizedStringsBase.PRINT);
+            return ValdazaRenderResult.Ok;
+        }
+
+        public override ValdazaRenderResult EndRender(RenderingContext ctx, ValdazaRenderElement elm)
+        {
+            Close(ctx);
+            return ValdazaRenderResult.Ok;
+        }
+    }
+}
