@@ -271,7 +271,7 @@ namespace Valdaza.Kernel.Aspx.Render
     }
 
     /// <summary>
-    /// radio: a radio button of its group with its value, checked when the form's value is it
+    /// radio: a radio button of its group with its value, checked when the form holds that value
     /// (or when selected).
     /// </summary>
     public class HtmlRadio : HtmlFormElement
@@ -293,7 +293,9 @@ namespace Valdaza.Kernel.Aspx.Render
             XmlElement input = Add(ctx, elm, "input");
             input.SetAttribute("type", "radio");
             SetAttribute(input, "value", value);
-            if ((value != null && value.Equals(radio.GetStringValue(ctx))) || "true".Equals(radio.GetSelected(ctx.EvalContext)))
+            object current = ctx.BaseFormContainer != null && radio.BindingObject != null
+                ? ctx.BaseFormContainer.GetValue(radio.GetNameOrId(ctx.EvalContext), radio.BindingObject) : null;
+            if ((value != null && current != null && value.Equals(current.ToString())) || "true".Equals(radio.GetSelected(ctx.EvalContext)))
             {
                 input.SetAttribute("checked", "checked");
             }
