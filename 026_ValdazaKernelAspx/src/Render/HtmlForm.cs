@@ -431,7 +431,7 @@ namespace Valdaza.Kernel.Aspx.Render
     }
 
     /// <summary>
-    /// error: the place of the error of the field it targets.
+    /// error: the place of the error of the field it targets, before or after the field.
     /// </summary>
     public class HtmlError : HtmlElement
     {
@@ -442,16 +442,28 @@ namespace Valdaza.Kernel.Aspx.Render
             {
                 return ValdazaRenderResult.Ok;
             }
-            // "<field>Error" tells the field that its error has its place here.
-            ctx.SetErrorPosition(fieldName + "Error", null);
-            XmlElement mark = ((HtmlRenderingContext.HtmlPosition)ctx.GetErrorPosition(fieldName + "Error")).Element;
-            mark.ParentNode.RemoveChild(mark);
-            ctx.SetErrorPosition(fieldName, null);
             if (ctx.SubmitElements != null && ctx.SubmitElements.Lookup(fieldName) != null)
             {
+                // the field is already written: its error moves here
+                _remove(ctx.GetErrorPosition(fieldName));
+                ctx.SetErrorPosition(fieldName, null);
                 ctx.AddErrorElement(fieldName);
+                return ValdazaRenderResult.Ok;
             }
+            // "<field>Error" tells the field to come that its error has its place here.
+            ctx.SetErrorPosition(fieldName + "Error", null);
+            _remove(ctx.GetErrorPosition(fieldName + "Error"));
+            ctx.SetErrorPosition(fieldName, null);
             return ValdazaRenderResult.Ok;
+        }
+
+        private static void _remove(Position position)
+        {
+            XmlElement span = position == null ? null : ((HtmlRenderingContext.HtmlPosition)position).Element;
+            if (span != null && span.ParentNode != null)
+            {
+                span.ParentNode.RemoveChild(span);
+            }
         }
     }
 
