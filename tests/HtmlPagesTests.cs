@@ -72,6 +72,7 @@ namespace Backend.Tests
       <valdaza-render:number name='quantity'/>
       <valdaza-render:button name='ok' prompt='Enregistrer' action='order.save()'/>
       <valdaza-render:button name='next' prompt='Suite' action=""session.GoPage('done')""/>
+      <valdaza-render:button name='bad' prompt='Annuler' action='order.cancel()'/>
     </valdaza-render:form>
     <valdaza-render:label name='total' prompt='=""Total : "" + order.total'/>
     <valdaza-render:include resource='footer'/>
@@ -176,6 +177,14 @@ namespace Backend.Tests
             page = _post(page, "Enregistrer", "Durand", "abc");
             Assert.DoesNotContain("customerError", page);
             Assert.Contains("<span id=\"quantityError\" class=\"error\">Invalid value: abc</span>", page);
+        }
+
+        [Fact]
+        public void AnActionThatFails_ComesBackInThePagesGlobalError()
+        {
+            string page = _post(_send("site1/defaultsgx.asp", null), "Annuler", "Martin", "3");
+            Assert.Matches("<body><span id=\"valdaza_GlobalError\" class=\"error\">[^<]*cancel", page);
+            Assert.DoesNotContain("valdaza_GlobalError", _send("site1/defaultsgx.asp", null));
         }
 
         [Fact]
