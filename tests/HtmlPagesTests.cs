@@ -33,7 +33,9 @@ namespace Backend.Tests
             File.WriteAllText(Path.Combine(master, "_valdaza_shop", "masterMapping.xml"), MasterMapping.Replace("$scripts", Path.Combine(repo, "026_ValdazaKernelAspx", "src", "Scripts")));
             File.WriteAllText(Path.Combine(app, "web.config"), File.ReadAllText(Path.Combine(repo, "Backend", "web.config"))
                 .Replace("<appSettings>", "<appSettings>\n    <add key=\"ValdazaMaster.shop\" value=\"" + master + ";main.valdaza;/sgxdemo/\" />"
-                    + "\n    <add key=\"Valdaza.MasterKey\" value=\"shop\" />"));
+                    + "\n    <add key=\"Valdaza.MasterKey\" value=\"shop\" />"
+                    // Its own archives agent port: the other started copies run in this process too.
+                    + "\n    <add key=\"Archives.RemotingPort\" value=\"58153\" />"));
             foreach (string file in Directory.GetFiles(AppContext.BaseDirectory))
                 if (file.EndsWith(".dll") || file.EndsWith(".exe"))
                     File.Copy(file, Path.Combine(app, "bin", Path.GetFileName(file)));
