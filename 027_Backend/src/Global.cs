@@ -9,6 +9,7 @@ using Bratania.Services.Archives.Bizlog.Main;
 using Bratania.Services.Archives.Model.Archive;
 using Bratania.Services.Declarations.Bizlog.Declaration;
 using Bratania.Shell.Bizlog.Services;
+using PdfOutput;
 using Valdaza.Kernel.Aspx.Render;
 using Valdaza.Kernel.Core.Render;
 using Valdaza.Kernel.Core.Server;
@@ -48,6 +49,13 @@ namespace Backend
             // The html output device (026), which renders the pages, and the pages (*.asp, web.config) handed to the engine.
             server.RenderEngine.RegisterOutputPackage(new ValdazaOutputFactory("html", typeof(HtmlRenderingContext).Namespace, "Html"));
             server.AddDefaultHandler(new UbiServlet());
+            // The internal web server when the settings give its port: the pages of the master Valdaza.MasterKey as PDFs (stubs/PdfOutput).
+            if (ConfigurationManager.AppSettings["Valdaza.WebServerPort"] != null)
+            {
+                string masterKey = ConfigurationManager.AppSettings["Valdaza.MasterKey"];
+                server.RenderEngine.RegisterOutputPackage(new ValdazaOutputFactory("pdf", typeof(PdfRenderingContext).Namespace, "Pdf"));
+                server.StartInternalWebServer(masterKey, server.GetResourceManager(masterKey).FileManager.GetRegisterLocalPath("main") + "\\Upload\\_valdaza_" + masterKey);
+            }
             server.EndInit();
             // The publication store (006 Publications/Bd) on the classes the tags registered: its database (ValdazaPublications.DatabaseUrl in web.config).
             ValdazaPublicationCacheContainer.Container.Initialize();

@@ -1,0 +1,168 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Text.RegularExpressions;
+using System.Threading;
+using netDumbster.smtp;
+using PdfSharp.Pdf;
+using PdfSharp.Pdf.Content;
+using PdfSharp.Pdf.Content.Objects;
+using PdfSharp.Pdf.IO;
+using Xunit;
+
+namespace Backend.Tests
+{
+    // The web application started from a copy whose web.config names a master the fixture writes, the SMTP server
+    // of the mailed pages (netDumbster, 127.0.0.1:2527), the internal web server's port and the step debugger.
+    public sealed class RenderJobsFixture : IDisposable
+    {
+        public readonly WebHost.Server Server;
+        public readonly int WebServerPort;
+        public readonly string MasterDir;
+        private readonly string _dir;
+
+        public RenderJobsFixture()
+        {
+            string repo = AppContext.BaseDirectory;
+            while (!File.Exists(Path.Combine(repo, "Backend.csproj")))
+                repo = Path.GetDirectoryName(repo.TrimEnd('/'));
+            _dir = Path.Combine(Path.GetTempPath(), "renderjobs-" + Guid.NewGuid().ToString("N"));
+            string app = Path.Combine(_dir, "app");
+            Directory.CreateDirectory(Path.Combine(app, "bin"));
+            File.Copy(Path.Combine(repo, "Backend", "Global.asax"), Path.Combine(app, "Global.asax"));
+            MasterDir = Path.Combine(_dir, "master");
+            Directory.CreateDirectory(Path.Combine(MasterDir, "_valdaza_shop", "Resources"));
+            File.WriteAllText(Path.Combine(MasterDir, "_valdaza_shop", "Resources", "main.valdaza"), MainFile);
+            // The client scripts, served from the html package's assembly.
+            File.WriteAllText(Path.Combine(MasterDir, "_valdaza_shop", "masterMapping.xml"), HtmlPagesFixture.MasterMapping.Replace("$scripts", Path.Combine(repo, "026_ValdazaKernelAspx", "src", "Scripts")));
+            WebServerPort = FreePort();
+            File.WriteAllText(Path.Combine(app, "web.config"), File.ReadAllText(Path.Combine(repo, "Backend", "web.config"))
+                .Replace("port=\"2525\"", "port=\"2527\"")
+                .Replace("<appSettings>", "<appSettings>\n    <add key=\"ValdazaMaster.shop\" value=\"" + MasterDir + ";main.valdaza;/sgxdemo/\" />"
+                    + "\n    <add key=\"Valdaza.MasterKey\" value=\"shop\" />"
+                    + "\n    <add key=\"Valdaza.WebServerPort\" value=\"" + WebServerPort + "\" />"
+                    + "\n    <add key=\"Valdaza.DebugerEnabled\" value=\"true\" />"
+                    + "\n    <add key=\"Archives.RemotingPort\" value=\"58155\" />"));
+            foreach (string file in Directory.GetFiles(AppContext.BaseDirectory))
+                if (file.EndsWith(".dll") || file.EndsWith(".exe"))
+                    File.Copy(file, Path.Combine(app, "bin", Path.GetFileName(file)));
+            Server = new WebHost.Server(FreePort(), app, "/sgxdemo");
+        }
+
+        public static int FreePort()
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            return port;
+        }
+
+        public const string MainFile = @"<resources xmlns:valdaza-prog='valdaza-prog' xmlns:valdaza-render='valdaza-render'>
+  <prog name='order' scope='Session'>
+    <valdaza-prog:property name='total' type='integer' scope='Session' value='=42'/>
+  </prog>
+  <page name='index' title='Commande'>
+    <valdaza-render:label prompt='Merci pour votre commande'/>
+    <valdaza-render:form name='f'>
+      <valdaza-render:button name='mail' prompt='Envoyer' action=""session.MailPage('shop@example.test', 'a@example.test, b@example.test', '', '', 'Votre commande', 'receipt')""/>
+      <valdaza-render:button name='lost' prompt='Perdu' action=""session.MailPage('shop@example.test', 'a@example.test', '', '', 'Perdu', 'nopage')""/>
+    </valdaza-render:form>
+  </page>
+  <page name='receipt' title='Reçu'>
+    <valdaza-render:label prompt='=""Total de la commande : "" + order.total'/>
+  </page>
+</resources>";
+
+        public void Dispose()
+        {
+            Server.Dispose();
+            try { Directory.Delete(_dir, true); } catch (IOException) { }
+        }
+    }
+
+    public class ValdazaRenderJobsTests : IClassFixture<RenderJobsFixture>
+    {
+        private readonly RenderJobsFixture _web;
+        private readonly CookieContainer _cookies = new CookieContainer();
+
+        public ValdazaRenderJobsTests(RenderJobsFixture web) { _web = web; }
+
+        private string _get(string url, string form = null)
+        {
+            var request = (HttpWebRequest)WebRequest.Create(url);
+            request.CookieContainer = _cookies;
+            request.UserAgent = "Mozilla/5.0 (X11; Linux x86_64) AppleWebKit/537.36 (KHTML, like Gecko) Chrome/120.0";
+            if (form != null)
+            {
+                byte[] bytes = Encoding.UTF8.GetBytes(form);
+                request.Method = "POST";
+                request.ContentType = "application/x-www-form-urlencoded";
+                using (Stream stream = request.GetRequestStream())
+                    stream.Write(bytes, 0, bytes.Length);
+            }
+            using (var response = (HttpWebResponse)request.GetResponse())
+            using (var reader = new StreamReader(response.GetResponseStream()))
+                return reader.ReadToEnd();
+        }
+
+        // Posts the page's form through the button of that text.
+        private string _click(string button)
+        {
+            string page = _get(_web.Server.Root + "site1/defaultsgx.asp");
+            Match key = Regex.Match(page, "<button[^>]*value=\"([^\"]+)\"[^>]*>" + button + "</button>");
+            Assert.True(key.Success, page);
+            return _get(_web.Server.Root + "site1/defaultsgx.asp", "__valdaza_contextKey=" + Uri.EscapeDataString(key.Groups[1].Value));
+        }
+
+        [Fact]
+        public void MailPage_SendsTheRenderedPageAsHtml_ToBothAddresses()
+        {
+            using (SimpleSmtpServer smtp = SimpleSmtpServer.Start(2527))
+            {
+                _click("Envoyer");
+                for (int i = 0; i < 50 && smtp.ReceivedEmailCount < 1; i++)
+                    Thread.Sleep(100);
+                Assert.Equal(1, smtp.ReceivedEmailCount);
+                SmtpMessage mail = smtp.ReceivedEmail[0];
+                Assert.Equal(new[] { "a@example.test", "b@example.test" }, Array.ConvertAll(mail.ToAddresses, a => a.Address));
+                Assert.Equal("Votre commande", mail.Headers["Subject"]);
+                Assert.Contains("Content-Type: text/html", mail.Data);
+                Assert.Contains("<span>Total de la commande : 42</span>", mail.MessageParts[0].BodyData);
+            }
+        }
+
+        [Fact]
+        public void MailPage_OfAPageThatDoesNotExist_MailsTheEnginesError()
+        {
+            using (SimpleSmtpServer smtp = SimpleSmtpServer.Start(2527))
+            {
+                _click("Perdu");
+                for (int i = 0; i < 50 && smtp.ReceivedEmailCount < 1; i++)
+                    Thread.Sleep(100);
+                Assert.Equal("Perdu", smtp.ReceivedEmail[0].Headers["Subject"]);
+                Assert.Contains("<td height=\"50\" valign=\"top\">page not found : nopage</td>", smtp.ReceivedEmail[0].MessageParts[0].BodyData);
+            }
+        }
+
+        [Fact]
+        public void InternalWebServer_AnswersAPageRequest_WithAPdfHoldingThePagesText()
+        {
+            string answer = _get("http://127.0.0.1:" + _web.WebServerPort + "/index.html");
+            Match data = Regex.Match(answer, "data=\"([^\"]+)\"");
+            Assert.True(data.Success, answer);
+            using (var client = new WebClient())
+            {
+                byte[] pdf = client.DownloadData("http://127.0.0.1:" + _web.WebServerPort + "/" + data.Groups[1].Value);
+                PdfDocument document = PdfReader.Open(new MemoryStream(pdf), PdfDocumentOpenMode.Import);
+                var text = new StringBuilder();
+                foreach (CObject item in ContentReader.ReadContent(document.Pages[0]))
+                    if (item is COperator op && op.OpCode.OpCodeName == OpCodeName.Tj)
+                        text.Append(((CString)op.Operands[0]).Value).Append('\n');
+                Assert.Equal("Merci pour votre commande\n", text.ToString());
+            }
+        }
+    }
+}
