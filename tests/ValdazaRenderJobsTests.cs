@@ -164,5 +164,48 @@ namespace Backend.Tests
                 Assert.Equal("Merci pour votre commande\n", text.ToString());
             }
         }
+        // Reads the debugger's answers up to the line holding that text.
+        private static string _readUntil(StreamReader reader, string text)
+        {
+            var read = new StringBuilder();
+            string line;
+            while ((line = reader.ReadLine()) != null)
+            {
+                read.AppendLine(line);
+                if (line.Contains(text))
+                    return line;
+            }
+            throw new Xunit.Sdk.XunitException("no '" + text + "' in: " + read);
+        }
+
+        [Fact]
+        public void Debugger_StopsTheRenderAtABreakpoint_AndEvaluatesAnExpressionThere()
+        {
+            // the first render starts the debugger (Valdaza.DebugerEnabled), on 127.0.0.1:8010
+            _get(_web.Server.Root + "site2/defaultsgx.asp");
+            var client = new TcpClient();
+            for (int i = 0; !client.Connected; i++)
+            {
+                try { client.Connect(IPAddress.Loopback, 8010); }
+                catch (SocketException) when (i < 50) { Thread.Sleep(100); }
+            }
+            using (client)
+            {
+                var reader = new StreamReader(client.GetStream());
+                var writer = new StreamWriter(client.GetStream()) { AutoFlush = true };
+                _readUntil(reader, "Welcome");
+                // a breakpoint on the label of the page (line 6 of the tag file), the file named as the engine names it
+                string source = Path.Combine(_web.MasterDir, "_valdaza_shop", "Resources", "main.valdaza").Replace('/', '\\');
+                writer.WriteLine("addbreak " + source + " 6");
+                _readUntil(reader, "addBreakpoint");
+                var render = System.Threading.Tasks.Task.Run(() => _get(_web.Server.Root + "site2/defaultsgx.asp"));
+                Assert.Equal("Break:5 valdaza_label 6 6 " + source + " valdaza-render:label", _readUntil(reader, "valdaza_label"));
+                Assert.False(render.Wait(500));
+                writer.WriteLine("evaluate order.total");
+                Assert.Equal("result ( order.total )= 42", _readUntil(reader, "result"));
+                writer.WriteLine("dettach");
+                Assert.Contains("Merci pour votre commande", render.Result);
+            }
+        }
     }
 }

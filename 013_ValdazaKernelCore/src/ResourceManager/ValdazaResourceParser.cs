@@ -373,7 +373,8 @@ namespace Valdaza.Kernel.Core.ResourceManager
         private static ValdazaFilePosition _position(ValdazaResource root, XmlNode node)
         {
             string source = root.FileEntry == null ? null : root.FileEntry.LocalPath;
-            return new ValdazaFilePosition(source, 0, 0, node.Name);
+            IXmlLineInfo line = node as IXmlLineInfo;
+            return line == null ? new ValdazaFilePosition(source, 0, 0, node.Name) : new ValdazaFilePosition(source, line.LineNumber, line.LinePosition, node.Name);
         }
 
         /// <summary>False when the file is already loaded in this pass; else records it.</summary>
@@ -398,13 +399,60 @@ namespace Valdaza.Kernel.Core.ResourceManager
 
         private XmlDocument _loadDocument(FileEntry fentry)
         {
-            XmlDocument doc = UbiFile.LoadXmlDocument(fentry.LocalPath, _rm.NameTable);
+            XmlDocument doc = new LineInfoDocument(_rm.NameTable);
+            doc.Load(fentry.LocalPath);
             if (_rm.Counters != null)
             {
                 _rm.Counters.DoGlobalEvent(ValdazaCounter.EVT_LOAD_XML_FILE);
             }
             UbiValdazaPerfMonitor.IncrementLoadXmlFile(fentry.SiteName);
             return doc;
+        }
+
+        /// <summary>
+        /// A tag file whose elements keep their line and column (the tags' positions: debugger
+        /// breakpoints, errors).
+        /// </summary>
+        private sealed class LineInfoDocument : XmlDocument
+        {
+            private IXmlLineInfo _reader;
+
+            public LineInfoDocument(XmlNameTable nameTable) : base(nameTable)
+            {
+            }
+
+            public override void Load(XmlReader reader)
+            {
+                _reader = reader as IXmlLineInfo;
+                base.Load(reader);
+            }
+
+            public override XmlElement CreateElement(string prefix, string localName, string namespaceURI)
+            {
+                return new LineInfoElement(prefix, localName, namespaceURI, this, _reader);
+            }
+        }
+
+        private sealed class LineInfoElement : XmlElement, IXmlLineInfo
+        {
+            public LineInfoElement(string prefix, string localName, string namespaceURI, XmlDocument doc, IXmlLineInfo reader)
+                : base(prefix, localName, namespaceURI, doc)
+            {
+                if (reader != null)
+                {
+                    LineNumber = reader.LineNumber;
+                    LinePosition = reader.LinePosition;
+                }
+            }
+
+            public int LineNumber { get; }
+
+            public int LinePosition { get; }
+
+            public bool HasLineInfo()
+            {
+                return LineNumber > 0;
+            }
         }
 
         /// <summary>
