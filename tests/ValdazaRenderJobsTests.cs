@@ -208,4 +208,57 @@ namespace Backend.Tests
             }
         }
     }
+
+    // The console start of the engine's connectors (027_Backend/Console), a process of its own, on a master of two pages.
+    public class ValdazaConsoleTests
+    {
+        private static string _readUntil(StreamReader reader, string text)
+        {
+            string line;
+            while ((line = reader.ReadLine()) != null)
+                if (line.Contains(text))
+                    return line;
+            throw new Xunit.Sdk.XunitException("no '" + text + "' in the console's output");
+        }
+
+        [Fact]
+        public void DebugConnector_RendersThePageToItsOutputFile_ThenGoPageRendersAnother()
+        {
+            string repo = AppContext.BaseDirectory;
+            while (!File.Exists(Path.Combine(repo, "Backend.csproj")))
+                repo = Path.GetDirectoryName(repo.TrimEnd('/'));
+            string master = Path.Combine(Path.GetTempPath(), "valdazaconsole-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Path.Combine(master, "_valdaza_demo", "Resources"));
+            File.WriteAllText(Path.Combine(master, "_valdaza_demo", "masterMapping.xml"), HtmlPagesFixture.MasterMapping.Replace("$scripts", Path.Combine(repo, "026_ValdazaKernelAspx", "src", "Scripts")));
+            File.WriteAllText(Path.Combine(master, "_valdaza_demo", "Resources", "main.valdaza"), @"<resources xmlns:valdaza-render='valdaza-render'>
+  <page name='index' title='Accueil'><valdaza-render:label prompt='Bienvenue'/></page>
+  <page name='done' title='Fin'><valdaza-render:label prompt='Au revoir'/></page>
+</resources>");
+            var start = new System.Diagnostics.ProcessStartInfo("mono", "\"" + Path.Combine(repo, "027_Backend", "Console", "bin", "Debug", "net48", "ValdazaConsole.exe")
+                + "\" debug demo \"" + master + ";main.valdaza;/demo/\"")
+            {
+                UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true
+            };
+            start.EnvironmentVariables["MONO_IOMAP"] = "all";
+            using (var process = System.Diagnostics.Process.Start(start))
+            {
+                try
+                {
+                    _readUntil(process.StandardOutput, "Waiting user input");
+                    string output = Directory.GetFiles(master, "out_*.html", SearchOption.AllDirectories)[0];
+                    Assert.Contains("<title>Accueil</title></head><body><span>Bienvenue</span>", File.ReadAllText(output));
+                    process.StandardInput.Write("3\ndone\n");
+                    _readUntil(process.StandardOutput, "Waiting user input");
+                    process.StandardInput.Write("0\n");
+                    _readUntil(process.StandardOutput, "Waiting user input");
+                    Assert.Contains("<title>Fin</title></head><body><span>Au revoir</span>", File.ReadAllText(output));
+                }
+                finally
+                {
+                    process.Kill();
+                    Directory.Delete(master, true);
+                }
+            }
+        }
+    }
 }
