@@ -156,6 +156,7 @@ namespace Backend.Tests
             using (var client = new WebClient())
             {
                 byte[] pdf = client.DownloadData("http://127.0.0.1:" + _web.WebServerPort + "/" + data.Groups[1].Value);
+                Assert.StartsWith("application/pdf", client.ResponseHeaders["Content-Type"]);
                 PdfDocument document = PdfReader.Open(new MemoryStream(pdf), PdfDocumentOpenMode.Import);
                 var text = new StringBuilder();
                 foreach (CObject item in ContentReader.ReadContent(document.Pages[0]))
@@ -164,6 +165,7 @@ namespace Backend.Tests
                 Assert.Equal("Merci pour votre commande\n", text.ToString());
             }
         }
+
         // Reads the debugger's answers up to the line holding that text.
         private static string _readUntil(StreamReader reader, string text)
         {
