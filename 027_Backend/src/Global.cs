@@ -44,6 +44,8 @@ namespace Backend
             AllTagsPackage.Init();
             RegisterMasters(server, ConfigurationManager.AppSettings, HttpRuntime.AppDomainAppPath);
             server.EndInit();
+            // The admin console (debugsgx.asp) when the settings ask for maintenance mode (Valdaza.IsMaintenanceMode).
+            server.AddDebugHandler(new UbiServlet());
             // The publication store (006 Publications/Bd) on the classes the tags registered: its database (ValdazaPublications.DatabaseUrl in web.config).
             ValdazaPublicationCacheContainer.Container.Initialize();
         }

@@ -260,7 +260,7 @@ namespace Valdaza.Kernel.Core.Style
         {
             if (themeSiteDir == null) return;
 
-            var themeDir = new DirectoryInfo(themeSiteDir + "\\resources");
+            var themeDir = new DirectoryInfo(themeSiteDir + FileManager.BSc + FileManager.DIR_RESOURCES);
 
             if (!themeDir.Exists) return;
 
@@ -301,7 +301,7 @@ namespace Valdaza.Kernel.Core.Style
         {
             if (themeDir == null) return;
 
-            var themeDir2 = new DirectoryInfo(themeDir + "\\resources\\" + themeName);
+            var themeDir2 = new DirectoryInfo(themeDir + FileManager.BSc + FileManager.DIR_RESOURCES + FileManager.BSc + themeName);
 
             if (!themeDir2.Exists) return;
 
