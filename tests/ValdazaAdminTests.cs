@@ -4,6 +4,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using netDumbster.smtp;
 using Valdaza.Kernel.Core.Connector;
 using Valdaza.Kernel.Core.Server;
 using Valdaza.Kernel.Core.Style;
@@ -14,9 +15,10 @@ namespace Backend.Tests
 {
     // The web application started by the IIS stand-in (as WebStartTests start it) from a copy whose web.config sets the
     // maintenance mode, the engine counters, a master of tag files the fixture writes (site pages go to it) and maps
-    // *.probe to AdminProbeServlet; its archives agent gets a port of its own.
+    // *.probe to AdminProbeServlet; its archives agent and its SMTP server (mailSettings) get ports of their own.
     public sealed class AdminWebFixture : IDisposable
     {
+        public const int SmtpPort = 2527;
         public readonly string Master;
         public readonly WebHost.Server Server;
         private readonly string _dir;
@@ -39,6 +41,7 @@ namespace Backend.Tests
                 .Replace("<appSettings>", "<appSettings>\n    <add key=\"Archives.RemotingPort\" value=\"58153\" />"
                     + "\n    <add key=\"Valdaza.IsMaintenanceMode\" value=\"true\" />\n    <add key=\"Valdaza.CountersEnabled\" value=\"true\" />"
                     + "\n    <add key=\"Valdaza.MasterKey\" value=\"demo\" />\n    <add key=\"ValdazaMaster.demo\" value=\"" + Master + ";main.valdaza;/sgxdemo/\" />")
+                .Replace("port=\"2525\"", "port=\"" + SmtpPort + "\"")
                 .Replace("<httpHandlers>", "<httpHandlers>\n      <add verb=\"*\" path=\"*.probe\" type=\"Backend.Tests.AdminProbeServlet, Backend.Tests\" />"));
             foreach (string file in Directory.GetFiles(AppContext.BaseDirectory))
                 if (file.EndsWith(".dll") || file.EndsWith(".exe"))
@@ -62,7 +65,8 @@ namespace Backend.Tests
     /// Pages of the running server that the engine's own handlers don't offer without rendering: "session" starts the
     /// engine session of the request as the page handler does before it renders, and answers its key; "themes" copies
     /// a master theme into the site under a new name (its files, and its settings through ValdazaThemeManager), then
-    /// answers the site's themes and the copy's settings.
+    /// answers the site's themes and the copy's settings; "mail" mails the home page from the request's session (as a
+    /// page's script does) and answers the session's error message.
     /// </summary>
     public class AdminProbeServlet : UbiServlet
     {
@@ -70,6 +74,7 @@ namespace Backend.Tests
         {
             new Probe(this, "session");
             new Probe(this, "themes");
+            new Probe(this, "mail");
         }
 
         private class Probe : Handler
@@ -80,13 +85,22 @@ namespace Backend.Tests
             {
                 ValdazaServer server = ValdazaServer.Server;
                 ValdazaSite site = server.InitSite(Servlet.GetValdazaMasterKey(httpCx.SiteName), httpCx.SiteName);
-                if (Key == "session")
+                if (Key != "themes")
                 {
                     var caps = new DeviceCaps();
                     caps.LoadCapabilities(httpCx.UserAgent);
                     if (httpCx.Session == null)
                         httpCx.CreateSession(this, caps, httpCx.SiteName, caps.IsSpider);
-                    httpCx.Write(server.GetSession(new ValdazaHttpConnector(httpCx)).Key);
+                    ValdazaSession session = server.GetSession(new ValdazaHttpConnector(httpCx));
+                    if (Key == "session")
+                    {
+                        httpCx.Write(session.Key);
+                        return;
+                    }
+                    server.Session = session;
+                    server.ProcessMailRequest(httpCx.StringArg("from"), httpCx.StringArg("to"), null, null, "News", "home");
+                    server.RemoveSession();
+                    httpCx.Write(session.ErrorMessage);
                     return;
                 }
                 string from = httpCx.StringArg("from"), name = httpCx.StringArg("name");
@@ -143,6 +157,22 @@ namespace Backend.Tests
             _console("CLEANM");
             Assert.Contains("news", _console("RM"));
             Assert.DoesNotContain(session, _console("SESSION"));
+        }
+
+        [Fact]
+        public void Mail_ToAnAddressThatIsNone_TellsTheSenderThroughTheSmtpServerOfTheSettings()
+        {
+            using (SimpleSmtpServer smtp = SimpleSmtpServer.Start(AdminWebFixture.SmtpPort))
+            {
+                string error = _get("site1/mail.probe?from=editor@backend.example&to=not%20an%20address", null);
+
+                Assert.Contains("Invalid e-mail address", error);
+                for (int i = 0; i < 50 && smtp.ReceivedEmailCount == 0; i++)
+                    System.Threading.Thread.Sleep(100);
+                SmtpMessage mail = Assert.Single(smtp.ReceivedEmail);
+                Assert.Equal("editor@backend.example", mail.ToAddresses.Single().Address);
+                Assert.Contains("not an address", mail.MessageParts[0].BodyData);
+            }
         }
 
         [Fact]

@@ -6,17 +6,22 @@ namespace Valdera.Kernel.Web.Mail
 {
     /// <summary>
     /// A mail to send with UbiMailSender. Addresses are given as text; several addresses are
-    /// separated by commas.
+    /// separated by commas. An address that is not one is refused when it is set
+    /// (FormatException).
     /// </summary>
     public class UbiMailMessage
     {
         private readonly List<UbiMailAttachment> _attachments = new List<UbiMailAttachment>();
         private readonly List<UbiMailAttachment> _visuals = new List<UbiMailAttachment>();
+        private string _from;
+        private string _to;
+        private string _cc;
+        private string _bcc;
 
-        public string From { get; set; }
-        public string To { get; set; }
-        public string Cc { get; set; }
-        public string Bcc { get; set; }
+        public string From { get { return _from; } set { _from = _checked(value); } }
+        public string To { get { return _to; } set { _to = _checked(value); } }
+        public string Cc { get { return _cc; } set { _cc = _checked(value); } }
+        public string Bcc { get { return _bcc; } set { _bcc = _checked(value); } }
         public string Subject { get; set; }
         public string Body { get; set; }
 
@@ -56,6 +61,12 @@ namespace Valdera.Kernel.Web.Mail
             foreach (var attachment in _attachments)
                 message.Attachments.Add(attachment);
             return message;
+        }
+
+        private static string _checked(string list)
+        {
+            _addAddresses(new MailAddressCollection(), list);
+            return list;
         }
 
         private static void _addAddresses(MailAddressCollection addresses, string list)
