@@ -18,7 +18,7 @@ namespace Backend.Tests
     // *.probe to AdminProbeServlet; its archives agent and its SMTP server (mailSettings) get ports of their own.
     public sealed class AdminWebFixture : IDisposable
     {
-        public const int SmtpPort = 2527;
+        public const int SmtpPort = 2528;
         public readonly string Master;
         public readonly WebHost.Server Server;
         private readonly string _dir;
@@ -38,7 +38,7 @@ namespace Backend.Tests
             File.WriteAllText(Path.Combine(Master, "_valdaza_demo", "Themes", "Resources", "classic", "default", "theme.valdaza"), "<resources/>");
             File.Copy(Path.Combine(repo, "Backend", "Global.asax"), Path.Combine(app, "Global.asax"));
             File.WriteAllText(Path.Combine(app, "web.config"), File.ReadAllText(Path.Combine(repo, "Backend", "web.config"))
-                .Replace("<appSettings>", "<appSettings>\n    <add key=\"Archives.RemotingPort\" value=\"58153\" />"
+                .Replace("<appSettings>", "<appSettings>\n    <add key=\"Archives.RemotingPort\" value=\"58156\" />"
                     + "\n    <add key=\"Valdaza.IsMaintenanceMode\" value=\"true\" />\n    <add key=\"Valdaza.CountersEnabled\" value=\"true\" />"
                     + "\n    <add key=\"Valdaza.MasterKey\" value=\"demo\" />\n    <add key=\"ValdazaMaster.demo\" value=\"" + Master + ";main.valdaza;/sgxdemo/\" />")
                 .Replace("port=\"2525\"", "port=\"" + SmtpPort + "\"")
