@@ -174,11 +174,40 @@ namespace Valdaza.Kernel.Tags.Datasource
 		#region CLASS IMPL Datasource
 
 		/// <summary>
-		/// Sorting is ignored and the source is returned unchanged.
+		/// The same rows sorted by the attributes the text names, each with its direction:
+		/// "+name-zip" sorts by name ascending, then by zip descending.
 		/// </summary>
 		public UbiDatasource SortedBy(string str) 
 		{
-			return this;
+			System.Text.RegularExpressions.MatchCollection keys = System.Text.RegularExpressions.Regex.Matches(str, "([+-]?)([^+-]+)");
+			var rows = new System.Collections.Generic.List<XmlNode>();
+			foreach (XmlNode row in XmlNode.ChildNodes)
+			{
+				rows.Add(row);
+			}
+			Comparison<XmlNode> compare = (a, b) =>
+			{
+				foreach (System.Text.RegularExpressions.Match key in keys)
+				{
+					string name = key.Groups[2].Value.Trim();
+					int c = string.Compare(((XmlElement)a).GetAttribute(name), ((XmlElement)b).GetAttribute(name), StringComparison.CurrentCulture);
+					if (c != 0)
+					{
+						return key.Groups[1].Value == "-" ? -c : c;
+					}
+				}
+				return rows.IndexOf(a) - rows.IndexOf(b);
+			};
+			var sorted = new System.Collections.Generic.List<XmlNode>(rows);
+			sorted.Sort(compare);
+			XmlNode data = XmlNode.CloneNode(false);
+			foreach (XmlNode row in sorted)
+			{
+				data.AppendChild(row.CloneNode(true));
+			}
+			var result = new ValdazaXmlDatasource(Parent);
+			result.SetDataSource(data);
+			return result;
 		}	
 		#endregion
 		#endregion

@@ -483,6 +483,11 @@ namespace Valdera.Kernel.Expressions
                     case "null":
                         return new UbiConstantExpression(null);
                 }
+                UbiExpression qualified = ParseQualifiedType(name);
+                if (qualified != null)
+                {
+                    return qualified;
+                }
                 if (Accept("("))
                 {
                     UbiExpression[] args = ParseArguments();
@@ -491,6 +496,29 @@ namespace Valdera.Kernel.Expressions
                 }
                 UbiExpression member = _thisDomain == null ? null : _compiler.MakePropertyGet(_context, new UbiThisExpression(_thisDomain), name);
                 return member ?? _compiler.MakeVariableGet(_context, name);
+            }
+
+            /// <summary>
+            /// A type named in full after its first name ("System.Xml.XmlElement"): the longest
+            /// dotted name that is a type; null (and nothing read) when none is.
+            /// </summary>
+            private UbiExpression ParseQualifiedType(string name)
+            {
+                int start = _pos;
+                int end = start;
+                Type type = null;
+                while (Accept(".") && _pos < _text.Length && (char.IsLetter(_text[_pos]) || _text[_pos] == '_'))
+                {
+                    name += "." + ParseName();
+                    Type found = FindType(name);
+                    if (found != null)
+                    {
+                        type = found;
+                        end = _pos;
+                    }
+                }
+                _pos = type == null ? start : end;
+                return type == null ? null : new UbiJavaTypeExpression(UbiDomain.ForType(type));
             }
 
             /// <summary>

@@ -1,0 +1,114 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Linq;
+using System.Net.Sockets;
+using System.Text.RegularExpressions;
+using Xunit;
+
+namespace Backend.Tests
+{
+    // The web application started by the IIS stand-in from a copy whose web.config names a master the fixture
+    // writes: its lists, menus, trees, tabs, images, popups and layouts rendered by the html device.
+    public sealed class HtmlListsFixture : IDisposable
+    {
+        public readonly WebHost.Server Server;
+        public readonly string Dir;
+
+        public HtmlListsFixture()
+        {
+            string repo = AppContext.BaseDirectory;
+            while (!File.Exists(Path.Combine(repo, "Backend.csproj")))
+                repo = Path.GetDirectoryName(repo.TrimEnd('/'));
+            Dir = Path.Combine(Path.GetTempPath(), "htmllists-" + Guid.NewGuid().ToString("N"));
+            string app = Path.Combine(Dir, "app");
+            Directory.CreateDirectory(Path.Combine(app, "bin"));
+            File.Copy(Path.Combine(repo, "Backend", "Global.asax"), Path.Combine(app, "Global.asax"));
+            string master = Path.Combine(Dir, "master");
+            Directory.CreateDirectory(Path.Combine(master, "_valdaza_shop", "Resources"));
+            File.WriteAllText(Path.Combine(master, "_valdaza_shop", "Resources", "main.valdaza"), MainFile);
+            File.WriteAllText(Path.Combine(master, "_valdaza_shop", "masterMapping.xml"), HtmlPagesFixture.MasterMapping.Replace("$scripts", Path.Combine(repo, "026_ValdazaKernelAspx", "src", "Scripts")));
+            File.WriteAllText(Path.Combine(app, "web.config"), File.ReadAllText(Path.Combine(repo, "Backend", "web.config"))
+                .Replace("<appSettings>", "<appSettings>\n    <add key=\"ValdazaMaster.shop\" value=\"" + master + ";main.valdaza;/sgxdemo/\" />"
+                    + "\n    <add key=\"Valdaza.MasterKey\" value=\"shop\" />"
+                    + "\n    <add key=\"Archives.RemotingPort\" value=\"58154\" />"));
+            foreach (string file in Directory.GetFiles(AppContext.BaseDirectory))
+                if (file.EndsWith(".dll") || file.EndsWith(".exe"))
+                    File.Copy(file, Path.Combine(app, "bin", Path.GetFileName(file)));
+
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            Server = new WebHost.Server(port, app, "/sgxdemo");
+        }
+
+        public const string MainFile = @"<resources xmlns:valdaza-list='valdaza-list' xmlns:valdaza-render='valdaza-render'>
+  <datasource name='towns'>
+    <data>
+      <town name='Nantes'/><town name='Lyon'/><town name='Tours'/><town name='Paris'/><town name='Rennes'/>
+    </data>
+  </datasource>
+  <list name='townColumns'>
+    <valdaza-list:column name='town' heading='Ville' value='=this.GetAttribute(""name"")' sort='name'/>
+  </list>
+  <page name='index' title='Listes'>
+    <valdaza-render:list name='towns' resource='townColumns' datasource='towns' datasourcetype='=System.Xml.XmlElement'/>
+    <valdaza-render:navigator name='pager' targetElement='towns' nbItemsByPage='2'/>
+  </page>
+</resources>";
+
+        public void Dispose()
+        {
+            Server.Dispose();
+            try { Directory.Delete(Dir, true); } catch (IOException) { }
+        }
+    }
+
+    public class HtmlListsTests : IClassFixture<HtmlListsFixture>
+    {
+        private readonly HtmlListsFixture _web;
+        private readonly CookieContainer _cookies = new CookieContainer();
+
+        public HtmlListsTests(HtmlListsFixture web) { _web = web; }
+
+        private string _get(string path)
+        {
+            var request = (HttpWebRequest)WebRequest.Create(_web.Server.Root + path);
+            request.CookieContainer = _cookies;
+            using (var response = (HttpWebResponse)request.GetResponse())
+            using (var reader = new StreamReader(response.GetResponseStream()))
+                return reader.ReadToEnd();
+        }
+
+        // The address of the link whose text is given, as the browser follows it.
+        private static string _link(string page, string text)
+        {
+            Match link = Regex.Match(page, "<a href=\"/sgxdemo/([^\"]+)\">" + Regex.Escape(WebUtility.HtmlEncode(text)) + "</a>");
+            Assert.True(link.Success, page);
+            return WebUtility.HtmlDecode(link.Groups[1].Value);
+        }
+
+        // The texts of the page's table cells are the ones expected.
+        private static void _cells(string page, string expected)
+        {
+            Assert.True(expected == string.Join(",", Regex.Matches(page, "<td>([^<]*)</td>").Cast<Match>().Select(m => m.Groups[1].Value)), page);
+        }
+
+        [Fact]
+        public void List_ShowsItsFirstRows_TheNavigatorsNextPageTheNextOnes_AndAHeaderClickSorts()
+        {
+            string page = _get("site1/defaultsgx.asp");
+            _cells(page, "Nantes,Lyon");
+            page = _get(_link(page, "2"));
+            _cells(page, "Tours,Paris");
+            page = _get(_link(page, "1"));
+            page = _get(_link(page, "Ville"));
+            _cells(page, "Lyon,Nantes");
+            page = _get(_link(page, "Ville"));
+            _cells(page, "Tours,Rennes");
+            page = _get(_link(page, ">"));
+            _cells(page, "Paris,Nantes");
+        }
+    }
+}
