@@ -43,7 +43,10 @@ namespace Backend.Tests
             Server = new WebHost.Server(port, app, "/sgxdemo");
         }
 
-        public const string MainFile = @"<resources xmlns:valdaza-list='valdaza-list' xmlns:valdaza-render='valdaza-render'>
+        public const string MainFile = @"<resources xmlns:valdaza-list='valdaza-list' xmlns:valdaza-prog='valdaza-prog' xmlns:valdaza-render='valdaza-render'>
+  <prog name='order' scope='Session'>
+    <valdaza-prog:property name='town' type='string' scope='Session'/>
+  </prog>
   <datasource name='towns'>
     <data>
       <town name='Nantes'/><town name='Lyon'/><town name='Tours'/><town name='Paris'/><town name='Rennes'/>
@@ -55,6 +58,13 @@ namespace Backend.Tests
   <page name='index' title='Listes'>
     <valdaza-render:list name='towns' resource='townColumns' datasource='towns' datasourcetype='=System.Xml.XmlElement'/>
     <valdaza-render:navigator name='pager' targetElement='towns' nbItemsByPage='2'/>
+  </page>
+  <page name='combo' title='Choix'>
+    <valdaza-render:form name='f' binding='=order'>
+      <valdaza-render:combobox name='town' resource='townColumns' datasource='towns' datasourcetype='=System.Xml.XmlElement' defaultValue='--' selected='=order.town'/>
+      <valdaza-render:button name='ok' prompt='OK' action=""session.GoPage('combo')""/>
+    </valdaza-render:form>
+    <valdaza-render:label prompt='=""Ville : "" + order.town'/>
   </page>
 </resources>";
 
@@ -72,10 +82,18 @@ namespace Backend.Tests
 
         public HtmlListsTests(HtmlListsFixture web) { _web = web; }
 
-        private string _get(string path)
+        private string _get(string path, string form = null)
         {
             var request = (HttpWebRequest)WebRequest.Create(_web.Server.Root + path);
             request.CookieContainer = _cookies;
+            if (form != null)
+            {
+                byte[] body = System.Text.Encoding.UTF8.GetBytes(form);
+                request.Method = "POST";
+                request.ContentType = "application/x-www-form-urlencoded";
+                using (Stream stream = request.GetRequestStream())
+                    stream.Write(body, 0, body.Length);
+            }
             using (var response = (HttpWebResponse)request.GetResponse())
             using (var reader = new StreamReader(response.GetResponseStream()))
                 return reader.ReadToEnd();
@@ -109,6 +127,24 @@ namespace Backend.Tests
             _cells(page, "Tours,Rennes");
             page = _get(_link(page, ">"));
             _cells(page, "Paris,Nantes");
+        }
+    
+        // The page the action of the address goes to.
+        private string _goPage(string name)
+        {
+            return _get("site1/defaultsgx.asp?__valdaza_action=" + Uri.EscapeDataString("session.GoPage('" + name + "')"));
+        }
+
+        [Fact]
+        public void Combobox_ListsItsDatasource_AndItsSelectionPostsBack()
+        {
+            string page = _goPage("combo");
+            Assert.Contains("<select name=\"town\"><option value=\"\">--</option><option value=\"Nantes\">Nantes</option><option value=\"Lyon\">Lyon</option>", page);
+            Match button = Regex.Match(page, "<button[^>]*value=\"([^\"]+)\"[^>]*>OK</button>");
+            Assert.True(button.Success, page);
+            page = _get("site1/defaultsgx.asp", "town=Paris&__valdaza_contextKey=" + button.Groups[1].Value);
+            Assert.Contains("<option value=\"Paris\" selected=\"selected\">Paris</option>", page);
+            Assert.Contains("<span>Ville : Paris</span>", page);
         }
     }
 }

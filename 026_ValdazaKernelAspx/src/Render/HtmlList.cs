@@ -7,6 +7,7 @@ using Valdaza.Kernel.Tags.List.Helpers;
 using Valdaza.Kernel.Tags.Render;
 using Valdaza.Kernel.Tags.Render.Helpers;
 using Valdera.Kernel.Core;
+using Valdera.Kernel.Domains;
 
 namespace Valdaza.Kernel.Aspx.Render
 {
@@ -231,6 +232,92 @@ namespace Valdaza.Kernel.Aspx.Render
             if (link)
             {
                 element.SetAttribute("href", HtmlList.GetStateUrl(ctx, list, dataSource, "__valdaza_numpage_", page + 1));
+            }
+        }
+    }
+
+    /// <summary>
+    /// combobox: a select named after the tag, posted with its form: an option per row of its
+    /// datasource (value of the first column of its list resource, prompt of the second, else the
+    /// first) or per item of its list; the option of the form's value (or of selected) is selected;
+    /// defaultValue is a first option with no value.
+    /// </summary>
+    public class HtmlCombobox : HtmlElement
+    {
+        public override ValdazaRenderResult BeginRender(RenderingContext ctx, ValdazaRenderElement elm)
+        {
+            var combo = (valdaza_combobox)elm;
+            ProgEvalContext evalCtx = ctx.EvalContext;
+            combo.InitFormInputContext(ctx);
+            string name = combo.GetNameOrId(evalCtx);
+            XmlElement select = Open(ctx, elm, "select");
+            select.SetAttribute("name", name);
+            SetAttribute(select, "size", combo.GetSize());
+            SetAttribute(select, "onchange", combo.GetOnChange());
+            if (combo.GetReadOnly(evalCtx))
+            {
+                select.SetAttribute("disabled", "disabled");
+            }
+            object value = combo.GetBindingValue(ctx);
+            string selected = value != null ? combo.GetBindingKey(value) : combo.GetSelected(evalCtx);
+            if (combo.GetDefaultValue(evalCtx) != null)
+            {
+                _addOption(ctx, "", combo.GetDefaultValue(evalCtx), selected);
+            }
+            var list = combo.GetResource(ctx) as ValdazaList;
+            var dataSource = combo.GetDataSource(ctx) as UbiDatasource;
+            if (dataSource != null && list != null && list.ChildrenCount > 0)
+            {
+                var keyColumn = (ValdazaColumn)list.GetChild(0);
+                var promptColumn = (ValdazaColumn)list.GetChild(list.ChildrenCount > 1 ? 1 : 0);
+                int count = dataSource.Count;
+                System.Collections.IEnumerator rows = dataSource.GetPageIterator(0, count, count);
+                rows.MoveNext();
+                for (int i = 0; i < count; i++, rows.MoveNext())
+                {
+                    ctx.CompileContext.PushThisType(dataSource.ElementDomain);
+                    evalCtx.PushThis(rows.Current);
+                    try
+                    {
+                        _addOption(ctx, combo.GetBindingKey(keyColumn.GetValueObject(evalCtx)), _text(promptColumn.GetValueObject(evalCtx)), selected);
+                    }
+                    finally
+                    {
+                        evalCtx.PopThis();
+                        ctx.CompileContext.PopThisType();
+                    }
+                }
+            }
+            else if (list != null)
+            {
+                for (int i = 0; i < list.ChildrenCount; i++)
+                {
+                    ValdazaItem item = list[i];
+                    if (item != null && item.GetConditionResult(ctx))
+                    {
+                        object prompt = item.GetPromptValue(evalCtx);
+                        object key = item.GetValueObject(evalCtx) ?? prompt;
+                        _addOption(ctx, combo.GetBindingKey(key), _text(prompt ?? key), selected);
+                    }
+                }
+            }
+            Close(ctx);
+            ctx.SubmitFormElement(name, combo.BindingExpression, UbiValidateElement.FieldTypeEnum.String);
+            return ValdazaRenderResult.Ok;
+        }
+
+        private static string _text(object value)
+        {
+            return value == null ? null : value.ToString();
+        }
+
+        private static void _addOption(RenderingContext ctx, string key, string text, string selected)
+        {
+            XmlElement option = AddText(ctx, "option", text);
+            option.SetAttribute("value", key ?? "");
+            if (selected != null && selected.Equals(key))
+            {
+                option.SetAttribute("selected", "selected");
             }
         }
     }
