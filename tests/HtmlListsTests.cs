@@ -43,7 +43,7 @@ namespace Backend.Tests
             Server = new WebHost.Server(port, app, "/sgxdemo");
         }
 
-        public const string MainFile = @"<resources xmlns:valdaza-list='valdaza-list' xmlns:valdaza-prog='valdaza-prog' xmlns:valdaza-render='valdaza-render'>
+        public const string MainFile = @"<resources xmlns:valdaza-list='valdaza-list' xmlns:valdaza-menu='valdaza-menu' xmlns:valdaza-prog='valdaza-prog' xmlns:valdaza-render='valdaza-render'>
   <prog name='order' scope='Session'>
     <valdaza-prog:property name='town' type='string' scope='Session'/>
   </prog>
@@ -58,6 +58,21 @@ namespace Backend.Tests
   <page name='index' title='Listes'>
     <valdaza-render:list name='towns' resource='townColumns' datasource='towns' datasourcetype='=System.Xml.XmlElement'/>
     <valdaza-render:navigator name='pager' targetElement='towns' nbItemsByPage='2'/>
+  </page>
+  <menu name='main'>
+    <valdaza-menu:option name='home' prompt='Accueil'/>
+    <valdaza-menu:option name='help' prompt='Aide'>
+      <valdaza-menu:option name='faq' prompt='FAQ'/>
+    </valdaza-menu:option>
+  </menu>
+  <menu name='tabs'>
+    <valdaza-menu:option name='t1' prompt='Un' action=""session.GoPage('menus')""/>
+    <valdaza-menu:option name='t2' prompt='Deux' action=""session.GoPage('combo')""/>
+  </menu>
+  <page name='menus' title='Menus'>
+    <valdaza-render:menuext name='left' type='leftmenu' resource='main'/>
+    <valdaza-render:menuext name='strip' type='tabstrip' resource='tabs'/>
+    <valdaza-render:treeview name='tree' resource='main'/>
   </page>
   <page name='combo' title='Choix'>
     <valdaza-render:form name='f' binding='=order'>
@@ -102,7 +117,7 @@ namespace Backend.Tests
         // The address of the link whose text is given, as the browser follows it.
         private static string _link(string page, string text)
         {
-            Match link = Regex.Match(page, "<a href=\"/sgxdemo/([^\"]+)\">" + Regex.Escape(WebUtility.HtmlEncode(text)) + "</a>");
+            Match link = Regex.Match(page, "<a href=\"/sgxdemo/([^\"]+)\"[^>]*>" + Regex.Escape(WebUtility.HtmlEncode(text)) + "</a>");
             Assert.True(link.Success, page);
             return WebUtility.HtmlDecode(link.Groups[1].Value);
         }
@@ -129,6 +144,11 @@ namespace Backend.Tests
             _cells(page, "Paris,Nantes");
         }
     
+        private static void _has(string page, string pattern)
+        {
+            Assert.True(Regex.IsMatch(page, pattern), page);
+        }
+
         // The page the action of the address goes to.
         private string _goPage(string name)
         {
@@ -145,6 +165,23 @@ namespace Backend.Tests
             page = _get("site1/defaultsgx.asp", "town=Paris&__valdaza_contextKey=" + button.Groups[1].Value);
             Assert.Contains("<option value=\"Paris\" selected=\"selected\">Paris</option>", page);
             Assert.Contains("<span>Ville : Paris</span>", page);
+        }
+    
+        [Fact]
+        public void LeftMenuOpensAnOption_TabStripSwitchesPage_TreeviewShowsItsNodes()
+        {
+            string page = _goPage("menus");
+            _has(page, "<ul class=\"treeview\"><li><a [^>]*>Accueil</a></li><li><a [^>]*>Aide</a><ul><li><a [^>]*>FAQ</a></li></ul></li></ul>");
+            _has(page, "<ul class=\"leftmenu\"><li><a [^>]*>Accueil</a></li><li><a [^>]*>Aide</a></li></ul>");
+            _has(page, "<ul class=\"tabstrip\"><li class=\"selected\"><a [^>]*>Un</a></li><li><a [^>]*>Deux</a></li></ul>");
+
+            page = _get(_link(page, "Aide"));
+            _has(page, "<ul class=\"leftmenu\"><li><a [^>]*>Accueil</a></li><li><a [^>]*>Aide</a><ul><li><a [^>]*>FAQ</a></li></ul></li></ul>");
+            // one option open at a time: opening another closes it
+            page = _get(_link(page, "Accueil"));
+            _has(page, "<ul class=\"leftmenu\"><li><a [^>]*>Accueil</a></li><li><a [^>]*>Aide</a></li></ul>");
+
+            Assert.Contains("<title>Choix</title>", _get(_link(page, "Deux")));
         }
     }
 }
