@@ -27,6 +27,10 @@ namespace Backend.Tests
             string master = Path.Combine(Dir, "master");
             Directory.CreateDirectory(Path.Combine(master, "_valdaza_shop", "Resources"));
             File.WriteAllText(Path.Combine(master, "_valdaza_shop", "Resources", "main.valdaza"), MainFile);
+            // the background of the dynamic images
+            Directory.CreateDirectory(Path.Combine(master, "_valdaza_shop", "Images"));
+            using (var background = new System.Drawing.Bitmap(80, 24))
+                background.Save(Path.Combine(master, "_valdaza_shop", "Images", "btn.png"), System.Drawing.Imaging.ImageFormat.Png);
             File.WriteAllText(Path.Combine(master, "_valdaza_shop", "masterMapping.xml"), HtmlPagesFixture.MasterMapping.Replace("$scripts", Path.Combine(repo, "026_ValdazaKernelAspx", "src", "Scripts")));
             File.WriteAllText(Path.Combine(app, "web.config"), File.ReadAllText(Path.Combine(repo, "Backend", "web.config"))
                 .Replace("<appSettings>", "<appSettings>\n    <add key=\"ValdazaMaster.shop\" value=\"" + master + ";main.valdaza;/sgxdemo/\" />"
@@ -73,6 +77,9 @@ namespace Backend.Tests
     <valdaza-render:menuext name='left' type='leftmenu' resource='main'/>
     <valdaza-render:menuext name='strip' type='tabstrip' resource='tabs'/>
     <valdaza-render:treeview name='tree' resource='main'/>
+  </page>
+  <page name='images' title='Images'>
+    <valdaza-render:dynimage name='hello' image-key='btn' prompt='Bonjour' noSubState='true'/>
   </page>
   <page name='combo' title='Choix'>
     <valdaza-render:form name='f' binding='=order'>
@@ -182,6 +189,28 @@ namespace Backend.Tests
             _has(page, "<ul class=\"leftmenu\"><li><a [^>]*>Accueil</a></li><li><a [^>]*>Aide</a></li></ul>");
 
             Assert.Contains("<title>Choix</title>", _get(_link(page, "Deux")));
+        }
+    
+        [Fact]
+        public void Dynimage_IsAPngOfItsText_CachedOnDiskAndReused()
+        {
+            string page = _goPage("images");
+            Match img = Regex.Match(page, "<img src=\"/sgxdemo/(ValdazaFileHandler.axd\\?path=([^&]+)&amp;mode=mapped)\"[^>]* alt=\"Bonjour\"");
+            Assert.True(img.Success, page);
+            string file = Uri.UnescapeDataString(img.Groups[2].Value);
+            DateTime written = File.GetLastWriteTimeUtc(file);
+            var request = (HttpWebRequest)WebRequest.Create(_web.Server.Root + WebUtility.HtmlDecode(img.Groups[1].Value));
+            using (var response = (HttpWebResponse)request.GetResponse())
+            using (var png = new System.Drawing.Bitmap(response.GetResponseStream()))
+            {
+                Assert.Equal("image/png", response.ContentType);
+                Assert.Equal(80, png.Width);
+                // the text is drawn on the transparent background
+                Assert.Contains(Enumerable.Range(0, png.Width), x => Enumerable.Range(0, png.Height).Any(y => png.GetPixel(x, y).A != 0));
+            }
+            System.Threading.Thread.Sleep(1100);
+            Assert.Contains(img.Groups[1].Value, _goPage("images"));
+            Assert.Equal(written, File.GetLastWriteTimeUtc(file));
         }
     }
 }

@@ -17,7 +17,8 @@ namespace Valdaza.Kernel.Core.Core
             {
                 // Image.FromFile reports unsupported image formats as OutOfMemoryException, which
                 // is why that case gets its own handler.
-                return Image.FromFile(sourceFile);
+                // Read through the managed file I/O, which maps the backslash paths under Mono.
+                return Image.FromStream(new System.IO.MemoryStream(System.IO.File.ReadAllBytes(sourceFile)));
             }
             catch (OutOfMemoryException)
             {

@@ -67,7 +67,11 @@ namespace Valdaza.Kernel.Tools.Image
                     imageFormat = ImageFormat.Png;
                     break;
             }
-            image.Save(path, imageFormat);
+            // Through a stream: the path may hold backslashes, which only the managed file I/O maps.
+            using (var stream = System.IO.File.Create(path))
+            {
+                image.Save(stream, imageFormat);
+            }
         }
 
         /// <summary>
