@@ -47,7 +47,7 @@ namespace Backend.Tests
             Server = new WebHost.Server(port, app, "/sgxdemo");
         }
 
-        public const string MainFile = @"<resources xmlns:valdaza-list='valdaza-list' xmlns:valdaza-menu='valdaza-menu' xmlns:valdaza-prog='valdaza-prog' xmlns:valdaza-render='valdaza-render'>
+        public const string MainFile = @"<resources xmlns:valdaza-list='valdaza-list' xmlns:valdaza-layout='valdaza-layout' xmlns:valdaza-style='valdaza-style' xmlns:valdaza-menu='valdaza-menu' xmlns:valdaza-prog='valdaza-prog' xmlns:valdaza-render='valdaza-render'>
   <prog name='order' scope='Session'>
     <valdaza-prog:property name='town' type='string' scope='Session'/>
   </prog>
@@ -80,6 +80,22 @@ namespace Backend.Tests
   </page>
   <page name='images' title='Images'>
     <valdaza-render:dynimage name='hello' image-key='btn' prompt='Bonjour' noSubState='true'/>
+  </page>
+  <layout name='twoZones' type='zonelayout'>
+    <valdaza-layout:elementDelimiter tagRef='a' tagType='id' zoneName='west'/>
+    <valdaza-layout:elementDelimiter tagRef='b' tagType='id' zoneName='east'/>
+    <valdaza-layout:assocZonePosition zoneName='west' x='0' y='0' w='100'/>
+    <valdaza-layout:assocZonePosition zoneName='east' x='100' y='0' w='100'/>
+  </layout>
+  <style name='site'>
+    <valdaza-style:styleElement name='.title' color='#ff0000' font-style='italic'/>
+    <valdaza-style:styleElement name='.title:hover' color='#00ff00'/>
+  </style>
+  <page name='zones' title='Zones' styleresource='site'>
+    <valdaza-render:panel name='box' layout='twoZones'>
+      <valdaza-render:label name='a' prompt='A'/>
+      <valdaza-render:label name='b' prompt='B'/>
+    </valdaza-render:panel>
   </page>
   <page name='combo' title='Choix'>
     <valdaza-render:form name='f' binding='=order'>
@@ -211,6 +227,16 @@ namespace Backend.Tests
             System.Threading.Thread.Sleep(1100);
             Assert.Contains(img.Groups[1].Value, _goPage("images"));
             Assert.Equal(written, File.GetLastWriteTimeUtc(file));
+        }
+    
+        [Fact]
+        public void LayoutPutsTwoElementsInTheirZones_AndThePagesStyleRulesAreInItsCss()
+        {
+            string page = _goPage("zones");
+            Assert.Contains("<div style=\"position:relative;\"><div class=\"west\" style=\"position:absolute;left:0px;top:0px;width:100px;\"><span>A</span></div>"
+                + "<div class=\"east\" style=\"position:absolute;left:100px;top:0px;width:100px;\"><span>B</span></div></div>", page);
+            Assert.Contains(".title {color:#ff0000;font-style:italic;}", page);
+            Assert.Contains(".title:hover {color:#00ff00;}", page);
         }
     }
 }

@@ -47,6 +47,8 @@ namespace Backend
             RegisterMasters(server, ConfigurationManager.AppSettings, HttpRuntime.AppDomainAppPath);
             // The html output device (026), which renders the pages, and the pages (*.asp, web.config) handed to the engine.
             server.RenderEngine.RegisterOutputPackage(new ValdazaOutputFactory("html", typeof(HtmlRenderingContext).Namespace, "Html"));
+            // Its device layout: the zones of a layout resource of type "zonelayout".
+            server.RenderEngine.InitDeviceLayout("zone", "html");
             server.AddDefaultHandler(new UbiServlet());
             server.EndInit();
             // The publication store (006 Publications/Bd) on the classes the tags registered: its database (ValdazaPublications.DatabaseUrl in web.config).

@@ -3,6 +3,7 @@ using Valdaza.Kernel.Core.Compiler;
 using Valdaza.Kernel.Core.CoreElements;
 using Valdaza.Kernel.Core.Render;
 using Valdaza.Kernel.Tags.Render;
+using Valdaza.Kernel.Tags.Style.Helpers;
 
 namespace Valdaza.Kernel.Aspx.Render
 {
@@ -55,6 +56,13 @@ namespace Valdaza.Kernel.Aspx.Render
             if (elm == ctx.MainResource)
             {
                 ctx.ScriptManager.RenderScripts(ctx);
+                // the style rules of the page, in its head
+                var styles = ctx.GetExtender("StyleContext") as ValdazaStyleContext;
+                var styleManager = ctx.GetSessionExtender("DeviceStyleManager") as HtmlStyleManager;
+                if (styles != null && styleManager != null)
+                {
+                    styleManager.RenderStyles(styles, (XmlElement)ctx.PeekElement().ParentNode.SelectSingleNode("head"));
+                }
                 Close(ctx);
             }
             Close(ctx);

@@ -207,6 +207,14 @@ namespace Valdaza.Kernel.Tags.Style.Helpers
       return GetStyleFor(element.Class, element.Identifier, factory.ValdazaTagName);
     }
 
+    /// <summary>
+    /// The rules collected, one StyleTab per selector.
+    /// </summary>
+    public System.Collections.ICollection StyleTabs
+    {
+      get { return _currentStyle.Values; }
+    }
+
     public class StyleTab
     {
       private readonly UbiHashtable _styleDescTab = new UbiHashtable();
