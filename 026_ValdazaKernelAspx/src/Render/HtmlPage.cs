@@ -2,6 +2,7 @@ using System.Xml;
 using Valdaza.Kernel.Core.Compiler;
 using Valdaza.Kernel.Core.CoreElements;
 using Valdaza.Kernel.Core.Render;
+using Valdaza.Kernel.Tags.Publications.Helpers;
 using Valdaza.Kernel.Tags.Render;
 using Valdaza.Kernel.Tags.Style.Helpers;
 
@@ -310,5 +311,66 @@ namespace Valdaza.Kernel.Aspx.Render
             Close(ctx);
             return ValdazaRenderResult.Ok;
         }
+    }
+
+    /// <summary>
+    /// Base of the publication tags (group, paper, heading, frame): a div of the kind of the tag
+    /// holding its children, named after its publication object.
+    /// </summary>
+    public abstract class HtmlPublicationObject : HtmlElement
+    {
+        private readonly string _kind;
+
+        protected HtmlPublicationObject(string kind)
+        {
+            _kind = kind;
+        }
+
+        public override ValdazaRenderResult BeginRender(RenderingContext ctx, ValdazaRenderElement elm)
+        {
+            XmlElement div = Open(ctx, elm, "div");
+            SetAttribute(div, "class", div.GetAttribute("class") == "" ? _kind : div.GetAttribute("class"));
+            var pubObject = ((ValdazaRenderPublicationObject)elm).GetPubObject(ctx) as ValdazaElement;
+            SetAttribute(div, "title", pubObject == null ? null : pubObject.GetNameOrId(ctx.EvalContext));
+            return ValdazaRenderResult.Ok;
+        }
+
+        public override ValdazaRenderResult EndRender(RenderingContext ctx, ValdazaRenderElement elm)
+        {
+            Close(ctx);
+            return ValdazaRenderResult.Ok;
+        }
+    }
+
+    /// <summary>
+    /// group: a group of papers.
+    /// </summary>
+    public class HtmlGroup : HtmlPublicationObject
+    {
+        public HtmlGroup() : base("group") { }
+    }
+
+    /// <summary>
+    /// paper: a paper of headings.
+    /// </summary>
+    public class HtmlPaper : HtmlPublicationObject
+    {
+        public HtmlPaper() : base("paper") { }
+    }
+
+    /// <summary>
+    /// heading: a heading of frames.
+    /// </summary>
+    public class HtmlHeading : HtmlPublicationObject
+    {
+        public HtmlHeading() : base("heading") { }
+    }
+
+    /// <summary>
+    /// frame: a frame of a heading.
+    /// </summary>
+    public class HtmlFrame : HtmlPublicationObject
+    {
+        public HtmlFrame() : base("frame") { }
     }
 }
