@@ -97,6 +97,13 @@ namespace Backend.Tests
       <valdaza-render:label name='b' prompt='B'/>
     </valdaza-render:panel>
   </page>
+  <page name='pop' title='Appelant'>
+    <valdaza-render:includepopup name='pick' resource='picker' parameters='town:""Lyon""' title='Choisir'/>
+    <valdaza-render:label prompt='=""Choisie : "" + popup.popupResult'/>
+  </page>
+  <page name='picker' title='Choix de ville'>
+    <valdaza-render:label prompt='=""Ville : "" + popup.town'/>
+  </page>
   <page name='combo' title='Choix'>
     <valdaza-render:form name='f' binding='=order'>
       <valdaza-render:combobox name='town' resource='townColumns' datasource='towns' datasourcetype='=System.Xml.XmlElement' defaultValue='--' selected='=order.town'/>
@@ -237,6 +244,22 @@ namespace Backend.Tests
                 + "<div class=\"east\" style=\"position:absolute;left:100px;top:0px;width:100px;\"><span>B</span></div></div>", page);
             Assert.Contains(".title {color:#ff0000;font-style:italic;}", page);
             Assert.Contains(".title:hover {color:#00ff00;}", page);
+        }
+    
+        [Fact]
+        public void Popup_OpensItsPageWithItsParameters_AndItsResultReachesTheOpener()
+        {
+            string page = _goPage("pop");
+            Match open = Regex.Match(page, "<a href=\"/sgxdemo/([^\"]+)\" target=\"pick\" onclick=\"openPopup\\(this.href, 'pick', '[^']*'\\); return false;\">Choisir</a>");
+            Assert.True(open.Success, page);
+            string popup = WebUtility.HtmlDecode(open.Groups[1].Value);
+            page = _get(popup);
+            Assert.Contains("<title>Choix de ville</title>", page);
+            Assert.Contains("<span>Ville : Lyon</span>", page);
+            // what popupReturn('Paris') asks in the opener
+            page = _get(popup.Replace("__valdaza_popup=1", "__valdaza_popupResult=Paris"));
+            Assert.Contains("<title>Appelant</title>", page);
+            Assert.Contains("<span>Choisie : Paris</span>", page);
         }
     }
 }

@@ -17,7 +17,8 @@ namespace Valdaza.Kernel.Aspx.Render
     {
         public override ValdazaRenderResult BeginRender(RenderingContext ctx, ValdazaRenderElement elm)
         {
-            if (elm != ctx.MainResource)
+            // The document is the page of the request, or the page a context renders alone (a popup).
+            if (elm != ctx.MainResource && !(ctx.OutputContext != null && _isEmpty(ctx)))
             {
                 Open(ctx, elm, "div");
                 return ValdazaRenderResult.Ok;
@@ -54,7 +55,7 @@ namespace Valdaza.Kernel.Aspx.Render
 
         public override ValdazaRenderResult EndRender(RenderingContext ctx, ValdazaRenderElement elm)
         {
-            if (elm == ctx.MainResource)
+            if (ctx.PeekElement().LocalName == "body")
             {
                 ctx.ScriptManager.RenderScripts(ctx);
                 // the style rules of the page, in its head
@@ -68,6 +69,18 @@ namespace Valdaza.Kernel.Aspx.Render
             }
             Close(ctx);
             return ValdazaRenderResult.Ok;
+        }
+
+        private static bool _isEmpty(RenderingContext ctx)
+        {
+            try
+            {
+                return ctx.PeekElement() == null;
+            }
+            catch (System.InvalidOperationException)
+            {
+                return true;
+            }
         }
 
         private static void _addMeta(RenderingContext ctx, string name, string content)
@@ -372,5 +385,45 @@ namespace Valdaza.Kernel.Aspx.Render
     public class HtmlFrame : HtmlPublicationObject
     {
         public HtmlFrame() : base("frame") { }
+    }
+
+    /// <summary>
+    /// includepopup: a link opening its page in a popup window (Utils/popup.js) with its title and
+    /// window options; the popup's context (ValdazaSubSessionPopupContext) carries its parameters
+    /// (popup.&lt;param&gt;). The popup ends with popupReturn(result), which shows the opener's page
+    /// again with the result (popup.popupResult).
+    /// </summary>
+    public class HtmlIncludepopup : HtmlElement
+    {
+        public override ValdazaRenderResult BeginRender(RenderingContext ctx, ValdazaRenderElement elm)
+        {
+            var popup = (valdaza_includepopup)elm;
+            ProgEvalContext evalCtx = ctx.EvalContext;
+            string name = popup.GetNameOrId(evalCtx);
+            string url = ctx.ValdazaConnector.DefaultPath + "?__valdaza_contextKey=" + popup.HandlePopupCall(ctx, null) + "&__valdaza_popup=1";
+            string options = "resizable=" + (popup.GetIsResizable(evalCtx) ? "yes" : "no")
+                + ",toolbar=" + (popup.GetHasToolBar(evalCtx) ? "yes" : "no")
+                + ",scrollbars=" + (popup.GetHasScrollBar(evalCtx) ? "yes" : "no")
+                + ",status=" + (popup.GetHasStatusBar(evalCtx) ? "yes" : "no")
+                + ",directories=" + (popup.GetHasDirectoryBar(evalCtx) ? "yes" : "no")
+                + (popup.GetIsFullScreen(evalCtx) ? ",fullscreen=yes" : "");
+            HtmlScriptManager.IncludeScript(ctx, HtmlScriptManager.GetEmbeddedScriptUrl("Utils/popup.js"));
+            XmlElement a = Open(ctx, elm, "a");
+            a.SetAttribute("href", url);
+            a.SetAttribute("target", name);
+            a.SetAttribute("onclick", "openPopup(this.href, '" + name + "', '" + options + "'); return false;");
+            string title = popup.GetTitle(evalCtx);
+            if (!string.IsNullOrEmpty(title))
+            {
+                a.InnerText = title;
+            }
+            return ValdazaRenderResult.Ok;
+        }
+
+        public override ValdazaRenderResult EndRender(RenderingContext ctx, ValdazaRenderElement elm)
+        {
+            Close(ctx);
+            return ValdazaRenderResult.Ok;
+        }
     }
 }

@@ -68,6 +68,10 @@ namespace Valdaza.Kernel.Tags.Render.Helpers
 				PopupSourceValue = req.StringArg("__valdaza_popupSourceValue", (string)null);
 			if (PopupOutputValue == null)
 				PopupOutputValue = req.StringArg("__valdaza_popupOutputValue", (string)null);
+			// The result the popup ends with, which the opener then reads (popup.popupResult).
+			string result = req.StringArg("__valdaza_popupResult", (string)null);
+			if (result != null)
+				PopupResult = result;
 		}
 
 		public override void GenerateOutput(RenderingContext ctx)
@@ -138,7 +142,7 @@ namespace Valdaza.Kernel.Tags.Render.Helpers
 			}
 		}
 
-		public string PopupResult { get { return null; } }
+		public string PopupResult { get; private set; }
 
 		public string PopupSourceValue { get; private set; }
 
@@ -166,9 +170,13 @@ namespace Valdaza.Kernel.Tags.Render.Helpers
 		#endregion
 
 		#region Others
+		/// <summary>
+		/// The popup renders its page until it ends with a result; the opener's page is then
+		/// rendered.
+		/// </summary>
 		public override bool SupportOutputGeneration()
 		{
-			return true;
+			return PopupResult == null;
 		}
 
 		public override bool MayChained()

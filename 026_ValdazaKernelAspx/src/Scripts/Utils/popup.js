@@ -9,3 +9,14 @@ function openPopup(url, name, options) {
 function closePopup() {
     window.close();
 }
+
+// Ends the popup with its result: the opener shows its page again, where popup.popupResult is the result.
+function popupReturn(result) {
+    var url = window.location.href.replace(/([?&])__valdaza_popup=1/, "$1__valdaza_popupResult=" + encodeURIComponent(result));
+    if (window.opener != null) {
+        window.opener.location = url;
+        window.close();
+    } else {
+        window.location = url;
+    }
+}
