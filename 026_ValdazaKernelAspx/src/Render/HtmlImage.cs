@@ -106,8 +106,11 @@ namespace Valdaza.Kernel.Aspx.Render
             SetAttribute(img, "border", dyn.GetBorder());
             if (src != null)
             {
-                img.SetAttribute("width", builder.Width.ToString());
-                img.SetAttribute("height", builder.Height.ToString());
+                if (builder.Width > 0 && builder.Height > 0)
+                {
+                    img.SetAttribute("width", builder.Width.ToString());
+                    img.SetAttribute("height", builder.Height.ToString());
+                }
                 if (!builder.NoSubState)
                 {
                     img.SetAttribute("onmouseover", "this.src='" + _url(ctx, builder.GetOnMouseOverPath(ctx)) + "'");
