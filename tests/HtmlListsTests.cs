@@ -47,7 +47,7 @@ namespace Backend.Tests
             Server = new WebHost.Server(port, app, "/sgxdemo");
         }
 
-        public const string MainFile = @"<resources xmlns:valdaza-list='valdaza-list' xmlns:valdaza-layout='valdaza-layout' xmlns:valdaza-style='valdaza-style' xmlns:valdaza-menu='valdaza-menu' xmlns:valdaza-prog='valdaza-prog' xmlns:valdaza-render='valdaza-render'>
+        public const string MainFile = @"<resources xmlns:valdaza-list='valdaza-list' xmlns:valdaza-tab='valdaza-tab' xmlns:valdaza-layout='valdaza-layout' xmlns:valdaza-style='valdaza-style' xmlns:valdaza-menu='valdaza-menu' xmlns:valdaza-prog='valdaza-prog' xmlns:valdaza-render='valdaza-render'>
   <prog name='order' scope='Session'>
     <valdaza-prog:property name='town' type='string' scope='Session'/>
   </prog>
@@ -69,13 +69,21 @@ namespace Backend.Tests
       <valdaza-menu:option name='faq' prompt='FAQ'/>
     </valdaza-menu:option>
   </menu>
-  <menu name='tabs'>
-    <valdaza-menu:option name='t1' prompt='Un' action=""session.GoPage('menus')""/>
-    <valdaza-menu:option name='t2' prompt='Deux' action=""session.GoPage('combo')""/>
-  </menu>
+  <page name='tabOne'>
+    <valdaza-render:label prompt='Page un'/>
+  </page>
+  <page name='tabTwo'>
+    <valdaza-render:label prompt='Page deux'/>
+  </page>
   <page name='menus' title='Menus'>
     <valdaza-render:menuext name='left' type='leftmenu' resource='main'/>
-    <valdaza-render:menuext name='strip' type='tabstrip' resource='tabs'/>
+    <valdaza-render:menuext name='nav' type='tabstrip'>
+      <valdaza-tab:col name='navPages'>
+        <valdaza-tab:page name='t1' label='Un' subPage='tabOne'/>
+        <valdaza-tab:page name='t2' label='Deux' subPage='tabTwo'/>
+      </valdaza-tab:col>
+    </valdaza-render:menuext>
+    <valdaza-render:include resource='=session.GetSubSection(""nav"")'/>
     <valdaza-render:treeview name='tree' resource='main'/>
   </page>
   <page name='images' title='Images'>
@@ -211,7 +219,9 @@ namespace Backend.Tests
             page = _get(_link(page, "Accueil"));
             _has(page, "<ul class=\"leftmenu\"><li><a [^>]*>Accueil</a></li><li><a [^>]*>Aide</a></li></ul>");
 
-            Assert.Contains("<title>Choix</title>", _get(_link(page, "Deux")));
+            // a tab shows its page
+            page = _get(_link(page, "Deux"));
+            _has(page, "<ul class=\"tabstrip\"><li><a [^>]*>Un</a></li><li class=\"selected\"><a [^>]*>Deux</a></li></ul><div><span>Page deux</span></div>");
         }
     
         [Fact]

@@ -6,6 +6,7 @@ using Valdaza.Kernel.Core.Server;
 using Valdaza.Kernel.Tags.Menu;
 using Valdaza.Kernel.Tags.Menu.Helpers;
 using Valdaza.Kernel.Tags.Render;
+using Valdaza.Kernel.Tags.Tab;
 using Valdaza.Kernel.Tools.Collection;
 
 namespace Valdaza.Kernel.Aspx.Render
@@ -71,6 +72,22 @@ namespace Valdaza.Kernel.Aspx.Render
             }
             Close(ctx);
             return ValdazaRenderResult.Ok;
+        }
+
+        /// <summary>
+        /// The tree of the tab pages (valdaza-tab:col) the menu holds, null when it holds none.
+        /// </summary>
+        protected static Tree GetTabPagesTree(RenderingContext ctx, ValdazaRenderElement elm)
+        {
+            for (int i = 0; i < elm.ChildrenCount; i++)
+            {
+                var pages = elm.GetChild(i) as ValdazaTabPageCol;
+                if (pages != null)
+                {
+                    return MenuTreeBuilder.InitTree(ctx, pages, null);
+                }
+            }
+            return null;
         }
 
         /// <summary>
@@ -174,13 +191,13 @@ namespace Valdaza.Kernel.Aspx.Render
     }
 
     /// <summary>
-    /// menuext: its menu (resource or datasource) in the form its type names.
+    /// menuext: its tab pages, else its menu (resource or datasource), in the form its type names.
     /// </summary>
     public class HtmlMenuext : HtmlMenuBase
     {
         protected override Tree GetTree(RenderingContext ctx, ValdazaRenderElement elm)
         {
-            return ((valdaza_menuext)elm).GetMenuTree(ctx, null);
+            return GetTabPagesTree(ctx, elm) ?? ((valdaza_menuext)elm).GetMenuTree(ctx, null);
         }
 
         protected override string GetMenuType(RenderingContext ctx, ValdazaRenderElement elm)
@@ -201,7 +218,7 @@ namespace Valdaza.Kernel.Aspx.Render
     {
         protected override Tree GetTree(RenderingContext ctx, ValdazaRenderElement elm)
         {
-            return ((valdaza_menuextV2)elm).GetMenuTree(ctx, null);
+            return GetTabPagesTree(ctx, elm) ?? ((valdaza_menuextV2)elm).GetMenuTree(ctx, null);
         }
 
         protected override string GetMenuType(RenderingContext ctx, ValdazaRenderElement elm)
