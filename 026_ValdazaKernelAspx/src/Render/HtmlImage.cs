@@ -150,7 +150,7 @@ namespace Valdaza.Kernel.Aspx.Render
 
     /// <summary>
     /// imagebrowser: the images of a folder of the site as a table of thumbnails (colNumber a
-    /// row), with their names as labels.
+    /// row), with their names as labels; its emptyError when there are none.
     /// </summary>
     public class HtmlImagebrowser : HtmlElement
     {
@@ -161,14 +161,15 @@ namespace Valdaza.Kernel.Aspx.Render
             string dir = Path.Combine(ctx.Site.LocalPath, browser.GetRootDir(evalCtx) ?? "", browser.GetFolderName(evalCtx) ?? "");
             string[] files = Directory.Exists(dir) ? Directory.GetFiles(dir) : new string[0];
             System.Array.Sort(files);
-            XmlElement table = Open(ctx, elm, "table");
+            if (files.Length == 0)
+            {
+                Add(ctx, elm, "span").InnerText = browser.GetEmptyError(evalCtx) ?? "";
+                return ValdazaRenderResult.Ok;
+            }
+            Open(ctx, elm, "table");
             if (browser.GetTableHeader(evalCtx) != null)
             {
                 AddText(ctx, "caption", browser.GetTableHeader(evalCtx));
-            }
-            if (files.Length == 0)
-            {
-                AddText(ctx, "span", browser.GetEmptyError(evalCtx));
             }
             int columns = int.TryParse(browser.ColNumber, out columns) && columns > 0 ? columns : 4;
             for (int i = 0; i < files.Length; i++)
@@ -189,10 +190,7 @@ namespace Valdaza.Kernel.Aspx.Render
                 }
                 ctx.PopElement();
             }
-            if (files.Length > 0)
-            {
-                ctx.PopElement();
-            }
+            ctx.PopElement();
             Close(ctx);
             return ValdazaRenderResult.Ok;
         }
