@@ -48,6 +48,8 @@ namespace Backend
             RegisterMasters(server, ConfigurationManager.AppSettings, HttpRuntime.AppDomainAppPath);
             // The html output device (026), which renders the pages, and the pages (*.asp, web.config) handed to the engine.
             server.RenderEngine.RegisterOutputPackage(new ValdazaOutputFactory("html", typeof(HtmlRenderingContext).Namespace, "Html"));
+            // Its device layout: the zones of a layout resource of type "zonelayout".
+            server.RenderEngine.InitDeviceLayout("zone", "html");
             server.AddDefaultHandler(new UbiServlet());
             // The internal web server when the settings give its port: the pages of the master Valdaza.MasterKey as PDFs (stubs/PdfOutput).
             if (ConfigurationManager.AppSettings["Valdaza.WebServerPort"] != null)

@@ -2,7 +2,9 @@ using System.Xml;
 using Valdaza.Kernel.Core.Compiler;
 using Valdaza.Kernel.Core.CoreElements;
 using Valdaza.Kernel.Core.Render;
+using Valdaza.Kernel.Tags.Publications.Helpers;
 using Valdaza.Kernel.Tags.Render;
+using Valdaza.Kernel.Tags.Style.Helpers;
 
 namespace Valdaza.Kernel.Aspx.Render
 {
@@ -15,7 +17,8 @@ namespace Valdaza.Kernel.Aspx.Render
     {
         public override ValdazaRenderResult BeginRender(RenderingContext ctx, ValdazaRenderElement elm)
         {
-            if (elm != ctx.MainResource)
+            // The document is the page of the request, or the page a context renders alone (a popup).
+            if (elm != ctx.MainResource && !(ctx.OutputContext != null && _isEmpty(ctx)))
             {
                 Open(ctx, elm, "div");
                 return ValdazaRenderResult.Ok;
@@ -52,13 +55,32 @@ namespace Valdaza.Kernel.Aspx.Render
 
         public override ValdazaRenderResult EndRender(RenderingContext ctx, ValdazaRenderElement elm)
         {
-            if (elm == ctx.MainResource)
+            if (ctx.PeekElement().LocalName == "body")
             {
                 ctx.ScriptManager.RenderScripts(ctx);
+                // the style rules of the page, in its head
+                var styles = ctx.GetExtender("StyleContext") as ValdazaStyleContext;
+                var styleManager = ctx.GetSessionExtender("DeviceStyleManager") as HtmlStyleManager;
+                if (styles != null && styleManager != null)
+                {
+                    styleManager.RenderStyles(styles, (XmlElement)ctx.PeekElement().ParentNode.SelectSingleNode("head"));
+                }
                 Close(ctx);
             }
             Close(ctx);
             return ValdazaRenderResult.Ok;
+        }
+
+        private static bool _isEmpty(RenderingContext ctx)
+        {
+            try
+            {
+                return ctx.PeekElement() == null;
+            }
+            catch (System.InvalidOperationException)
+            {
+                return true;
+            }
         }
 
         private static void _addMeta(RenderingContext ctx, string name, string content)
@@ -294,6 +316,107 @@ namespace Valdaza.Kernel.Aspx.Render
             XmlElement img = ctx.CreateNewElement("img");
             img.SetAttribute("src", HtmlPage._url(ctx, ((valdaza_print)elm).GetImage(ctx.EvalContext)));
             img.SetAttribute("alt", RenderLocalizedStringsBase.PRINT);
+            return ValdazaRenderResult.Ok;
+        }
+
+        public override ValdazaRenderResult EndRender(RenderingContext ctx, ValdazaRenderElement elm)
+        {
+            Close(ctx);
+            return ValdazaRenderResult.Ok;
+        }
+    }
+
+    /// <summary>
+    /// Base of the publication tags (group, paper, heading, frame): a div of the kind of the tag
+    /// holding its children, named after its publication object.
+    /// </summary>
+    public abstract class HtmlPublicationObject : HtmlElement
+    {
+        private readonly string _kind;
+
+        protected HtmlPublicationObject(string kind)
+        {
+            _kind = kind;
+        }
+
+        public override ValdazaRenderResult BeginRender(RenderingContext ctx, ValdazaRenderElement elm)
+        {
+            XmlElement div = Open(ctx, elm, "div");
+            SetAttribute(div, "class", div.GetAttribute("class") == "" ? _kind : div.GetAttribute("class"));
+            var pubObject = ((ValdazaRenderPublicationObject)elm).GetPubObject(ctx) as ValdazaElement;
+            SetAttribute(div, "title", pubObject == null ? null : pubObject.GetNameOrId(ctx.EvalContext));
+            return ValdazaRenderResult.Ok;
+        }
+
+        public override ValdazaRenderResult EndRender(RenderingContext ctx, ValdazaRenderElement elm)
+        {
+            Close(ctx);
+            return ValdazaRenderResult.Ok;
+        }
+    }
+
+    /// <summary>
+    /// group: a group of papers.
+    /// </summary>
+    public class HtmlGroup : HtmlPublicationObject
+    {
+        public HtmlGroup() : base("group") { }
+    }
+
+    /// <summary>
+    /// paper: a paper of headings.
+    /// </summary>
+    public class HtmlPaper : HtmlPublicationObject
+    {
+        public HtmlPaper() : base("paper") { }
+    }
+
+    /// <summary>
+    /// heading: a heading of frames.
+    /// </summary>
+    public class HtmlHeading : HtmlPublicationObject
+    {
+        public HtmlHeading() : base("heading") { }
+    }
+
+    /// <summary>
+    /// frame: a frame of a heading.
+    /// </summary>
+    public class HtmlFrame : HtmlPublicationObject
+    {
+        public HtmlFrame() : base("frame") { }
+    }
+
+    /// <summary>
+    /// includepopup: a link opening its page in a popup window (Utils/popup.js) with its title and
+    /// window options; the popup's context (ValdazaSubSessionPopupContext) carries its parameters
+    /// (popup.&lt;param&gt;). The popup ends with popupReturn(result), which shows the opener's page
+    /// again with the result (popup.popupResult).
+    /// </summary>
+    public class HtmlIncludepopup : HtmlElement
+    {
+        public override ValdazaRenderResult BeginRender(RenderingContext ctx, ValdazaRenderElement elm)
+        {
+            var popup = (valdaza_includepopup)elm;
+            ProgEvalContext evalCtx = ctx.EvalContext;
+            string name = popup.GetNameOrId(evalCtx);
+            string url = ctx.ValdazaConnector.DefaultPath + "?__valdaza_contextKey=" + popup.HandlePopupCall(ctx, null) + "&__valdaza_popup=1";
+            string options = "resizable=" + (popup.GetIsResizable(evalCtx) ? "yes" : "no")
+                + ",toolbar=" + (popup.GetHasToolBar(evalCtx) ? "yes" : "no")
+                + ",scrollbars=" + (popup.GetHasScrollBar(evalCtx) ? "yes" : "no")
+                + ",status=" + (popup.GetHasStatusBar(evalCtx) ? "yes" : "no")
+                + ",directories=" + (popup.GetHasDirectoryBar(evalCtx) ? "yes" : "no")
+                + (popup.GetIsFullScreen(evalCtx) ? ",fullscreen=yes" : "");
+            HtmlScriptManager.IncludeScript(ctx, HtmlScriptManager.GetEmbeddedScriptUrl("Utils/popup.js"));
+            XmlElement a = Open(ctx, elm, "a");
+            a.SetAttribute("href", url);
+            a.SetAttribute("target", name);
+            a.SetAttribute("onclick", "openPopup(this.href, '" + name + "', '" + options + "'); return false;");
+            string title = popup.GetTitle(evalCtx);
+            if (!string.IsNullOrEmpty(title))
+            {
+                a.InnerText = title;
+            }
             return ValdazaRenderResult.Ok;
         }
 
