@@ -12,22 +12,19 @@ namespace Valdaza.Kernel.Aspx.Render
     /// form: a form posted (its method, post by default; its encoding) to the page's address.
     /// Its buttons name the action context of the post; the fields carry the values of its binding.
     /// </summary>
-    public class HtmlForm : HtmlElement
+    public class HtmlForm : HtmlContainer
     {
+        public HtmlForm() : base("form") { }
+
         public override ValdazaRenderResult BeginRender(RenderingContext ctx, ValdazaRenderElement elm)
         {
             var form = (valdaza_form)elm;
-            XmlElement element = Open(ctx, elm, "form");
+            base.BeginRender(ctx, elm);
+            XmlElement element = ctx.PeekElement();
             element.SetAttribute("name", form.GetNameOrId(ctx.EvalContext));
             element.SetAttribute("method", form.GetMethod() ?? "post");
             element.SetAttribute("action", ctx.ValdazaConnector.DefaultPath);
             SetAttribute(element, "enctype", form.GetEncryption());
-            return ValdazaRenderResult.Ok;
-        }
-
-        public override ValdazaRenderResult EndRender(RenderingContext ctx, ValdazaRenderElement elm)
-        {
-            Close(ctx);
             return ValdazaRenderResult.Ok;
         }
 

@@ -100,7 +100,7 @@ namespace Valdaza.Kernel.Aspx.Render
                 ctx.PushElement(a);
             }
             XmlElement img = Add(ctx, elm, "img");
-            string src = _url(ctx, builder.GetDefaultPath(ctx));
+            string src = GetMappedUrl(builder.GetDefaultPath(ctx));
             SetAttribute(img, "src", src);
             SetAttribute(img, "alt", dyn.GetAlt(evalCtx) ?? dyn.GetPrompt(evalCtx));
             SetAttribute(img, "border", dyn.GetBorder());
@@ -113,7 +113,7 @@ namespace Valdaza.Kernel.Aspx.Render
                 }
                 if (!builder.NoSubState)
                 {
-                    img.SetAttribute("onmouseover", "this.src='" + _url(ctx, builder.GetOnMouseOverPath(ctx)) + "'");
+                    img.SetAttribute("onmouseover", "this.src='" + GetMappedUrl(builder.GetOnMouseOverPath(ctx)) + "'");
                     img.SetAttribute("onmouseout", "this.src='" + src + "'");
                 }
             }
@@ -136,9 +136,9 @@ namespace Valdaza.Kernel.Aspx.Render
         }
 
         /// <summary>
-        /// The address of a generated file: through the file handler, which reads it where it is.
+        /// The address of a file of this machine: through the file handler, which reads it where it is.
         /// </summary>
-        private static string _url(RenderingContext ctx, string localPath)
+        internal static string GetMappedUrl(string localPath)
         {
             if (localPath == null)
             {
@@ -181,7 +181,7 @@ namespace Valdaza.Kernel.Aspx.Render
                 }
                 ctx.PushElement(ctx.CreateNewElement("td"));
                 XmlElement img = ctx.CreateNewElement("img");
-                img.SetAttribute("src", Entry.FileHandlerUrl + "?path=" + System.Uri.EscapeDataString(files[i]) + "&mode=mapped");
+                img.SetAttribute("src", HtmlDynimage.GetMappedUrl(files[i]));
                 SetAttribute(img, "width", browser.GetThumbnailWidth(evalCtx));
                 SetAttribute(img, "height", browser.GetThumbnailHeight(evalCtx));
                 if (browser.GetHasImageLabel(evalCtx))

@@ -131,12 +131,15 @@ namespace Valdaza.Kernel.Aspx.Render
     /// <summary>
     /// section: a fieldset with its title as legend, without border when drawBorder is false.
     /// </summary>
-    public class HtmlSection : HtmlElement
+    public class HtmlSection : HtmlContainer
     {
+        public HtmlSection() : base("fieldset") { }
+
         public override ValdazaRenderResult BeginRender(RenderingContext ctx, ValdazaRenderElement elm)
         {
             var section = (valdaza_section)elm;
-            XmlElement fieldset = Open(ctx, elm, "fieldset");
+            base.BeginRender(ctx, elm);
+            XmlElement fieldset = ctx.PeekElement();
             SetAttribute(fieldset, "role", section.GetRole());
             if (!section.GetDrawBorder())
             {
@@ -148,33 +151,23 @@ namespace Valdaza.Kernel.Aspx.Render
             }
             return ValdazaRenderResult.Ok;
         }
-
-        public override ValdazaRenderResult EndRender(RenderingContext ctx, ValdazaRenderElement elm)
-        {
-            Close(ctx);
-            return ValdazaRenderResult.Ok;
-        }
     }
 
     /// <summary>
     /// panel: a div headed by its title.
     /// </summary>
-    public class HtmlPanel : HtmlElement
+    public class HtmlPanel : HtmlContainer
     {
+        public HtmlPanel() : base("div") { }
+
         public override ValdazaRenderResult BeginRender(RenderingContext ctx, ValdazaRenderElement elm)
         {
-            Open(ctx, elm, "div");
+            base.BeginRender(ctx, elm);
             string title = ((valdaza_panel)elm).GetTitle(ctx.EvalContext);
             if (!string.IsNullOrEmpty(title))
             {
                 AddText(ctx, "div", title);
             }
-            return ValdazaRenderResult.Ok;
-        }
-
-        public override ValdazaRenderResult EndRender(RenderingContext ctx, ValdazaRenderElement elm)
-        {
-            Close(ctx);
             return ValdazaRenderResult.Ok;
         }
     }
@@ -262,18 +255,14 @@ namespace Valdaza.Kernel.Aspx.Render
     /// <summary>
     /// anchor: a named anchor holding its children.
     /// </summary>
-    public class HtmlAnchor : HtmlElement
+    public class HtmlAnchor : HtmlContainer
     {
+        public HtmlAnchor() : base("a") { }
+
         public override ValdazaRenderResult BeginRender(RenderingContext ctx, ValdazaRenderElement elm)
         {
-            XmlElement a = Open(ctx, elm, "a");
-            SetAttribute(a, "name", ((valdaza_anchor)elm).GetAnchorName(ctx.EvalContext));
-            return ValdazaRenderResult.Ok;
-        }
-
-        public override ValdazaRenderResult EndRender(RenderingContext ctx, ValdazaRenderElement elm)
-        {
-            Close(ctx);
+            base.BeginRender(ctx, elm);
+            SetAttribute(ctx.PeekElement(), "name", ((valdaza_anchor)elm).GetAnchorName(ctx.EvalContext));
             return ValdazaRenderResult.Ok;
         }
     }
@@ -288,18 +277,14 @@ namespace Valdaza.Kernel.Aspx.Render
     /// <summary>
     /// tracker: a span identified by its tracker id, holding its children.
     /// </summary>
-    public class HtmlTracker : HtmlElement
+    public class HtmlTracker : HtmlContainer
     {
+        public HtmlTracker() : base("span") { }
+
         public override ValdazaRenderResult BeginRender(RenderingContext ctx, ValdazaRenderElement elm)
         {
-            XmlElement span = Open(ctx, elm, "span");
-            SetAttribute(span, "id", ((valdaza_tracker)elm).GetTrackerId(ctx.EvalContext));
-            return ValdazaRenderResult.Ok;
-        }
-
-        public override ValdazaRenderResult EndRender(RenderingContext ctx, ValdazaRenderElement elm)
-        {
-            Close(ctx);
+            base.BeginRender(ctx, elm);
+            SetAttribute(ctx.PeekElement(), "id", ((valdaza_tracker)elm).GetTrackerId(ctx.EvalContext));
             return ValdazaRenderResult.Ok;
         }
     }
@@ -307,21 +292,17 @@ namespace Valdaza.Kernel.Aspx.Render
     /// <summary>
     /// print: the print icon (its image), printing the page when clicked.
     /// </summary>
-    public class HtmlPrint : HtmlElement
+    public class HtmlPrint : HtmlContainer
     {
+        public HtmlPrint() : base("a") { }
+
         public override ValdazaRenderResult BeginRender(RenderingContext ctx, ValdazaRenderElement elm)
         {
-            XmlElement a = Open(ctx, elm, "a");
-            a.SetAttribute("href", "javascript:window.print()");
+            base.BeginRender(ctx, elm);
+            ctx.PeekElement().SetAttribute("href", "javascript:window.print()");
             XmlElement img = ctx.CreateNewElement("img");
             img.SetAttribute("src", HtmlPage._url(ctx, ((valdaza_print)elm).GetImage(ctx.EvalContext)));
             img.SetAttribute("alt", RenderLocalizedStringsBase.PRINT);
-            return ValdazaRenderResult.Ok;
-        }
-
-        public override ValdazaRenderResult EndRender(RenderingContext ctx, ValdazaRenderElement elm)
-        {
-            Close(ctx);
             return ValdazaRenderResult.Ok;
         }
     }
@@ -330,27 +311,22 @@ namespace Valdaza.Kernel.Aspx.Render
     /// Base of the publication tags (group, paper, heading, frame): a div of the kind of the tag
     /// holding its children, named after its publication object.
     /// </summary>
-    public abstract class HtmlPublicationObject : HtmlElement
+    public abstract class HtmlPublicationObject : HtmlContainer
     {
         private readonly string _kind;
 
-        protected HtmlPublicationObject(string kind)
+        protected HtmlPublicationObject(string kind) : base("div")
         {
             _kind = kind;
         }
 
         public override ValdazaRenderResult BeginRender(RenderingContext ctx, ValdazaRenderElement elm)
         {
-            XmlElement div = Open(ctx, elm, "div");
+            base.BeginRender(ctx, elm);
+            XmlElement div = ctx.PeekElement();
             SetAttribute(div, "class", div.GetAttribute("class") == "" ? _kind : div.GetAttribute("class"));
             var pubObject = ((ValdazaRenderPublicationObject)elm).GetPubObject(ctx) as ValdazaElement;
             SetAttribute(div, "title", pubObject == null ? null : pubObject.GetNameOrId(ctx.EvalContext));
-            return ValdazaRenderResult.Ok;
-        }
-
-        public override ValdazaRenderResult EndRender(RenderingContext ctx, ValdazaRenderElement elm)
-        {
-            Close(ctx);
             return ValdazaRenderResult.Ok;
         }
     }
@@ -393,8 +369,10 @@ namespace Valdaza.Kernel.Aspx.Render
     /// (popup.&lt;param&gt;). The popup ends with popupReturn(result), which shows the opener's page
     /// again with the result (popup.popupResult).
     /// </summary>
-    public class HtmlIncludepopup : HtmlElement
+    public class HtmlIncludepopup : HtmlContainer
     {
+        public HtmlIncludepopup() : base("a") { }
+
         public override ValdazaRenderResult BeginRender(RenderingContext ctx, ValdazaRenderElement elm)
         {
             var popup = (valdaza_includepopup)elm;
@@ -408,7 +386,8 @@ namespace Valdaza.Kernel.Aspx.Render
                 + ",directories=" + (popup.GetHasDirectoryBar(evalCtx) ? "yes" : "no")
                 + (popup.GetIsFullScreen(evalCtx) ? ",fullscreen=yes" : "");
             HtmlScriptManager.IncludeScript(ctx, HtmlScriptManager.GetEmbeddedScriptUrl("Utils/popup.js"));
-            XmlElement a = Open(ctx, elm, "a");
+            base.BeginRender(ctx, elm);
+            XmlElement a = ctx.PeekElement();
             a.SetAttribute("href", url);
             a.SetAttribute("target", name);
             a.SetAttribute("onclick", "openPopup(this.href, '" + name + "', '" + options + "'); return false;");
@@ -417,12 +396,6 @@ namespace Valdaza.Kernel.Aspx.Render
             {
                 a.InnerText = title;
             }
-            return ValdazaRenderResult.Ok;
-        }
-
-        public override ValdazaRenderResult EndRender(RenderingContext ctx, ValdazaRenderElement elm)
-        {
-            Close(ctx);
             return ValdazaRenderResult.Ok;
         }
     }

@@ -18,10 +18,7 @@ namespace Valdaza.Kernel.Aspx.Render
     {
         public HtmlStyleManager(ValdazaSession session)
         {
-            Session = session;
         }
-
-        public ValdazaSession Session { get; }
 
         public override void BeginRequest()
         {
