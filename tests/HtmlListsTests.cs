@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Net;
 using System.Linq;
-using System.Net.Sockets;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -17,34 +16,13 @@ namespace Backend.Tests
 
         public HtmlListsFixture()
         {
-            string repo = AppContext.BaseDirectory;
-            while (!File.Exists(Path.Combine(repo, "Backend.csproj")))
-                repo = Path.GetDirectoryName(repo.TrimEnd('/'));
             Dir = Path.Combine(Path.GetTempPath(), "htmllists-" + Guid.NewGuid().ToString("N"));
-            string app = Path.Combine(Dir, "app");
-            Directory.CreateDirectory(Path.Combine(app, "bin"));
-            File.Copy(Path.Combine(repo, "Backend", "Global.asax"), Path.Combine(app, "Global.asax"));
-            string master = Path.Combine(Dir, "master");
-            Directory.CreateDirectory(Path.Combine(master, "_valdaza_shop", "Resources"));
-            File.WriteAllText(Path.Combine(master, "_valdaza_shop", "Resources", "main.valdaza"), MainFile);
+            string master = HtmlPagesFixture.WriteShop(Dir, MainFile);
             // the background of the dynamic images
             Directory.CreateDirectory(Path.Combine(master, "_valdaza_shop", "Images"));
             using (var background = new System.Drawing.Bitmap(80, 24))
                 background.Save(Path.Combine(master, "_valdaza_shop", "Images", "btn.png"), System.Drawing.Imaging.ImageFormat.Png);
-            File.WriteAllText(Path.Combine(master, "_valdaza_shop", "masterMapping.xml"), HtmlPagesFixture.MasterMapping.Replace("$scripts", Path.Combine(repo, "026_ValdazaKernelAspx", "src", "Scripts")));
-            File.WriteAllText(Path.Combine(app, "web.config"), File.ReadAllText(Path.Combine(repo, "Backend", "web.config"))
-                .Replace("<appSettings>", "<appSettings>\n    <add key=\"ValdazaMaster.shop\" value=\"" + master + ";main.valdaza;/sgxdemo/\" />"
-                    + "\n    <add key=\"Valdaza.MasterKey\" value=\"shop\" />"
-                    + "\n    <add key=\"Archives.RemotingPort\" value=\"58154\" />"));
-            foreach (string file in Directory.GetFiles(AppContext.BaseDirectory))
-                if (file.EndsWith(".dll") || file.EndsWith(".exe"))
-                    File.Copy(file, Path.Combine(app, "bin", Path.GetFileName(file)));
-
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            Server = new WebHost.Server(port, app, "/sgxdemo");
+            Server = WebAppFixture.Start(Dir, config => config.Replace("<appSettings>", HtmlPagesFixture.ShopSettings(master, 58154)));
         }
 
         public const string MainFile = @"<resources xmlns:valdaza-list='valdaza-list' xmlns:valdaza-tab='valdaza-tab' xmlns:valdaza-layout='valdaza-layout' xmlns:valdaza-style='valdaza-style' xmlns:valdaza-menu='valdaza-menu' xmlns:valdaza-prog='valdaza-prog' xmlns:valdaza-render='valdaza-render'>

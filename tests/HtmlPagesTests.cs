@@ -2,7 +2,6 @@ using System;
 using System.Collections.Specialized;
 using System.IO;
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -19,32 +18,29 @@ namespace Backend.Tests
 
         public HtmlPagesFixture()
         {
-            string repo = AppContext.BaseDirectory;
-            while (!File.Exists(Path.Combine(repo, "Backend.csproj")))
-                repo = Path.GetDirectoryName(repo.TrimEnd('/'));
             _dir = Path.Combine(Path.GetTempPath(), "htmlpages-" + Guid.NewGuid().ToString("N"));
-            string app = Path.Combine(_dir, "app");
-            Directory.CreateDirectory(Path.Combine(app, "bin"));
-            File.Copy(Path.Combine(repo, "Backend", "Global.asax"), Path.Combine(app, "Global.asax"));
-            string master = Path.Combine(_dir, "master");
-            Directory.CreateDirectory(Path.Combine(master, "_valdaza_shop", "Resources"));
-            File.WriteAllText(Path.Combine(master, "_valdaza_shop", "Resources", "main.valdaza"), MainFile);
-            // The client scripts, served from the html package's assembly.
-            File.WriteAllText(Path.Combine(master, "_valdaza_shop", "masterMapping.xml"), MasterMapping.Replace("$scripts", Path.Combine(repo, "026_ValdazaKernelAspx", "src", "Scripts")));
-            File.WriteAllText(Path.Combine(app, "web.config"), File.ReadAllText(Path.Combine(repo, "Backend", "web.config"))
-                .Replace("<appSettings>", "<appSettings>\n    <add key=\"ValdazaMaster.shop\" value=\"" + master + ";main.valdaza;/sgxdemo/\" />"
-                    + "\n    <add key=\"Valdaza.MasterKey\" value=\"shop\" />"
-                    // Its own archives agent port: the other started copies run in this process too.
-                    + "\n    <add key=\"Archives.RemotingPort\" value=\"58153\" />"));
-            foreach (string file in Directory.GetFiles(AppContext.BaseDirectory))
-                if (file.EndsWith(".dll") || file.EndsWith(".exe"))
-                    File.Copy(file, Path.Combine(app, "bin", Path.GetFileName(file)));
+            string master = WriteShop(_dir, MainFile);
+            Server = WebAppFixture.Start(_dir, config => config.Replace("<appSettings>", ShopSettings(master, 58153)));
+        }
 
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            Server = new WebHost.Server(port, app, "/sgxdemo");
+        // The master "shop" under dir/master: its tag file, and the mapping of the client scripts, served from the html
+        // package's assembly.
+        public static string WriteShop(string dir, string mainFile)
+        {
+            string master = Path.Combine(dir, "master");
+            Directory.CreateDirectory(Path.Combine(master, "_valdaza_shop", "Resources"));
+            File.WriteAllText(Path.Combine(master, "_valdaza_shop", "Resources", "main.valdaza"), mainFile);
+            File.WriteAllText(Path.Combine(master, "_valdaza_shop", "masterMapping.xml"), MasterMapping.Replace("$scripts", Path.Combine(WebAppFixture.Repo, "026_ValdazaKernelAspx", "src", "Scripts")));
+            return master;
+        }
+
+        // The settings naming the master "shop" to the start, then the others given, with an archives agent port of its
+        // own: the other started copies run in this process too.
+        public static string ShopSettings(string master, int remotingPort, string others = "")
+        {
+            return "<appSettings>\n    <add key=\"ValdazaMaster.shop\" value=\"" + master + ";main.valdaza;/sgxdemo/\" />"
+                + "\n    <add key=\"Valdaza.MasterKey\" value=\"shop\" />" + others
+                + "\n    <add key=\"Archives.RemotingPort\" value=\"" + remotingPort + "\" />";
         }
 
         public const string MasterMapping = @"<ValdazaMasterMapping refPath='$scripts'>

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using netDumbster.smtp;
 using Valdaza.Kernel.Core.Connector;
@@ -25,33 +24,18 @@ namespace Backend.Tests
 
         public AdminWebFixture()
         {
-            string repo = AppContext.BaseDirectory;
-            while (!File.Exists(Path.Combine(repo, "Backend.csproj")))
-                repo = Path.GetDirectoryName(repo.TrimEnd('/'));
             _dir = Path.Combine(Path.GetTempPath(), "admin-" + Guid.NewGuid().ToString("N"));
-            string app = Path.Combine(_dir, "app");
-            Directory.CreateDirectory(Path.Combine(app, "bin"));
             Master = Path.Combine(_dir, "demo");
             Directory.CreateDirectory(Path.Combine(Master, "_valdaza_demo", "Resources"));
             File.WriteAllText(Path.Combine(Master, "_valdaza_demo", "Resources", "main.valdaza"), "<resources><page name='home' title='Accueil'/></resources>");
             Directory.CreateDirectory(Path.Combine(Master, "_valdaza_demo", "Themes", "Resources", "classic", "default"));
             File.WriteAllText(Path.Combine(Master, "_valdaza_demo", "Themes", "Resources", "classic", "default", "theme.valdaza"), "<resources/>");
-            File.Copy(Path.Combine(repo, "Backend", "Global.asax"), Path.Combine(app, "Global.asax"));
-            File.WriteAllText(Path.Combine(app, "web.config"), File.ReadAllText(Path.Combine(repo, "Backend", "web.config"))
+            Server = WebAppFixture.Start(_dir, config => config
                 .Replace("<appSettings>", "<appSettings>\n    <add key=\"Archives.RemotingPort\" value=\"58156\" />"
                     + "\n    <add key=\"Valdaza.IsMaintenanceMode\" value=\"true\" />\n    <add key=\"Valdaza.CountersEnabled\" value=\"true\" />"
                     + "\n    <add key=\"Valdaza.MasterKey\" value=\"demo\" />\n    <add key=\"ValdazaMaster.demo\" value=\"" + Master + ";main.valdaza;/sgxdemo/\" />")
                 .Replace("port=\"2525\"", "port=\"" + SmtpPort + "\"")
                 .Replace("<httpHandlers>", "<httpHandlers>\n      <add verb=\"*\" path=\"*.probe\" type=\"Backend.Tests.AdminProbeServlet, Backend.Tests\" />"));
-            foreach (string file in Directory.GetFiles(AppContext.BaseDirectory))
-                if (file.EndsWith(".dll") || file.EndsWith(".exe"))
-                    File.Copy(file, Path.Combine(app, "bin", Path.GetFileName(file)));
-
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            Server = new WebHost.Server(port, app, "/sgxdemo");
         }
 
         public void Dispose()

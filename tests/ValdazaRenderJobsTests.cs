@@ -25,39 +25,14 @@ namespace Backend.Tests
 
         public RenderJobsFixture()
         {
-            string repo = AppContext.BaseDirectory;
-            while (!File.Exists(Path.Combine(repo, "Backend.csproj")))
-                repo = Path.GetDirectoryName(repo.TrimEnd('/'));
             _dir = Path.Combine(Path.GetTempPath(), "renderjobs-" + Guid.NewGuid().ToString("N"));
-            string app = Path.Combine(_dir, "app");
-            Directory.CreateDirectory(Path.Combine(app, "bin"));
-            File.Copy(Path.Combine(repo, "Backend", "Global.asax"), Path.Combine(app, "Global.asax"));
-            MasterDir = Path.Combine(_dir, "master");
-            Directory.CreateDirectory(Path.Combine(MasterDir, "_valdaza_shop", "Resources"));
-            File.WriteAllText(Path.Combine(MasterDir, "_valdaza_shop", "Resources", "main.valdaza"), MainFile);
-            // The client scripts, served from the html package's assembly.
-            File.WriteAllText(Path.Combine(MasterDir, "_valdaza_shop", "masterMapping.xml"), HtmlPagesFixture.MasterMapping.Replace("$scripts", Path.Combine(repo, "026_ValdazaKernelAspx", "src", "Scripts")));
-            WebServerPort = FreePort();
-            File.WriteAllText(Path.Combine(app, "web.config"), File.ReadAllText(Path.Combine(repo, "Backend", "web.config"))
+            MasterDir = HtmlPagesFixture.WriteShop(_dir, MainFile);
+            WebServerPort = WebAppFixture.FreePort();
+            Server = WebAppFixture.Start(_dir, config => config
                 .Replace("port=\"2525\"", "port=\"2527\"")
-                .Replace("<appSettings>", "<appSettings>\n    <add key=\"ValdazaMaster.shop\" value=\"" + MasterDir + ";main.valdaza;/sgxdemo/\" />"
-                    + "\n    <add key=\"Valdaza.MasterKey\" value=\"shop\" />"
-                    + "\n    <add key=\"Valdaza.WebServerPort\" value=\"" + WebServerPort + "\" />"
-                    + "\n    <add key=\"Valdaza.DebugerEnabled\" value=\"true\" />"
-                    + "\n    <add key=\"Archives.RemotingPort\" value=\"58155\" />"));
-            foreach (string file in Directory.GetFiles(AppContext.BaseDirectory))
-                if (file.EndsWith(".dll") || file.EndsWith(".exe"))
-                    File.Copy(file, Path.Combine(app, "bin", Path.GetFileName(file)));
-            Server = new WebHost.Server(FreePort(), app, "/sgxdemo");
-        }
-
-        public static int FreePort()
-        {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            return port;
+                .Replace("<appSettings>", HtmlPagesFixture.ShopSettings(MasterDir, 58155,
+                    "\n    <add key=\"Valdaza.WebServerPort\" value=\"" + WebServerPort + "\" />"
+                    + "\n    <add key=\"Valdaza.DebugerEnabled\" value=\"true\" />")));
         }
 
         public const string MainFile = @"<resources xmlns:valdaza-prog='valdaza-prog' xmlns:valdaza-render='valdaza-render'>
@@ -226,9 +201,7 @@ namespace Backend.Tests
         [Fact]
         public void DebugConnector_RendersThePageToItsOutputFile_ThenGoPageRendersAnother()
         {
-            string repo = AppContext.BaseDirectory;
-            while (!File.Exists(Path.Combine(repo, "Backend.csproj")))
-                repo = Path.GetDirectoryName(repo.TrimEnd('/'));
+            string repo = WebAppFixture.Repo;
             string master = Path.Combine(Path.GetTempPath(), "valdazaconsole-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Path.Combine(master, "_valdaza_demo", "Resources"));
             File.WriteAllText(Path.Combine(master, "_valdaza_demo", "masterMapping.xml"), HtmlPagesFixture.MasterMapping.Replace("$scripts", Path.Combine(repo, "026_ValdazaKernelAspx", "src", "Scripts")));

@@ -19,25 +19,45 @@ namespace Backend.Tests
 
         public WebAppFixture()
         {
-            string repo = AppContext.BaseDirectory;
-            while (!File.Exists(Path.Combine(repo, "Backend.csproj")))
-                repo = Path.GetDirectoryName(repo.TrimEnd('/'));
             _dir = Path.Combine(Path.GetTempPath(), "webstart-" + Guid.NewGuid().ToString("N"));
-            string app = Path.Combine(_dir, "app");
-            Directory.CreateDirectory(Path.Combine(app, "bin"));
-            File.Copy(Path.Combine(repo, "Backend", "Global.asax"), Path.Combine(app, "Global.asax"));
-            File.WriteAllText(Path.Combine(app, "web.config"), File.ReadAllText(Path.Combine(repo, "Backend", "web.config"))
+            Files = Directory.CreateDirectory(Path.Combine(_dir, "files")).FullName;
+            Server = Start(_dir, config => config
                 .Replace("<httpHandlers>", "<httpHandlers>\n      <add verb=\"*\" path=\"*.probe\" type=\"Backend.Tests.SessionProbeServlet, Backend.Tests\" />"));
+        }
+
+        // The repository's folder, above the build output.
+        public static string Repo
+        {
+            get
+            {
+                string repo = AppContext.BaseDirectory;
+                while (!File.Exists(Path.Combine(repo, "Backend.csproj")))
+                    repo = Path.GetDirectoryName(repo.TrimEnd('/'));
+                return repo;
+            }
+        }
+
+        // Starts the IIS stand-in on a free port, on a copy in dir/app: Backend's Global.asax, its web.config as edit
+        // changes it, the build output in bin/.
+        public static WebHost.Server Start(string dir, Func<string, string> edit)
+        {
+            string app = Path.Combine(dir, "app");
+            Directory.CreateDirectory(Path.Combine(app, "bin"));
+            File.Copy(Path.Combine(Repo, "Backend", "Global.asax"), Path.Combine(app, "Global.asax"));
+            File.WriteAllText(Path.Combine(app, "web.config"), edit(File.ReadAllText(Path.Combine(Repo, "Backend", "web.config"))));
             foreach (string file in Directory.GetFiles(AppContext.BaseDirectory))
                 if (file.EndsWith(".dll") || file.EndsWith(".exe"))
                     File.Copy(file, Path.Combine(app, "bin", Path.GetFileName(file)));
-            Files = Directory.CreateDirectory(Path.Combine(_dir, "files")).FullName;
+            return new WebHost.Server(FreePort(), app, "/sgxdemo");
+        }
 
+        public static int FreePort()
+        {
             var probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
             int port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
-            Server = new WebHost.Server(port, app, "/sgxdemo");
+            return port;
         }
 
         public void Dispose()
