@@ -55,7 +55,8 @@ namespace Backend.Tests
             UbiTransactionScope.Current.Builder.Insert(item);
         }
 
-        private static void AddGroupWithTwoPapers()
+        [Fact]
+        public void Item_StoredThroughTheManager_ReadBackForItsOwner_AndByItsName()
         {
             using (var scope = new UbiTransactionScope(ValdazaPublicationCacheContainer.MainManager))
             {
@@ -65,29 +66,16 @@ namespace Backend.Tests
                 Add("ValdazaGroupObject", 4, 0, "site2");
                 scope.Commit();
             }
-        }
-
-        [Fact]
-        public void Item_StoredThroughTheManager_ReadBackForItsOwner()
-        {
-            AddGroupWithTwoPapers();
 
             Assert.Equal(new[] { 1, 2, 3 }, Manager.GetItemsFor("site1").Cast<ValdazaPublicationItemObject>().Select(i => i.ItemId).OrderBy(i => i));
+            Assert.Equal(4, ((ValdazaPublicationItemObject)Manager.GetItemsFor("site2").Cast<object>().Single()).ItemId);
             var group = (IGroup)Manager.GetItemsById("1");
             Assert.IsType<ValdazaGroupObject>(group);
             Assert.Equal(2, group.PaperCount);
-            Assert.Equal(4, Manager.AllItems.Count);
-        }
-
-        [Fact]
-        public void Item_OfAnotherOwnerOrAnotherName_NotTheOneAskedFor()
-        {
-            AddGroupWithTwoPapers();
-
-            Assert.Equal(4, ((ValdazaPublicationItemObject)Manager.GetItemsFor("site2").Cast<object>().Single()).ItemId);
-            var group = (IGroup)Manager.GetItemsById("1");
+            // a paper of the group by its name; another owner's item is none of its papers
             Assert.Equal("3", ((IPubObject)group.GetPaper("3")).GetName(null));
             Assert.Null(group.GetPaper("4"));
+            Assert.Equal(4, Manager.AllItems.Count);
         }
     }
 }

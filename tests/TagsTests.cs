@@ -213,8 +213,8 @@ namespace Backend.Tests
             Assert.Equal(-1, other.CurrentPage);
         }
 
-        // The context a page renders in, which the html device (next issue) will allocate; here only what the
-        // menu and tab builders read of it: the session, its evaluation context and the request.
+        // The context a page renders in, here only what the menu, tab and style builders read of it: the session, its
+        // evaluation context and the request.
         private sealed class PageContext : RenderingContext
         {
             public PageContext(ValdazaSession session) : base(ValdazaServer.Server.RenderEngine)
