@@ -22,8 +22,6 @@ namespace Valdaza.Kernel.Tools.Collection
 
         public object ExtInfo { get; set; }
 
-        public Node Parent { get; private set; }
-
         public IList<Node> Children
         {
             get { return _children; }
@@ -46,7 +44,6 @@ namespace Valdaza.Kernel.Tools.Collection
             {
                 return;
             }
-            child.Parent = this;
             _children.Add(child);
         }
     }
