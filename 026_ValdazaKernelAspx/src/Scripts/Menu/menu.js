@@ -1,2 +1,2 @@
-// Menu/menu.js: the menus of the pages (the menu tags' device elements are the next issue's); the engine
-// includes it in every page.
+// Menu/menu.js: the menus of the pages, which the html device writes as nested lists of links that need no script;
+// the engine includes it in every page.

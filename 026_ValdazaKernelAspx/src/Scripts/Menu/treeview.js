@@ -1,2 +1,2 @@
-// Menu/treeview.js: the tree views of the pages (the treeview tag's device element is the next issue's); the
-// engine includes it in every page.
+// Menu/treeview.js: the tree views of the pages, which the html device writes as nested lists of links that need no
+// script; the engine includes it in every page.
