@@ -40,7 +40,7 @@ public sealed class Debug : UbiThread
   }
   private void _initSocket()
   {
-    _listener = new TcpListener( IPAddress.Any, _port );
+    _listener = new TcpListener( IPAddress.Loopback, _port );
   }
 
   private void _waitConnection()
