@@ -247,9 +247,6 @@ namespace Valdera.Kernel.Core
         }
 
         /// <summary>
-        /// The string encoded for a URL (UTF-8, %XX).
-        /// </summary>
-        /// <summary>
         /// The text as an identifier, which Demangle turns back into the text: letters and digits
         /// are kept, '_' is doubled, any other character is written "_" and its four hex digits.
         /// </summary>
@@ -308,6 +305,9 @@ namespace Valdera.Kernel.Core
             return text.ToString();
         }
 
+        /// <summary>
+        /// The string encoded for a URL (UTF-8, %XX).
+        /// </summary>
         public static string UrlEncode(string s)
         {
             return System.Web.HttpUtility.UrlEncode(s);

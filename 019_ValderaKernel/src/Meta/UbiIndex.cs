@@ -130,10 +130,6 @@ namespace Valdera.Kernel.Meta
         }
 
         /// <summary>
-        /// This index when it is unique; otherwise the same index followed by the properties of
-        /// the primary key it lacks, which is unique.
-        /// </summary>
-        /// <summary>
         /// The first object of the main manager's cache whose first values of the index are
         /// values, or null.
         /// </summary>
@@ -143,6 +139,10 @@ namespace Valdera.Kernel.Meta
             return objects.Count == 0 ? null : (UbiBaseObject)objects[0];
         }
 
+        /// <summary>
+        /// This index when it is unique; otherwise the same index followed by the properties of
+        /// the primary key it lacks, which is unique.
+        /// </summary>
         public UbiIndex MakeUnique()
         {
             if (_isUnique)

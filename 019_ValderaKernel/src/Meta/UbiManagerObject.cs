@@ -100,9 +100,18 @@ namespace Valdera.Kernel.Meta
                 // The proxy layer asks the agent its relay reaches.
                 return ProxyContext.Relay.QueryInstances(factory, suchThat, distinctOn, sortedBy);
             }
-            using (SbfContext context = SbfContext.FromMainManager(MainManager))
+            return QueryInstances(MainManager, queryContext, factory, suchThat, distinctOn, sortedBy);
+        }
+
+        /// <summary>
+        /// The objects of the class in the main manager's cache, as GetAllInstances reads them in
+        /// the data layer (and a remote agent for the proxy layer).
+        /// </summary>
+        internal static UbiCollection QueryInstances(UbiMainManager mainManager, SbfQueryContext queryContext, UbiBaseObject.Factory factory, string suchThat, string distinctOn, string sortedBy)
+        {
+            using (SbfContext context = SbfContext.FromMainManager(mainManager))
             {
-                SbfQueryContext query = (queryContext ?? context.QueryContext).SetMainManager(MainManager).SetMainFactory(factory).SetUseQueryCache(true)
+                SbfQueryContext query = (queryContext ?? context.QueryContext).SetMainManager(mainManager).SetMainFactory(factory).SetUseQueryCache(true)
                     .SetWhereExpression(String.IsNullOrEmpty(suchThat) ? null : suchThat)
                     .SetOrderByExpression(String.IsNullOrEmpty(sortedBy) ? null : sortedBy);
                 return query.Query().DistinctOn(distinctOn);
@@ -160,7 +169,7 @@ namespace Valdera.Kernel.Meta
 
         protected UbiBaseObject GetInstanceFromPK(UbiBaseObject.Factory factory, params object[] values)
         {
-            return MainManager.Cache.BizlogLookupObject(factory.PrimaryKey, PositionEnum.Equal, values);
+            return GetInstanceFromIndex(factory.PrimaryKey, values);
         }
 
         /// <summary>

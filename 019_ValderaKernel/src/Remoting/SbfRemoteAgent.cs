@@ -119,19 +119,13 @@ namespace Valdera.Kernel.Remoting
                 try
                 {
                     UbiBaseObject.Factory factory = ((SbfBaseMainManager)MainManager).World.FindFactory(className);
-                    using (SbfContext sbfContext = SbfContext.FromMainManager(MainManager))
+                    UbiCollection objects = UbiManagerObject.QueryInstances(MainManager, null, factory, suchThat, distinctOn, sortedBy);
+                    object[][] result = new object[objects.Count][];
+                    for (int i = 0; i < result.Length; i++)
                     {
-                        UbiCollection objects = sbfContext.QueryContext.SetMainManager(MainManager).SetMainFactory(factory).SetUseQueryCache(true)
-                            .SetWhereExpression(String.IsNullOrEmpty(suchThat) ? null : suchThat)
-                            .SetOrderByExpression(String.IsNullOrEmpty(sortedBy) ? null : sortedBy)
-                            .Query().DistinctOn(distinctOn);
-                        object[][] result = new object[objects.Count][];
-                        for (int i = 0; i < result.Length; i++)
-                        {
-                            result[i] = GetColumnValues((UbiBaseObject)objects[i]);
-                        }
-                        return result;
+                        result[i] = GetColumnValues((UbiBaseObject)objects[i]);
                     }
+                    return result;
                 }
                 catch (Exception exc)
                 {
