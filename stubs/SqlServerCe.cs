@@ -1,10 +1,12 @@
 // Stand-in for System.Data.SqlServerCe (SQL Server Compact 3.5, a Windows-native engine that can't be had here).
 // The .sdf file is a SQLite database reached through Mono.Data.Sqlite (shipped with mono-complete); the SQL text
-// is handed over unchanged, SQLite accepting the CE type names, and CE's INFORMATION_SCHEMA views are provided.
+// is handed over unchanged (but for the name of a created index, see SqlCeCommand), SQLite accepting the CE type
+// names, and CE's INFORMATION_SCHEMA views are provided.
 using System.Collections;
 using System.Data.Common;
 using System.Globalization;
 using System.IO;
+using System.Text.RegularExpressions;
 using Mono.Data.Sqlite;
 
 namespace System.Data.SqlServerCe
@@ -137,7 +139,7 @@ WHERE t.schema = 'main' AND t.type = 'table' AND t.name NOT LIKE 'sqlite%';";
     public sealed class SqlCeCommand : IDbCommand
     {
         /// <summary>CE names an index within its table, SQLite within the database: the index takes its table's name first.</summary>
-        private static readonly Text.RegularExpressions.Regex IndexName = new Text.RegularExpressions.Regex(@"^(CREATE (?:UNIQUE )?INDEX )\[([^\]]+)\] ON \[([^\]]+)\]");
+        private static readonly Regex IndexName = new Regex(@"^(CREATE (?:UNIQUE )?INDEX )\[([^\]]+)\] ON \[([^\]]+)\]");
 
         private readonly SqliteCommand _command = new SqliteCommand();
         private readonly SqlCeParameterCollection _parameters = new SqlCeParameterCollection();
