@@ -92,7 +92,7 @@ namespace Valdera.Kernel.Meta
 
         protected virtual UbiMainManager ProtectedMainManager
         {
-            get { return _mainManager ?? this as UbiMainManager; }
+            get { return OwnMainManager; }
         }
 
         /// <summary>
@@ -315,7 +315,8 @@ namespace Valdera.Kernel.Meta
         #region Layers
 
         /// <summary>
-        /// The main manager given at creation, or the object itself for a main manager.
+        /// The main manager given at creation, or the object itself for a main manager, whatever
+        /// a class makes of ProtectedMainManager.
         /// </summary>
         internal UbiMainManager OwnMainManager
         {
