@@ -25,7 +25,7 @@ namespace Backend.Tests
             Assert.Equal(3 * UbiDuration.MillisPerDay + 2 * UbiDuration.MillisPerHour, Parse("+3d+2h").Millis);
             Assert.Equal(15 * UbiDuration.MillisPerMinute, Parse("+15min").Millis);
             Assert.Equal(UbiDuration.UnitEnum.Millisecond, Parse("2 weeks").Unit);
-            // "m" is tested before the millisecond names, so "ms" reads as minutes.
+            // "ms" is no millisecond name ("milliseconds", "z"...), so its "m" reads as minutes.
             Assert.Equal(500 * UbiDuration.MillisPerMinute, Parse("+500ms").Millis);
             // A single part without '+' is an odd number of space-separated pieces.
             Assert.Throws<UbiException>(() => Parse("3d"));
