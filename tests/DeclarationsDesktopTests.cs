@@ -188,7 +188,7 @@ namespace Backend.Tests
             }
 
             // The statuses of the refused declaration, as its sub-list and as the status grid finds them by their keys.
-            BrataniaGridDataSource sub = declarations.CreateSubList(declarations.GetRow(new object[] { refused.SBMId }), typeof(EdiDeclarationObject).GetProperty("StatusDetails"));
+            BrataniaGridDataSource sub = declarations.CreateSubList((BrataniaGridRow)declarations[1], typeof(EdiDeclarationObject).GetProperty("StatusDetails"));
             Assert.Equal(2, sub.Count);
             BrataniaStatusGridDataSource statuses = new BrataniaStatusGridDataSource(_declarations.DeclarationManager);
             statuses.SetDeclarations(new ArrayList { refused });

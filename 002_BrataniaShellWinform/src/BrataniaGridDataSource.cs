@@ -126,14 +126,6 @@ namespace Bratania.Shell.Winform
             DataMember = null;
         }
 
-        /// <summary>
-        /// The row of that key, or null.
-        /// </summary>
-        public BrataniaGridRow GetRow(object[] key)
-        {
-            return (BrataniaGridRow)_innerList[GetHashKey(key)];
-        }
-
         #region ITypedList
 
         public string GetListName(PropertyDescriptor[] listAccessors)
