@@ -41,17 +41,17 @@ namespace Bratania.Services.Declarations.Bizlog.Declaration
     protected EdiDeclarationObject(Factory factory, UbiMainManager mainManager)
       : base(factory, mainManager)
     {
-      InitNewObject(this, factory.InstanceIdProperty);
+      InitNewObject(this);
       CreationStamp = new UbiTimestamp();
     }
 
     /// <summary>
-    /// Gives a new object of the declarations its InstanceId, and its required values their
-    /// empty value: false, an empty text, the first member of an enum.
+    /// Gives a new object of the declarations its InstanceId (FillDefaultValues), and its
+    /// required values their empty value: false, an empty text, the first member of an enum.
     /// </summary>
-    internal static void InitNewObject(UbiBaseObject obj, UbiProperty instanceIdProperty)
+    internal static void InitNewObject(UbiBaseObject obj)
     {
-      obj.SetPropertyValue(instanceIdProperty, Guid.NewGuid());
+      obj.FillDefaultValues();
       foreach (UbiProperty property in obj.GetFactory().ColumnProperties)
       {
         if (!property.IsMandatory || obj.GetPropertyValue(property) != null)

@@ -36,7 +36,7 @@ namespace Bratania.Services.Declarations.Bizlog.Declaration
     protected EdiStatusDetailObject(Factory factory, UbiMainManager mainManager)
       : base(factory, mainManager)
     {
-      EdiDeclarationObject.InitNewObject(this, factory.InstanceIdProperty);
+      EdiDeclarationObject.InitNewObject(this);
     }
 
     #endregion
