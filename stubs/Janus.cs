@@ -98,11 +98,7 @@ namespace Janus.Windows.UI.CommandBars
 {
     public enum CommandType { Command, Separator }
 
-    public class CommandEventArgs : EventArgs
-    {
-        public CommandEventArgs(UICommand command) { Command = command; }
-        public UICommand Command { get; private set; }
-    }
+    public class CommandEventArgs : EventArgs { }
 
     public delegate void CommandEventHandler(object sender, CommandEventArgs e);
 
@@ -125,7 +121,7 @@ namespace Janus.Windows.UI.CommandBars
         {
             if (Enabled != Janus.Windows.UI.InheritableBoolean.False)
             {
-                Click?.Invoke(this, new CommandEventArgs(this));
+                Click?.Invoke(this, new CommandEventArgs());
             }
         }
     }
@@ -548,8 +544,6 @@ namespace Janus.Windows.GridEX
         {
             _row = _rows.Count > 0 ? 0 : -1;
         }
-
-        public new int RowCount { get { return _rows.Count; } }
 
         public GridEXRow GetRow(int index) { return _rows[index]; }
 
