@@ -261,45 +261,10 @@ namespace SageEdiTvaLib
         public string Telephone { get; set; }
     }
 
-    public class EdiTVARedacteur : IEdiTVARedacteur
-    {
-        private readonly EdiTVAAdresse _adresse = new EdiTVAAdresse();
-        public IEdiTVAAdresse Adresse { get { return _adresse; } }
-        public string EMail { get; set; }
-        public string Nom { get; set; }
-        public string SIRET { get; set; }
-        public string SMS { get; set; }
-        public string Telephone { get; set; }
-    }
-
-    public class EdiEmetteur : IEdiEmetteur2
-    {
-        public string Code { get; set; }
-        public string CodeApplication { get; set; }
-        public string EMail { get; set; }
-        public string Nom { get; set; }
-        public string NomApplication { get; set; }
-        public string SMS { get; set; }
-        public string VersionApplication { get; set; }
-    }
-
     public class EdiTVADeclaration : IEdiTVADeclaration
     {
         public DateTime Debut { get; set; }
         public DateTime Fin { get; set; }
-    }
-
-    public class EdiTVADestinataireOGA : IEdiTVADestinataireOGA
-    {
-        private readonly EdiTVAAdresse _adresse = new EdiTVAAdresse();
-        public IEdiTVAAdresse Adresse { get { return _adresse; } }
-    }
-
-    public class EdiTVATaxe : IEdiTVATaxe
-    {
-        public string ID { get; set; }
-        public double Valeur { get; set; }
-        public string Intitule { get; set; }
     }
 
     public class EdiTVAIdentif : IEdiTVAIdentif8
