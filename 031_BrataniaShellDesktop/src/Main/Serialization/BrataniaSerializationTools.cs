@@ -44,8 +44,8 @@ namespace Bratania.Shell.Desktop.Main.Serialization
         }
 
         /// <summary>
-        /// Applies to the grid the layout saved for its root table's key, if any; without
-        /// withSorts, the grid keeps its own sort keys and groups.
+        /// Applies to the grid the layout saved for its root table's key, if any, with its sort
+        /// keys and groups (the desktop's grids keep them: withSorts is always true).
         /// </summary>
         public static void LoadGridConfig(GridEX grid, BrataniaGridConfig config, bool withSorts)
         {
@@ -55,28 +55,17 @@ namespace Bratania.Shell.Desktop.Main.Serialization
             {
                 return;
             }
-            grid.LoadLayout(new GridEXLayout { LayoutString = withSorts ? table.Layout : WithoutSorts(table.Layout) });
+            grid.LoadLayout(new GridEXLayout { LayoutString = table.Layout });
             grid.RootTable.Key = key;
         }
 
         /// <summary>
-        /// Stores in the config the layout of the grid's root table, under its key.
+        /// Stores in the config the layout of the grid's root table, with its sort keys and
+        /// groups, under its key.
         /// </summary>
         public static void UpdateGridConfig(GridEX grid, BrataniaGridConfig config, bool withSorts)
         {
-            string layout = grid.GetLayout().LayoutString;
-            config.Tables[grid.RootTable.Key] = new BrataniaGridTableConfig { Layout = withSorts ? layout : WithoutSorts(layout) };
-        }
-
-        private static string WithoutSorts(string layout)
-        {
-            XmlDocument doc = new XmlDocument();
-            doc.LoadXml(layout);
-            foreach (XmlNode node in doc.SelectNodes("//SortKey|//Group"))
-            {
-                node.ParentNode.RemoveChild(node);
-            }
-            return doc.OuterXml;
+            config.Tables[grid.RootTable.Key] = new BrataniaGridTableConfig { Layout = grid.GetLayout().LayoutString };
         }
     }
 }
