@@ -17,9 +17,9 @@ namespace Bratania.Services.Declarations.Desktop
         private static readonly string[] _amountColumns = { "Montant" };
 
         /// <summary>
-        /// Shows the columns a declaration of that type fills and hides the others; a column the
-        /// saved table config hides stays hidden. statusDetails is true for a grid of status
-        /// details, whose type-specific columns are the same.
+        /// Shows the columns a declaration of that type fills and hides the others. The status
+        /// dialog, its one caller, passes no table config; statusDetails is true for a grid of
+        /// status details, whose type-specific columns are the same.
         /// </summary>
         internal static void SetVisibleColumnsByType(GridEXTable table, EdiDeclarationDeclarationTypeEnum type, BrataniaGridTableConfig tableConfig, bool statusDetails)
         {
@@ -29,11 +29,11 @@ namespace Bratania.Services.Declarations.Desktop
             {
                 if (System.Array.IndexOf(_dsnColumns, column.Key) >= 0)
                 {
-                    column.Visible = dsn && (tableConfig == null || column.Visible);
+                    column.Visible = dsn;
                 }
                 else if (System.Array.IndexOf(_amountColumns, column.Key) >= 0)
                 {
-                    column.Visible = amount && (tableConfig == null || column.Visible);
+                    column.Visible = amount;
                 }
             }
         }
