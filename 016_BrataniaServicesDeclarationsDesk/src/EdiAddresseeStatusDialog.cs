@@ -495,7 +495,7 @@ namespace Bratania.Services.Declarations.Desktop
 		/// <summary>
 		/// Picks the status icon by its index in _iconsGridSmall, which is the grid's ImageList;
 		/// for example, 4 is flux_accepte and 5 is flux_refuse. The checks run in order and the
-		/// first match wins. Undefined and Error are tested before the detail flags, and
+		/// first match wins. ReceivedBySBM and SageSendError are tested before the detail flags, and
 		/// IsEdiPortalStatus is tested before IsErrorStatus. A status that matches nothing keeps
 		/// icon 0. A row with a null Status cell returns early and its icon is left unset.
 		/// </summary>
