@@ -1,4 +1,3 @@
-using Bratania.Services.Declarations.Protocol;
 using Valdera.Kernel.DateTime;
 using Valdera.Kernel.Meta;
 namespace Bratania.Services.Declarations.Model.Declaration

@@ -3,7 +3,6 @@ using System.IO;
 using Bratania.Services.Declarations.Model.Declaration;
 using Bratania.Services.Declarations.Protocol;
 using Valdera.Kernel.Collections;
-using Valdera.Kernel.Core;
 using Valdera.Kernel.DateTime;
 using Valdera.Kernel.Meta;
 

@@ -2,7 +2,6 @@ using System;
 using System.Globalization;
 using Bratania.Services.Declarations.Model.Declaration;
 using Bratania.Services.Declarations.Protocol;
-using Valdera.Kernel.Core;
 using Valdera.Kernel.DateTime;
 using Valdera.Kernel.Meta;
 
