@@ -10,7 +10,6 @@ namespace Bratania.Shell.Desktop.Services
     {
         private readonly BrataniaMainForm _mainForm;
         private readonly List<BrataniaGroupBarItemInfo> _groupBarItems = new List<BrataniaGroupBarItemInfo>();
-        private int _nextTag;
 
         public BrataniaDesktopManager(BrataniaMainForm mainForm)
         {
@@ -38,7 +37,7 @@ namespace Bratania.Shell.Desktop.Services
                 position = _groupBarItems.Count;
             }
             _groupBarItems.Insert(position, info);
-            return _nextTag++;
+            return _groupBarItems.Count - 1;
         }
     }
 }
