@@ -84,7 +84,7 @@ namespace Janus.Windows.UI.Dock
                 PanelDockStyle style;
                 if (_dock.TryGetValue(panel.Id, out style))
                 {
-                    panel.Dock = style == PanelDockStyle.Fill ? DockStyle.Fill : (DockStyle)Enum.Parse(typeof(DockStyle), style.ToString());
+                    panel.Dock = (DockStyle)Enum.Parse(typeof(DockStyle), style.ToString());
                 }
             }
         }
