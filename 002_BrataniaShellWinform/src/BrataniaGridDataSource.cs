@@ -46,12 +46,12 @@ namespace Bratania.Shell.Winform
         }
 
         /// <summary>
-        /// The rows shown (a list of BrataniaGridRow); null shows none.
+        /// The rows shown (a list of BrataniaGridRow).
         /// </summary>
         public object DataSource
         {
             get { return _rows; }
-            set { _rows = (IList)value ?? new ArrayList(); }
+            set { _rows = (IList)value; }
         }
 
         public string DataMember { get; set; }
