@@ -46,12 +46,12 @@ namespace Bratania.Shell.Winform
         }
 
         /// <summary>
-        /// The rows shown (a list of BrataniaGridRow); null shows none.
+        /// The rows shown (a list of BrataniaGridRow).
         /// </summary>
         public object DataSource
         {
             get { return _rows; }
-            set { _rows = (IList)value ?? new ArrayList(); }
+            set { _rows = (IList)value; }
         }
 
         public string DataMember { get; set; }
@@ -124,14 +124,6 @@ namespace Bratania.Shell.Winform
             }
             DataSource = rows;
             DataMember = null;
-        }
-
-        /// <summary>
-        /// The row of that key, or null.
-        /// </summary>
-        public BrataniaGridRow GetRow(object[] key)
-        {
-            return (BrataniaGridRow)_innerList[GetHashKey(key)];
         }
 
         #region ITypedList

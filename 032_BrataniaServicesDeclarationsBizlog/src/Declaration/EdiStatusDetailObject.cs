@@ -2,7 +2,6 @@ using System;
 using System.Globalization;
 using Bratania.Services.Declarations.Model.Declaration;
 using Bratania.Services.Declarations.Protocol;
-using Valdera.Kernel.Core;
 using Valdera.Kernel.DateTime;
 using Valdera.Kernel.Meta;
 
@@ -36,7 +35,7 @@ namespace Bratania.Services.Declarations.Bizlog.Declaration
     protected EdiStatusDetailObject(Factory factory, UbiMainManager mainManager)
       : base(factory, mainManager)
     {
-      EdiDeclarationObject.InitNewObject(this, factory.InstanceIdProperty);
+      EdiDeclarationObject.InitNewObject(this);
     }
 
     #endregion
