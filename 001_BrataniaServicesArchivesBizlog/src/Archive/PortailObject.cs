@@ -6,7 +6,6 @@ using System.Xml.XPath;
 using Bratania.Services.Archives.Bizlog.Main;
 using Bratania.Services.Archives.Model.Archive;
 using Bratania.Services.Archives.Model.Main;
-using Bratania.Shell.Bizlog;
 using Bratania.Shell.Kernel;
 using Bratania.Shell.Model;
 using Bratania.Shell.Model.Shared;
