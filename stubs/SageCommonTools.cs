@@ -11,18 +11,13 @@ namespace Sage.Common.Tools.Configuration
     {
         private static readonly Dictionary<string, string> _setValues = new Dictionary<string, string>();
 
-        private static string GetValue(string key)
+        public static string GetStringValue(string key)
         {
             lock (_setValues)
             {
                 string value;
                 return _setValues.TryGetValue(key, out value) ? value : ConfigurationManager.AppSettings[key];
             }
-        }
-
-        public static string GetStringValue(string key)
-        {
-            return GetValue(key);
         }
 
         public static void SetBooleanValue(string key, bool value)
@@ -35,13 +30,13 @@ namespace Sage.Common.Tools.Configuration
 
         public static int GetIntValue(string key, int defaultValue)
         {
-            string value = GetValue(key);
+            string value = GetStringValue(key);
             return value == null ? defaultValue : int.Parse(value, CultureInfo.InvariantCulture);
         }
 
         public static bool GetBooleanValue(string key, bool defaultValue)
         {
-            string value = GetValue(key);
+            string value = GetStringValue(key);
             return value == null ? defaultValue : bool.Parse(value);
         }
     }
