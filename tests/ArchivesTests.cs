@@ -3,16 +3,14 @@ using System.Collections;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Runtime.Remoting.Messaging;
-using System.Runtime.Remoting.Proxies;
 using System.Threading;
+using Bratania.Products.Welvirix;
 using Bratania.Services.Archives.Bizlog.Main;
 using Bratania.Services.Archives.Model.Archive;
 using Bratania.Services.Archives.Protocol;
 using Bratania.Shell.Adaptor;
 using Bratania.Shell.Bizlog.Main;
 using Bratania.Shell.Bizlog.Services;
-using Bratania.Shell.Model.Services;
 using Bratania.Shell.Model.Shared;
 using netDumbster.smtp;
 using Valdera.Kernel.Collections;
@@ -30,25 +28,6 @@ namespace Backend.Tests
     /// </summary>
     public sealed class ArchivesTests : IDisposable
     {
-        /// <summary>The product's capabilities, as the start gives them: only the members the archives read.</summary>
-        private sealed class Capabilities : RealProxy
-        {
-            public Capabilities() : base(typeof(BrataniaServiceCapabilities)) { }
-
-            public override IMessage Invoke(IMessage msg)
-            {
-                IMethodCallMessage call = (IMethodCallMessage)msg;
-                object result = null;
-                switch (call.MethodName)
-                {
-                    case "get_FullApplicationName": result = "Archives de test"; break;
-                    case "get_OpCoCode": result = Bratania.Shell.Kernel.ServiceOpCoCodeEnum.Localhost; break;
-                    case "get_AuthorizationPortalName": result = "Portail"; break;
-                }
-                return new ReturnMessage(result, null, 0, call.LogicalCallContext, call);
-            }
-        }
-
         private readonly string _dir;
         private readonly string _source;
         private readonly CultureInfo _culture = Thread.CurrentThread.CurrentCulture;
@@ -57,7 +36,7 @@ namespace Backend.Tests
         {
             Thread.CurrentThread.CurrentCulture = new CultureInfo("fr-FR");
             SbfSqlDriversManager.Instance.SqlServerCE = new SbfDriverForSqlServerCE();
-            ServiceCapabilities.Instance = ArchiveCapabilities.Instance = (BrataniaServiceCapabilities)new Capabilities().GetTransparentProxy();
+            ServiceCapabilities.Instance = ArchiveCapabilities.Instance = new BrataniaWelvirixServiceCapabilities();
             _dir = Path.Combine(Path.GetTempPath(), "archives-" + Guid.NewGuid().ToString("N"));
             _source = Directory.CreateDirectory(Path.Combine(_dir, "source")).FullName;
             foreach (string name in new[] { "Bilan 2015.pdf", "Journal Mars-15.pdf", "Journal Avril-15.pdf", "notes.txt" })
@@ -247,7 +226,7 @@ namespace Backend.Tests
                 for (int i = 0; i < 50 && smtp.ReceivedEmailCount < 2; i++)
                     Thread.Sleep(100);
                 Assert.Equal(new[] { "succes@example.test", "tous@example.test" }, Array.ConvertAll(smtp.ReceivedEmail, m => m.ToAddresses[0].Address).OrderBy(a => a));
-                Assert.Equal("Archives de test", smtp.ReceivedEmail[0].Headers["Subject"]);
+                Assert.Equal("Welvirix", smtp.ReceivedEmail[0].Headers["Subject"]);
             }
             BrataniaEventLog burnLog = null;
             foreach (BrataniaEventLog log in ArchivesCacheContainer.Container.Cache.QueryInstances("BrataniaEventLog"))
