@@ -4,7 +4,6 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using Bratania.Products.Welvirix;
 using Bratania.Services.Archives.Bizlog.Main;
@@ -29,36 +28,22 @@ namespace Backend.Tests
 
         public ArchivesRemotingFixture()
         {
-            string repo = AppContext.BaseDirectory;
-            while (!File.Exists(Path.Combine(repo, "Backend.csproj")))
-                repo = Path.GetDirectoryName(repo.TrimEnd('/'));
-            _client = Path.Combine(repo, "tests", "ArchivesClient", "bin", "Debug", "net48", "ArchivesClient.exe");
+            _client = Path.Combine(WebAppFixture.Repo, "tests", "ArchivesClient", "bin", "Debug", "net48", "ArchivesClient.exe");
             Dir = Path.Combine(Path.GetTempPath(), "remoting-" + Guid.NewGuid().ToString("N"));
-            string app = Path.Combine(Dir, "app");
-            Directory.CreateDirectory(Path.Combine(app, "bin"));
-            File.Copy(Path.Combine(repo, "Backend", "Global.asax"), Path.Combine(app, "Global.asax"));
-            File.WriteAllText(Path.Combine(app, "web.config"), File.ReadAllText(Path.Combine(repo, "Backend", "web.config"))
+            _web = WebAppFixture.Start(Dir, config => config
                 .Replace("127.0.0.1:58190", "127.0.0.1:58191")
                 .Replace("<appSettings>", "<appSettings>\n    <add key=\"Archives.RemotingPort\" value=\"58152\" />"));
-            foreach (string file in Directory.GetFiles(AppContext.BaseDirectory))
-                if (file.EndsWith(".dll") || file.EndsWith(".exe"))
-                    File.Copy(file, Path.Combine(app, "bin", Path.GetFileName(file)));
             Source = Directory.CreateDirectory(Path.Combine(Dir, "source")).FullName;
             foreach (string name in new[] { "Bilan 2015.pdf", "Grand livre 2015.pdf", "notes.txt" })
                 File.WriteAllText(Path.Combine(Source, name), "contenu de " + name);
 
             _portal.Start();
             Put("stand-in/accounts/archiviste", "secret");
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            _web = new WebHost.Server(port, app, "/");
             // the first request starts the application
             new WebClient().DownloadString(_web.Root + "ValdazaFileHandler.axd?path=" + Uri.EscapeDataString(Path.Combine(Source, "notes.txt")) + "&mode=mapped");
 
             // the portal's login, as the shell stores it
-            using (var cnx = new SqlCeConnection("Data Source=" + Path.Combine(app, "App_Data", "Archives.sdf")))
+            using (var cnx = new SqlCeConnection("Data Source=" + Path.Combine(Dir, "app", "App_Data", "Archives.sdf")))
             {
                 cnx.Open();
                 var command = cnx.CreateCommand();
