@@ -5,9 +5,11 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Text;
+using System.Threading;
 using Bratania.Products.Welvirix;
 using Bratania.Services.Archives.Bizlog.Main;
 using Bratania.Services.Archives.Model.Main;
+using netDumbster.smtp;
 using Xunit;
 
 namespace Backend.Tests
@@ -15,11 +17,13 @@ namespace Backend.Tests
     /// <summary>
     /// The program started as its web application is (stubs/WebHost, Global.Application_Start), its archives agent on
     /// port 58152 (Archives.RemotingPort) and its portal the EvleRa stand-in on 58191 (Bratania.DeclarationSageUrl), with
-    /// the portal's login stored in its database. The second process is tests/ArchivesClient.
+    /// the portal's login stored in its database, its notification mails sent to 127.0.0.1:2529 (Bratania.MailerSmtpHost). The
+    /// second process is tests/ArchivesClient.
     /// </summary>
     public sealed class ArchivesRemotingFixture : IDisposable
     {
         public const string PortalUrl = "http://127.0.0.1:58191/";
+        public const int SmtpPort = 2529;
         public readonly string Dir;
         public readonly string Source;
         private readonly string _client;
@@ -32,7 +36,7 @@ namespace Backend.Tests
             Dir = Path.Combine(Path.GetTempPath(), "remoting-" + Guid.NewGuid().ToString("N"));
             _web = WebAppFixture.Start(Dir, config => config
                 .Replace("127.0.0.1:58190", "127.0.0.1:58191")
-                .Replace("<appSettings>", "<appSettings>\n    <add key=\"Archives.RemotingPort\" value=\"58152\" />"));
+                .Replace("<appSettings>", "<appSettings>\n    <add key=\"Archives.RemotingPort\" value=\"58152\" />\n    <add key=\"Bratania.MailerSmtpHost\" value=\"127.0.0.1:" + SmtpPort + "\" />"));
             Source = Directory.CreateDirectory(Path.Combine(Dir, "source")).FullName;
             foreach (string name in new[] { "Bilan 2015.pdf", "Grand livre 2015.pdf", "notes.txt" })
                 File.WriteAllText(Path.Combine(Source, name), "contenu de " + name);
@@ -174,6 +178,73 @@ namespace Backend.Tests
             {
                 _fx.Put("stand-in/accounts/archiviste", "secret");
             }
+        }
+
+        [Fact]
+        public void ArchiveExportedToAFile_IsImportedBackWithItsItemsAndFiles()
+        {
+            string id = CreateArchive();
+            string[] items = _fx.Client("items|" + id);
+            Assert.Equal("Gestion commerciale Annuel", items[0]);
+            Assert.Contains(id + " Bilan " + Path.Combine(_fx.Source, "Bilan 2015.pdf"), items);
+            Assert.Equal(4, items.Length);
+            string transfer = Path.Combine(_fx.Dir, "transfert-" + id + ".xml");
+            string folder = Directory.CreateDirectory(Path.Combine(_fx.Dir, "import-" + id)).FullName;
+
+            Assert.Equal(new[] { "True" }, _fx.Client("export|" + id + "|" + transfer, "delete|" + id));
+            Assert.DoesNotContain(_fx.Client("list"), l => l.StartsWith(id));
+            Assert.Equal("1 False 1", _fx.Client("import|" + transfer + "|" + folder)[0]);
+
+            // the items are back, their files in the folder of the import (its path joined as the code joins it)
+            Assert.Equal(items.Select(l => l.Replace(_fx.Source + "/", folder + "\\")).OrderBy(l => l), _fx.Client("items|" + id).OrderBy(l => l));
+            foreach (string file in Directory.GetFiles(_fx.Source))
+                Assert.Equal(File.ReadAllBytes(file), File.ReadAllBytes(Path.Combine(folder, Path.GetFileName(file))));
+        }
+
+        [Fact]
+        public void StateChangeAfterBurning_IsLoggedAndMailedToTheSubscribersOfItsApplication()
+        {
+            string id = CreateArchive();
+            using (SimpleSmtpServer smtp = SimpleSmtpServer.Start(ArchivesRemotingFixture.SmtpPort))
+            {
+                _fx.Client("subscribe|" + id + "@example.test|100GES|ErrorSucces", "subscribe|autre-" + id + "@example.test|100IMM|ErrorSucces", "state|" + id + "|Done|DVD|/media/dvd|true");
+                for (int i = 0; i < 50 && smtp.ReceivedEmailCount < 1; i++)
+                    Thread.Sleep(100);
+                SmtpMessage mail = Assert.Single(smtp.ReceivedEmail);
+                Assert.Equal(id + "@example.test", mail.ToAddresses[0].Address);
+                Assert.Equal("Welvirix", mail.Headers["Subject"]);
+            }
+            Assert.Contains(id + " Société Test 100GES Annuel Done", _fx.Client("list"));
+
+            using (var cnx = new SqlCeConnection("Data Source=" + Path.Combine(_fx.Dir, "app", "App_Data", "Archives.sdf")))
+            {
+                cnx.Open();
+                var command = cnx.CreateCommand();
+                command.CommandText = "SELECT [Description] FROM [BrataniaEventLog] WHERE [ItemIdentification] = @p0 AND [CodeEvent] = 'Gravure de l''archive'";
+                command.Parameters.Add(new SqlCeParameter { ParameterName = "@p0", Value = id });
+                Assert.Equal("L'archive a été gravée" + Environment.NewLine + "DVD", command.ExecuteScalar());
+            }
+        }
+
+        [Fact]
+        public void DuplicateArchive_HasItsOwnCopyOfTheItems()
+        {
+            string id = CreateArchive();
+
+            string copy = _fx.Client("duplicate|" + id).Single();
+            Assert.NotEqual(id, copy);
+            Assert.Equal(_fx.Client("items|" + id).Select(l => l.Replace(id, copy)).OrderBy(l => l), _fx.Client("items|" + copy).OrderBy(l => l));
+        }
+
+        [Fact]
+        public void XmlFileOfAnItem_IsPointedAtAStylesheet()
+        {
+            string xml = Path.Combine(_fx.Dir, "balance.xml");
+            File.WriteAllText(xml, "<?xml version=\"1.0\"?><Balance/>");
+            string id = CreateArchive();
+
+            _fx.Client("stylesheet|" + id + "|Bilan|" + xml + "|AccountArchStyleSheetView.xsl|/styles");
+            Assert.Contains("<?xml-stylesheet type=\"text/xsl\" href=\"/styles\\AccountArchStyleSheetView.xsl\"?>", File.ReadAllText(xml));
         }
     }
 }

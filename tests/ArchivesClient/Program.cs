@@ -16,6 +16,14 @@ namespace ArchivesClient
     ///   create|societe|code|version|comment|folder|period|begin|end    creates an archive, writes its identifier
     ///   list                          lists the archives
     ///   seal|identifier|file          asks the portal to seal the archive, then lists the authorizations
+    ///   items|identifier              the archive's model and items, each with its parent archive
+    ///   export|identifier|file        exports the archive to a transfer file
+    ///   delete|identifier             deletes the archive
+    ///   import|file|folder            imports the archives of a transfer file, their files written to the folder
+    ///   subscribe|email|code|type     subscribes the address to the notifications of the application's archives
+    ///   state|identifier|state|label|medium|burned    changes the archive's state
+    ///   duplicate|identifier          duplicates the archive, writes the copy's identifier
+    ///   stylesheet|identifier|label|file|stylesheet|path    points the XML file of the archive's item at a stylesheet
     /// </summary>
     public static class Program
     {
@@ -51,9 +59,36 @@ namespace ArchivesClient
                                 Console.WriteLine(archive.Identifiant + " " + archive.Societe + " " + archive.CodeApp + " " + archive.TypePeriod + " " + archive.Status);
                             break;
                         case "seal":
-                            Console.WriteLine(manager.GetArchiveAuthorizationFromService(manager.GetArchives("Identifiant = " + UbiString.Quote(a[1]), null, null)[0], a[2]));
+                            Console.WriteLine(manager.GetArchiveAuthorizationFromService(Archive(manager, a[1]), a[2]));
                             foreach (IArchiveAuthorization authorization in manager.GetAllArchiveAuthorizations())
                                 Console.WriteLine(authorization.ArchiveId + " " + authorization.Status + " " + authorization.PortalLogin);
+                            break;
+                        case "items":
+                            IArchive owner = Archive(manager, a[1]);
+                            Console.WriteLine(owner.ModelSummuryHeader.Name + " " + manager.GetModelSummaryHeader(owner.IdentifiantModelToc).TypePeriod);
+                            foreach (IArchiveSummaryItem item in owner.ArchiveSummuryItem)
+                                Console.WriteLine(item.Archive.Identifiant + " " + item.Label + " " + item.FileName);
+                            break;
+                        case "export":
+                            Console.WriteLine(Archive(manager, a[1]).Transferer(a[2]));
+                            break;
+                        case "delete":
+                            manager.DeleteArchive(Archive(manager, a[1]));
+                            break;
+                        case "import":
+                            Console.WriteLine(string.Join(" ", manager.FileToArchiveBase(null, a[1], true, a[2], null)));
+                            break;
+                        case "subscribe":
+                            manager.CreateEMailResultat(a[1], a[2], a[2], (TypeEmail)Enum.Parse(typeof(TypeEmail), a[3]));
+                            break;
+                        case "state":
+                            Archive(manager, a[1]).ChangeStateArchive((ArchiveState)Enum.Parse(typeof(ArchiveState), a[2]), a[3], a[4], bool.Parse(a[5]));
+                            break;
+                        case "duplicate":
+                            Console.WriteLine(Archive(manager, a[1]).Duplicate().Identifiant);
+                            break;
+                        case "stylesheet":
+                            Archive(manager, a[1]).ArchiveSummuryItem.SuchThat("Label = " + UbiString.Quote(a[2]))[0].ModifyXmlFileWithStyleSheetFile(a[3], a[4], a[5]);
                             break;
                     }
                 }
@@ -62,6 +97,11 @@ namespace ArchivesClient
                     Console.WriteLine(ex.Error + ": " + ex.Message);
                 }
             }
+        }
+
+        private static IArchive Archive(IArchiveManager manager, string identifiant)
+        {
+            return manager.GetArchives("Identifiant = " + UbiString.Quote(identifiant), null, null)[0];
         }
     }
 }

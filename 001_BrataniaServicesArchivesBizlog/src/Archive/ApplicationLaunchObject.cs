@@ -151,9 +151,16 @@ namespace Bratania.Services.Archives.Bizlog.Archive
         /// <param name="state">true : visible, false : invisible</param>
         public void UpdateApplicationLaunchVisibleState(bool state)
         {
-            // This delegates to the private implementation, which wraps the change in its own
-            // transaction.
-            UpdateApplicationLaunchVisibleStateImplementation(state);
+            // In the Bizlog layer this delegates to the private implementation, which wraps the
+            // change in its own transaction; in the proxy layer the agent makes it.
+            if (Layer == LayerEnum.Bizlog)
+            {
+                UpdateApplicationLaunchVisibleStateImplementation(state);
+            }
+            else
+            {
+                ProxyContext.Relay.GetSubRelay<ArchivesRelay>().ApplicationLaunchUpdateApplicationLaunchVisibleState(this, state);
+            }
         }
         #endregion
 

@@ -207,8 +207,14 @@ namespace Bratania.Services.Archives.Bizlog.Archive
 
             public Object[] FileToArchiveBase(ArrayList ar, String fileName, Boolean filesContents, String folder, AskPasswordPortal ask)
             {
-                // Always runs locally, whatever the layer.
-                return this.FileToArchiveBaseImplementation(ar, fileName, filesContents, folder, ask);
+                if ((Layer == LayerEnum.Bizlog))
+                {
+                    return this.FileToArchiveBaseImplementation(ar, fileName, filesContents, folder, ask);
+                }
+                else
+                {
+                    return ProxyContext.Relay.GetSubRelay<ArchivesRelay>().ArchiveManagerFileToArchiveBase(ar, fileName, filesContents, folder, ask);
+                }
             }
 
             public UbiList<IArchive> GetAllArchives()

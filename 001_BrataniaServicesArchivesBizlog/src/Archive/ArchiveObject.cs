@@ -269,22 +269,50 @@ namespace Bratania.Services.Archives.Bizlog.Archive
 
         public bool Transferer(string strName)
         {
-            return TransfererImplementation(strName);
+            if (Layer == LayerEnum.Bizlog)
+            {
+                return TransfererImplementation(strName);
+            }
+            else
+            {
+                return ProxyContext.Relay.GetSubRelay<ArchivesRelay>().ArchiveTransferer(this, strName);
+            }
         }
 
         public void ChangeStateArchive(ArchiveState state, string label, string dest, bool gravure)
         {
-            ChangeStateArchiveImplementation(state, label, dest, gravure);
+            if (Layer == LayerEnum.Bizlog)
+            {
+                ChangeStateArchiveImplementation(state, label, dest, gravure);
+            }
+            else
+            {
+                ProxyContext.Relay.GetSubRelay<ArchivesRelay>().ArchiveChangeStateArchive(this, state, label, dest, gravure);
+            }
         }
 
         public IArchive Duplicate()
         {
-            return DuplicateImplementation();
+            if (Layer == LayerEnum.Bizlog)
+            {
+                return DuplicateImplementation();
+            }
+            else
+            {
+                return ProxyContext.Relay.GetSubRelay<ArchivesRelay>().ArchiveDuplicate(this);
+            }
         }
 
         public IArchive UpdateArchiveFolderTag(string tag)
         {
-            return UpdateArchiveFolderTagImplementation(tag);
+            if (Layer == LayerEnum.Bizlog)
+            {
+                return UpdateArchiveFolderTagImplementation(tag);
+            }
+            else
+            {
+                return ProxyContext.Relay.GetSubRelay<ArchivesRelay>().ArchiveUpdateArchiveFolderTag(this, tag);
+            }
         }
 
         ArchiveModel Model

@@ -129,7 +129,14 @@ namespace Bratania.Services.Archives.Bizlog.Archive
         /// </summary>
         public void ModifyXmlFileWithStyleSheetFile(string xmlFile, string xmlStyleSheetFile, string xmlStyleSheetPath)
         {
-            ModifyXmlFileWithStyleSheetFileImplementation(xmlFile, xmlStyleSheetFile, xmlStyleSheetPath);
+            if (Layer == LayerEnum.Bizlog)
+            {
+                ModifyXmlFileWithStyleSheetFileImplementation(xmlFile, xmlStyleSheetFile, xmlStyleSheetPath);
+            }
+            else
+            {
+                ProxyContext.Relay.GetSubRelay<ArchivesRelay>().ArchiveSummaryItemModifyXmlFileWithStyleSheetFile(this, xmlFile, xmlStyleSheetFile, xmlStyleSheetPath);
+            }
         }
         /// <summary>
         /// Rewrites xmlFile in place so that it references the stylesheet. An existing
@@ -190,7 +197,14 @@ namespace Bratania.Services.Archives.Bizlog.Archive
         /// </summary>
         public void BuildItemArchiveInXmlDoc(XmlDocument document, XmlElement eltHead, bool filesContents)
         {
-            BuildItemArchiveInXmlDocImplementation(document, eltHead, filesContents);
+            if (Layer == LayerEnum.Bizlog)
+            {
+                BuildItemArchiveInXmlDocImplementation(document, eltHead, filesContents);
+            }
+            else
+            {
+                ProxyContext.Relay.GetSubRelay<ArchivesRelay>().ArchiveSummaryItemBuildItemArchiveInXmlDoc(this, document, eltHead, filesContents);
+            }
         }
         /// <summary>
         /// Each call appends one ItemArchive element under eltHead. Its children come in a fixed
@@ -266,11 +280,25 @@ namespace Bratania.Services.Archives.Bizlog.Archive
 
         public void ChangeState(ArchiveItem state)
         {
-            ChangeStateImplementation(state);
+            if (Layer == LayerEnum.Bizlog)
+            {
+                ChangeStateImplementation(state);
+            }
+            else
+            {
+                ProxyContext.Relay.GetSubRelay<ArchivesRelay>().ArchiveSummaryItemChangeState(this, state);
+            }
         }
         public IArchiveSummaryItem DuplicateItem(string identifiant)
         {
-            return DuplicateItemImplementation(identifiant);
+            if (Layer == LayerEnum.Bizlog)
+            {
+                return DuplicateItemImplementation(identifiant);
+            }
+            else
+            {
+                return ProxyContext.Relay.GetSubRelay<ArchivesRelay>().ArchiveSummaryItemDuplicateItem(this, identifiant);
+            }
         }
         /// <summary>
         /// The state change is committed in its own transaction scope.

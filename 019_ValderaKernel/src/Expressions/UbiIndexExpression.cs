@@ -1,3 +1,4 @@
+using Valdera.Kernel.Collections;
 using Valdera.Kernel.Meta;
 
 namespace Valdera.Kernel.Expressions
@@ -29,7 +30,8 @@ namespace Valdera.Kernel.Expressions
 
         /// <summary>
         /// A unique index given its whole key yields one object (or null); otherwise the
-        /// collection of matching objects, through the cache of the "this" object.
+        /// collection of matching objects, through the cache of the "this" object (in the proxy
+        /// layer, which has none, through the agent its relay reaches).
         /// </summary>
         protected internal override object GetValue(SbfContext context, object thisObj)
         {
@@ -38,8 +40,15 @@ namespace Valdera.Kernel.Expressions
             {
                 values[i] = _args[i].GetValue(context, thisObj);
             }
-            UbiCache cache = ((UbiBaseObject)thisObj).MainManager.Cache;
-            if (_index.IsUnique && values.Length == _index.Properties.Length)
+            UbiBaseObject obj = (UbiBaseObject)thisObj;
+            bool single = _index.IsUnique && values.Length == _index.Properties.Length;
+            if (obj.Layer == UbiBaseObject.LayerEnum.Proxy)
+            {
+                UbiCollection found = obj.ProxyContext.Relay.LookupInstances(_index, values);
+                return single ? (found.Count > 0 ? found[0] : null) : found;
+            }
+            UbiCache cache = obj.MainManager.Cache;
+            if (single)
             {
                 return cache.BizlogLookupObject(_index, UbiBaseObject.PositionEnum.Equal, values);
             }

@@ -119,18 +119,29 @@ namespace Valdera.Kernel.Meta
         }
 
         /// <summary>
-        /// The object whose values of the unique index are values, or null.
+        /// The object whose values of the unique index are values, or null; in the proxy layer,
+        /// the one the agent finds.
         /// </summary>
         protected UbiBaseObject GetInstanceFromIndex(UbiIndex index, params object[] values)
         {
+            if (Layer == LayerEnum.Proxy)
+            {
+                UbiCollection found = GetInstancesFromIndex(index, values);
+                return found.Count > 0 ? (UbiBaseObject)found[0] : null;
+            }
             return MainManager.Cache.BizlogLookupObject(index, PositionEnum.Equal, values);
         }
 
         /// <summary>
-        /// The objects whose first values of the index are values.
+        /// The objects whose first values of the index are values; in the proxy layer, those the
+        /// agent finds.
         /// </summary>
         protected UbiCollection GetInstancesFromIndex(UbiIndex index, params object[] values)
         {
+            if (Layer == LayerEnum.Proxy)
+            {
+                return ProxyContext.Relay.LookupInstances(index, values);
+            }
             return MainManager.Cache.BizlogLookupObjects(index, PositionEnum.Equal, values, -1);
         }
 

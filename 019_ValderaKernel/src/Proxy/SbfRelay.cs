@@ -168,7 +168,20 @@ namespace Valdera.Proxy.Main
         /// </summary>
         public UbiCollection QueryInstances(UbiBaseObject.Factory factory, string suchThat, string distinctOn, string sortedBy)
         {
-            object[][] rows = Agent.QueryInstances(GetContext(), factory.Name, suchThat, distinctOn, sortedBy);
+            return NewProxies(factory, Agent.QueryInstances(GetContext(), factory.Name, suchThat, distinctOn, sortedBy));
+        }
+
+        /// <summary>
+        /// The objects whose first values of the index are values, as the agent's cache finds them
+        /// (see UbiCache.BizlogLookupObjects), as proxy objects.
+        /// </summary>
+        public UbiCollection LookupInstances(UbiIndex index, object[] values)
+        {
+            return NewProxies(index.DeclaringClass, Agent.LookupInstances(GetContext(), index.DeclaringClass.Name, index.Name, values));
+        }
+
+        private UbiCollection NewProxies(UbiBaseObject.Factory factory, object[][] rows)
+        {
             object[] objects = new object[rows.Length];
             for (int i = 0; i < rows.Length; i++)
             {

@@ -14,6 +14,11 @@ namespace Valdera.Kernel.Remoting
         object[][] QueryInstances(UbiRemotingContext context, string className, string suchThat, string distinctOn, string sortedBy);
 
         /// <summary>
+        /// The values of the objects of the class whose first values of its index are values.
+        /// </summary>
+        object[][] LookupInstances(UbiRemotingContext context, string className, string indexName, object[] values);
+
+        /// <summary>
         /// The values of the object the key designates; null when there is none.
         /// </summary>
         object[] GetValues(UbiRemotingContext context, UbiRemoteKey key);

@@ -119,13 +119,24 @@ namespace Valdera.Kernel.Remoting
                 try
                 {
                     UbiBaseObject.Factory factory = ((SbfBaseMainManager)MainManager).World.FindFactory(className);
-                    UbiCollection objects = UbiManagerObject.QueryInstances(MainManager, null, factory, suchThat, distinctOn, sortedBy);
-                    object[][] result = new object[objects.Count][];
-                    for (int i = 0; i < result.Length; i++)
-                    {
-                        result[i] = GetColumnValues((UbiBaseObject)objects[i]);
-                    }
-                    return result;
+                    return GetRows(UbiManagerObject.QueryInstances(MainManager, null, factory, suchThat, distinctOn, sortedBy));
+                }
+                catch (Exception exc)
+                {
+                    call.Exception = exc;
+                    throw RemotingException(context, exc);
+                }
+            }
+        }
+
+        public object[][] LookupInstances(UbiRemotingContext context, string className, string indexName, object[] values)
+        {
+            using (RemoteCall call = new RemoteCall(this, context, RemoteOperationEnum.Get))
+            {
+                try
+                {
+                    UbiIndex index = ((SbfBaseMainManager)MainManager).World.FindFactory(className).GetIndexByName(indexName);
+                    return GetRows(MainManager.Cache.BizlogLookupObjects(index, UbiBaseObject.PositionEnum.Equal, values, -1));
                 }
                 catch (Exception exc)
                 {
@@ -150,6 +161,16 @@ namespace Valdera.Kernel.Remoting
                     throw RemotingException(context, exc);
                 }
             }
+        }
+
+        private static object[][] GetRows(UbiCollection objects)
+        {
+            object[][] rows = new object[objects.Count][];
+            for (int i = 0; i < rows.Length; i++)
+            {
+                rows[i] = GetColumnValues((UbiBaseObject)objects[i]);
+            }
+            return rows;
         }
 
         private static object[] GetColumnValues(UbiBaseObject obj)
