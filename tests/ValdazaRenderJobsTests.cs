@@ -123,9 +123,13 @@ namespace Backend.Tests
         }
 
         [Fact]
-        public void InternalWebServer_AnswersAPageRequest_WithAPdfHoldingThePagesText()
+        public void InternalWebServer_AnswersAPageRequest_WithAPdfHoldingThePagesText_AlsoAfterAMissingPage()
         {
-            string answer = _get("http://127.0.0.1:" + _web.WebServerPort + "/index.html");
+            string index = "http://127.0.0.1:" + _web.WebServerPort + "/index.html";
+            // a page that doesn't exist first: the engine's error; the next page (showing it once) in a file of its own
+            _get(index + "?__valdaza_action=" + Uri.EscapeDataString("session.GoPage('nopage')"));
+            Assert.Matches("data=\"out_[0-9]+\\.pdf\"", _get(index + "?__valdaza_action=" + Uri.EscapeDataString("session.GoPage('index')")));
+            string answer = _get(index);
             Match data = Regex.Match(answer, "data=\"([^\"]+)\"");
             Assert.True(data.Success, answer);
             using (var client = new WebClient())

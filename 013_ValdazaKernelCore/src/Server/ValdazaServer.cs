@@ -992,6 +992,7 @@ namespace Valdaza.Kernel.Core.Server
             {
                 _handleException(ex, httpCx, masterKey, valdazaSite, session, true);
                 httpCx.Flush();
+                httpCx.Close();
             }
             finally
             {
