@@ -54,7 +54,7 @@ namespace Backend.Tests
         public const string MainFile = @"<resources xmlns:valdaza-prog='valdaza-prog' xmlns:valdaza-render='valdaza-render'>
   <prog name='order' scope='Session'>
     <valdaza-prog:property name='customer' type='string' scope='Session'/>
-    <valdaza-prog:property name='quantity' type='integer' scope='Session'/>
+    <valdaza-prog:property name='quantity' type='integer' scope='Session' value='=1'/>
     <valdaza-prog:property name='total' type='integer' scope='Session' value='=0'/>
     <valdaza-prog:method name='save'>
       <valdaza-prog:assign target='=total' value='=quantity * 2'/>
@@ -146,7 +146,7 @@ namespace Backend.Tests
             Assert.Contains("<span>Votre commande</span>", page);
             Assert.Contains("<form name=\"f\" method=\"POST\" action=\"/sgxdemo/site1/defaultsgx.asp\">", page);
             Assert.Matches("<input type=\"text\" name=\"customer\" */?>", page);
-            Assert.Matches("<input type=\"text\" style=\"text-align:right\" name=\"quantity\" */?>", page);
+            Assert.Matches("<input type=\"text\" value=\"1\" style=\"text-align:right\" name=\"quantity\" */?>", page);
             Assert.Matches("<button type=\"submit\" name=\"__valdaza_contextKey\" value=\"[^\"]+\">Enregistrer</button>", page);
             Assert.Contains("<span>Total : 0</span>", page);
             // the included page, in its place
@@ -162,6 +162,16 @@ namespace Backend.Tests
         {
             string page = _post(_send("site1/defaultsgx.asp", null), "Enregistrer", "Dupont", "21");
             Assert.Contains("<span>Total : 42</span>", page);
+        }
+
+        [Fact]
+        public void BoundForm_ShowsItsObjectsValues_OnTheFirstRender_AndAfterASuccessfulPost()
+        {
+            string page = _send("site1/defaultsgx.asp", null);
+            Assert.Matches("<input type=\"text\" value=\"1\" style=\"text-align:right\" name=\"quantity\" */?>", page);
+            page = _post(page, "Enregistrer", "Dupont", "21");
+            Assert.Matches("<input type=\"text\" value=\"Dupont\" name=\"customer\" */?>", page);
+            Assert.Matches("<input type=\"text\" value=\"21\" style=\"text-align:right\" name=\"quantity\" */?>", page);
         }
 
         [Fact]

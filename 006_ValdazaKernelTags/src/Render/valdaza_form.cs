@@ -174,8 +174,8 @@ namespace Valdaza.Kernel.Tags.Render {
 
         /// <summary>
         /// Form rendering starts before the base refresh so child fields refresh inside this form's
-        /// context; the base form container is installed only when the session has one for this
-        /// name and binding.
+        /// context; the base form container is installed when the session has one for this name and
+        /// binding, which a bound form always has.
         /// </summary>
         public override ValdazaRenderElement BeginRefresh(RenderingContext ctx, DeviceElement elm, HostControl hostControl, HostContainer parentHostContainer, bool firstRefresh) {
             ProgEvalContext evalCtx = ctx.EvalContext;

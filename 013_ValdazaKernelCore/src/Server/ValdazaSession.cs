@@ -823,11 +823,13 @@ namespace Valdaza.Kernel.Core.Server
         }
 
         /// <summary>
-        /// The values posted in a form that had errors, to show them again.
+        /// The values posted in a form that had errors, to show them again; else, for a bound form,
+        /// a new container showing its object's values.
         /// </summary>
         public BaseFormContainer GetFormContainer(string formName, object binding)
         {
-            return (BaseFormContainer)_formContainers[formName + "#" + _hash(binding)];
+            return (BaseFormContainer)_formContainers[formName + "#" + _hash(binding)]
+                ?? (binding == null ? null : new BaseFormContainer(EvalContext, binding));
         }
 
         private static int _hash(object obj)
