@@ -189,7 +189,8 @@ namespace Backend.Tests
             string page = _goPage("menus");
             _has(page, "<ul class=\"treeview\"><li><a [^>]*>Accueil</a></li><li><a [^>]*>Aide</a><ul><li><a [^>]*>FAQ</a></li></ul></li></ul>");
             _has(page, "<ul class=\"leftmenu\"><li><a [^>]*>Accueil</a></li><li><a [^>]*>Aide</a></li></ul>");
-            _has(page, "<ul class=\"tabstrip\"><li class=\"selected\"><a [^>]*>Un</a></li><li><a [^>]*>Deux</a></li></ul>");
+            // before any click, the first tab and its page
+            _has(page, "<ul class=\"tabstrip\"><li class=\"selected\"><a [^>]*>Un</a></li><li><a [^>]*>Deux</a></li></ul><div><span>Page un</span></div>");
 
             page = _get(_link(page, "Aide"));
             _has(page, "<ul class=\"leftmenu\"><li><a [^>]*>Accueil</a></li><li><a [^>]*>Aide</a><ul><li><a [^>]*>FAQ</a></li></ul></li></ul>");

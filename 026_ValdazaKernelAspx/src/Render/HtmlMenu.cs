@@ -64,7 +64,7 @@ namespace Valdaza.Kernel.Aspx.Render
             }
             if (tree != null)
             {
-                string selectedTab = stripState == null ? null : _selectedTab(ctx, tree, stripState);
+                string selectedTab = stripState == null ? null : _selectedTab(ctx, key, tree, stripState);
                 foreach (Node node in tree.RootNode.Children)
                 {
                     _renderNode(ctx, key, node, type, leftState, selectedTab);
@@ -92,9 +92,9 @@ namespace Valdaza.Kernel.Aspx.Render
 
         /// <summary>
         /// The tab the strip shows selected: the one last clicked, else the first marked open,
-        /// else the first.
+        /// else the first, whose sub page the session then answers, as a click on it sets.
         /// </summary>
-        private static string _selectedTab(RenderingContext ctx, Tree tree, ValdazaStripMenuExtState state)
+        private static string _selectedTab(RenderingContext ctx, string key, Tree tree, ValdazaStripMenuExtState state)
         {
             if (!string.IsNullOrEmpty(state.SelectTab))
             {
@@ -108,7 +108,16 @@ namespace Valdaza.Kernel.Aspx.Render
                     return node.Id;
                 }
             }
-            return tree.RootNode.Children.Count > 0 ? tree.RootNode.Children[0].Id : null;
+            if (tree.RootNode.Children.Count == 0)
+            {
+                return null;
+            }
+            var first = tree.RootNode.Children[0].ExtInfo as MenuNodeInfo;
+            if (first != null && first.SubPage != null)
+            {
+                ctx.Session.SetSubSection(key, first.SubPage);
+            }
+            return tree.RootNode.Children[0].Id;
         }
 
         private static void _renderNode(RenderingContext ctx, string key, Node node, string type, ValdazaLeftMenuExtState leftState, string selectedTab)

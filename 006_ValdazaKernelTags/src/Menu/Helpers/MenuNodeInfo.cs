@@ -76,6 +76,7 @@ namespace Valdaza.Kernel.Tags.Menu.Helpers
 			if(String.IsNullOrEmpty(_action)) {
 				if(!String.IsNullOrEmpty(subpage)) {
 					_action = "session.SetSubSection('" + navName + "', '" + subpage + "')";
+					SubPage = subpage;
 				}
 			}
 		}
@@ -149,6 +150,11 @@ namespace Valdaza.Kernel.Tags.Menu.Helpers
 		[ReadOnly(true)]
 		[Browsable(false)]
 		public bool IsSelected	{ get; set; }
+
+		/// <summary>
+		/// The sub page the node's action names to the session, null when it names none.
+		/// </summary>
+		public string SubPage { get; }
 
 		public string Action { set { _action = value; } }
 
