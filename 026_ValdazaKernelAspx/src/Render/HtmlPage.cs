@@ -325,8 +325,8 @@ namespace Valdaza.Kernel.Aspx.Render
             base.BeginRender(ctx, elm);
             XmlElement div = ctx.PeekElement();
             SetAttribute(div, "class", div.GetAttribute("class") == "" ? _kind : div.GetAttribute("class"));
-            var pubObject = ((ValdazaRenderPublicationObject)elm).GetPubObject(ctx) as ValdazaElement;
-            SetAttribute(div, "title", pubObject == null ? null : pubObject.GetNameOrId(ctx.EvalContext));
+            var pubObject = ((ValdazaRenderPublicationObject)elm).GetPubObject(ctx);
+            SetAttribute(div, "title", pubObject == null ? null : pubObject.GetName(ctx.EvalContext));
             return ValdazaRenderResult.Ok;
         }
     }
