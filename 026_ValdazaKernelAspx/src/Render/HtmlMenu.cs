@@ -100,24 +100,26 @@ namespace Valdaza.Kernel.Aspx.Render
             {
                 return state.SelectTab;
             }
+            if (tree.RootNode.Children.Count == 0)
+            {
+                return null;
+            }
+            Node selected = tree.RootNode.Children[0];
             foreach (Node node in tree.RootNode.Children)
             {
                 var info = node.ExtInfo as MenuNodeInfo;
                 if (info != null && info.IsSelected)
                 {
-                    return node.Id;
+                    selected = node;
+                    break;
                 }
             }
-            if (tree.RootNode.Children.Count == 0)
+            var selectedInfo = selected.ExtInfo as MenuNodeInfo;
+            if (selectedInfo != null && selectedInfo.SubPage != null)
             {
-                return null;
+                ctx.Session.SetSubSection(key, selectedInfo.SubPage);
             }
-            var first = tree.RootNode.Children[0].ExtInfo as MenuNodeInfo;
-            if (first != null && first.SubPage != null)
-            {
-                ctx.Session.SetSubSection(key, first.SubPage);
-            }
-            return tree.RootNode.Children[0].Id;
+            return selected.Id;
         }
 
         private static void _renderNode(RenderingContext ctx, string key, Node node, string type, ValdazaLeftMenuExtState leftState, string selectedTab)
