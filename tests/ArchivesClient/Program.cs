@@ -59,21 +59,21 @@ namespace ArchivesClient
                                 Console.WriteLine(archive.Identifiant + " " + archive.Societe + " " + archive.CodeApp + " " + archive.TypePeriod + " " + archive.Status);
                             break;
                         case "seal":
-                            Console.WriteLine(manager.GetArchiveAuthorizationFromService(Archive(manager, a[1]), a[2]));
+                            Console.WriteLine(manager.GetArchiveAuthorizationFromService(manager.GetArchive(a[1]), a[2]));
                             foreach (IArchiveAuthorization authorization in manager.GetAllArchiveAuthorizations())
                                 Console.WriteLine(authorization.ArchiveId + " " + authorization.Status + " " + authorization.PortalLogin);
                             break;
                         case "items":
-                            IArchive owner = Archive(manager, a[1]);
+                            IArchive owner = manager.GetArchive(a[1]);
                             Console.WriteLine(owner.ModelSummuryHeader.Name + " " + manager.GetModelSummaryHeader(owner.IdentifiantModelToc).TypePeriod);
                             foreach (IArchiveSummaryItem item in owner.ArchiveSummuryItem)
                                 Console.WriteLine(item.Archive.Identifiant + " " + item.Label + " " + item.FileName);
                             break;
                         case "export":
-                            Console.WriteLine(Archive(manager, a[1]).Transferer(a[2]));
+                            Console.WriteLine(manager.GetArchive(a[1]).Transferer(a[2]));
                             break;
                         case "delete":
-                            manager.DeleteArchive(Archive(manager, a[1]));
+                            manager.DeleteArchive(manager.GetArchive(a[1]));
                             break;
                         case "import":
                             Console.WriteLine(string.Join(" ", manager.FileToArchiveBase(null, a[1], true, a[2], null)));
@@ -82,13 +82,13 @@ namespace ArchivesClient
                             manager.CreateEMailResultat(a[1], a[2], a[2], (TypeEmail)Enum.Parse(typeof(TypeEmail), a[3]));
                             break;
                         case "state":
-                            Archive(manager, a[1]).ChangeStateArchive((ArchiveState)Enum.Parse(typeof(ArchiveState), a[2]), a[3], a[4], bool.Parse(a[5]));
+                            manager.GetArchive(a[1]).ChangeStateArchive((ArchiveState)Enum.Parse(typeof(ArchiveState), a[2]), a[3], a[4], bool.Parse(a[5]));
                             break;
                         case "duplicate":
-                            Console.WriteLine(Archive(manager, a[1]).Duplicate().Identifiant);
+                            Console.WriteLine(manager.GetArchive(a[1]).Duplicate().Identifiant);
                             break;
                         case "stylesheet":
-                            Archive(manager, a[1]).ArchiveSummuryItem.SuchThat("Label = " + UbiString.Quote(a[2]))[0].ModifyXmlFileWithStyleSheetFile(a[3], a[4], a[5]);
+                            manager.GetArchive(a[1]).ArchiveSummuryItem.SuchThat("Label = " + UbiString.Quote(a[2]))[0].ModifyXmlFileWithStyleSheetFile(a[3], a[4], a[5]);
                             break;
                     }
                 }
@@ -97,11 +97,6 @@ namespace ArchivesClient
                     Console.WriteLine(ex.Error + ": " + ex.Message);
                 }
             }
-        }
-
-        private static IArchive Archive(IArchiveManager manager, string identifiant)
-        {
-            return manager.GetArchives("Identifiant = " + UbiString.Quote(identifiant), null, null)[0];
         }
     }
 }
