@@ -53,6 +53,9 @@ namespace Backend.Tests
   <page name='tabTwo'>
     <valdaza-render:label prompt='Page deux'/>
   </page>
+  <page name='tabThree'>
+    <valdaza-render:label prompt='Page trois'/>
+  </page>
   <page name='menus' title='Menus'>
     <valdaza-render:menuext name='left' type='leftmenu' resource='main'/>
     <valdaza-render:menuext name='nav' type='tabstrip'>
@@ -62,6 +65,14 @@ namespace Backend.Tests
       </valdaza-tab:col>
     </valdaza-render:menuext>
     <valdaza-render:include resource='=session.GetSubSection(""nav"")'/>
+    <valdaza-render:menuext name='desk' type='tabstrip'>
+      <valdaza-tab:col name='deskPages'>
+        <valdaza-tab:page name='e1' label='Catalogue' subPage='tabOne'/>
+        <valdaza-tab:page name='e2' label='Emprunts' subPage='tabTwo' isDefault='true'/>
+        <valdaza-tab:page name='e3' label='Retours' subPage='tabThree'/>
+      </valdaza-tab:col>
+    </valdaza-render:menuext>
+    <valdaza-render:include resource='=session.GetSubSection(""desk"")'/>
     <valdaza-render:treeview name='tree' resource='main'/>
   </page>
   <page name='images' title='Images'>
@@ -191,6 +202,8 @@ namespace Backend.Tests
             _has(page, "<ul class=\"leftmenu\"><li><a [^>]*>Accueil</a></li><li><a [^>]*>Aide</a></li></ul>");
             // before any click, the first tab and its page
             _has(page, "<ul class=\"tabstrip\"><li class=\"selected\"><a [^>]*>Un</a></li><li><a [^>]*>Deux</a></li></ul><div><span>Page un</span></div>");
+            // or the one marked isDefault, and its page
+            _has(page, "<ul class=\"tabstrip\"><li><a [^>]*>Catalogue</a></li><li class=\"selected\"><a [^>]*>Emprunts</a></li><li><a [^>]*>Retours</a></li></ul><div><span>Page deux</span></div>");
 
             page = _get(_link(page, "Aide"));
             _has(page, "<ul class=\"leftmenu\"><li><a [^>]*>Accueil</a></li><li><a [^>]*>Aide</a><ul><li><a [^>]*>FAQ</a></li></ul></li></ul>");
@@ -201,6 +214,8 @@ namespace Backend.Tests
             // a tab shows its page
             page = _get(_link(page, "Deux"));
             _has(page, "<ul class=\"tabstrip\"><li><a [^>]*>Un</a></li><li class=\"selected\"><a [^>]*>Deux</a></li></ul><div><span>Page deux</span></div>");
+            page = _get(_link(page, "Retours"));
+            _has(page, "<ul class=\"tabstrip\"><li><a [^>]*>Catalogue</a></li><li><a [^>]*>Emprunts</a></li><li class=\"selected\"><a [^>]*>Retours</a></li></ul><div><span>Page trois</span></div>");
         }
     
         [Fact]

@@ -91,8 +91,8 @@ namespace Valdaza.Kernel.Aspx.Render
         }
 
         /// <summary>
-        /// The tab the strip shows selected: the one last clicked, else the first marked open,
-        /// else the first, whose sub page the session then answers, as a click on it sets.
+        /// The tab the strip shows selected: the one last clicked, else the first marked open (a
+        /// tab page's isDefault), else the first, whose sub page the session then answers, as a click on it sets.
         /// </summary>
         private static string _selectedTab(RenderingContext ctx, string key, Tree tree, ValdazaStripMenuExtState state)
         {

@@ -67,6 +67,7 @@ namespace Valdaza.Kernel.Tags.Menu.Helpers
 		public MenuNodeInfo(ProgEvalContext ctx, ValdazaTabPage tabPage)
 		{
 			_action		= tabPage.GetActionResult(ctx);
+			IsSelected	= tabPage.GetIsDefault();
 			String subpage = tabPage.GetSubPage();
 			// Names the navigation that holds the tab page, by going from the page to its parent
 			// resource and then to that resource's parent.
