@@ -130,15 +130,16 @@ namespace Bratania.Services.Archives.Bizlog.Archive
                 if (fromInfo.BizlogMetaModelVersion < 3)
                 {
                     // Here the key is ArchiveId, not Identifiant as in the other archive objects.
-                    // Rows that share an ArchiveId are all hit by each command, so they end up
-                    // with the InstanceId from the last one. Single quotes are doubled, and a null
-                    // ArchiveId is matched as an empty string.
-                    using (UbiSqlResultSet rs = cnx.ExecuteQuery("Select ArchiveId from [" + tableName + "]"))
+                    // Rows are matched on ArchiveId and PortalName, so rows of one archive for
+                    // different portals get their own InstanceId. Single quotes are doubled, a null
+                    // ArchiveId is matched as an empty string, and a null PortalName with IS NULL.
+                    using (UbiSqlResultSet rs = cnx.ExecuteQuery("Select ArchiveId, PortalName from [" + tableName + "]"))
                     {
                         while (rs.MoveNext())
                         {
                             string i0 = rs.GetString(0);
-                            sqlCommands.Add("UPDATE " + tableName + " SET " + "InstanceId" + String.Format(" = {0}", cnx.Dialect.FormatGuid(Guid.NewGuid())) + " WHERE " + "ArchiveId" + " = '" + String.Format("{0}", (i0 ?? string.Empty).Replace("'", "''")) + "'");
+                            string i1 = rs.GetString(1);
+                            sqlCommands.Add("UPDATE " + tableName + " SET " + "InstanceId" + String.Format(" = {0}", cnx.Dialect.FormatGuid(Guid.NewGuid())) + " WHERE " + "ArchiveId" + " = '" + String.Format("{0}", (i0 ?? string.Empty).Replace("'", "''")) + "'" + " AND " + (i1 == null ? "PortalName IS NULL" : "PortalName = '" + i1.Replace("'", "''") + "'"));
                         }
                     }
                 }
