@@ -139,6 +139,10 @@ namespace Backend.Tests
 
             GiveApplications("100GES");
             Assert.Equal(new[] { "True", "100GES 1.0 Application 100GES" }, _fx.Client("applications"));
+
+            // a new version of an application the program holds is stored, not deleted
+            _fx.Put("stand-in/applications", "<ApplicationNames><ApplicationName LongName=\"Application 100GES\" Code=\"100GES\" Version=\"2.0\" /></ApplicationNames>");
+            Assert.Equal(new[] { "True", "100GES 2.0 Application 100GES" }, _fx.Client("applications"));
         }
 
         [Fact]
@@ -159,7 +163,9 @@ namespace Backend.Tests
         [Fact]
         public void Sealing_WritesTheSealFileAndStoresTheAuthorization_AndAWrongLoginGivesThePortalError()
         {
-            string id = CreateArchive();
+            GiveApplications("100GES");
+            GiveModels();
+            string id = _fx.Client("applications", "models", "create|Dupont & Fils|100GES|1.0|Clôture|" + _fx.Source + "|Annuel|01/01/2015|31/12/2015").Last();
             string seal = Path.Combine(_fx.Dir, "scellement-" + id + ".xml");
 
             string[] lines = _fx.Client("seal|" + id + "|" + seal);
@@ -168,6 +174,10 @@ namespace Backend.Tests
             string text = File.ReadAllText(seal);
             Assert.Contains("<Fichier>" + Path.Combine(_fx.Source, "Bilan 2015.pdf"), text);
             Assert.Contains("<i12>AuthorizedBySage</i12>", text);
+            // the company's ampersand is escaped, so the seal file reads back as XML
+            var sealXml = new System.Xml.XmlDocument();
+            sealXml.Load(seal);
+            Assert.Equal("Dupont & Fils100GESAnnuel", sealXml.SelectSingleNode("//ArchiveInfo/i2").InnerText);
 
             _fx.Put("stand-in/accounts/archiviste", "changé");
             try

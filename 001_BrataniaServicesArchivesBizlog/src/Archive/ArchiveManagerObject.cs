@@ -901,9 +901,8 @@ namespace Bratania.Services.Archives.Bizlog.Archive
 
     private void _updateApplicationLaunch(IApplicationLaunch app, string name, string codeApplication, string version)
     {
-        // Updates happen only when the name changes, or when both the code and the version differ.
-        // A version change on its own leaves the record as it is.
-        if (app.ApplicationName != name || (app.CodeApplication != codeApplication && app.Version != version))
+        // Updates happen when the name, the code or the version differs.
+        if (app.ApplicationName != name || app.CodeApplication != codeApplication || app.Version != version)
         {
             var ec = new UbiErrorContainer();
             using (var ts = new UbiTransactionScope(MainManager))
@@ -1796,9 +1795,8 @@ namespace Bratania.Services.Archives.Bizlog.Archive
     }
 
     /// <summary>
-    /// Builds the seal XML by joining strings. Values are not escaped, so a '&lt;' or '&amp;' in a
-    /// file name or a field produces invalid XML. The file is written as UTF-8 with a byte-order
-    /// mark.
+    /// Builds the seal XML by joining strings. Values are escaped before they are joined. The file
+    /// is written as UTF-8 with a byte-order mark.
     /// </summary>
     private bool _saveFileScellement(string fileName, string[] fileNameInclude, ArchiveType at, ArchiveInfo ai, ArchiveAuthorizationResult aar)
     {
@@ -1806,18 +1804,18 @@ namespace Bratania.Services.Archives.Bizlog.Archive
         blocs = "<?xml version=\"1.0\"?><Rens><Fichiers>";
         foreach (string strfilename in fileNameInclude)
         {
-            blocs = blocs + "<Fichier>" + strfilename + "</Fichier>";
+            blocs = blocs + "<Fichier>" + _escapeXml(strfilename) + "</Fichier>";
         }
 
         blocs = blocs + "</Fichiers>";
 
         blocs = blocs + "<Send><ArchiveType>" + at.ToString() + "</ArchiveType>";
         //ArchiveInfo
-        blocs = blocs + "<ArchiveInfo><i1>" + ai.ArchiveId + "</i1><i2>" + ai.ArchiveName + "</i2><i3>" + ai.ArchivePeriod.ArchivePeriodBegin + "</i3><i4>" + ai.ArchivePeriod.ArchivePeriodEnd + "</i4><i5>" + ai.ArchiveSiret + "</i5><i6>" + ai.ArchiveSize + "</i6><i7>" + ai.Comments + "</i7><i8>" + ai.CreationStamp + "</i8><i9>" + ai.Description + "</i9><i10>" + ai.DocumentHash + "</i10><i11>" + ai.DocumentZip + "</i11><i12>" + ai.OpCoCode + "</i12><i13>" + ai.UserCode + "</i13></ArchiveInfo>";
+        blocs = blocs + "<ArchiveInfo><i1>" + _escapeXml(ai.ArchiveId) + "</i1><i2>" + _escapeXml(ai.ArchiveName) + "</i2><i3>" + _escapeXml(ai.ArchivePeriod.ArchivePeriodBegin) + "</i3><i4>" + _escapeXml(ai.ArchivePeriod.ArchivePeriodEnd) + "</i4><i5>" + _escapeXml(ai.ArchiveSiret) + "</i5><i6>" + _escapeXml(ai.ArchiveSize) + "</i6><i7>" + _escapeXml(ai.Comments) + "</i7><i8>" + _escapeXml(ai.CreationStamp) + "</i8><i9>" + _escapeXml(ai.Description) + "</i9><i10>" + _escapeXml(ai.DocumentHash) + "</i10><i11>" + _escapeXml(ai.DocumentZip) + "</i11><i12>" + _escapeXml(ai.OpCoCode) + "</i12><i13>" + _escapeXml(ai.UserCode) + "</i13></ArchiveInfo>";
         // Fin ArchiveInfo
         blocs = blocs + "</Send>";
 
-        blocs = blocs + "<Received><ArchiveAuthorizationResult><i1>" + aar.ArchiveId + "</i1><i2>" + aar.ArchiveKey + "</i2><i3>" + aar.AuthorizationInfo + "</i3><i4>" + aar.AuthorizationStamp + "</i4><i5>" + aar.ErrorMessage + "</i5><i6>" + aar.InformationUrl + "</i6><i7>" + aar.OperationKey + "</i7><i8>" + aar.PortalLogin + "</i8><i9>" + aar.PortalName + "</i9><i10>" + aar.WelviRixURLs + "</i10><i11>" + aar.Seed + "</i11><i12>" + aar.Status + "</i12><i13>" + aar.UserMessage + "</i13></ArchiveAuthorizationResult></Received></Rens>";
+        blocs = blocs + "<Received><ArchiveAuthorizationResult><i1>" + _escapeXml(aar.ArchiveId) + "</i1><i2>" + _escapeXml(aar.ArchiveKey) + "</i2><i3>" + _escapeXml(aar.AuthorizationInfo) + "</i3><i4>" + _escapeXml(aar.AuthorizationStamp) + "</i4><i5>" + _escapeXml(aar.ErrorMessage) + "</i5><i6>" + _escapeXml(aar.InformationUrl) + "</i6><i7>" + _escapeXml(aar.OperationKey) + "</i7><i8>" + _escapeXml(aar.PortalLogin) + "</i8><i9>" + _escapeXml(aar.PortalName) + "</i9><i10>" + _escapeXml(aar.WelviRixURLs) + "</i10><i11>" + _escapeXml(aar.Seed) + "</i11><i12>" + _escapeXml(aar.Status) + "</i12><i13>" + _escapeXml(aar.UserMessage) + "</i13></ArchiveAuthorizationResult></Received></Rens>";
 
 
         using (var fi = new System.IO.FileStream(fileName, System.IO.FileMode.Create, System.IO.FileAccess.Write))
@@ -1828,6 +1826,11 @@ namespace Bratania.Services.Archives.Bizlog.Archive
         }
 
         return true;
+    }
+
+    private static string _escapeXml(object value)
+    {
+        return System.Security.SecurityElement.Escape(Convert.ToString(value, CultureInfo.CurrentCulture));
     }
 
     private bool GetArchiveAuthorizationFromServiceImplementation(IArchive archive, string nomFichierScellement)
