@@ -440,8 +440,8 @@ namespace Bratania.Services.Archives.Bizlog.Archive
 
         /// <summary>
         /// The Archive element is attached before its fields are filled. An exception part way
-        /// through therefore leaves a partial element in the document, and the exception is only
-        /// logged at debug level.
+        /// through therefore leaves a partial element in the document; the exception is logged at
+        /// debug level and then rethrown.
         /// </summary>
         void _buildArchiveInXmlDoc(XmlDocument doc, XmlElement eltDoc, bool filesContents)
         {
@@ -539,6 +539,7 @@ namespace Bratania.Services.Archives.Bizlog.Archive
             catch (Exception exception)
             {
                 UbiLog.Debug(exception);
+                throw;
             }
         }
 
