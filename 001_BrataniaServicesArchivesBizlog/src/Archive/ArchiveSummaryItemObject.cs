@@ -177,10 +177,13 @@ namespace Bratania.Services.Archives.Bizlog.Archive
                 {
                     XmlProcessingInstruction pi = (XmlProcessingInstruction)xdoc.CreateNode(XmlNodeType.ProcessingInstruction, "xml-stylesheet", EdiArchiveStrings.RefXslStyleSheetFile(xmlStyleSheetPath, xmlStyleSheetFile));
                     pi.Value = EdiArchiveStrings.RefXslStyleSheetFile(xmlStyleSheetPath, xmlStyleSheetFile);
-                    // The instruction goes after the first child, which keeps an XML declaration
-                    // in first place. A failure here is only logged at debug level, and the
-                    // document is then saved without the instruction.
-                    xdoc.InsertAfter(pi, xdoc.ChildNodes[0]);
+                    // The instruction goes after an XML declaration when there is one, and at the
+                    // start of the document otherwise. A failure here is only logged at debug
+                    // level, and the document is then saved without the instruction.
+                    if (xdoc.FirstChild is XmlDeclaration)
+                        xdoc.InsertAfter(pi, xdoc.FirstChild);
+                    else
+                        xdoc.PrependChild(pi);
                 }
                 catch (Exception e)
                 {
