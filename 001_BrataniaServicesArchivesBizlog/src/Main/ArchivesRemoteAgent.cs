@@ -70,9 +70,10 @@ namespace Bratania.Services.Archives.Bizlog.Main
 		protected override void SetContext(UbiRemotingContext context)
 		{
 			base.SetContext(context);
-			// This runs after base.SetContext and always swaps in the cached main manager. A
-			// manager given to the constructor stays in use only until a context is set.
-			MainManager = ArchivesCacheContainer.MainManager;
+			// This runs after base.SetContext and swaps in the cached main manager, unless a
+			// manager was given to the constructor, which then stays in use.
+			if (!_mainManagerSetByConstructor)
+				MainManager = ArchivesCacheContainer.MainManager;
 		}
 
 		#region Portail
