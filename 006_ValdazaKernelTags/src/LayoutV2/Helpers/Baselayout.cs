@@ -369,10 +369,11 @@ namespace Valdaza.Kernel.Tags.LayoutV2.Helpers {
 		/// </summary>
 		private LayoutRenderingInfo _currentLayoutInfo;
 		/// <summary>
-		/// Not restored by PopLayout, so after a nested layout ends it still points at the inner
-		/// layout's device.
+		/// Restored by PopLayout from _deviceLayoutStack, so after a nested layout ends it points
+		/// back at the outer layout's device.
 		/// </summary>
 		private IDeviceLayout _currentDeviceLayout;
+		private readonly UbiStack _deviceLayoutStack = new UbiStack();
 		private readonly UbiStack _layoutStack;
 		private Core.Render.RenderingContext _ctx;
 
@@ -402,6 +403,7 @@ namespace Valdaza.Kernel.Tags.LayoutV2.Helpers {
 			// Starts at -1 because TestDelimiter increments before use, so the first element
 			// tested counts as 0.
 			_currentLayoutInfo.tagCount = -1;
+			_deviceLayoutStack.Push(_currentDeviceLayout);
 			_layoutStack.Push(_currentLayoutInfo);
 		}
 
@@ -411,6 +413,7 @@ namespace Valdaza.Kernel.Tags.LayoutV2.Helpers {
 		public void PopLayout() {
 			// Throws if the stack is empty; every pop must match an earlier push.
 			_layoutStack.Pop();
+			_currentDeviceLayout = (IDeviceLayout)_deviceLayoutStack.Pop();
 			if (_layoutStack.Count > 0) {
 				_currentLayoutInfo = (LayoutRenderingInfo)_layoutStack.Peek();
 			} else {
@@ -567,7 +570,7 @@ namespace Valdaza.Kernel.Tags.LayoutV2.Helpers {
 							_currentLayoutInfo.zoneDesc = null;
 						}
 
-						if ((desc.DelimiterType & Baselayout.DELIMITER_ELEMENT) != 0) {
+						if ((desc.DelimiterType & Baselayout.DELIMITER_ELEMENT) != 0 && eltName != null) {
 							_currentDeviceLayout.EndZone(ctx, elm, zoneName, desc.DelimiterType, desc.ZoneDesc, _currentLayoutInfo);
 							// Per-element zones are keyed by element name, matching the key used
 							// when they were opened.
