@@ -231,14 +231,18 @@ namespace Valdaza.Kernel.Tags.LayoutV2
                     result.hitDist = dist;
                     result.hitLevel = levelAct;
                     result.hitObject = this;
-                    // Unlike the other three edges, the right table edge always keeps this cell as
-                    // hitObject, whatever the Alt state.
+                    // As on the other three edges, without Alt the right table edge gives the hit
+                    // to the table.
                     if (isRightTable)
                     {
                         result.hitCode = HitResult.TABLE_RIGHT;
                         if (!isTableSelected && !isEditMode)
                         {
                             result.hitCode = HitResult.EMPTY_TABLE;
+                        }
+                        if (!isAltSelectMode)
+                        {
+                            result.hitObject = table;
                         }
                     }
                     else
