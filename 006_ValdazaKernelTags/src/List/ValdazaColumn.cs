@@ -135,14 +135,14 @@ namespace Valdaza.Kernel.Tags.List {
         }
 
         /// <summary>
-        /// evalCtx is not used here. A missing attribute means the heading column is visible, and
-        /// any set value is unboxed as a boolean as it stands.
+        /// A missing attribute means the heading column is visible, and any set value is evaluated
+        /// in evalCtx and unboxed as a boolean.
         /// </summary>
         public bool GetHeadingVisibleCol(ProgEvalContext evalCtx) {
             if (HeadingVisibleCol == null) {
                 return true;
             }  else {
-                return UbiBoolean.Unbox(HeadingVisibleCol);
+                return UbiBoolean.Unbox(ValdazaElement.GetValue(HeadingVisibleCol, evalCtx));
             }
         }
 
@@ -267,6 +267,10 @@ namespace Valdaza.Kernel.Tags.List {
             base.CompileExpression(compileContext);
             _heading = ValdazaElement.Compile("ValdazaColumn@heading", _heading, compileContext);
             _headingColspan = ValdazaElement.Compile("ValdazaColumn@headingColspan", _headingColspan, compileContext);
+            if (HeadingVisibleCol is string) {
+                HeadingVisibleCol = ValdazaElement.Parse((string)HeadingVisibleCol);
+            }
+            HeadingVisibleCol = ValdazaElement.Compile("ValdazaColumn@headingVisibleCol", HeadingVisibleCol, compileContext);
             _actionHeading = ValdazaElement.Compile("ValdazaColumn@actionHeading", _actionHeading, compileContext);
             _footer = ValdazaElement.Compile("ValdazaColumn@footer", _footer, compileContext);
             _value = ValdazaElement.Compile("ValdazaColumn@value", _value, compileContext);
