@@ -18,8 +18,8 @@ namespace Valdaza.Kernel.Tags.Menu.Helpers
         {
             ValdazaSubSessionStateTabStripModContext sssTabStrip = (ValdazaSubSessionStateTabStripModContext)session.GetOpenContext(typeof(ValdazaSubSessionStateTabStripModContext), false);
             if (sssTabStrip == null) return StateManager.STATE_NONE;
-            // Source is not checked for null here, unlike the left-menu state.
-            if (!sssTabStrip.Source.Equals(widget_name)) return StateManager.STATE_NONE;
+            // Source is checked for null here, like the left-menu state.
+            if (!string.Equals(sssTabStrip.Source, widget_name)) return StateManager.STATE_NONE;
             SelectTab = sssTabStrip.SelectNode;
             // A null selection is stored as an empty string, so SelectTab is never null after
             // Init.
