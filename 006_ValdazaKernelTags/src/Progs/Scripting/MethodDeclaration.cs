@@ -289,9 +289,9 @@ namespace Valdaza.Kernel.Tags.Progs.Scripting
 
             for (int i = 0; i < _parameters.Count; i++)
             {
-                // Each parameter is appended through its ToString, with ", " between entries. For
+                // Each parameter is appended by its name, with ", " between entries. For
                 // two parameters this gives "name(a, b)".
-                foo += i > 0 ? ", " + GetParameter(i) : "" + GetParameter(i);
+                foo += i > 0 ? ", " + GetParameter(i).Name : "" + GetParameter(i).Name;
             }
 
             return foo + ")";
