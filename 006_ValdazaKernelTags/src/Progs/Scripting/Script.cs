@@ -87,7 +87,7 @@ namespace Valdaza.Kernel.Tags.Progs.Scripting
         /// and method added so far. Properties read this at construction time, so the value depends
         /// on the order in which members are added.
         /// </summary>
-        public int MemberIndex { get { return 4 + _properties.Count + _methods.Count; } }
+        public int MemberIndex { get { return 5 + _properties.Count + _methods.Count; } }
 
         /// <summary>
         /// Gets the initialize block.
