@@ -94,12 +94,11 @@ namespace Valdaza.Kernel.Tags.Progs.Scripting
         }
 
         /// <summary>
-        /// Compares the domain object's runtime type to string, not the domain's Type property as
-        /// the boolean and integer checks do.
+        /// Compares the domain's Type property to string, as the boolean and integer checks do.
         /// </summary>
         protected void CheckstringType(UbiExpression exp)
         {
-            if (exp.Domain.GetType() != typeof(string))
+            if (exp.Domain.Type != typeof(string))
             {
                 throw ErrorHelper.GetValdazaError(null, UbiString.Format(EngineLocalizedStringsBase.ERR_BAD_EXPRESSION, "string", exp.Domain.Name + ": " + exp), _filePosition);
             }
