@@ -43,7 +43,7 @@ namespace Valdaza.Kernel.Tags.Render.Helpers
         private string _onMouseOnLocalPath;
         protected string _bgFilePath;
         protected string _bgFileKey;
-        private readonly Random _rand = new Random();
+        private static readonly Random _rand = new Random();
         private static readonly UbiHashtable _dynImageCache;
 
         static DynImageBuilder()
@@ -399,7 +399,11 @@ namespace Valdaza.Kernel.Tags.Render.Helpers
                 this._name = value;
                 if (this._name == null)
                 {
-                    string text1 = this._rand.NextDouble().ToString();
+                    string text1;
+                    lock (_rand)
+                    {
+                        text1 = _rand.NextDouble().ToString();
+                    }
                     this._name = "X" + UbiString.SubString(text1.Replace('.', 'x'), 1, 8);
                 }
                 this._encodeName = DynImageBuilder._encodeNameFunc(this._name);
