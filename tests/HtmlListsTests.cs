@@ -41,6 +41,10 @@ namespace Backend.Tests
     <valdaza-render:list name='towns' resource='townColumns' datasource='towns' datasourcetype='=System.Xml.XmlElement'/>
     <valdaza-render:navigator name='pager' targetElement='towns' nbItemsByPage='2'/>
   </page>
+  <page name='allTowns' title='Toutes'>
+    <valdaza-render:list name='all' resource='townColumns' datasource='towns' datasourcetype='=System.Xml.XmlElement'/>
+    <valdaza-render:navigator name='allPager' targetElement='all' nbItemsByPage='0'/>
+  </page>
   <menu name='main'>
     <valdaza-menu:option name='home' prompt='Accueil'/>
     <valdaza-menu:option name='help' prompt='Aide'>
@@ -169,6 +173,9 @@ namespace Backend.Tests
             _cells(page, "Tours,Rennes");
             page = _get(_link(page, ">"));
             _cells(page, "Paris,Nantes");
+
+            // a navigator of no rows a page leaves the session's page size
+            _cells(_goPage("allTowns"), "Nantes,Lyon,Tours,Paris,Rennes");
         }
     
         private static void _has(string page, string pattern)

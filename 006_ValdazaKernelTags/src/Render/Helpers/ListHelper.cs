@@ -181,7 +181,8 @@ namespace Valdaza.Kernel.Tags.Render.Helpers
 					}
 					else if (item != null)
 					{
-						string nameColSpan = item.GetCell(i).GetColSpan();
+						ValdazaCell itemCell = item.GetCell(i);
+						string nameColSpan = (itemCell != null) ? itemCell.GetColSpan() : null;
 
 						if (String.IsNullOrEmpty(nameColSpan))
 						{
@@ -1064,9 +1065,9 @@ namespace Valdaza.Kernel.Tags.Render.Helpers
 					{
 						nbItemsByPage = listNavigator.GetNbItemsByPage(evalCtx);
 
-						// A negative navigator value means no usable page size, and the session
-						// default is used instead.
-						if (nbItemsByPage < 0)
+						// A zero or negative navigator value means no usable page size, and the
+						// session default is used instead.
+						if (nbItemsByPage <= 0)
 						{
 							nbItemsByPage = ctx.Session.NbItemsByPage;
 						}
