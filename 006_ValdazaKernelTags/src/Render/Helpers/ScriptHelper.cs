@@ -282,8 +282,8 @@ namespace Valdaza.Kernel.Tags.Render.Helpers
   )
   {
    ProgEvalContext pCtx = (ProgEvalContext)context.ExpressionContext;
-   // Every assigned value is stored as its string form; a null value throws here.
-   pCtx.Session.SetProperties(_pName, val.ToString());
+   // Every assigned value is stored as its string form; a null value is passed on as null.
+   pCtx.Session.SetProperties(_pName, val == null ? null : val.ToString());
   }
 
   // ---------------------------------
