@@ -429,9 +429,9 @@ namespace Valdaza.Kernel.Tags.Render
             }
             else
             {
-                // BindingObject is already set from an earlier compile. It is overwritten with
-                // _binding here, which is null when the binding came from the element name.
-                BindingObject = _binding;
+                // BindingObject is already set from an earlier compile. It is refreshed from
+                // _binding only when an explicit binding exists, so a name-derived binding is kept.
+                if (_binding != null) BindingObject = _binding;
             }
         }
 
