@@ -222,7 +222,7 @@ namespace Valdaza.Kernel.Tags.Render
 
                 // Key variants append the same suffix to the default image. For example, "def"
                 // with "_on" becomes "def_on".
-                if( suffix != null )
+                if( suffix != null && defImg != null )
                     defImg += suffix;
 
 
