@@ -235,7 +235,7 @@ namespace Valdaza.Kernel.Tags.Render
             Boolean firstRefresh
             )
         {
-            // page is cast from GetResource but never null-checked here, unlike in BeginRender.
+            // page is cast from GetResource; a missing page takes the full render path below.
             var page = (valdaza_page)GetResource(ctx);
             // When no host control is needed, or on the first refresh, this element handles the
             // refresh itself; the page is not touched.
@@ -247,7 +247,7 @@ namespace Valdaza.Kernel.Tags.Render
             {
                 return this;
             }
-            if (GetIncludeMode() == ValdazaIncludeModeEnum.STANDARD)
+            if (GetIncludeMode() == ValdazaIncludeModeEnum.STANDARD && page != null)
             {
                 // In STANDARD mode the refresh is delegated to the included page, and the page is
                 // returned as the element that continues the refresh.
@@ -256,8 +256,8 @@ namespace Valdaza.Kernel.Tags.Render
             }
             else
             {
-                // Other modes re-run the full render with contextChange set to true and return
-                // null.
+                // Other modes, or a missing page, re-run the full render with contextChange set
+                // to true and return null.
                 BeginRender(ctx, elm, hostControl, parentHostContainer, true);
                 return null;
             }
@@ -289,10 +289,10 @@ namespace Valdaza.Kernel.Tags.Render
             {
                 return this;
             }
-            if (GetIncludeMode() == ValdazaIncludeModeEnum.STANDARD)
+            if (GetIncludeMode() == ValdazaIncludeModeEnum.STANDARD && page != null)
             {
                 // This mirrors BeginRefresh: the page ends its own refresh in STANDARD mode, and
-                // any other mode runs EndRender.
+                // any other mode, or a missing page, runs EndRender.
                 page.EndRefresh(ctx, elm, hostControl, parentHostContainer, firstRefresh);
                 return page;
             }
