@@ -472,10 +472,13 @@ namespace Valdaza.Kernel.Tags.Render {
 			int start, index;
 			start =  1;
 			index = 0;
-			// _paramInfo is shared by every call to this element, and this block writes values
-			// into its entries, so it runs under the list's lock.
+			// _paramInfo is shared by every call to this element, and this block reads its
+			// entries, so it runs under the list's lock.
 			lock (_paramInfo.SyncRoot) {
 				bool stop = false;
+				UbiExpression[] paramValues = new UbiExpression[_paramInfo.Count];
+				for (int i = 0; i < paramValues.Length; i++)
+					paramValues[i] = ((valdaza_includepopup.popupParam)_paramInfo[i]).paramValue;
 				// The call text starts with "(" and ends with ")", so parsing starts at offset 1.
 				// A length of 2 or less, such as "()", gives no values and every parameter keeps
 				// its compiled default.
@@ -493,9 +496,9 @@ namespace Valdaza.Kernel.Tags.Render {
 							end = popupParam.IndexOf(',', next);
 						}
 						if (end == -1) {
-							// With no further comma, the argument ends at the next ")" after next,
-							// which for a flat list is the closing parenthesis.
-							end = popupParam.IndexOf(')', next);
+							// With no further comma, the argument ends at the last ")", which is
+							// the closing parenthesis of the list.
+							end = popupParam.LastIndexOf(')');
 							stop = true;
 						}
 
@@ -504,7 +507,7 @@ namespace Valdaza.Kernel.Tags.Render {
 						string param = UbiString.SubString(popupParam, start, end).Trim();
 						if (param.Length > 0) {
 							UbiExpression paramValue = compileCtx.Compile(param);
-							((valdaza_includepopup.popupParam)_paramInfo[index]).paramValue = paramValue;
+							paramValues[index] = paramValue;
 						}
 						start = end + 1;
 						index++;
@@ -515,15 +518,15 @@ namespace Valdaza.Kernel.Tags.Render {
 				using (SbfContext env = SbfContext.FromExpressionContext(ctx.EvalContext)) {
 					for (int i = 0; i < _paramInfo.Count; i++) {
 						valdaza_includepopup.popupParam par = (valdaza_includepopup.popupParam)_paramInfo[i];
-						if (this.EvaluationMode == ValdazaPopupEvaluationModeEnum.PARENT_RENDERING) {
+						UbiExpression parValue = paramValues[i];
+						if (this.EvaluationMode == ValdazaPopupEvaluationModeEnum.PARENT_RENDERING && parValue != null) {
 							// In PARENT_RENDERING mode each value is evaluated now against the
 							// caller's ThisObj and frozen as a string constant. The constant
-							// replaces the expression stored on this shared element, so later
-							// calls see the constant and not the original expression. A parameter
-							// with no value would have a null paramValue here.
-							par.paramValue = new UbiConstantExpression(UbiString.DefaultDomain, par.paramValue.GetValue(env, ctx.EvalContext.ThisObj));
+							// is used for this call only. A parameter with no value is passed
+							// on as null.
+							parValue = new UbiConstantExpression(UbiString.DefaultDomain, parValue.GetValue(env, ctx.EvalContext.ThisObj));
 						}
-						popupContext.RegisterPopupParam(name, par.paramName, par.paramValue);
+						popupContext.RegisterPopupParam(name, par.paramName, parValue);
 					}
 				}
 			}
