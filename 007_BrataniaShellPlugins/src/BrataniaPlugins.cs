@@ -35,6 +35,7 @@ namespace Bratania.Shell.Plugins {
 
 		public void Reload() {
 			_factoryAttributes = null;
+			_extensions = null;
 			_loadAssemblies();
 		}
 		
