@@ -154,6 +154,13 @@ namespace PmePaieEdiHelper.Core.EdiHelper.Bpij
                 if (existDeclare != null)
                 {
                     existDeclare.bpijItems = existDeclare.bpijItems.Concat(declare.bpijItems).ToArray();
+                    if (declare.status == BpijDeclareStatus.KO)
+                    {
+                        existDeclare.message = existDeclare.status == BpijDeclareStatus.KO
+                                                ? existDeclare.message + "\r\n" + declare.message
+                                                : declare.message;
+                        existDeclare.status = BpijDeclareStatus.KO;
+                    }
                     continue;
                 }
                 Response1.declarant.declares = Response1.declarant.declares.Append(declare).ToArray();
