@@ -245,6 +245,11 @@ public sealed class BaseFormContainer
 
     public void ResetForm(UbiErrorContainer formErrors, UbiHashtable formElementMap)
     {
+        var legacyKeys = new System.Collections.Generic.List<string>();
+        foreach (string key in _values.Keys)
+        {
+            legacyKeys.Add(key);
+        }
         _values.Clear();
 
         if (_binding.IsAssignable)
@@ -262,7 +267,7 @@ public sealed class BaseFormContainer
         {
             var res = (IResolve)_binding;
             var context = SbfContext.FromExpressionContext(_evalContext);
-            foreach (string legacyKey in _values.Keys)
+            foreach (string legacyKey in legacyKeys)
             {
                 var prop = (IProperty)res.ResolveName(legacyKey);
                 if (prop != null)
