@@ -421,20 +421,6 @@ public sealed class ProgCompileContext : UbiCompilationContext
       // The key is read once, so the lookup and the later store go to the same scope cache.
       string variantKey = Key;
 
-      if (CounterAcc != null)
-      {
-        if (SiteName.Equals("_global"))
-        {
-          CounterAcc.DoGlobalEvent(ValdazaCounter.EVT_DO_COMPILE_EXP_CACHE_HIT_MASTER);
-        }
-        else
-        {
-          CounterAcc.DoGlobalEvent(ValdazaCounter.EVT_DO_COMPILE_EXP_CACHE_HIT_SITE);
-        }
-      }
-
-      UbiValdazaPerfMonitor.IncrementCompileExpCacheHit(SiteName);
-
       UbiHashtable expCache = null;
       // The scope cache is created under the lock, so concurrent callers share one table for each
       // key.
@@ -634,7 +620,7 @@ public sealed class ProgCompileContext : UbiCompilationContext
       {
         name = "integer";
       }
-      else if (name.Equals("string"))
+      else if (name.Equals("String"))
       {
         name = "string";
       }
