@@ -69,8 +69,8 @@ public sealed class UbiValdazaExpressionCompiler : UbiJavaExpressionCompiler
             }
         }
 
-        var compileContextExtendersEnumerator = ((ProgCompileContext)compileContext).CompileContextExtendersEnumerator;
-        while (compileContextExtendersEnumerator.MoveNext())
+        var compileContextExtendersEnumerator = pCompileContext != null ? pCompileContext.CompileContextExtendersEnumerator : null;
+        while (compileContextExtendersEnumerator != null && compileContextExtendersEnumerator.MoveNext())
         {
             var expression = ((ICompileContextExtender)compileContextExtendersEnumerator.Current).MakeGlobalMethodCall(compileContext, methodName, args);
             if (expression != null)
