@@ -119,7 +119,7 @@ namespace Valdaza.Kernel.Core.Connector
 			{
 				if (_subWriter == null)
 				{
-					_subWriter = new StreamWriter(LocalOutputPath, false);
+					_subWriter = _mainWriter ?? new StreamWriter(LocalOutputPath, false);
 				}
 				_writer = _subWriter;
 			}
@@ -127,7 +127,7 @@ namespace Valdaza.Kernel.Core.Connector
 			{
 				if (_mainWriter == null)
 				{
-					_mainWriter = new StreamWriter(LocalOutputPath, false);
+					_mainWriter = _subWriter ?? new StreamWriter(LocalOutputPath, false);
 				}
 				_writer = _mainWriter;
 			}
@@ -142,6 +142,7 @@ namespace Valdaza.Kernel.Core.Connector
 		public override void Write(byte[] data)
 		{
 			_initStream();
+			_writer.Flush();
 			_writer.BaseStream.Write(data, 0, data.Length);
 		}
 
@@ -149,9 +150,10 @@ namespace Valdaza.Kernel.Core.Connector
 		{
 			if (_writer != null)
 				_writer.Close();
+			// The sub writer is reset only when it is the writer being closed.
+			if (_subWriter == _writer)
+				_subWriter = null;
 			_writer = null;
-			// The sub writer is not reset here, so a later sub render reuses it even after it was
-			// closed.
 			_mainWriter = null;
 		}
 
