@@ -195,13 +195,15 @@ namespace Valdaza.Kernel.Core.Connector
 		public override void Write(byte[] data)
 		{
 			_initStream();
+			// Text still buffered in a writer is flushed first, so it lands before these bytes.
+			if (SubRenderMode) _subWriter.Flush();
 			_currentStream.Write(data, 0, data.Length);
-			if (_debugStream != null) _debugStream.BaseStream.Write(data, 0, data.Length);
+			if (_debugStream != null) { _debugStream.Flush(); _debugStream.BaseStream.Write(data, 0, data.Length); }
 		}
 
 		public override void Close()
 		{
-			if (SubRenderMode) _subStream.Close();
+			if (SubRenderMode) _subWriter.Close();
 			else Context.Close();
 			_needSecureMode = false;
 			_needSecuritySwitch = false;
