@@ -162,6 +162,7 @@ namespace Valdaza.Kernel.Core.Connector
 			_initStream();
 			// Bytes go straight to the base stream, so text still buffered in the writer should be
 			// flushed first or it will land after these bytes.
+			_writer.Flush();
 			_writer.BaseStream.Write(data, 0, data.Length);
 		}
 
