@@ -301,15 +301,20 @@ namespace Valdaza.Kernel.Core.Converter
 		    	string key_value_pair = UbiString.SubString(styleAttr, key_value_pos, value_end_pos);
 		    	
 		    	int key_end_pos = key_value_pair.IndexOf(":");
-		    	// When a pair has no ':', key_end_pos is -1, and how the sub-string handles that
-		    	// depends on UbiString. An empty trailing pair after a final ';' is never reached,
-		    	// because the loop ends at the string length.
+		    	// A pair with no ':' or with an empty key is skipped. An empty trailing pair after
+		    	// a final ';' is never reached, because the loop ends at the string length.
+		    	if (key_end_pos == -1)
+		    	{
+		    		key_value_pos = value_end_pos + 1;
+		    		continue;
+		    	}
 		    	string key = UbiString.SubString(key_value_pair, 0, key_end_pos).Trim();
 		    	string val = UbiString.SubString(key_value_pair, key_end_pos + 1).Trim();
 		    		
 				// Keys taken from the style replace any same-named attribute, and they then go
 				// through the rename rules in Convert.
-				element.SetAttribute(key, val);
+				if (key.Length > 0)
+					element.SetAttribute(key, val);
 				key_value_pos = value_end_pos + 1;
 			}
 			
