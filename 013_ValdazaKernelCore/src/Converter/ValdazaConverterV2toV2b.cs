@@ -291,6 +291,11 @@ namespace Valdaza.Kernel.Core.Converter
 		    	string key_value_pair = UbiString.SubString(styleAttr, key_value_pos, value_end_pos);
 		    	
 		    	int key_end_pos = key_value_pair.IndexOf(":");
+		    	if (key_end_pos == -1)
+		    	{
+		    		key_value_pos = value_end_pos + 1;
+		    		continue;
+		    	}
 		    	string key = UbiString.SubString(key_value_pair, 0, key_end_pos).Trim();
 		    	string val = UbiString.SubString(key_value_pair, key_end_pos + 1).Trim();
 		    		
