@@ -142,19 +142,19 @@ namespace Valdaza.Kernel.Core.Debuger
 			this.InitOutputFileName();
 			string fn = LocalOutputPath;
 
-			// Main and sub rendering keep separate writers so a sub render does not truncate the
-			// main page file.
+			// Main and sub rendering write to the same file, so they share one writer and a sub
+			// render does not truncate the main page file.
 			if (SubRenderMode) {
 				if (_subWriter == null) {
 					// Opened with append set to false, so an earlier file at this path is
 					// overwritten.
-					_subWriter = new StreamWriter(fn, false);
+					_subWriter = _mainWriter ?? new StreamWriter(fn, false);
 				}
 				_writer = _subWriter;
 			}
 			else {
 				if (_mainWriter == null) {
-					_mainWriter = new StreamWriter(fn, false);
+					_mainWriter = _subWriter ?? new StreamWriter(fn, false);
 				}
 				_writer = _mainWriter;
 			}
@@ -168,6 +168,7 @@ namespace Valdaza.Kernel.Core.Debuger
 
 		override public void Write(byte[] data) {
 			_initStream();
+			_writer.Flush();
 			_writer.BaseStream.Write(data, 0, data.Length);
 		}
 
@@ -176,6 +177,8 @@ namespace Valdaza.Kernel.Core.Debuger
 			if (_writer != null) {
 				_writer.Close();
 			}
+			if (_subWriter == _writer)
+				_subWriter = null;
 			_writer = null;
 			_mainWriter = null;
 		}
