@@ -84,9 +84,14 @@ namespace Valdaza.Kernel.Core.FileManager
 
         public DirEntry SearchDir(string projectPath)
         {
+            return SearchDir(projectPath, true);
+        }
+
+        DirEntry SearchDir(string projectPath, bool matchSelf)
+        {
             // Only the stored path is lower-cased, so callers must pass projectPath already
             // lower-cased, as GetDirEntry does.
-            if (ProjectPath.ToLower().Equals(projectPath))
+            if (matchSelf && ProjectPath.ToLower().Equals(projectPath))
                 return this;
             if (_components == null)
                 return null;
@@ -107,7 +112,7 @@ namespace Valdaza.Kernel.Core.FileManager
             {
                 if (string.IsNullOrEmpty(newProjectpath))
                     return (DirEntry)dir;
-                return ((DirEntry)dir).SearchDir(newProjectpath);
+                return ((DirEntry)dir).SearchDir(newProjectpath, false);
             }
             return null;
         }
