@@ -734,7 +734,7 @@ namespace Valdaza.Kernel.Core.FileManager
                     {
                         resDir = (RootDirEntry) _baseDirectory[iResult.resKey];
                     }
-                    DirEntry projectDir = RootDir;
+                    DirEntry projectDir = _getProjectRootDir(iResult.siteName, iResult.versionSecKey);
                     if (iResult.parentDir != null)
                     {
                         resDir = resDir.GetDirEntry(iResult.parentDir);
@@ -764,6 +764,26 @@ namespace Valdaza.Kernel.Core.FileManager
                 }
                 return null;
             }
+        }
+
+        /// <summary>
+        /// Project-tree node that a registered root is mapped onto.
+        /// </summary>
+        private DirEntry _getProjectRootDir(string siteName, string versionSecKey)
+        {
+            if (_map != null && MASTER_DIR.Equals(siteName) && versionSecKey != null)
+            {
+                UbiCollection c = _map.ValdazaDirectoryMappings;
+                for (int i = 0; i < c.Count; i++)
+                {
+                    var m = (ValdazaDirectoryMapping) c[i];
+                    if (("map#" + m.Name).Equals(versionSecKey))
+                    {
+                        return RootDir.GetDirEntry(m.MappingPath.Replace(FSc, BSc));
+                    }
+                }
+            }
+            return RootDir;
         }
 
         /// <summary>
@@ -1056,7 +1076,7 @@ namespace Valdaza.Kernel.Core.FileManager
                 {
                     isAbsolute = true;
                     isHttp = true;
-                    uriLen = 5;
+                    uriLen = 7;
                 }
             }
             else if (path.StartsWith("file:", StringComparison.Ordinal))
