@@ -136,11 +136,11 @@ namespace Valdaza.Kernel.Core.FileManager
       // removes extensions.
       int index = fileName.LastIndexOf(".");
       string xmlFilePath=fileName;
-      if ( index >= 0 ) {
+      if ( index >= 0 && index > fileName.LastIndexOfAny(new char[] { '\\', '/' }) ) {
         xmlFilePath = UbiString.SubString(fileName, 0, index);
-        // Ajout de l'exstension xml.
-        xmlFilePath += ".xml";
       }
+      // Ajout de l'exstension xml.
+      xmlFilePath += ".xml";
       return xmlFilePath;
     }
     /// <summary>
