@@ -13,6 +13,7 @@ public class UbiCustomizableManager
   private UbiCustomizableManager()
   {
     _availableProperties = new UbiArrayList();
+    _pow = 1 << 20;
   }
 
   public static UbiCustomizableManager Instance
