@@ -41,7 +41,7 @@ public class UbiCustomizableProvider
     {
       return null;
     }
-    string key = firstVariante.Key;
+    object key = new System.Collections.DictionaryEntry( firstVariante.Key, selectorParam );
     Object result = null;
     lock ( _variantCache.SyncRoot )
     {
