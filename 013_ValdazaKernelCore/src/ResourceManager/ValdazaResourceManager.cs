@@ -345,9 +345,8 @@ public sealed class ValdazaResourceManager {
       // same chain resource twice.
       res = (ValdazaResource)_resCache.GetObject (key, siteName);
       if (res == null) {
-        // If the name had no location prefix, resLoc is null and this call throws instead of
-        // returning null.
-        if (resLoc.Equals (ValdazaResourceStrings.RESOURCE_INTERNAL) || !searchExternal) {
+        // If the name had no location prefix, resLoc is null and null is returned.
+        if (resLoc == null || resLoc.Equals (ValdazaResourceStrings.RESOURCE_INTERNAL) || !searchExternal) {
           return null;
         }
 
@@ -556,7 +555,7 @@ public sealed class ValdazaResourceManager {
       }
       // The counter only ever grows, so ids from loaded files are never handed out again by
       // GetAutoId.
-      if (val > count) {
+      if (val >= count) {
         this._autoCountTable [internalId] = val + 1;
       }
     }
@@ -1220,9 +1219,11 @@ public sealed class ValdazaResourceManager {
    */
   public object[] GetResourceVariant(string resourceType, string resourceName, string siteName, ValdazaSession session, string visualizedVersion) {
     string key = ValdazaResourceDescriptor.MakeKey(resourceType, resourceName);
-    // This read is made without Lock. The result is used even if it is null, which makes the
-    // filter method throw.
+    // This read is made without Lock. If it finds no entry, null is returned.
     SiteEntry siteEntry = _resCache.GetSiteEntry (key, siteName);
+    if (siteEntry == null) {
+      return null;
+    }
     return _getFilteredResourceVariants(session, visualizedVersion, siteEntry);
   }
   //---------------------------------------------------------------------------
