@@ -163,7 +163,10 @@ namespace Valdaza.Kernel.Core.Server
 
          if (!UbiString.IsBlankOrEmpty(action)) {
             _valdazaAction.Clear();
-            AddAction(action);
+            if (!action.Equals("$")) {
+               action = ValdazaStringHelper.Decode64(action);
+            }
+            AddAction(StringEncoder.DecodeUrlParam(action));
          }
 
          string actionMode = connector.StringArg("__valdaza_action_mode", null);
