@@ -38,7 +38,9 @@ namespace Valdaza.Kernel.Core.Server
                 this._actionParams.Add(key, req.QueryStringValues[key]);
             }
             var r = session.GetResource(ValdazaResourceStrings.PROG_RESOURCE, _progName);
-            r.DataSource = "valdaza-prog:" + ActionDatasource + "('" + req.QueryStringValues[2] + "')";
+            // The value is put in quotes as text, so its backslashes and quotes are escaped.
+            string arg = req.QueryStringValues.Count > 2 ? req.QueryStringValues[2].Replace("\\", "\\\\").Replace("'", "\\'") : string.Empty;
+            r.DataSource = "valdaza-prog:" + ActionDatasource + "('" + arg + "')";
             _r = r;
         }
 
