@@ -116,7 +116,7 @@ namespace Valdaza.Kernel.Core.Variable
             if (_scopeType == ValdazaVariableScopeEnum.Cookie)
             {
                 string fRes = evalContext.Session.ValdazaConnector.ReadCookie("Valdaza", varKey, null);
-                result = fRes == null ? null : type.EditParse(null, key, fRes, null);
+                result = string.IsNullOrEmpty(fRes) ? null : type.EditParse(null, key, fRes, null);
             }
 
             // Lookup variable manager if not found
@@ -157,9 +157,9 @@ namespace Valdaza.Kernel.Core.Variable
             if (_scopeType == ValdazaVariableScopeEnum.Cookie)
             {
                 // Initial assigns stay in memory only. Later assigns write val.ToString(), and
-                // GetVar parses that text back through type.EditParse. A null val cannot be
-                // written to the cookie.
-                if (!isInitialAssign) evalContext.Session.ValdazaConnector.WriteCookie("Valdaza", varKey, val.ToString());
+                // GetVar parses that text back through type.EditParse. A null val is written as
+                // empty text, which GetVar reads as no cookie value.
+                if (!isInitialAssign) evalContext.Session.ValdazaConnector.WriteCookie("Valdaza", varKey, val == null ? string.Empty : val.ToString());
             }
             else if (_scopeType == ValdazaVariableScopeEnum.Thread)
                 Valdera.Kernel.Core.UbiCurrentThread.SetGlobalContextVariable(key, val);
