@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using Valdera.Kernel.Core;
 
 namespace Bratania.Services.Declarations.Desktop
@@ -49,9 +50,9 @@ namespace Bratania.Services.Declarations.Desktop
 			_version = ediIdentif.Version;
 			_redevable = new EdiTvaRedevable(ediIdentif.Redevable);
 
-			// Dates are kept as dd/MM/yyyy strings and parsed back with the current culture when
+			// Dates are kept as dd/MM/yyyy strings and parsed back in that format when
 			// written to the component.
-			_dateAcompte = ediIdentif.DateAcompte.ToString("dd/MM/yyyy");
+			_dateAcompte = ediIdentif.DateAcompte.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture);
 
 			//la propriété est issue d'un champ date, donc renvoie toujours une date
 			dateRef = new DateTime(2000, 1, 1);
@@ -63,7 +64,7 @@ namespace Bratania.Services.Declarations.Desktop
 			}
 			else
 			{
-				_dateCession = ediIdentif.DateCession.ToString("dd/MM/yyyy");
+				_dateCession = ediIdentif.DateCession.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture);
 				_cession = true;
 			}
 
@@ -79,7 +80,7 @@ namespace Bratania.Services.Declarations.Desktop
 				}
 				else
 				{
-					_datePremiereDemande = date.ToString("dd/MM/yyyy");
+					_datePremiereDemande = date.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture);
 				}
 			}
 		}
@@ -108,7 +109,7 @@ namespace Bratania.Services.Declarations.Desktop
 			{
 				// A null, empty or unparsable date is written as DateTime.MinValue rather than
 				// raising an error.
-				if (DateTime.TryParse(_dateCession, out date))
+				if (TryParseDate(_dateCession, out date))
 				{
 					ediIdentif.DateCession = date;
 				}
@@ -120,7 +121,7 @@ namespace Bratania.Services.Declarations.Desktop
 
 			if (_premiereDemande)
 			{
-				if (DateTime.TryParse(_datePremiereDemande, out date))
+				if (TryParseDate(_datePremiereDemande, out date))
 				{
 					ediIdentif.DatePremiereDemande = date;
 				}
@@ -133,7 +134,7 @@ namespace Bratania.Services.Declarations.Desktop
 			_declarationPeriode.CreateToTva(ediIdentif.Declaration);
 
 
-			if (DateTime.TryParse(_dateAcompte, out date))
+			if (TryParseDate(_dateAcompte, out date))
 			{
 				ediIdentif.DateAcompte = date;
 			}
@@ -141,6 +142,12 @@ namespace Bratania.Services.Declarations.Desktop
 			{
 				ediIdentif.DateAcompte = DateTime.MinValue;
 			}
+		}
+
+		private static bool TryParseDate(string value, out DateTime date)
+		{
+			return DateTime.TryParseExact(value, "dd/MM/yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out date)
+				|| DateTime.TryParse(value, out date);
 		}
 
 
