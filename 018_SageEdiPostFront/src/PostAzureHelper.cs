@@ -55,7 +55,7 @@ namespace Sage.EdiPostFront
         /// </summary>
         private string GetPathDeclaration()
         {
-            HttpWebRequest request = (HttpWebRequest)WebRequest.Create(UrlPost + "/api/EdiAuthorizations");
+            HttpWebRequest request = (HttpWebRequest)WebRequest.Create(UrlPost + "api/EdiAuthorizations");
             request.Proxy = _manager.Proxy;
 
             var ediAuthorizationCredential = new EdiAuthorizationCredential
