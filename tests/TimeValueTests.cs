@@ -66,7 +66,7 @@ namespace Backend.Tests
             Assert.Equal("08:30:15", time.ToString());
             Assert.Equal("08:30", new UbiTime("8:30").Format(false));
             Assert.Equal("08:30:00", new UbiTime("8:30").ToString());
-            Assert.Equal("09:05", UbiTime.DefaultDomain.SDataFormat(new UbiTime(9, 5, 30, 250)));
+            Assert.Equal("09:05:30", UbiTime.DefaultDomain.SDataFormat(new UbiTime(9, 5, 30, 250)));
             Assert.Equal(new UbiTime(9, 5, 30), UbiTime.DefaultDomain.SDataParse("09:05:30"));
 
             // The TimeSpan constructor drops days; the cast keeps them and the hour wraps.

@@ -120,7 +120,7 @@ namespace Valdera.Kernel.DateTime
       /// Format the passed value according to SDATA rules
       /// </summary>
       public override string SDataFormat(object val)
-      { return ((UbiTime)val).Format(false); }
+      { return ((UbiTime)val).Format(true); }
 
       /// <summary>
       /// Parse the passed value according to SDATA rules
