@@ -977,7 +977,11 @@ namespace Valdera.Kernel.Meta
 				((UbiBaseObject)MainManager).CacheActivated();
 			}
 
-			UbiClassMap map = SyncGetClassMap(factory);
+			UbiClassMap map;
+			using (new SbfLocker(_memorySyncRoot))
+			{
+				map = SyncGetClassMap(factory);
+			}
 
 			if (map == null)
 			{
@@ -1226,7 +1230,7 @@ namespace Valdera.Kernel.Meta
 
 		internal UbiBaseObject BizlogLookupObject(SbfContext context, UbiBaseObject.Factory factory, object[] values, bool bypassHistoryManagement)
         {
-            return BizlogLookupObject(context.QueryContext.SetMainManager(this.MainManager).SetMainFactory(factory).SetIndexToQuery(factory.PrimaryKey).SetValuesForIndex(values).Context, bypassHistoryManagement);
+            return BizlogLookupObject(context.QueryContext.SetMainManager(this.MainManager).SetMainFactory(factory).SetIndexToQuery(factory.PrimaryKey).SetValuesForIndex(values).Context, true, bypassHistoryManagement);
         }
 
 		internal UbiBaseObject BizlogLookupObject(SbfContext context, bool unique)
