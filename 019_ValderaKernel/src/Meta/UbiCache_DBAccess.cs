@@ -283,12 +283,12 @@ namespace Valdera.Kernel.Meta
 						if (dbCnx.ConnectionInfo.SchemaName == null)
 						{
 							// The table name is bracketed by hand here, not through the dialect,
-							// and no table prefix is applied.
-							fromClause = String.Format("[{0}]", queryContext.MainFactory.TableName);
+							// and the table prefix is applied as in the other queries.
+							fromClause = String.Format("[{0}]", GetTableName(queryContext.MainFactory, dbCnx.Dialect.HasExtraColumns()));
 						}
 						else
 						{
-							fromClause = String.Format("{0}.[{1}]", dbCnx.ConnectionInfo.Dialect.BracketName(dbCnx.ConnectionInfo.SchemaName), queryContext.MainFactory.TableName);
+							fromClause = String.Format("{0}.[{1}]", dbCnx.ConnectionInfo.Dialect.BracketName(dbCnx.ConnectionInfo.SchemaName), GetTableName(queryContext.MainFactory, dbCnx.Dialect.HasExtraColumns()));
 						}
 
 						if (!String.IsNullOrEmpty(queryContext.SqlWhereClause))
@@ -433,12 +433,12 @@ namespace Valdera.Kernel.Meta
 				// Fake sql effect
 				int firstPos = startResultPos < 0 ? 0 : startResultPos;
 				// Clamps the page to what remains. For example, with 25 results, start 20 and max
-				// 10, max becomes 5. If the start lies beyond the end, max becomes negative and
-				// the else branch applies.
+				// 10, max becomes 5. If the start lies beyond the end, the page is empty.
 				if (maxResultCount != -1 && (resultCollection.Count < firstPos + maxResultCount))
 				{
 					// Overflow
-					maxResultCount = resultCollection.Count - firstPos;
+					maxResultCount = Math.Max(0, resultCollection.Count - firstPos);
+					firstPos = Math.Min(firstPos, resultCollection.Count);
 				}
 
 				if (maxResultCount >= 0)
