@@ -33,6 +33,14 @@ namespace Valdera.Kernel.Sql
             return value == null ? null : value.Replace("'", "''");
         }
 
+        /// <summary>
+        /// Wraps a name in brackets, doubling closing brackets, so it is read as one identifier.
+        /// </summary>
+        private static string QuoteSqlIdentifier(string name)
+        {
+            return "[" + name.Replace("]", "]]") + "]";
+        }
+
         /// <returns>null if retry should occur</returns>
         internal override System.Exception ProcessConnectionException(UbiSqlConnection cnx, System.Exception exceptionToProcess, string sqlQuery, int retryCount, out bool retry)
         {
@@ -154,7 +162,7 @@ namespace Valdera.Kernel.Sql
                         foreach (DataRow row in tables.Tables[0].Rows)
                         {
                             string tablerName = (string) row[0];
-                            database.ExecuteWithResults("drop table " + schemaName + "." + tablerName);
+                            database.ExecuteWithResults("drop table " + QuoteSqlIdentifier(schemaName) + "." + QuoteSqlIdentifier(tablerName));
                         }
                     }
                     else
