@@ -90,11 +90,12 @@ namespace Sage.EdiPostFront
 			// Invoke new thread for window (required for STA).
 			_thread = Invoke(() =>
             {
-                _webBrowserWindow = CreateWebBrowserWindows();
-                _webBrowserWindow.WebBrowser.Navigate(url);
-                _webBrowserWindow.ShowDialog();
+                var window = CreateWebBrowserWindows();
+                _webBrowserWindow = window;
+                window.WebBrowser.Navigate(url);
+                window.ShowDialog();
                 // Recupere en retour du navigateur, un code indiquant quelle action a eu lieu dans celui-ci.
-				result = _webBrowserWindow.Result;
+				result = window.Result;
                 shown = false;
             });            
 			while (shown)
