@@ -150,7 +150,7 @@ namespace Sage.EdiPostFront
                         return "https://ediauthenticationfront-staging-api.vendor.example/api";
                     case enEnvironement.Dev:
                     case enEnvironement.Qa:
-                        return "https://ediauthenticationfront-qa-api.vendor.example";
+                        return "https://ediauthenticationfront-qa-api.vendor.example/api";
                     default:// Prod
                         return "https://ediauthenticationfront-prod-api.vendor.example/api";
                 }
