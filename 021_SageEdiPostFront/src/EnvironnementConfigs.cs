@@ -71,7 +71,7 @@ namespace Sage.EdiPostFront
         {
             enEnvironement.Dev => "https://localhost:44376/api",
             enEnvironement.PreProd => "https://auth-staging.example/api",
-            enEnvironement.Qa => "https://auth-qa.example",
+            enEnvironement.Qa => "https://auth-qa.example/api",
             _ => "https://auth.example/api",
         };
 
