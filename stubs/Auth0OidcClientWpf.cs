@@ -16,6 +16,8 @@ namespace Auth0.OidcClient
         public string Domain { get; set; }
         public string ClientId { get; set; }
         public IBrowser Browser { get; set; }
+        public string Scope { get; set; }
+        public System.Net.Http.HttpMessageHandler BackchannelHandler { get; set; }
     }
 
     public class Auth0Client
@@ -28,9 +30,10 @@ namespace Auth0.OidcClient
             {
                 Authority = "https://" + options.Domain + "/",
                 ClientId = options.ClientId,
-                Scope = "openid profile email",
+                Scope = options.Scope ?? "openid profile email",
                 RedirectUri = "https://" + options.Domain + "/mobile",
-                Browser = options.Browser
+                Browser = options.Browser,
+                BackchannelHandler = options.BackchannelHandler
             });
         }
 

@@ -6,6 +6,7 @@ using Sage.EdiPostFront.OAuthProviders.Helpers;
 using System;
 using System.Collections.Generic;
 using System.Net;
+using System.Net.Http;
 using System.Security.Claims;
 using System.Threading.Tasks;
 
@@ -34,8 +35,8 @@ namespace Sage.EdiPostFront.OAuthProviders
         }
 
         /// <summary>
-        /// Returns this so it can be chained after the constructor. The stored proxy is not passed
-        /// to the client built here.
+        /// Returns this so it can be chained after the constructor. The stored proxy is passed
+        /// to each client built afterwards.
         /// </summary>
         public IdentityCloudIdOauthProvider SetProxy(IWebProxy proxy)
         {
@@ -167,6 +168,14 @@ namespace Sage.EdiPostFront.OAuthProviders
                 ClientId = _clientId,
                 Browser = new WebBrowserBrowser("Authenticating...", 1024, 768)
             };
+            if (!string.IsNullOrEmpty(_scope))
+            {
+                options.Scope = _scope;
+            }
+            if (_proxy != null)
+            {
+                options.BackchannelHandler = new HttpClientHandler { Proxy = _proxy, UseProxy = true };
+            }
             return new Auth0Client(options);
         }
         #endregion
