@@ -108,6 +108,7 @@ namespace Sage.EdiPostFront.OAuthProviders
                 _cancellationTokenSource = null;
             }
 
+            CancellationTokenSource cts = null;
             try
             {
                 string clientId = _clientId;
@@ -156,8 +157,9 @@ namespace Sage.EdiPostFront.OAuthProviders
 
                     IOAuth oauthClient = BuildOAuthClient();
                     Auth0WPFClientFactory factory = BuildBrowserAuth0WPFClientFactory(scope);
-                    _cancellationTokenSource = new CancellationTokenSource();
-                    AuthorisationResult results = await oauthClient.AuthoriseAsync(factory, audience, oauthOptions, _cancellationTokenSource.Token);
+                    cts = new CancellationTokenSource();
+                    _cancellationTokenSource = cts;
+                    AuthorisationResult results = await oauthClient.AuthoriseAsync(factory, audience, oauthOptions, cts.Token);
                     if (results == null)
                     {
                         throw new OAuthCloudIdException("L'authorisation a echoué ou été rejetée.");
@@ -166,8 +168,8 @@ namespace Sage.EdiPostFront.OAuthProviders
                     // The refresh token is read back from storage using the same keys as the
                     // authorisation. Throws if nothing was stored for those keys.
                     var refreshToken = TokenStorage.RefreshTokenStorage.Read(clientId, scope, audience, _options?.StoragePartition).RawToken.FromSecureString();
-                    // The refresh token is written into the details text in clear.
-                    _loginResultDetails = results.GetRawOutputText() + Environment.NewLine + "Refresh Token: " + refreshToken;
+                    // The refresh token is kept out of the details text.
+                    _loginResultDetails = results.GetRawOutputText();
                     return results;
                 }
                 catch (OAuthCancelledException)
@@ -192,7 +194,7 @@ namespace Sage.EdiPostFront.OAuthProviders
             }
             finally
             {
-                if (_cancellationTokenSource != null)
+                if (cts != null && _cancellationTokenSource == cts)
                 {
                     _cancellationTokenSource.Cancel();
                     _cancellationTokenSource.Dispose();
@@ -223,19 +225,21 @@ namespace Sage.EdiPostFront.OAuthProviders
             {
                 throw new ArgumentNullException(nameof(accessToken));
             }
+            CancellationTokenSource cts = null;
             try
             {
                 IOAuth oauthClient = BuildOAuthClient();
                 Auth0WPFClientFactory factory = BuildAuth0WPFClientFactory(_defaultScopes);
-                _cancellationTokenSource = new CancellationTokenSource();
-                UserInfoResult results = await oauthClient.GetUserInfoAsync(factory, accessToken, _cancellationTokenSource.Token);
+                cts = new CancellationTokenSource();
+                _cancellationTokenSource = cts;
+                UserInfoResult results = await oauthClient.GetUserInfoAsync(factory, accessToken, cts.Token);
                 _loginResultDetails = results.ToString();
 
                 return results;
             }
             finally
             {
-                if (_cancellationTokenSource != null)
+                if (cts != null && _cancellationTokenSource == cts)
                 {
                     _cancellationTokenSource.Cancel();
                     _cancellationTokenSource.Dispose();
@@ -274,13 +278,15 @@ namespace Sage.EdiPostFront.OAuthProviders
         /// </summary>
         private async Task<LogoutResult?> LogoutAsync()
         {
+            CancellationTokenSource cts = null;
             try
             {
                 string scope = GetScope();
                 IOAuth oauthClient = BuildOAuthClient();
                 Auth0WPFClientFactory factory = BuildBrowserAuth0WPFClientFactory(scope);
-                _cancellationTokenSource = new CancellationTokenSource();
-                LogoutResult results = await oauthClient.LogoutAsync(factory, false, _cancellationTokenSource.Token);
+                cts = new CancellationTokenSource();
+                _cancellationTokenSource = cts;
+                LogoutResult results = await oauthClient.LogoutAsync(factory, false, cts.Token);
                 DoClearStoredAccessTokens();
                 DoClearStoredRefreshTokens();
                 NativeMethods.EndBrowserSession();
@@ -288,7 +294,7 @@ namespace Sage.EdiPostFront.OAuthProviders
             }
             finally
             {
-                if (_cancellationTokenSource != null)
+                if (cts != null && _cancellationTokenSource == cts)
                 {
                     _cancellationTokenSource.Cancel();
                     _cancellationTokenSource.Dispose();
