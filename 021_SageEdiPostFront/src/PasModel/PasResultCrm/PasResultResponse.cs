@@ -32,10 +32,10 @@ namespace Sage.EdiPostFront.PasModel.PasResultCrm
         string IPasResultResponse.CrmID => CrmID;
         int IPasResultResponse.Count => Count;
         /// <summary>
-        /// Throws when Data was absent from the JSON, because ToArray runs on null. Each call
+        /// Returns an empty array when Data was absent from the JSON. Each call
         /// returns a new array.
         /// </summary>
         IPasResultCrm[] IPasResultResponse.Data =>
-            Data.ToArray();
+            Data?.ToArray() ?? new IPasResultCrm[0];
     }
 }
