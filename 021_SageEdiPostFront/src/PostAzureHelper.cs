@@ -55,7 +55,7 @@ namespace Sage.EdiPostFront
         {
             // Asks the server for the declaration path for the current _typeFlux. Returns null on
             // any failure, with LastErrorMessage set to a message for the user.
-            var request = (HttpWebRequest)WebRequest.Create(UrlPost + "/api/EdiAuthorizations");
+            var request = (HttpWebRequest)WebRequest.Create(UrlPost + "api/EdiAuthorizations");
             request.Proxy = _manager.Proxy;
             request.Method = "GET";
             request.ContentType = "application/json";
@@ -168,7 +168,7 @@ namespace Sage.EdiPostFront
         private bool GetIsAuthorized()
         {
 
-            var request = (HttpWebRequest)WebRequest.Create(UrlPost + "/api/EdiAuthorizations/IsAuthorized");
+            var request = (HttpWebRequest)WebRequest.Create(UrlPost + "api/EdiAuthorizations/IsAuthorized");
             request.Proxy = _manager.Proxy;
             string authResult;
             // Unlike GetPathDeclaration, the certificate mode here sends the same Basic-encoded
