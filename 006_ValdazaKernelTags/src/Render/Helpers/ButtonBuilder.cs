@@ -24,51 +24,51 @@ namespace Valdaza.Kernel.Tags.Render.Helpers
 
         protected override void CreateImage(RenderingContext context, string stateKey, string stateKeyBis, string outputFile)
         {
-            DynImageBuilder.BgGetResult result1 = this._getStdBased(context, stateKey, stateKeyBis);
-            this._bgFilePath = result1.BgFilePath;
-            this._bgFileKey = result1.BgFileKey;
-            using (Image image1 = FileImageHelper.ImageFromFile(this._bgFilePath))
+            DynImageBuilder.BgGetResult background = this._getStdBased(context, stateKey, stateKeyBis);
+            this._bgFilePath = background.BgFilePath;
+            this._bgFileKey = background.BgFileKey;
+            using (Image backgroundImage = FileImageHelper.ImageFromFile(this._bgFilePath))
             {
-                this._width = image1.Width;
-                this._height = image1.Height;
+                this._width = backgroundImage.Width;
+                this._height = backgroundImage.Height;
                 // Border inset in pixels. Images 16 pixels wide or less get no inset, so the frame
                 // sits on the outer edge; a 100x30 image gives x 3..96 and y 3..26.
-                int num1 = 3;
+                int inset = 3;
                 if (this._width <= 0x10)
                 {
-                    num1 = 0;
+                    inset = 0;
                 }
-                int num2 = num1;
-                int num3 = (this._width - 1) - num1;
-                int num4 = num1;
-                int num5 = (this._height - 1) - num1;
-                Color color1 = ImageHelper.GetColor("#ffffff");
-                Color color2 = ImageHelper.GetColor("#808080");
-                Pen pen1 = new Pen(color1, 1f);
-                Pen pen2 = new Pen(color2, 1f);
+                int left = inset;
+                int right = (this._width - 1) - inset;
+                int top = inset;
+                int bottom = (this._height - 1) - inset;
+                Color lightColor = ImageHelper.GetColor("#ffffff");
+                Color darkColor = ImageHelper.GetColor("#808080");
+                Pen lightPen = new Pen(lightColor, 1f);
+                Pen darkPen = new Pen(darkColor, 1f);
                 // Drawing goes onto a new bitmap copy, so the loaded background file stays
                 // unchanged and can be released by its using block.
-                using (Image image2 = new Bitmap(image1, this._width, this._height))
+                using (Image image = new Bitmap(backgroundImage, this._width, this._height))
                 {
-                    using (Graphics graphics1 = Graphics.FromImage(image2))
+                    using (Graphics graphics = Graphics.FromImage(image))
                     {
-                        graphics1.InterpolationMode = InterpolationMode.HighQualityBicubic;
-                        graphics1.SmoothingMode = SmoothingMode.HighQuality;
-                        graphics1.PixelOffsetMode = PixelOffsetMode.HighQuality;
-                        graphics1.CompositingQuality = CompositingQuality.HighQuality;
+                        graphics.InterpolationMode = InterpolationMode.HighQualityBicubic;
+                        graphics.SmoothingMode = SmoothingMode.HighQuality;
+                        graphics.PixelOffsetMode = PixelOffsetMode.HighQuality;
+                        graphics.CompositingQuality = CompositingQuality.HighQuality;
                         // Light top and left edges with dark right and bottom edges give the
                         // raised look; the dark lines start one pixel in so they leave the light
                         // corners alone.
                         if (!stateKey.Equals(DynImageBuilder.OFF_KEY) && stateKey.Equals(DynImageBuilder.OVER_KEY))
                         {
-                            graphics1.DrawLine(pen1, num2, num4, num2, num5);
-                            graphics1.DrawLine(pen1, num2, num4, num3, num4);
-                            graphics1.DrawLine(pen2, num3, num4 + 1, num3, num5);
-                            graphics1.DrawLine(pen2, num2 + 1, num5, num3, num5);
+                            graphics.DrawLine(lightPen, left, top, left, bottom);
+                            graphics.DrawLine(lightPen, left, top, right, top);
+                            graphics.DrawLine(darkPen, right, top + 1, right, bottom);
+                            graphics.DrawLine(darkPen, left + 1, bottom, right, bottom);
                         }
                         // Saves while the graphics object is still open; the format follows the
                         // device's PNG support, matching the extension chosen for the file name.
-                        DynImageBuilder.SaveToFile(context, image2, outputFile);
+                        DynImageBuilder.SaveToFile(context, image, outputFile);
                     }
                 }
             }

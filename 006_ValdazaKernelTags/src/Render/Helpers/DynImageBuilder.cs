@@ -130,12 +130,12 @@ namespace Valdaza.Kernel.Tags.Render.Helpers
         /// </summary>
         public static string _encodeNameFunc(string name)
         {
-            string text1 = UbiString.Mangle(name);
-            if ((text1 != null) && (text1.Length > 8))
+            string mangled = UbiString.Mangle(name);
+            if ((mangled != null) && (mangled.Length > 8))
             {
-                text1 = text1.Substring(0, 8);
+                mangled = mangled.Substring(0, 8);
             }
-            return text1;
+            return mangled;
         }
 
         /// <summary>
@@ -145,24 +145,24 @@ namespace Valdaza.Kernel.Tags.Render.Helpers
         protected void _preRender(RenderingContext ctx)
         {
             this.PreRenderInit();
-            string text1 = null;
-            string text2 = DYNAMIC_IMAGE_PATH + ctx.Session.ThemeName + Path.DirectorySeparatorChar;
-            string text3 = text2 + ctx.Session.ThemeColor + Path.DirectorySeparatorChar;
-            string text4 = text3 + ctx.Session.Language + Path.DirectorySeparatorChar;
+            string createdFile = null;
+            string themePath = DYNAMIC_IMAGE_PATH + ctx.Session.ThemeName + Path.DirectorySeparatorChar;
+            string colorPath = themePath + ctx.Session.ThemeColor + Path.DirectorySeparatorChar;
+            string languagePath = colorPath + ctx.Session.Language + Path.DirectorySeparatorChar;
             if (this.ImageKey != null)
             {
                 if (!this.NoSubState)
                 {
                     // The over image is built before off, and only the off result decides whether
                     // any URL is set.
-                    this._checkAndCreateImage(DYNAMIC_IMAGE_PATH, text2, text3, text4, OVER_KEY, OVER_KEY, ctx);
-                    text1 = this._checkAndCreateImage(DYNAMIC_IMAGE_PATH, text2, text3, text4, OFF_KEY, OFF_KEY, ctx);
+                    this._checkAndCreateImage(DYNAMIC_IMAGE_PATH, themePath, colorPath, languagePath, OVER_KEY, OVER_KEY, ctx);
+                    createdFile = this._checkAndCreateImage(DYNAMIC_IMAGE_PATH, themePath, colorPath, languagePath, OFF_KEY, OFF_KEY, ctx);
                 }
                 else
                 {
-                    text1 = this._checkAndCreateImage(DYNAMIC_IMAGE_PATH, text2, text3, text4, string.Empty, string.Empty, ctx);
+                    createdFile = this._checkAndCreateImage(DYNAMIC_IMAGE_PATH, themePath, colorPath, languagePath, string.Empty, string.Empty, ctx);
                 }
-                if (text1 == null)
+                if (createdFile == null)
                 {
                     this._onMouseOver = null;
                     this._onMouseOut = null;
@@ -176,36 +176,36 @@ namespace Valdaza.Kernel.Tags.Render.Helpers
                 // and the lookup for the background.
                 throw new UbiException("All dynimage must have a image-key attribut. ");
             }
-            string text5 = null;
-            string text6 = null;
+            string overFile = null;
+            string outFile = null;
             if (!this.NoSubState)
             {
                 // Invert swaps which file serves the hover and the rest URLs; the files built on
                 // disk stay the same.
                 if (this._invert)
                 {
-                    text5 = this._getKey(ctx, OFF_KEY);
-                    text6 = this._getKey(ctx, OVER_KEY);
+                    overFile = this._getKey(ctx, OFF_KEY);
+                    outFile = this._getKey(ctx, OVER_KEY);
                 }
                 else
                 {
-                    text5 = this._getKey(ctx, OVER_KEY);
-                    text6 = this._getKey(ctx, OFF_KEY);
+                    overFile = this._getKey(ctx, OVER_KEY);
+                    outFile = this._getKey(ctx, OFF_KEY);
                 }
             }
             else
             {
-                text6 = this._getKey(ctx, string.Empty);
+                outFile = this._getKey(ctx, string.Empty);
             }
             // Over and on always share the same file; only out differs.
-            string text7 = FileManager.FormatURI(ctx.Site.UrlPath + FileManager.FSc + text4);
-            this._onMouseOver = text7 + text5;
-            this._onMouseOut = text7 + text6;
-            this._onMouseOn = text7 + text5;
-            string text8 = ctx.Site.LocalPath + FileManager.BSc + text4;
-            this._onMouseOverLocalPath = text8 + text5;
-            this._onMouseOutLocalPath = text8 + text6;
-            this._onMouseOnLocalPath = text8 + text5;
+            string urlPath = FileManager.FormatURI(ctx.Site.UrlPath + FileManager.FSc + languagePath);
+            this._onMouseOver = urlPath + overFile;
+            this._onMouseOut = urlPath + outFile;
+            this._onMouseOn = urlPath + overFile;
+            string localPath = ctx.Site.LocalPath + FileManager.BSc + languagePath;
+            this._onMouseOverLocalPath = localPath + overFile;
+            this._onMouseOutLocalPath = localPath + outFile;
+            this._onMouseOnLocalPath = localPath + overFile;
         }
 
         /// <summary>
@@ -216,27 +216,27 @@ namespace Valdaza.Kernel.Tags.Render.Helpers
         /// </summary>
         private string _getKey(RenderingContext ctx, string stateKey)
         {
-            StringBuilder builder1 = new StringBuilder(0x64);
-            builder1.Append(this.ImageKey.Replace('/', '_') + stateKey + "_" + this._encodeName);
-            string text1 = this.Key;
-            if (text1 != null)
+            StringBuilder builder = new StringBuilder(0x64);
+            builder.Append(this.ImageKey.Replace('/', '_') + stateKey + "_" + this._encodeName);
+            string key = this.Key;
+            if (key != null)
             {
-                builder1.Append("_" + text1);
+                builder.Append("_" + key);
             }
-            string text2 = ctx.Session.CurrentVersionSecKey;
-            if (text2 != null)
+            string versionKey = ctx.Session.CurrentVersionSecKey;
+            if (versionKey != null)
             {
-                builder1.Append("_" + text2);
+                builder.Append("_" + versionKey);
             }
             if (ctx.DeviceCapabilities.HasPngSupport)
             {
-                builder1.Append(PNG_KEY);
+                builder.Append(PNG_KEY);
             }
             else
             {
-                builder1.Append(JPEG_KEY);
+                builder.Append(JPEG_KEY);
             }
-            return builder1.ToString();
+            return builder.ToString();
         }
 
         /// <summary>
@@ -246,120 +246,120 @@ namespace Valdaza.Kernel.Tags.Render.Helpers
         /// </summary>
         private string _checkAndCreateImage(string storePath1, string storePath2, string storePath3, string storePath4, string stateKey, string stateKeyBis, RenderingContext context)
         {
-            ValdazaCounter counter1 = context.Session.Counters;
-            string text1 = storePath4 + this._getKey(context, stateKey);
-            string text2 = context.Site.LocalPath + Path.DirectorySeparatorChar + text1;
-            bool flag1 = !File.Exists(text2);
+            ValdazaCounter counter = context.Session.Counters;
+            string relativePath = storePath4 + this._getKey(context, stateKey);
+            string outputPath = context.Site.LocalPath + Path.DirectorySeparatorChar + relativePath;
+            bool create = !File.Exists(outputPath);
             // The per-site cache allows one full check per output file until the site's script or
             // data source versions change; after that the disk metadata is not compared again.
-            if (DynImageBuilder._needVerif(context, text2) || flag1)
+            if (DynImageBuilder._needVerif(context, outputPath) || create)
             {
-                if (counter1 != null)
+                if (counter != null)
                 {
-                    counter1.DoGlobalEvent(ValdazaCounter.EVT_CHECK_DYNIMAGE);
+                    counter.DoGlobalEvent(ValdazaCounter.EVT_CHECK_DYNIMAGE);
                 }
                 UbiValdazaPerfMonitor.IncrementCheckDynimage(context.Site.SiteName);
-                FileMetaInfo info1 = new FileMetaInfo();
-                info1.SetProperties("name", this._encodeName);
-                info1.SetProperties("missMode", this._missMode);
-                info1.SetProperties("defImg", this._defImgKey);
-                info1.SetProperties("imageKey", this.ImageKey);
-                info1.SetProperties("stateKey", stateKey);
-                this.FillMetaInfo(info1, stateKey);
-                FileMetaInfo info2 = new FileMetaInfo();
-                info2.LoadFromFile(text2);
-                this._bgFilePath = info2.GetProperties("oldBgFilePath");
-                this._bgFileKey = info2.GetProperties("oldBgFileKey");
+                FileMetaInfo metaInfo = new FileMetaInfo();
+                metaInfo.SetProperties("name", this._encodeName);
+                metaInfo.SetProperties("missMode", this._missMode);
+                metaInfo.SetProperties("defImg", this._defImgKey);
+                metaInfo.SetProperties("imageKey", this.ImageKey);
+                metaInfo.SetProperties("stateKey", stateKey);
+                this.FillMetaInfo(metaInfo, stateKey);
+                FileMetaInfo storedMetaInfo = new FileMetaInfo();
+                storedMetaInfo.LoadFromFile(outputPath);
+                this._bgFilePath = storedMetaInfo.GetProperties("oldBgFilePath");
+                this._bgFileKey = storedMetaInfo.GetProperties("oldBgFileKey");
                 // When a background key was stored it is looked up again, so a moved source file
                 // gets its new path; an empty path means the key no longer resolves, and that
                 // mismatch forces a rebuild.
                 if (this._bgFileKey != null)
                 {
-                    FileEntry entry1 = context.TryGetFileEntry(this._bgFileKey);
-                    if (entry1 == null)
+                    FileEntry bgEntry = context.TryGetFileEntry(this._bgFileKey);
+                    if (bgEntry == null)
                     {
                         this._bgFilePath = "";
                     }
                     else
                     {
-                        this._bgFilePath = entry1.LocalPath;
+                        this._bgFilePath = bgEntry.LocalPath;
                     }
                 }
                 if (this._bgFilePath != null)
                 {
-                    info1.SetProperties("oldBgFilePath", this._bgFilePath);
-                    info1.SetProperties("oldBgFileKey", this._bgFileKey);
+                    metaInfo.SetProperties("oldBgFilePath", this._bgFilePath);
+                    metaInfo.SetProperties("oldBgFileKey", this._bgFileKey);
                     // Size and last write time of the background go into the metadata, so editing
                     // the source image makes the comparison below fail and triggers regeneration.
                     if (File.Exists(this._bgFilePath))
                     {
-                        FileInfo info3 = new FileInfo(this._bgFilePath);
-                        info1.SetProperties("fileSize", info3.Length.ToString());
-                        info1.SetProperties("fileDate", info3.LastWriteTime.ToString());
+                        FileInfo bgInfo = new FileInfo(this._bgFilePath);
+                        metaInfo.SetProperties("fileSize", bgInfo.Length.ToString());
+                        metaInfo.SetProperties("fileDate", bgInfo.LastWriteTime.ToString());
                     }
                     else
                     {
-                        info1.SetProperties("fileSize", "-1");
-                        info1.SetProperties("fileDate", "-1");
+                        metaInfo.SetProperties("fileSize", "-1");
+                        metaInfo.SetProperties("fileDate", "-1");
                     }
                 }
-                if (!info1.Equals(info2))
+                if (!metaInfo.Equals(storedMetaInfo))
                 {
-                    flag1 = true;
+                    create = true;
                 }
-                if (flag1)
+                if (create)
                 {
-                    string text3 = context.Site.LocalPath + Path.DirectorySeparatorChar;
+                    string sitePath = context.Site.LocalPath + Path.DirectorySeparatorChar;
                     // All four levels are created in turn whenever the deepest folder is missing.
-                    if (!Directory.Exists(text3 + storePath4))
+                    if (!Directory.Exists(sitePath + storePath4))
                     {
-                        Directory.CreateDirectory(text3 + storePath1);
-                        Directory.CreateDirectory(text3 + storePath2);
-                        Directory.CreateDirectory(text3 + storePath3);
-                        Directory.CreateDirectory(text3 + storePath4);
+                        Directory.CreateDirectory(sitePath + storePath1);
+                        Directory.CreateDirectory(sitePath + storePath2);
+                        Directory.CreateDirectory(sitePath + storePath3);
+                        Directory.CreateDirectory(sitePath + storePath4);
                     }
-                    if (counter1 != null)
+                    if (counter != null)
                     {
-                        counter1.DoGlobalEvent(ValdazaCounter.EVT_CREATE_DYNIMAGE);
+                        counter.DoGlobalEvent(ValdazaCounter.EVT_CREATE_DYNIMAGE);
                     }
                     UbiValdazaPerfMonitor.IncrementCreateDynimage(context.Site.SiteName);
                     // CreateImage may set a new background path and key, so the metadata is
                     // refreshed from them after creation before it is saved next to the image.
-                    this.CreateImage(context, stateKey, stateKeyBis, text2);
+                    this.CreateImage(context, stateKey, stateKeyBis, outputPath);
                     if (this._bgFilePath != null)
                     {
-                        FileInfo info4 = new FileInfo(this._bgFilePath);
-                        info1.SetProperties("fileSize", info4.Length.ToString());
-                        info1.SetProperties("fileDate", info4.LastWriteTime.ToString());
-                        info1.SetProperties("oldBgFilePath", this._bgFilePath);
-                        info1.SetProperties("oldBgFileKey", this._bgFileKey);
+                        FileInfo createdBgInfo = new FileInfo(this._bgFilePath);
+                        metaInfo.SetProperties("fileSize", createdBgInfo.Length.ToString());
+                        metaInfo.SetProperties("fileDate", createdBgInfo.LastWriteTime.ToString());
+                        metaInfo.SetProperties("oldBgFilePath", this._bgFilePath);
+                        metaInfo.SetProperties("oldBgFileKey", this._bgFileKey);
                     }
-                    info1.SaveToFile(text2);
+                    metaInfo.SaveToFile(outputPath);
                 }
                 else
                 {
-                    FileEntry entry2 = context.GetFileEntry(text2);
-                    if (entry2 == null)
+                    FileEntry entry = context.GetFileEntry(outputPath);
+                    if (entry == null)
                     {
                         throw new UbiException("internal error");
                     }
-                    ImageInfo info5 = entry2.GetImageInfo(context);
-                    this._width = info5.Width;
-                    this._height = info5.Height;
+                    ImageInfo imageInfo = entry.GetImageInfo(context);
+                    this._width = imageInfo.Width;
+                    this._height = imageInfo.Height;
                 }
             }
             else
             {
-                FileEntry entry3 = context.GetFileEntry(text2);
-                if (entry3 == null)
+                FileEntry entry = context.GetFileEntry(outputPath);
+                if (entry == null)
                 {
                     throw new UbiException("internal error");
                 }
-                ImageInfo info6 = entry3.GetImageInfo(context);
-                this._width = info6.Width;
-                this._height = info6.Height;
+                ImageInfo imageInfo = entry.GetImageInfo(context);
+                this._width = imageInfo.Width;
+                this._height = imageInfo.Height;
             }
-            return text1;
+            return relativePath;
         }
 
         protected abstract void FillMetaInfo(FileMetaInfo fmInfo, string stateKey);
@@ -399,12 +399,12 @@ namespace Valdaza.Kernel.Tags.Render.Helpers
                 this._name = value;
                 if (this._name == null)
                 {
-                    string text1;
+                    string random;
                     lock (_rand)
                     {
-                        text1 = _rand.NextDouble().ToString();
+                        random = _rand.NextDouble().ToString();
                     }
-                    this._name = "X" + UbiString.SubString(text1.Replace('.', 'x'), 1, 8);
+                    this._name = "X" + UbiString.SubString(random.Replace('.', 'x'), 1, 8);
                 }
                 this._encodeName = DynImageBuilder._encodeNameFunc(this._name);
             }
@@ -432,36 +432,36 @@ namespace Valdaza.Kernel.Tags.Render.Helpers
         /// </summary>
         protected BgGetResult _getStdBased(RenderingContext context, string stateKey, string stateKeyBis)
         {
-            string text1;
-            bool flag1 = this.UseSeparateBackgroundImage();
-            FileEntry entry1 = null;
-            if (flag1)
+            string bgKey;
+            bool separateBackground = this.UseSeparateBackgroundImage();
+            FileEntry bgEntry = null;
+            if (separateBackground)
             {
-                text1 = this.ImageKey + stateKey;
-                entry1 = context.TryGetFileEntry(text1);
-                if (entry1 == null)
+                bgKey = this.ImageKey + stateKey;
+                bgEntry = context.TryGetFileEntry(bgKey);
+                if (bgEntry == null)
                 {
-                    text1 = this.ImageKey + stateKeyBis;
-                    entry1 = context.TryGetFileEntry(text1);
+                    bgKey = this.ImageKey + stateKeyBis;
+                    bgEntry = context.TryGetFileEntry(bgKey);
                 }
             }
             else
             {
-                text1 = this.ImageKey;
-                entry1 = context.TryGetFileEntry(text1);
+                bgKey = this.ImageKey;
+                bgEntry = context.TryGetFileEntry(bgKey);
             }
-            if (entry1 == null)
+            if (bgEntry == null)
             {
                 if (this._missMode != null)
                 {
-                    string text2 = null;
+                    string missKey = null;
                     if (this._missMode.Equals("none"))
                     {
                         return null;
                     }
                     if (this._missMode.Equals("empty"))
                     {
-                        text2 = "empty";
+                        missKey = "empty";
                     }
                     else if (this._missMode.Equals("default"))
                     {
@@ -469,30 +469,30 @@ namespace Valdaza.Kernel.Tags.Render.Helpers
                         {
                             throw new UbiException(RenderLocalizedStringsBase.ERR_MISSING_DEFIMG);
                         }
-                        text2 = this._defImgKey;
+                        missKey = this._defImgKey;
                     }
-                    if (flag1)
+                    if (separateBackground)
                     {
-                        text1 = text2 + stateKey;
-                        entry1 = context.TryGetFileEntry(text1);
-                        if (entry1 == null)
+                        bgKey = missKey + stateKey;
+                        bgEntry = context.TryGetFileEntry(bgKey);
+                        if (bgEntry == null)
                         {
-                            text1 = text2 + stateKeyBis;
-                            entry1 = context.TryGetFileEntry(text1);
+                            bgKey = missKey + stateKeyBis;
+                            bgEntry = context.TryGetFileEntry(bgKey);
                         }
                     }
                     else
                     {
-                        text1 = text2;
-                        entry1 = context.TryGetFileEntry(text1);
+                        bgKey = missKey;
+                        bgEntry = context.TryGetFileEntry(bgKey);
                     }
                 }
-                if (entry1 == null)
+                if (bgEntry == null)
                 {
                     throw new UbiException("can\'t find an image to construct this dynimage with key " + this.ImageKey + "/" + stateKey);
                 }
             }
-            return new BgGetResult(entry1, entry1.LocalPath, text1);
+            return new BgGetResult(bgEntry, bgEntry.LocalPath, bgKey);
         }
 
         /// <summary>
@@ -501,46 +501,46 @@ namespace Valdaza.Kernel.Tags.Render.Helpers
         /// </summary>
         private static bool _needVerif(RenderingContext context, string outputFile)
         {
-            DynImageCacheEntry entry1;
-            object obj1 = _dynImageCache.SyncRoot;
-            bool flag1 = false;
+            DynImageCacheEntry entry;
+            object cacheLock = _dynImageCache.SyncRoot;
+            bool lockTaken = false;
             try
             {
-                Monitor.Enter(obj1, ref flag1);
-                string text1 = context.Site.SiteName;
-                entry1 = (DynImageCacheEntry)_dynImageCache[text1];
-                if (entry1 == null)
+                Monitor.Enter(cacheLock, ref lockTaken);
+                string siteName = context.Site.SiteName;
+                entry = (DynImageCacheEntry)_dynImageCache[siteName];
+                if (entry == null)
                 {
-                    entry1 = new DynImageCacheEntry();
-                    _dynImageCache[text1] = entry1;
+                    entry = new DynImageCacheEntry();
+                    _dynImageCache[siteName] = entry;
                 }
             }
             finally
             {
-                if (flag1)
+                if (lockTaken)
                 {
-                    Monitor.Exit(obj1);
+                    Monitor.Exit(cacheLock);
                 }
             }
-            UbiLock lock1 = entry1.Lock;
-            flag1 = false;
-            bool flag2;
+            UbiLock entryLock = entry.Lock;
+            lockTaken = false;
+            bool needVerif;
             try
             {
-                Monitor.Enter(lock1, ref flag1);
-                FileManager manager1 = context.FileManager;
-                string text2 = context.Site.SiteName;
-                entry1.CheckInvalidation(manager1, text2);
-                flag2 = entry1.NeedVerif(outputFile);
+                Monitor.Enter(entryLock, ref lockTaken);
+                FileManager fileManager = context.FileManager;
+                string siteName = context.Site.SiteName;
+                entry.CheckInvalidation(fileManager, siteName);
+                needVerif = entry.NeedVerif(outputFile);
             }
             finally
             {
-                if (flag1)
+                if (lockTaken)
                 {
-                    Monitor.Exit(lock1);
+                    Monitor.Exit(entryLock);
                 }
             }
-            return flag2;
+            return needVerif;
         }
 
         protected static void SaveToFile(RenderingContext context, Image image, string outputFile)
@@ -575,18 +575,18 @@ namespace Valdaza.Kernel.Tags.Render.Helpers
             /// </summary>
             internal void CheckInvalidation(FileManager fm, string siteName)
             {
-                int num1 = fm.GetScriptVersion("_global");
-                int num2 = fm.GetDataSourceVersion("_global");
-                int num3 = fm.GetScriptVersion(siteName);
-                int num4 = fm.GetDataSourceVersion(siteName);
-                if ((((this._masterDatasourceVersion != num2) || (this._masterScriptVersion != num1)) || (this._siteDatasourceVersion != num4)) || (this._siteScriptVersion != num3))
+                int masterScriptVersion = fm.GetScriptVersion("_global");
+                int masterDatasourceVersion = fm.GetDataSourceVersion("_global");
+                int siteScriptVersion = fm.GetScriptVersion(siteName);
+                int siteDatasourceVersion = fm.GetDataSourceVersion(siteName);
+                if ((((this._masterDatasourceVersion != masterDatasourceVersion) || (this._masterScriptVersion != masterScriptVersion)) || (this._siteDatasourceVersion != siteDatasourceVersion)) || (this._siteScriptVersion != siteScriptVersion))
                 {
                     this._fileEntry.Clear();
                 }
-                this._masterScriptVersion = num1;
-                this._masterDatasourceVersion = num2;
-                this._siteScriptVersion = num3;
-                this._siteDatasourceVersion = num4;
+                this._masterScriptVersion = masterScriptVersion;
+                this._masterDatasourceVersion = masterDatasourceVersion;
+                this._siteScriptVersion = siteScriptVersion;
+                this._siteDatasourceVersion = siteDatasourceVersion;
             }
 
             /// <summary>
@@ -596,9 +596,9 @@ namespace Valdaza.Kernel.Tags.Render.Helpers
             /// </summary>
             internal bool NeedVerif(string outputFile)
             {
-                object obj1 = this._fileEntry[outputFile];
+                object checkedMark = this._fileEntry[outputFile];
                 this._fileEntry[outputFile] = false;
-                if (obj1 != null)
+                if (checkedMark != null)
                 {
                     return false;
                 }
