@@ -104,12 +104,12 @@ namespace Valdera.Kernel.Sql
         /// </exception>
         private UbiException NewSqlException(Exception ex, string message)
         {
-            string message1 = "[" + this.Dialect.Name + ":" + this.MaskPassword(this.Connection.ConnectionString) + "] " + message;
+            string fullMessage = "[" + this.Dialect.Name + ":" + this.MaskPassword(this.Connection.ConnectionString) + "] " + message;
             // SQL Server error numbers are appended so callers can tell driver errors apart from
             // the message text alone.
             if (ex is SqlException)
-                message1 = message1 + ", sql error = " + (object) ((SqlException) ex).Number;
-            return new UbiException(ex, message1);
+                fullMessage = fullMessage + ", sql error = " + ((SqlException) ex).Number;
+            return new UbiException(ex, fullMessage);
         }
 
         /// <summary> Returns the underlying database connection object (advanced users only)</summary>
@@ -1386,95 +1386,95 @@ namespace Valdera.Kernel.Sql
             }
             // The raw URL is kept for ParseDatabaseUrl and the error messages. The trimmed copy is
             // only used to choose the driver.
-            string url1 = connectionInfo.Url;
+            string url = connectionInfo.Url;
             string login = connectionInfo.Login;
             string password = connectionInfo.Password;
             this._connectionInfo = connectionInfo;
             try
             {
-                string str1 = UbiString.Trim(url1);
+                string trimmedUrl = UbiString.Trim(url);
                 // The text before the first ':' names the driver, for example "SqlClient:Data
                 // Source=srv;Initial Catalog=db" gives driver "SqlClient". A URL with no ':' goes
                 // straight to the dialect's own connection factory.
-                int startIndex = str1.IndexOf(':');
+                int startIndex = trimmedUrl.IndexOf(':');
                 if (startIndex >= 0)
                 {
-                    string strA = str1.Substring(0, startIndex);
-                    string str2 = str1.Substring(startIndex + 1);
-                    if (string.Compare(strA, "jdbc", true, CultureInfo.InvariantCulture) == 0)
+                    string driver = trimmedUrl.Substring(0, startIndex);
+                    string connectionString = trimmedUrl.Substring(startIndex + 1);
+                    if (string.Compare(driver, "jdbc", true, CultureInfo.InvariantCulture) == 0)
                     {
                         // The JDBC form must be "jdbc:odbc:<dsn>". The 5 skipped characters are
                         // the length of "odbc:", so "jdbc:odbc:Compta" gives the data source name
                         // "Compta".
-                        UbiCore.Assert(str2.StartsWith("odbc:", StringComparison.InvariantCultureIgnoreCase));
-                        connectionInfo.DbName = str2.Substring(5);
-                        this.Connection = SbfSqlDialect.CreateConnection(str2.Substring(5), login, password);
+                        UbiCore.Assert(connectionString.StartsWith("odbc:", StringComparison.InvariantCultureIgnoreCase));
+                        connectionInfo.DbName = connectionString.Substring(5);
+                        this.Connection = SbfSqlDialect.CreateConnection(connectionString.Substring(5), login, password);
                     }
                     else
                     {
                         // Every later fragment is appended as "key=value;", so the base string
                         // must end with a separator first.
-                        if (!str2.EndsWith(";"))
-                            str2 += ";";
+                        if (!connectionString.EndsWith(";"))
+                            connectionString += ";";
                         // For OleDb the provider and the user are always appended. The database
                         // password clause is added only when a password is given.
-                        if (string.Compare(strA, "OleDb", true, CultureInfo.InvariantCulture) == 0)
+                        if (string.Compare(driver, "OleDb", true, CultureInfo.InvariantCulture) == 0)
                         {
-                            string connectionString1 = str2 + "Provider=Microsoft.Jet.OLEDB.4.0;";
-                            string connectionString2 = connectionString1 + "User ID=" + login + ";";
+                            string providerString = connectionString + "Provider=Microsoft.Jet.OLEDB.4.0;";
+                            string oleDbString = providerString + "User ID=" + login + ";";
                             if (!string.IsNullOrEmpty(password))
-                                connectionString2 = connectionString2 + "Jet OLEDB:Database Password=" + password + ";";
-                            str2 = connectionString2;
+                                oleDbString = oleDbString + "Jet OLEDB:Database Password=" + password + ";";
+                            connectionString = oleDbString;
                         }
                         else if (string.IsNullOrEmpty(login) || login == "<missing>")
                         {
-                            if (string.Compare(strA, "SqlClient", true) == 0)
-                                str2 += "Integrated Security=SSPI;";
+                            if (string.Compare(driver, "SqlClient", true) == 0)
+                                connectionString += "Integrated Security=SSPI;";
                         }
                         else
                         {
-                            str2 = str2 + " user id=" + login + ";";
+                            connectionString = connectionString + " user id=" + login + ";";
                             if (!string.IsNullOrEmpty(password))
-                                str2 = str2 + " password=" + password + ";";
+                                connectionString = connectionString + " password=" + password + ";";
                         }
                         // Driver names are compared case-insensitively, so "sqlclient:" and
                         // "SqlClient:" are equivalent.
-                        if (string.Compare(strA, "SqlClient", true) == 0)
+                        if (string.Compare(driver, "SqlClient", true) == 0)
                         {
-                            this.Connection = (IDbConnection) new SqlConnection(str2);
-                            ((SqlConnection) this.Connection).Open();
+                            this.Connection = new SqlConnection(connectionString);
+                            this.Connection.Open();
                         }
-                        else if (string.Compare(strA, "SqlCompact", true) == 0)
+                        else if (string.Compare(driver, "SqlCompact", true) == 0)
                         {
                             // SqlCompact takes its password quoted and appended after any login
                             // clause added above.
                             if (!string.IsNullOrEmpty(password))
-                                str2 = str2 + " password='" + password + "';";
-                            this.Connection = SbfSqlDriversManager.Instance.SqlServerCE.CreateConnection(str2);
+                                connectionString = connectionString + " password='" + password + "';";
+                            this.Connection = SbfSqlDriversManager.Instance.SqlServerCE.CreateConnection(connectionString);
                             this.Connection.Open();
                         }
-                        else if (string.Compare(strA, "OleDb", true) == 0)
+                        else if (string.Compare(driver, "OleDb", true) == 0)
                         {
-                            this.Connection = (IDbConnection) new OleDbConnection(str2);
-                            ((OleDbConnection) this.Connection).Open();
+                            this.Connection = new OleDbConnection(connectionString);
+                            this.Connection.Open();
                         }
-                        else if (string.Compare(strA, "Azure", true) == 0)
+                        else if (string.Compare(driver, "Azure", true) == 0)
                         {
                             // An Azure database is reached as a SQL Server one, with the driver's extender.
                             this.ConnectionExtender = SbfSqlDriversManager.Instance.Azure.CreateConnectionExtender(this);
-                            this.Connection = (IDbConnection) new SqlConnection(str2);
-                            ((SqlConnection) this.Connection).Open();
+                            this.Connection = new SqlConnection(connectionString);
+                            this.Connection.Open();
                         }
                         else
-                            throw new UbiException("unknown driver: " + strA);
+                            throw new UbiException("unknown driver: " + driver);
                     }
                 }
                 else
-                    this.Connection = SbfSqlDialect.CreateConnection(str1, login, password);
+                    this.Connection = SbfSqlDialect.CreateConnection(trimmedUrl, login, password);
                 // URL parsing runs only after the connection is open, so a dialect can fill
                 // descriptor fields from the URL of a connection that works.
                 if (connectionInfo.Dialect != null)
-                    connectionInfo.Dialect.ParseDatabaseUrl(url1, connectionInfo);
+                    connectionInfo.Dialect.ParseDatabaseUrl(url, connectionInfo);
                 // Dialect-specific session setup needs the opened Connection. It must stay after
                 // the driver branches.
                 this.Dialect.InitConnection(this);
@@ -1484,10 +1484,10 @@ namespace Valdera.Kernel.Sql
                 // A recognised driver message replaces the original exception, so the user sees
                 // the readable text alone. Otherwise the original is kept as the inner exception
                 // and the password is shown as "<masked>".
-                string str = UbiSqlConnection.TranslateConnectionError(ex, url1);
+                string str = UbiSqlConnection.TranslateConnectionError(ex, url);
                 if (str != null)
                     throw new UbiException(str);
-                throw new UbiException(ex, UbiSqlStrings.DatabaseOdbcError(url1, "<masked>"));
+                throw new UbiException(ex, UbiSqlStrings.DatabaseOdbcError(url, "<masked>"));
             }
         }
 
