@@ -137,9 +137,9 @@ namespace Bratania.Services.Archives.Bizlog.Archive
                     {
                         while (rs.MoveNext())
                         {
-                            string i0 = rs.GetString(0);
-                            string i1 = rs.GetString(1);
-                            sqlCommands.Add("UPDATE " + tableName + " SET " + "InstanceId" + String.Format(" = {0}", cnx.Dialect.FormatGuid(Guid.NewGuid())) + " WHERE " + "ArchiveId" + " = '" + String.Format("{0}", (i0 ?? string.Empty).Replace("'", "''")) + "'" + " AND " + (i1 == null ? "PortalName IS NULL" : "PortalName = '" + i1.Replace("'", "''") + "'"));
+                            string archiveId = rs.GetString(0);
+                            string portalName = rs.GetString(1);
+                            sqlCommands.Add("UPDATE " + tableName + " SET " + "InstanceId" + String.Format(" = {0}", cnx.Dialect.FormatGuid(Guid.NewGuid())) + " WHERE " + "ArchiveId" + " = '" + String.Format("{0}", (archiveId ?? string.Empty).Replace("'", "''")) + "'" + " AND " + (portalName == null ? "PortalName IS NULL" : "PortalName = '" + portalName.Replace("'", "''") + "'"));
                         }
                     }
                 }

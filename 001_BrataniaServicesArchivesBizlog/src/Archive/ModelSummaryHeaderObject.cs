@@ -142,8 +142,8 @@ namespace Bratania.Services.Archives.Bizlog.Archive
                     {
                         while (rs.MoveNext())
                         {
-                            string i0 = rs.GetString(0);
-                            sqlCommands.Add("UPDATE " + tableName + " SET " + "InstanceId" + String.Format(" = {0}", cnx.Dialect.FormatGuid(Guid.NewGuid())) + " WHERE " + "Identifiant" + " = '" + String.Format("{0}", (i0 ?? string.Empty).Replace("'", "''")) + "'");
+                            string identifiant = rs.GetString(0);
+                            sqlCommands.Add("UPDATE " + tableName + " SET " + "InstanceId" + String.Format(" = {0}", cnx.Dialect.FormatGuid(Guid.NewGuid())) + " WHERE " + "Identifiant" + " = '" + String.Format("{0}", (identifiant ?? string.Empty).Replace("'", "''")) + "'");
                         }
                     }
                 }

@@ -351,54 +351,54 @@ namespace Valdaza.Kernel.Core.Render
 		/// </summary>
 		public virtual XmlNode CreateNewText(string text, bool addBr, bool append)
 		{
-			XmlNode text1;
+			XmlNode node;
 			XmlCanvas canvas = (XmlCanvas)this.Canvas;
-			int num = 0;
+			int start = 0;
 			if (addBr )
 			{
 				if ( text != null)
 				{
-					int num2;
-					while ((num2 = text.IndexOf('\n', num)) >= 0)
+					int newline;
+					while ((newline = text.IndexOf('\n', start)) >= 0)
 					{
-						text1 = canvas.CreateNewText(UbiString.SubString(text, num, num2));
-						this.AppendElement(text1,null);
-						text1 = canvas.CreateNewElement("br");
-						this.AppendElement(text1,null);
-						num = num2 + 1;
+						node = canvas.CreateNewText(UbiString.SubString(text, start, newline));
+						this.AppendElement(node,null);
+						node = canvas.CreateNewElement("br");
+						this.AppendElement(node,null);
+						start = newline + 1;
 					}
 				}
 			}
 			// Text with no newline, or addBr false, is used whole. Null text passes through to the
 			// canvas as is.
-			text1 = canvas.CreateNewText((num > 0) ? UbiString.SubString(text, num) : text);
+			node = canvas.CreateNewText((start > 0) ? UbiString.SubString(text, start) : text);
 			if (append) {
-				this.AppendElement(text1,null);
+				this.AppendElement(node,null);
 			}
-			return text1;
+			return node;
 		}
 		//----------------------------------------------------------------------------------
 		public void CreateComment(string text)
 		{
-			XmlNode comment1 = ((XmlCanvas)this.Canvas).CreateNewComment(text);
-			this.AppendElement(comment1,null);
+			XmlNode comment = ((XmlCanvas)this.Canvas).CreateNewComment(text);
+			this.AppendElement(comment,null);
 		}
 		//----------------------------------------------------------------------------------
 		public void CreateNewBlankSpace(int count)
 		{
-			StringBuilder builder1 =new StringBuilder(count * RenderingContext.SPACE.Length);
-			for (int num1 = 0; num1 < count; num1++)
+			StringBuilder builder =new StringBuilder(count * RenderingContext.SPACE.Length);
+			for (int i = 0; i < count; i++)
 			{
-				builder1.Append(RenderingContext.SPACE);
+				builder.Append(RenderingContext.SPACE);
 			}
-			this.CreateNewTextUnparsed(builder1.ToString());
+			this.CreateNewTextUnparsed(builder.ToString());
 		}
 		//----------------------------------------------------------------------------------
 		public XmlCDataSection CreateNewTextUnparsed(string text)
 		{
-			XmlCDataSection dataSection1 = ((XmlCanvas)this.Canvas).CreateNewTextUnparsed(text);
-			this.AppendElement(dataSection1,null);
-			return dataSection1;
+			XmlCDataSection dataSection = ((XmlCanvas)this.Canvas).CreateNewTextUnparsed(text);
+			this.AppendElement(dataSection,null);
+			return dataSection;
 		}
 		//----------------------------------------------------------------------------------
 		public virtual XmlElement CreateNewElement(string elementName)

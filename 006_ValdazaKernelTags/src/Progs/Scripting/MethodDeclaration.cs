@@ -285,16 +285,16 @@ namespace Valdaza.Kernel.Tags.Progs.Scripting
 
         public override string Format(bool exact)
         {
-            string foo = _name + "(";
+            string text = _name + "(";
 
             for (int i = 0; i < _parameters.Count; i++)
             {
                 // Each parameter is appended by its name, with ", " between entries. For
                 // two parameters this gives "name(a, b)".
-                foo += i > 0 ? ", " + GetParameter(i).Name : "" + GetParameter(i).Name;
+                text += i > 0 ? ", " + GetParameter(i).Name : "" + GetParameter(i).Name;
             }
 
-            return foo + ")";
+            return text + ")";
         }
 
         public override bool PropagateOperation(UbiOperation operation, UbiOperationParameter parameter)
