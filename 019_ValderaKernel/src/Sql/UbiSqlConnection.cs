@@ -41,7 +41,7 @@ namespace Valdera.Kernel.Sql
             // Init, so Init's logs cannot show it.
             this.Id = UbiSqlConnection._nextId++;
             if (UbiSqlConnection.LogsEnabled)
-                UbiLog.Info("Connections", "Connection", "ctor(1) #" + (object) this.Id + ", init = " + initConnection.ToString());
+                UbiLog.Info("Connections", "Connection", "ctor(1) #" + this.Id + ", init = " + initConnection.ToString());
         }
 
         /// <summary> Constructor that directly establishes the connection to the database server</summary>
@@ -191,7 +191,7 @@ namespace Valdera.Kernel.Sql
         internal void OpenSnapShotForReading()
         {
             if (UbiSqlConnection.LogsEnabled)
-                UbiLog.Info("Connections", "Connection", "OpenSnapShotForReading #" + (object) this.Id);
+                UbiLog.Info("Connections", "Connection", "OpenSnapShotForReading #" + this.Id);
             try
             {
                 this._transaction = this.Connection.BeginTransaction(IsolationLevel.Snapshot);
@@ -199,9 +199,9 @@ namespace Valdera.Kernel.Sql
             catch (Exception ex)
             {
                 if (UbiSqlConnection.LogsEnabled)
-                    UbiLog.Error("Connections", "Connection", "OpenSnapShotForReading #" + (object) this.Id + " failed : " + UbiException.GetFullMessage(ex));
+                    UbiLog.Error("Connections", "Connection", "OpenSnapShotForReading #" + this.Id + " failed : " + UbiException.GetFullMessage(ex));
                 else
-                    UbiLog.Error("Connection", "OpenSnapShotForReading #" + (object) this.Id + " failed : " + UbiException.GetFullMessage(ex));
+                    UbiLog.Error("Connection", "OpenSnapShotForReading #" + this.Id + " failed : " + UbiException.GetFullMessage(ex));
                 UbiLog.Exception(ex);
             }
         }
@@ -233,12 +233,12 @@ namespace Valdera.Kernel.Sql
             if (this._transaction == null)
             {
                 if (UbiSqlConnection.LogsEnabled)
-                    UbiLog.Info("Connections", "Connection", "Rollback #" + (object) this.Id + " : no transaction");
+                    UbiLog.Info("Connections", "Connection", "Rollback #" + this.Id + " : no transaction");
             }
             else
             {
                 if (UbiSqlConnection.LogsEnabled)
-                    UbiLog.Info("Connections", "Connection", "Rollback #" + (object) this.Id);
+                    UbiLog.Info("Connections", "Connection", "Rollback #" + this.Id);
                 if (updateStatistics)
                     UbiCachePerfMonitor.EnterProcess("Cache.SqlQueries.SqlRollback");
                 try
@@ -250,7 +250,7 @@ namespace Valdera.Kernel.Sql
                 catch (Exception ex)
                 {
                     if (UbiSqlConnection.LogsEnabled)
-                        UbiLog.Error("Connections", "Connection", "Rollback #" + (object) this.Id + " failed : " + ex.Message);
+                        UbiLog.Error("Connections", "Connection", "Rollback #" + this.Id + " failed : " + ex.Message);
                 }
                 // Disposal and clearing happen even after a failed rollback, so the connection
                 // never keeps a dead transaction.
@@ -260,7 +260,7 @@ namespace Valdera.Kernel.Sql
                     UbiCachePerfMonitor.LeaveProcess("Cache.SqlQueries.SqlRollback");
                 if (!UbiSqlConnection.LogsEnabled)
                     return;
-                UbiLog.Info("Connections", "Connection", "Rollback #" + (object) this.Id + " done");
+                UbiLog.Info("Connections", "Connection", "Rollback #" + this.Id + " done");
             }
         }
 
@@ -334,7 +334,7 @@ namespace Valdera.Kernel.Sql
         internal void Close()
         {
             if (UbiSqlConnection.LogsEnabled)
-                UbiLog.Info("Connections", "Connection", "Close #" + (object) this.Id);
+                UbiLog.Info("Connections", "Connection", "Close #" + this.Id);
             try
             {
                 // Close rolls back first, so any uncommitted work is lost when the pool closes the
@@ -343,7 +343,7 @@ namespace Valdera.Kernel.Sql
                 if (this.Connection == null)
                     return;
                 if (UbiSqlConnection.LogsEnabled)
-                    UbiLog.Info("Connections", "Connection", "Dispose #" + (object) this.Id);
+                    UbiLog.Info("Connections", "Connection", "Dispose #" + this.Id);
                 this.Connection.Dispose();
                 this.Connection = (IDbConnection) null;
             }
@@ -425,7 +425,7 @@ namespace Valdera.Kernel.Sql
                             {
                                 UbiLog.Log(UbiLog.SeverityEnum.Exception, "ExecuteQuery " + sqlStr, ex.Message);
                                 ++this.ExceptionCount;
-                                throw this.NewSqlException(exception, "SQL Query failed (" + (object) index + ") : " + sqlStr);
+                                throw this.NewSqlException(exception, "SQL Query failed (" + index + ") : " + sqlStr);
                             }
                             retry = flag;
                         }
@@ -635,7 +635,7 @@ namespace Valdera.Kernel.Sql
                     {
                         UbiLog.Log(UbiLog.SeverityEnum.Exception, "ExecuteQuery " + command.CommandText, ex.Message);
                         ++this.ExceptionCount;
-                        throw this.NewSqlException(exception, "SQL Query failed (" + (object) index + ") #" + (object) this.Id + " : " + command.CommandText);
+                        throw this.NewSqlException(exception, "SQL Query failed (" + index + ") #" + this.Id + " : " + command.CommandText);
                     }
                     flag = retryConnexion;
                 }
