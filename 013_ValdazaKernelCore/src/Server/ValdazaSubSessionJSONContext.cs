@@ -1,3 +1,4 @@
+using Valdera.Kernel.Core;
 using Valdaza.Kernel.Core.Connector;
 using Valdaza.Kernel.Core.Render;
 using Valdaza.Kernel.Core.Resource;
@@ -38,9 +39,9 @@ namespace Valdaza.Kernel.Core.Server
                 this._actionParams.Add(key, req.QueryStringValues[key]);
             }
             var r = session.GetResource(ValdazaResourceStrings.PROG_RESOURCE, _progName);
-            // The value is put in quotes as text, so its backslashes and quotes are escaped.
-            string arg = req.QueryStringValues.Count > 2 ? req.QueryStringValues[2].Replace("\\", "\\\\").Replace("'", "\\'") : string.Empty;
-            r.DataSource = "valdaza-prog:" + ActionDatasource + "('" + arg + "')";
+            // The value is passed as a quoted text literal, its backslashes and quotes escaped.
+            string arg = req.QueryStringValues.Count > 2 ? req.QueryStringValues[2] ?? string.Empty : string.Empty;
+            r.DataSource = "valdaza-prog:" + ActionDatasource + "(" + UbiString.Quote(arg) + ")";
             _r = r;
         }
 
