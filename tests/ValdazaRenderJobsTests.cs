@@ -129,7 +129,19 @@ namespace Backend.Tests
             // a page that doesn't exist first: the engine's error; the next page (showing it once) in a file of its own
             _get(index + "?__valdaza_action=" + Uri.EscapeDataString("session.GoPage('nopage')"));
             Assert.Matches("data=\"out_[0-9]+\\.pdf\"", _get(index + "?__valdaza_action=" + Uri.EscapeDataString("session.GoPage('index')")));
-            string answer = _get(index);
+            Assert.Equal("Merci pour votre commande\n", _pdfText(_get(index)));
+
+            // a posted form whose body comes a while after its headers: read whole, its action runs
+            string posted = _raw("POST /index.html HTTP/1.1\r\nContent-Type: application/x-www-form-urlencoded\r\nContent-Length: 42\r\n\r\n", "__valdaza_action=session.GoPage('receipt')");
+            Assert.Equal("Total de la commande : 42\n", _pdfText(posted));
+            // a request the server fails on: the error's message, not its stack
+            string failed = _raw("PUT /index.html HTTP/1.1\r\nContent-Length: 1\r\n\r\n", "a");
+            Assert.Contains("<pre>Error:Specified method is not supported.</pre>", failed);
+        }
+
+        // The text of the pdf the internal web server's answer shows.
+        private string _pdfText(string answer)
+        {
             Match data = Regex.Match(answer, "data=\"([^\"]+)\"");
             Assert.True(data.Success, answer);
             using (var client = new WebClient())
@@ -141,7 +153,20 @@ namespace Backend.Tests
                 foreach (CObject item in ContentReader.ReadContent(document.Pages[0]))
                     if (item is COperator op && op.OpCode.OpCodeName == OpCodeName.Tj)
                         text.Append(((CString)op.Operands[0]).Value).Append('\n');
-                Assert.Equal("Merci pour votre commande\n", text.ToString());
+                return text.ToString();
+            }
+        }
+
+        // Sends the request's head to the internal web server, its body a second and a half later, and reads the answer.
+        private string _raw(string head, string body)
+        {
+            using (var client = new TcpClient("127.0.0.1", _web.WebServerPort))
+            {
+                NetworkStream stream = client.GetStream();
+                stream.Write(Encoding.ASCII.GetBytes(head), 0, head.Length);
+                Thread.Sleep(1500);
+                stream.Write(Encoding.ASCII.GetBytes(body), 0, body.Length);
+                return new StreamReader(stream).ReadToEnd();
             }
         }
 

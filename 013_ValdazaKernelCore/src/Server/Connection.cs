@@ -100,10 +100,8 @@ namespace Valdaza.Kernel.Core.Server
                 while (posLus < contentLength)
                 {
                     int restantAlire = contentLength - posLus > MAXBUFFSIZE ? MAXBUFFSIZE : (contentLength - posLus);
-                    int recv = -1;
-                    if (_ns.DataAvailable)
-                        recv = _ns.Read(sockBuffer, 0, restantAlire);
-                    if (recv == -1)
+                    int recv = _ns.Read(sockBuffer, 0, restantAlire);
+                    if (recv == 0)
                         break;
                     string s = Encoding.UTF8.GetString(sockBuffer, 0, recv);
                     buff.Append(s);
@@ -158,10 +156,8 @@ namespace Valdaza.Kernel.Core.Server
                 while (posLus < contentLength)
                 {
                     int restantAlire = contentLength - posLus > MAXBUFFSIZE ? MAXBUFFSIZE : (contentLength - posLus);
-                    int recv = -1;
-                    if (_ns.DataAvailable)
-                        recv = _ns.Read(sockBuffer, 0, restantAlire);
-                    if (recv == -1)
+                    int recv = _ns.Read(sockBuffer, 0, restantAlire);
+                    if (recv == 0)
                         break;
                     string s = Encoding.UTF8.GetString(sockBuffer, 0, recv);
                     buff.Append(s);
@@ -245,7 +241,7 @@ namespace Valdaza.Kernel.Core.Server
             SendString("an error occured");
             SendString("</p>");
             SendString("<pre>");
-            SendString("Error:" + ex);
+            SendString("Error:" + HttpUtility.HtmlEncode(ex.Message));
             SendString("</pre>");
             SendString("</body>");
             SendString("</html>");
@@ -421,7 +417,7 @@ namespace Valdaza.Kernel.Core.Server
             SendStringUnbuffered("HTTP/1.1 200 OK\r\n");
             SendStringUnbuffered(string.Format("Date:{0}\r\n", DateTime.Now));
             SendStringUnbuffered(string.Format("Server:{0}\r\n", serverID));
-            SendStringUnbuffered("Content-type:" + _contentType + "; charset=utf-8\r\n");
+            SendStringUnbuffered("Content-type:" + _contentType + (_contentType.Contains("charset=") ? "\r\n" : "; charset=utf-8\r\n"));
             SendStringUnbuffered("Content-length: " + _responseBuffer.Count.ToString() + "\r\n");
             SendStringUnbuffered("\r\n");
             try
@@ -440,12 +436,12 @@ namespace Valdaza.Kernel.Core.Server
 
         public void SetHtmlContentTypeIso()
         {
-            _contentType = "Content-Type: text/html; charset=iso-8559-1";
+            _contentType = "text/html; charset=iso-8859-1";
         }
 
         public void SetPdfContentType()
         {
-            _contentType = "Content-Type: application/pdf";
+            _contentType = "application/pdf";
         }
 
         #endregion
