@@ -77,6 +77,10 @@ namespace Backend.Tests
   </page>
   <page name='done' title='Fin'>
     <valdaza-render:label prompt='=""Commande de "" + order.customer'/>
+    <valdaza-render:print/>
+    <valdaza-render:form name='g'>
+      <valdaza-render:search name='town' AutoComplete='=order.quantity == 3'/>
+    </valdaza-render:form>
   </page>
   <page name='footer'>
     <valdaza-render:label prompt='Pied de page'/>
@@ -201,6 +205,9 @@ namespace Backend.Tests
             string page = _post(_send("site1/defaultsgx.asp", null), "Suite", "Martin", "3");
             Assert.Contains("<title>Fin</title>", page);
             Assert.Contains("<span>Commande de Martin</span>", page);
+            // the print icon by default; a search whose auto-complete is a formula, evaluated
+            Assert.Contains("<img src=\"icon_print\" alt=\"Print\" />", page);
+            Assert.Contains("<input type=\"text\" autocomplete=\"on\" name=\"town\"", page);
         }
     }
 }

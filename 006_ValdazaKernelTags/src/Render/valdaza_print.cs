@@ -98,7 +98,7 @@ namespace Valdaza.Kernel.Tags.Render
         {
             // When no image attribute was ever set, a fixed icon name is returned and nothing is
             // evaluated.
-            return ((_image == null) ? "icon_calendar" : ValdazaElement.GetStringValue(_image, evalCtx));
+            return ((_image == null) ? "icon_print" : ValdazaElement.GetStringValue(_image, evalCtx));
         }
         #endregion
 

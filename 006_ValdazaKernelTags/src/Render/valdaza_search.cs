@@ -74,12 +74,16 @@ namespace Valdaza.Kernel.Tags.Render
 
         #region ValdazaElement Overrides
         /// <summary>
-        /// AutoComplete is not compiled, so only the base properties are compiled.
+        /// The base is compiled first, then the AutoComplete text is parsed and swapped for its
+        /// compiled form.
         /// </summary>
         protected override void CompileExpression(ProgCompileContext compileContext)
         {
             // Compile our properties' expressions
             base.CompileExpression(compileContext);
+            if (AutoComplete is string)
+                AutoComplete = ValdazaElement.Parse((string)AutoComplete);
+            AutoComplete = ValdazaElement.Compile("valdaza_search@AutoComplete", AutoComplete, compileContext);
         }
 
         /// <summary>
@@ -116,9 +120,8 @@ namespace Valdaza.Kernel.Tags.Render
                 return false;
             }
 
-            // The stored object is unboxed directly, with no evaluation context, so it must be
-            // boolean-compatible for UbiBoolean.
-            return UbiBoolean.Unbox(AutoComplete);
+            // The value, evaluated in the context, reads as a boolean (true/yes, false/no).
+            return ValdazaElement.GetBooleanValue(AutoComplete, evalCtx);
         }
         #endregion
         #endregion
