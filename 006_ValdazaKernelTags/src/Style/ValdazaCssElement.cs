@@ -17,10 +17,10 @@ using Valdaza.Kernel.Tags.Script;
 namespace Valdaza.Kernel.Tags.Style 
 {
 	/// <summary>
-	/// Shares the "ValdazaStyle:style" domain name with ValdazaStyle but derives from the element base
-	/// rather than the resource base.
+	/// The "ValdazaStyle:cssElement" domain, named after its factory's tag; it derives from the element
+	/// base rather than the resource base.
 	/// </summary>
-	[Domain("ValdazaStyle:style", "style", BaseDomain="ValdazaElement")]	
+	[Domain("ValdazaStyle:cssElement", "cssElement", BaseDomain="ValdazaElement")]	
 	[Serializable()]
 	public sealed class ValdazaCssElement : ValdazaElement {
 		public class Factory : ValdazaElement.Factory {
