@@ -11,6 +11,7 @@ using Valdaza.Kernel.Core.Server;
 using Valdaza.Kernel.Core.State;
 using Valdaza.Kernel.Tags;
 using Valdaza.Kernel.Tags.Datasource;
+using Valdaza.Kernel.Tags.Datasource.Helpers;
 using Valdaza.Kernel.Tags.Enum;
 using Valdaza.Kernel.Tags.List.Helpers;
 using Valdaza.Kernel.Tags.Menu;
@@ -186,6 +187,8 @@ namespace Backend.Tests
             Assert.Equal("Lyon,Nantes", _names(towns.GetPageIterator(0, 2, 1)));
             Assert.Equal("Paris,Rennes", _names(towns.GetPageIterator(1, 2, 1)));
             Assert.Equal("Tours", _names(towns.GetPageIterator(2, 2, 1)));
+            // a fresh page's count: the items it has left to read
+            Assert.Equal(2, ((ValdazaXmlDatasourceIterator)towns.GetPageIterator(1, 2, 1)).Count);
             Assert.Equal("Lyon,Nantes,Paris,Rennes,Tours", _names(towns.GetEnumerator()));
         }
 

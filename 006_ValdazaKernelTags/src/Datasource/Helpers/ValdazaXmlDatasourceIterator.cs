@@ -96,7 +96,7 @@ namespace Valdaza.Kernel.Tags.Datasource.Helpers
 			get 
 			{
 				// Computed from the current position, so it shrinks as the iterator advances.
-				return _max - _pos + 1;
+				return _max - _pos - 1;
 			}
 		}
 
