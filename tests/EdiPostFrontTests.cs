@@ -193,6 +193,12 @@ namespace Backend.Tests
             var crm = pas.GetCrm(request.CrmID);
             Assert.Equal(2, crm.Count);
             Assert.Contains("taux=\"7.5\"", crm.Data[0].FileClearContent);
+            // a result the portal compressed with deflate reads as its text as well
+            var deflated = new System.IO.MemoryStream();
+            using (var deflate = new System.IO.Compression.DeflateStream(deflated, System.IO.Compression.CompressionMode.Compress, true))
+                deflate.Write(System.Text.Encoding.UTF8.GetBytes("<crm/>"), 0, 6);
+            var deflateResult = new Sage.EdiPostFront.PasModel.PasResultCrm.PasResultCrm { Compression = Sage.EdiPostFront.PasModels.PasCrmCompression.Deflate, FileContent = Convert.ToBase64String(deflated.ToArray()) };
+            Assert.Equal("<crm/>", deflateResult.FileClearContent);
 
             IEdiPostFrontManager com = manager;
             var notices = com.EdiFpocClient.GetLastsForSiren("123456789");

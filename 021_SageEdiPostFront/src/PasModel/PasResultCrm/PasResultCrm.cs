@@ -45,14 +45,15 @@ namespace Sage.EdiPostFront.PasModel.PasResultCrm
 
 
         /// <summary>
-        /// Returns FileContent unchanged unless Compression is Gzip. In that case FileContent must
-        /// be base64; invalid base64 or a non-gzip payload throws here, and nothing is cached.
+        /// Returns FileContent unchanged unless Compression is Gzip or Deflate. In that case
+        /// FileContent must be base64; invalid base64 or a payload of another compression throws
+        /// here, and nothing is cached.
         /// </summary>
         private string ConvertContent()
         {
 
             string result = FileContent;
-            if (Compression == PasCrmCompression.Gzip)
+            if (Compression == PasCrmCompression.Gzip || Compression == PasCrmCompression.Deflate)
             {
                 byte[] data;
                 using (MemoryStream decompressedStream = new MemoryStream())
@@ -63,7 +64,9 @@ namespace Sage.EdiPostFront.PasModel.PasResultCrm
                     memoryStream.Position = 0;
                     // The stream is left open (true) so the using block that owns memoryStream
                     // disposes it, not the GZip stream.
-                    using (GZipStream gZipStream = new GZipStream(memoryStream, CompressionMode.Decompress, true))
+                    using (Stream gZipStream = Compression == PasCrmCompression.Gzip
+                        ? (Stream)new GZipStream(memoryStream, CompressionMode.Decompress, true)
+                        : new DeflateStream(memoryStream, CompressionMode.Decompress, true))
                     {
                         // The whole payload is decompressed into memory before reading, so memory
                         // use grows with the uncompressed file size.
