@@ -207,8 +207,8 @@ namespace Backend.Tests
             string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xml");
             File.WriteAllText(file,
                 "<DECLARATIONS CreationStamp=\"12/11/2026 10:00:00\">" +
-                "<DECLARATION SBMId=\"A1\" DeclarationID=\"A1\" Type=\"EdiTva\" Status=\"AcceptedByDestination\" IsFinalStatus=\"True\" IsTest=\"False\" PeriodBegin=\"01/10/2026\" PeriodEnd=\"31/10/2026\" NotificationEMail=\"a@b.fr\">" +
-                "<STATUS DeclarationID=\"A1\" TaxDebtorID=\"T1\" RecipientID=\"R1\" FacilityId=\"\" PeriodBegin=\"01/10/2026\" PeriodEnd=\"31/10/2026\" Status=\"RejectedBySage\" IsFinalStatus=\"True\" />" +
+                "<DECLARATION SBMId=\"A1\" DeclarationID=\"D-A1\" Type=\"EdiTva\" Status=\"AcceptedByDestination\" IsFinalStatus=\"True\" IsTest=\"False\" PeriodBegin=\"01/10/2026\" PeriodEnd=\"31/10/2026\" NotificationEMail=\"a@b.fr\">" +
+                "<STATUS DeclarationID=\"D-A1\" TaxDebtorID=\"T1\" RecipientID=\"R1\" FacilityId=\"\" PeriodBegin=\"01/10/2026\" PeriodEnd=\"31/10/2026\" Status=\"RejectedBySage\" IsFinalStatus=\"True\" />" +
                 "</DECLARATION>" +
                 "<DECLARATION SBMId=\"B2\" Status=\"ReceivedBySBM\" IsFinalStatus=\"False\" IsTest=\"True\" />" +
                 "</DECLARATIONS>");
@@ -229,7 +229,9 @@ namespace Backend.Tests
             BrataniaPurgeStatusGridDataSource statuses = new BrataniaPurgeStatusGridDataSource(_declarations.DeclarationManager, purge, new[] { "A1", "B2" });
             Assert.Equal(1, statuses.Count);
             BrataniaGridRow status = (BrataniaGridRow)statuses[0];
-            Assert.Equal(new object[] { "A1", "T1", "R1", 5 }, new[] { status.GetField("DeclarationId"), status.GetField("TaxDebtorId"), status.GetField("RecipientId"), status.GetField("IconIndex") });
+            Assert.Equal(new object[] { "D-A1", "T1", "R1", 5 }, new[] { status.GetField("DeclarationId"), status.GetField("TaxDebtorId"), status.GetField("RecipientId"), status.GetField("IconIndex") });
+            // its key, whose first part is its own DeclarationID, not its declaration's SBMId, finds it again
+            Assert.Same(status.Data, statuses.FindObject(status.Key));
         }
 
         [Fact]

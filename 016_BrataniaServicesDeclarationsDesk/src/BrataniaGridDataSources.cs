@@ -566,8 +566,7 @@ namespace Bratania.Services.Declarations.Desktop
         }
 
         /// <summary>
-        /// Six-part key; FindObject reads key[0] as the SBMId, but this key puts the DeclarationID
-        /// attribute there.
+        /// Six-part key, the STATUS element's DeclarationID first; FindObject reads it the same way.
         /// </summary>
         public override object[] GetIndexValue(object o)
         {
@@ -591,7 +590,7 @@ namespace Bratania.Services.Declarations.Desktop
         public override object FindObject(object[] key)
         {
             string id = (string)key[0];
-            XmlNode decl = _parent.Document.SelectSingleNode(string.Format("DECLARATIONS/DECLARATION[@SBMId ='{0}']", id));
+            XmlNode decl = _parent.Document.SelectSingleNode(string.Format("DECLARATIONS/DECLARATION[STATUS/@DeclarationID ='{0}']", id));
             if (decl == null)
             {
                 return null;
