@@ -236,11 +236,11 @@ namespace Valdera.Kernel.Core
             // Alloue le monitor service
             if (_monitorServiceInitialized == false)
             {
-                _monitorServiceInitialized = true;
                 if (SbfCacheConfigContainer.MonitorLockRequests)
                 {
                     _monitorService = SbfServiceContainer.Instance.GetService<SbfLockerMonitorService>();
                 }
+                _monitorServiceInitialized = true;
             }
             return _monitorService;
         }
