@@ -71,7 +71,7 @@ public sealed class Debug : UbiThread
       _sendToClient( _RESP_RET2 );
       _startSession();
 
-      using ( SbfContext sbfCx = SbfContext.FromExpressionContext( _context.EvalContext ) )
+      using ( SbfContext sbfCx = SbfContext.FromExpressionContext( _context == null ? null : _context.EvalContext ) )
       {
         var queryContext = sbfCx.QueryContext;
         while ( _isSessionStart() )
