@@ -1263,7 +1263,8 @@ namespace Valdaza.Kernel.Core.FileManager
                         try
                         {
                             path2 = ((RenamedEventArgs) e).OldFullPath;
-                            oldIsDir = Directory.Exists(path2);
+                            // the old path is gone: a rename keeps the kind of the new one
+                            oldIsDir = isDir;
                             oldEntry = oldIsDir ? (FileSystemInfo) new DirectoryInfo(path2) : new FileInfo(path2);
                             path2 = oldEntry.FullName;
                             fileEntry2 = (FileEntry) _filePathCache[_pathKey(path2)];
