@@ -63,14 +63,14 @@ namespace Sage.EdiPostFront.PasModel.PasResultCrm
                     memoryStream.Write(data, 0, data.Length);
                     memoryStream.Position = 0;
                     // The stream is left open (true) so the using block that owns memoryStream
-                    // disposes it, not the GZip stream.
-                    using (Stream gZipStream = Compression == PasCrmCompression.Gzip
+                    // disposes it, not the GZip or Deflate stream.
+                    using (Stream decompressionStream = Compression == PasCrmCompression.Gzip
                         ? (Stream)new GZipStream(memoryStream, CompressionMode.Decompress, true)
                         : new DeflateStream(memoryStream, CompressionMode.Decompress, true))
                     {
                         // The whole payload is decompressed into memory before reading, so memory
                         // use grows with the uncompressed file size.
-                        gZipStream.CopyTo(decompressedStream);
+                        decompressionStream.CopyTo(decompressedStream);
                     }
                     // Rewind so the reader starts at the first decompressed byte instead of at the
                     // end.
