@@ -27,8 +27,9 @@ namespace Backend.Tests
             Assert.Equal(UbiDuration.UnitEnum.Millisecond, Parse("2 weeks").Unit);
             // "ms" is no millisecond name ("milliseconds", "z"...), so its "m" reads as minutes.
             Assert.Equal(500 * UbiDuration.MillisPerMinute, Parse("+500ms").Millis);
-            // A single part without '+' is an odd number of space-separated pieces.
-            Assert.Throws<UbiException>(() => Parse("3d"));
+            // A single part without '+' is read as its number and unit; a last number without one is an error.
+            Assert.Equal(3 * UbiDuration.MillisPerDay, Parse("3d").Millis);
+            Assert.Throws<UbiException>(() => Parse("1 years 2"));
         }
 
         [Fact]

@@ -189,7 +189,7 @@ namespace Valdera.Kernel.DateTime
           // A leading "+" leaves an empty first piece, which is skipped here.
           if( string.IsNullOrEmpty(data[0]) ) i++;
         }
-        else if( (data.Length % 2) != 0 )
+        else if( (data.Length % 2) != 0 && ParseSepPos(data[data.Length - 1]) == data[data.Length - 1].Length )
           throw UbiCore.InternalError("parse error : missing units ? " + s);
         for (; i < data.Length; )
         { long val;
