@@ -205,7 +205,8 @@ namespace Backend.Tests
                 writer.WriteLine("addbreak " + source + " 6");
                 _readUntil(reader, "addBreakpoint");
                 var render = System.Threading.Tasks.Task.Run(() => _get(_web.Server.Root + "site2/defaultsgx.asp"));
-                Assert.Equal("Break:5 valdaza_label 6 6 " + source + " valdaza-render:label", _readUntil(reader, "valdaza_label"));
+                // the first tag reported is the one it stops at
+                Assert.Equal("Break:5 valdaza_label 6 6 " + source + " valdaza-render:label", _readUntil(reader, "Break:"));
                 Assert.False(render.Wait(500));
                 writer.WriteLine("evaluate order.total");
                 Assert.Equal("result ( order.total )= 42", _readUntil(reader, "result"));

@@ -236,6 +236,11 @@ public sealed class Debug : UbiThread
         }
       }
     }
+    if ( _getRunMode() != _RT_STOP )
+    {
+      // not stopped here: the client hears of the render only where it breaks.
+      return;
+    }
 
     _sendToClient( _RESP_RET );
     String sep = " ";
