@@ -134,6 +134,8 @@ namespace Backend.Tests
             // a posted form whose body comes a while after its headers: read whole, its action runs
             string posted = _raw("POST /index.html HTTP/1.1\r\nContent-Type: application/x-www-form-urlencoded\r\nContent-Length: 42\r\n\r\n", "__valdaza_action=session.GoPage('receipt')");
             Assert.Equal("Total de la commande : 42\n", _pdfText(posted));
+            // an action whose encoded '&&' stays in its value
+            Assert.Equal("Merci pour votre commande\n", _pdfText(_get(index + "?__valdaza_action=" + Uri.EscapeDataString("session.GoPage(order.total > 0 && order.total < 100 ? 'index' : 'receipt')"))));
             // a request the server fails on: the error's message, not its stack
             string failed = _raw("PUT /index.html HTTP/1.1\r\nContent-Length: 1\r\n\r\n", "a");
             Assert.Contains("<pre>Error:Specified method is not supported.</pre>", failed);

@@ -321,7 +321,7 @@ namespace Valdaza.Kernel.Core.Server
                     break;
                 res.Append(c);
             }
-            return res.ToString();
+            return HttpUtility.UrlDecode(res.ToString());
         }
 
         private NameValueCollection _urlArgs(string command)
@@ -343,7 +343,7 @@ namespace Valdaza.Kernel.Core.Server
                     nom = paire.Substring(0, pos3);
                     val = paire.Substring(pos3 + 1);
                 }
-                res[nom] = val;
+                res[HttpUtility.UrlDecode(nom)] = HttpUtility.UrlDecode(val);
             }
             return res;
         }
@@ -372,7 +372,7 @@ namespace Valdaza.Kernel.Core.Server
 
         public void SendString(string msg)
         {
-            byte[] buffer = Encoding.ASCII.GetBytes(msg);
+            byte[] buffer = Encoding.UTF8.GetBytes(msg);
             _responseBuffer.AddRange(buffer);
         }
 
@@ -463,7 +463,7 @@ namespace Valdaza.Kernel.Core.Server
             IPEndPoint ip = (IPEndPoint)_socket.RemoteEndPoint;
             CurrentAddress = ip.Address;
             HostName = Dns.GetHostEntry(CurrentAddress).HostName;
-            Command = HttpUtility.UrlDecode(_getCommand());
+            Command = _getCommand();
         }
 
         public void Process()
